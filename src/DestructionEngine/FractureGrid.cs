@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DestructionEngine
+{
+	internal class FractureGrid
+	{
+		public void CreateGrid()
+		{
+		}
+	}
+}

@@ -1,0 +1,1915 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+using Cinemachine;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using UnityEngine.SceneManagement;
+using Object = System.Object;
+using System.Linq;
+using Random = UnityEngine.Random;
+using System;
+using UnityEngine.AI;
+
+public partial class GameManager : InitialisationObject
+{
+  #region constants
+
+    private const string DEBUG_LOG_PREFIX = "[GameManager] ";
+  
+    // Input
+    private const string JOYSTICK_NAME = "Joystick";
+    
+    // Save keys.
+    private const string SK_SHOWN_OPENING_CUT_SCENE = "gm-hdocs";
+    private const string SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE = "gm-hdsaacs"; 
+
+  #endregion
+  
+  #region enums
+  /// <summary>
+  /// NULL comes first, so the zero default of _gameState reads as NULL before any state is set.
+  /// </summary>
+  public enum EGameState
+  {
+    NULL,
+    OPENING_CUTSCENE,
+    RESUME_LEVEL,           // Changes upon arriving safe haven
+    RESUME_SAFE_AREA,       // Changes upon exiting safe haven
+    MOVE_RAFT,
+    SAFE_HAVEN,
+    HELICOPTER_RESCUE,      // Rescuing survivors. This is risky as defenders break off to kill the helocopter instead
+    LOAD_NEXT_LEVEL,
+    LOAD_RANDOM_LEVEL,      // How did you die :-(
+    LOAD_CURRENT_LEVEL,     // Used to restart better optimised after getting rescued.
+    HOME_SAFE_AREA,
+    HELICOPTER_ARRIVE_HOME_SAFE_AREA,
+    HELICOPTER_LEAVE_HOME_SAFE_AREA,
+  }
+
+  /// <summary>
+  /// Unity serialises the _camera field of CameraParams as the member's integer. Reordering or
+  /// inserting members changes which camera each entry refers to.
+  /// </summary>
+  public enum ECamera
+  {
+    FOLLOW,
+    WHEEL,
+    OPENING_CUT_SCENE_1,
+    OPENING_CUT_SCENE_2,
+    RESCUE_CUT_SCENE_1,
+    RESCUE_CUT_SCENE_2,
+    RESCUE_CUT_SCENE_3,
+    RESCUE_CUT_SCENE_4,
+    OPENING_CUT_SCENE_3,
+    HOOK,
+  }
+  #endregion //enums
+
+  #region param_classes
+  /// <summary>
+  /// Each InitialisePool call replaces the pool, so objects allocated before it are later returned
+  /// to the new pool. InitialisePool must run before any allocate or return.
+  /// </summary>
+  [System.Serializable]
+  public class ParamBase
+  {
+    public PrefabPool _prefabPool;
+    
+    public void InitialisePool(bool bypassAnyShuffling = false)
+    {
+      _prefabPool = new PrefabPool();
+      _prefabPool.Setup();
+    }
+    
+    public GameObject AllocateFromPool()
+    {
+      return _prefabPool.Get();
+    }
+    
+    public void ReturnToPool(GameObject obj)
+    {
+      _prefabPool.ReturnItem(obj);
+    }
+  }
+  
+  [System.Serializable]
+  public class BiomeParams : ParamBase
+  {
+    public GlobalDefines.EBiomeType _biome;
+    public GameObject _startTerrain;
+    public Color _fogColour;
+  }
+
+  [System.Serializable]
+  public class RaftParam
+  {
+    public GlobalDefines.EBiomeType _biome;
+    public GameObject _raftPrefab;
+  }
+  
+  // These are the type of raft that will be built on any beacon over land for a biome.
+  [System.Serializable]
+  public class RaftParams
+  {
+    public GameObject _raftPrefab;
+    public GameObject[] _safeHavenPrefabs;
+  }
+  
+  [System.Serializable]
+  public class ResourceParams : ParamBase
+  {
+    public GlobalDefines.EResourceType _resourceType;
+    public Sprite _icon;
+  }
+
+  [System.Serializable]
+  public class BlueprintParams
+  {
+    public GameObject _prefab;
+    [HideInInspector] public Tile.BlueprintAttributes _pWorkbenchAttributes;
+    [HideInInspector] public TileSpawner.TileType _pTileType;
+    public Sprite _icon;
+    public Tile.ResourceRequirement[] _resources;
+
+    public void Initialise()
+    {
+    }
+  }
+
+  [System.Serializable]
+  public class CameraParams
+  {
+    public ECamera _camera;
+    public CinemachineVirtualCamera _virtualCamera;
+  }
+
+    /// <summary>
+    /// Static tuning values. Per-raft arrays are indexed by _currentRaftIndex and per-haven arrays
+    /// by _currentSafeHavenIndex, so each must be longer than the highest index reached.
+    /// </summary>
+    public static class NTestMapping
+    {
+        public static int resource_chest_reward_amount;
+        public static int coin_reward_at_wood_shop;  
+        public static int coin_reward_at_rope_shop;  
+        public static int coin_reward_at_metal_shop; 
+        public static int resource_per_coin_reward_at_wood_shop;
+        public static int resource_per_coin_reward_at_rope_shop; 
+        public static int resource_per_coin_reward_at_metal_shop;
+    
+        public static float zombie_board_time_stationary_multiplier;
+        public static float zombie_board_time_moving_multiplier;
+        public static float zombie_board_time_ftue_multiplier;
+        public static float[] raft_tile_cost_multiplier;
+    
+        public static int percent_wood_drop_weight;
+        public static int percent_metal_drop_weight;
+        public static int percent_rope_drop_weight;
+    
+        public static int tree_wood_drops_per_min;
+        public static float zombies_spiked_per_coin_multiplier;
+    
+        // Workbenches
+        public static int magnet_workbench_cost;
+        public static int hbd_workbench_cost;
+        public static int treadmill_workbench_cost;
+        public static int leaf_trap_workbench_cost;
+        public static int seconds_per_tree_farm_drop;
+    
+        public static int seconds_per_magnet_metal_attract;
+        public static float claw_resource_collection_rate; 
+    
+        public static int[] safe_haven_wood_allowance;
+        public static int[] safe_haven_metal_allowance;
+        public static int[] safe_haven_rope_allowance;
+    
+        public static int[,] raft_goal_ids;
+        public static float[] raft_reward_multiplier;
+    
+        public static bool auto_rescue_on_sos_beacon_repair;
+
+        public static int[] survivors_for_homebase_level;
+    
+        public static int coin_drop_count_on_zombie_death;
+        public static int[] wood_repair_requirement_for_raft;
+        public static int[] rope_repair_requirement_for_raft;
+        public static int[] metal_repair_requirement_for_raft;
+        public static int[] coin_repair_requirement_for_raft;
+    }
+
+  #endregion
+
+  #region member_vars
+
+    [Header("Biomes")]
+  [SerializeField] private float _safeHavenDist;
+  [SerializeField] private BiomeParams[] _biomeParams;
+
+  [SerializeField] private RaftParams[] _raftParams;
+
+  [SerializeField] private ResourceParams[] _resourceParams;
+
+  [Header("Blueprints"), SerializeField] private List<BlueprintParams> _movementTiles;
+  [SerializeField] private List<BlueprintParams> _defenseTiles;
+  [SerializeField] private List<BlueprintParams> _collectionTiles;
+
+  [Header("Raft"), SerializeField] private float _extraHelpersCountdown;
+  [SerializeField] private float _zombieHoardeCountdown;
+  [SerializeField] private float _timeBetweenZombieHoardes;
+  
+  [Header("Chest"), SerializeField] private float _chestSpawnInterval;
+  [SerializeField] private float _workbenchCoinChestSpawnInterval;
+  [SerializeField] private int _numChestResources;
+  [SerializeField] private Chest _chestPrefab;
+
+  [Header("FTUE"), SerializeField] private RaftParams _raftParamsFtue;
+  [SerializeField] private GameObject[] _safeHavensFtue;
+  [SerializeField] private float[] _safeHavenDistsFtue;
+
+  [Header("Characters"), SerializeField] private GameObject _playerPrefab;
+  [SerializeField] private GameObject _helperPrefab;
+
+  [SerializeField] private Helicopter _helicopter;
+  [SerializeField] private CrashedHelicopter _crashedHelicopter; // Fades in if all helpers die.
+  [SerializeField] private Transform _openCutSceneZombieSpawnPoint;
+
+  [SerializeField] private Light _mainSceneLight;
+  
+  [SerializeField] private DirectionArrow _ftueArrow;
+  [Header("UI"), SerializeField] private GameObject _spawnHelperFX;
+
+  [Header("Cameras"), SerializeField] private CinemachineVirtualCamera _leftForDeadCamera;
+  [SerializeField] private CameraParams[] _cameraParams;
+
+  [Header("Debugging")]
+  [SerializeField] public bool DebugFacingChunkEdge;
+  [SerializeField] public bool DebugHookAimPos;
+  [SerializeField] public GameObject _debugSphere;
+  [SerializeField] public MeshRenderer _debugSphereRend;
+  
+  private static GameObject _debugFPSObj;
+
+  private static int screenWidth;
+  private static int screenHeight;
+  private static GameManager _instance;
+  private static GameManager.EGameState _gameState;
+  public static GameManager _pInstance { get { return _instance; } }
+  public static Tile[] _pTiles { get { return _tiles; } }
+  private static CinemachineBasicMultiChannelPerlin _channelPerlin;
+  private static CinemachineBrain _brain;
+  private static Tile[] _tiles;
+  /// <summary>
+  /// These read through _instance and throw when no GameManager is active.
+  /// </summary>
+  public static List<BlueprintParams> _pMovementTiles { get { return _instance._movementTiles; } }
+  public static List<BlueprintParams> _pDefenceTiles { get { return _instance._defenseTiles; } }
+  public static List<BlueprintParams> _pCollectionTiles { get { return _instance._collectionTiles; } }
+  public static Raft _pRaft { get { return _raft; } }
+  public static int _p_CurrentRaftIndex { get { return _currentRaftIndex; } }
+  public static bool _pZombieHoardForming { get { return _zombieHoardForming; } }
+  public static int _pZombieHoardeLeftToKill { get { return _zombieHoardeLeftToKill; } }
+  public static int _pZombieHoardeSize { get { return _zombieHoardeSize; } }
+  public static int _pCurrentZombieHoardeSize { get { return _currentZombieHoardeSize; } }
+  public static bool _p_ZombieHoardInProgress { get { return _zombieHoardInProgress; } }
+  public static GameManager.EGameState _pGameState { get { return _gameState; } }
+  public static int _pSafeHavenSpawnCount { get { return _safeHavenSpawnCount; } }
+  public Transform _pOpenCutScenePlayerStart { get { return _raft.transform; } }
+
+  private static bool _isInitialised; 
+  public static bool _pIsInitialised{ get { return _isInitialised; } }
+
+  private static float _shakeDuration;
+
+  public static int _pSafeHavenFtueIndex { get; set; }
+  public static bool _pBlockHavenSpawning { get; set; }
+
+  public static BiomeParams _pCurrentBiomeParams { get { return _currentBiomeParams; } }
+  public static SafeHaven _pCurrentSafeHaven { get { return _currentSafeHaven; } set { _currentSafeHaven = value; } }
+  public static CharacterBase _pPlayer { get { return _player; } }
+  /// <summary>
+  /// A destroyed player also yields Vector3.zero, since Unity objects test false once destroyed.
+  /// </summary>
+  public static Vector3 _pPlayerInputVector { get { return _player ? _player.GetPlayerInputVector() : Vector3.zero; } }
+  private static SafeHaven _currentSafeHaven;
+  private static int _safeHavenSpawnCount;
+  private static Raft _raft;
+  private static CharacterBase _player;
+  private static DirectionArrow _directionArrow;
+  private static BiomeParams _currentBiomeParams;
+  private static RaftParams _currentRaftParams;
+
+  private List<int> _safeHavenIndexs;
+  private static List<CharacterBase> _helpersWithPlayer;
+  private static int _currentBiomeInListIndex;
+  private static int _currentRaftInListIndex;
+
+  private static int _zombieHoardeSize;
+  private static int _currentZombieHoardeSize;
+  private static int _zombieHoardeLeftToKill;
+  private static bool _zombieHoardInProgress;
+  private static bool _zombieHoardForming;
+  private static float _currentZombieHoardeCountdown;
+  private static float _currentExtraHelpersCountdown;
+  private static bool _extraHelpersCountdownLockedUntilNextArrival;
+
+  private static bool _hasShownOpeningCutScene;
+  private static bool _hasShownArriveAtSaveAreaCutScene;
+
+  public static bool _pHasShownOpeningCutScene{ get { return _hasShownOpeningCutScene; } }
+  public static bool _phasShownArriveAtSaveAreaCutScene{ get { return _hasShownArriveAtSaveAreaCutScene; } }
+  
+  public Helicopter _pHelicopter { get { return _helicopter; } }
+
+  private static List<int> _shuffledIndexesBiomes;
+  private static List<int> _shuffledIndexesRafts;
+
+  private static int _currentStage;
+  private static int _currentBiomeIndex;
+  private static int _currentRaftIndex;
+
+  private static int _currentSafeHavenIndex;
+
+  private static Camera _mainCamera;
+  public static Camera _pMainCamera { get { return _mainCamera; } }
+
+  private static bool _helicopterHasCrashed;
+  /// <summary>
+  /// Exposes the live list. Changes made through it do not raise _OnHelpersChanged.
+  /// </summary>
+  public static List<CharacterBase> _pHelpersOnRaft => _helpersWithPlayer;
+  private static bool _hasAddedDebug;
+  public static bool _pHelicopterHasCrashed { get {return _helicopterHasCrashed; } }
+  public static bool _pHasSeenLeftForDeadCutscene { get { return _hasSeenLeftForDeadCutscene; } }
+  private static bool _hasSeenLeftForDeadCutscene;
+
+  private static SaveData _saveData;
+  public int _pNumChestResources { get { return _numChestResources; } }
+
+  private static Tile conditionTile;
+  public static SaveData _pSaveData { get { return _saveData; } }
+
+  private float _rewardChestSpawnTimer;
+  private Chest _currentChest;
+  private LevelSelect _levelSelect;
+  
+  public static event Action _OnInitialised;
+  public static event Action _OnHelpersChanged;
+  public static event Action<GameManager.EGameState> _OnGameStateChanged;
+  #endregion //member_vars
+
+  #region unity_callbacks
+    protected override void Awake()
+  {
+    base.Awake();
+
+    _instance = this;
+
+    _msgPrefix = DEBUG_LOG_PREFIX;
+    
+    // Check if building level/flags are above thresholds, initialise if there is, uses SaveData and NPCData as variables to confirm.
+    SaveData saveData = SaveData.Load();
+
+    // Check home safe area has the target NPCs
+    if(SaveData.IsDemo())
+    {
+            // These demo values still pass through the clamps below. A demo therefore ends with
+            // level 4 and tutorial flags 15, unless the NPC level is 0.
+            saveData._level = 5;
+            saveData._tutorialFlags = 15;
+    }
+    else if(SaveData.IsFfamilyDemo() && NPC.GetNPCLevel() < 5)
+    {
+        NPC.SetNPCData(1, 5);
+        NPC.SetNPCData(2, 5);
+        NPC.SetNPCData(3, 10);
+        NPC.SetNPCData(4, 15);
+    }
+
+    // Clamps tutorial flags to 0–15 and level to 0–4. Level is forced to 0 while the NPC level is
+    // 0. For example, flags 20 and level 7 at NPC level 3 become 15 and 4.
+    saveData._tutorialFlags = Mathf.Max(0, Mathf.Min(saveData._tutorialFlags, 15));
+    saveData._level = NPC.GetNPCLevel() == 0 ? 0 : Mathf.Max(0, Mathf.Min(saveData._level, 4));
+
+    // Fix broken save states, can't trust using a variable when run condition of the UI_Manager on that same variable.
+    // For example, it's at 11 with level 0 so this also sets level to zero.
+    if(NPC.GetNPCLevel() == 0)
+    {
+      saveData._level = 0;
+      saveData._tutorialFlags = 10;
+    }
+  }
+
+    protected override void OnDestroy()
+  {
+    base.OnDestroy();
+
+    // Only the registered instance clears _instance, so destroying a second GameManager leaves the
+    // active one in place.
+    if(_instance == this)
+      _instance = null;
+  }
+
+    private void Update()
+  {
+    // Camera shake keeps running while the shop is open. The chest, horde and helper timers below
+    // advance only while it is closed.
+    UpdateCameraShake();
+    
+    if(R_UI_MainMenuResponder._pIsShopOpen == false)
+    {
+      UpdateRewardChest();
+      UpdateZombieHoardeCountdown();
+      UpdateRewardWorkbenchChest();
+      UpdateExtraHelpersCountdown();
+    }
+
+    if (Input.GetKeyDown(KeyCode.O) && _levelSelect)
+    {
+      _levelSelect.SetNormalizedUserIndex(0.49f);
+    }
+    
+    if (Input.GetKeyDown(KeyCode.P) && _levelSelect)
+    {
+      _levelSelect.SetNormalizedUserIndex(0.1f); 
+    }
+  }
+  #endregion //unity_callbacks
+
+  #region callbacks
+  public static void SwitchGameState(GameManager.EGameState state)
+  {
+  }
+
+  public static void OnSaveHelper(CharacterBase helper)
+  {
+
+  }
+
+  public static void OnRaftMove()
+  {
+
+  }
+
+  public static void OnRaftStop()
+  {
+
+  }
+
+  public static void SpawnSafeHaven()
+  {
+
+  }
+
+  /// <summary>
+  /// Clamps to 1–4, so 7 becomes 4 and 0 becomes 1. Level 0 is reached only by assigning
+  /// _currentLevelIndex directly.
+  /// </summary>
+  public static void SetLevelIndex(int levelIndex)
+  {
+    _currentLevelIndex = Mathf.Clamp(levelIndex, 1, 4);
+  }
+
+  /// <summary>
+  /// Home counts only in RESUME_SAFE_AREA with safe haven index 0. HOME_SAFE_AREA alone does not
+  /// qualify.
+  /// </summary>
+  public static bool IsAtHomeSafeArea()
+  {
+    return (_gameState == EGameState.RESUME_SAFE_AREA && (_currentSafeHavenIndex == 0));
+  }
+  #endregion //calbacks
+
+  #region blueprints
+  /// <summary>
+  /// Throws if raft_reward_multiplier is unset or shorter than _currentRaftIndex + 1.
+  /// </summary>
+  public static float GetGoalRewardMultiplierForRaft()
+  {
+    return NTestMapping.raft_reward_multiplier[_currentRaftIndex];
+  }
+
+  // Tile Costs
+  public static float GetTileCostMultiplierForRaft()
+  {
+    return NTestMapping.raft_tile_cost_multiplier[_currentRaftIndex];
+  }
+  #endregion
+
+  public static int GetAllowanceOfResourceForSafeHaven(GlobalDefines.EResourceType _resourceType)
+  {
+    switch(_resourceType)
+    {
+      // It's very rare to pick up wood so should be fairly giving in every other screen.
+      case GlobalDefines.EResourceType.WOOD: 
+        return NTestMapping.safe_haven_wood_allowance[_currentSafeHavenIndex];
+      
+      // It's often you will pickup metal everywhere
+      case GlobalDefines.EResourceType.METAL:
+        return NTestMapping.safe_haven_metal_allowance[_currentSafeHavenIndex];
+      
+      case GlobalDefines.EResourceType.ROPE:
+        return NTestMapping.safe_haven_rope_allowance[_currentSafeHavenIndex];
+
+      default:
+        break;
+    }
+    
+    Debug.Log("Shouldn't not have a resource type");
+    return 0;
+    
+  }
+  
+  public static int GetBiomeIndex()
+  {
+    return _currentBiomeIndex;
+  }
+  
+  public static int GetStage()
+  {
+    return _currentStage;
+  }
+
+  public static void OnZombieKilled()
+  {
+
+  }
+
+  // Forms a hoarde
+  public static bool AddToZombieHoarde()
+  {
+    // Block any new hoardes until current is done spawning to ensure only one gets uprooted.
+    return true;
+  }
+
+  public static void SetupPurchasingForStageOnTileUnlock(bool unlockedDuringGameplay)
+  {
+    EnableAllTilesForPurchasingOnTileUnlock(unlockedDuringGameplay);
+  }
+
+  public static void SetupPurchasingForStage()
+  {
+      // Make sure any interactible gameplay has been allocated to world tiles.
+      EnableAllTilesForPurchasing();
+      // The coroutine adds its first helper only after this frame ends, so ReloadCurrentLevel
+      // below runs before any of the five helpers join.
+      _instance.StartCoroutine(_instance.AddHelpersScene(5));
+      ReloadCurrentLevel();
+       
+  }
+  
+  // This doesn't actually seems need anywhere but might be useful for searching for resources on terrain.
+  public static List<GameObject> FindResourcesOnBiomeFloor(GlobalDefines.EResourceType resourceType, Vector3 searchAreaPos, float searchRadius = 0f)
+  {
+    List<GameObject> foundResourcesOnFloor = new List<GameObject>();
+
+    RaycastHit[] hitInfos = Physics.SphereCastAll(searchAreaPos, searchRadius, Vector3.forward, searchRadius, LayerMask.GetMask("Pickupable"));
+
+    for(int i = 0; i < hitInfos.Length; ++i)
+    {
+      Transform currentTransform = hitInfos[i].transform;
+      
+      while(currentTransform.parent)
+      {
+        currentTransform = currentTransform.parent;
+      }
+
+      if(currentTransform.TryGetComponent(out Resource foundResource) && foundResource._pResourceType == resourceType)
+      {
+        foundResourcesOnFloor.Add(currentTransform.gameObject);
+      }
+    }
+
+    return foundResourcesOnFloor;
+  }
+
+  public static void ReloadCurrentLevel()
+  {
+
+  }
+
+  public static bool IsAdjacentTile(Tile fromTile, Tile toTile)
+  {
+    return false;
+  }
+
+  public static Tile[] GetTileNeighbours(Tile tile)
+  {
+    return null;
+  }
+
+  public static Vector3 GetTilesAverageCenter()
+  {
+    return Vector3.zero;
+  }
+
+  public static Tile GetNearestUnlockedTile(Vector3 from)
+  {
+    return null;
+  }
+
+  public static bool GetTilePosRange(out int xPosMinOut, out int zPosMinOut, out int xPosMaxOut, out int zPosMaxOut)
+  {
+    xPosMinOut = 0;
+    zPosMinOut = 0;
+    xPosMaxOut = 0;
+    zPosMaxOut = 0;
+
+    return false;
+  }
+
+  public static bool GetTileRowColumn(Tile tile, out int rowIdxOut, out int columnIdxOut)
+  {
+    rowIdxOut = 0;
+    columnIdxOut = 0;
+
+    return false;
+  }
+
+  #region hacks_for_moron_testing
+  /// <summary>
+  /// Rafts tagged Maxwell, Faux or SOS never receive a helper here.
+  /// </summary>
+  private void CheatAddHelperToRaft()
+  {
+    switch(_pRaft.gameObject.tag)
+    {
+      case ("Maxwell"):
+      case ("Faux"):
+      case ("SOS"):
+        return;
+    }
+    
+    CharacterBase character;
+    if(TryGetFreeHelper(out character))
+      GameManager.AddHelper(character);
+  }
+  
+
+  /// <summary>
+  /// Ids with no tile, and tiles already unlocked, are skipped. With duplicate ids only the first
+  /// match is set up.
+  /// </summary>
+  private void EnableTilesForPurchasing(string[] ids)
+  {
+    for(int i = 0; i < ids.Length; ++i)
+    {
+      Tile tile = _tiles.Where(x => x._pID == ids[i]).FirstOrDefault();
+      if(tile && !tile._pIsUnlocked)
+        tile.SetupForPurchasing();
+    }
+  }
+  
+  public static void AddExtraHelpers(int amount)
+  {
+
+  }
+  
+  /// <summary>
+  /// Waits for the end of the frame before the first spawn, so the caller's following code runs
+  /// first. The count is clamped to 0 to 5, so 8 adds 5. Each helper is visible for a frame before
+  /// it is initialised and added.
+  /// </summary>
+  public IEnumerator AddHelpersScene(int numHelpersToAdd)
+  {
+    yield return new WaitForEndOfFrame();
+    
+    numHelpersToAdd = Mathf.Clamp(numHelpersToAdd, 0, 5);
+
+    for(int i = 0; i < (numHelpersToAdd); ++i)
+    {
+      CharacterBase helper = SpawnHelper();
+      helper.gameObject.SetActive(true);
+      helper._pHelpersBody.SetActive(true);
+      
+      yield return new WaitForEndOfFrame();
+      {
+        helper.Initialise(null);
+        AddHelper(helper);
+      }
+    }
+  }
+  
+  // Actually allows changes to the tile state. You don't have the info yet e.g. Areas locked or names.
+  private static void EnableAllTilesForPurchasingOnTileUnlock(bool unlockedDuringGameplay)
+  {
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      if(_tiles[i])
+      {
+        _tiles[i].OnTilePosSpawned(unlockedDuringGameplay);
+      }
+    }
+  }
+
+  public static void EnableAllTilesForPurchasing()
+  {
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      if(_tiles[i])
+        _tiles[i].SetupForPurchasing();
+    }
+  }
+  
+  public static Tile GetTileById(string id)
+  {
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      if(_tiles[i] && _tiles[i]._pID == id)
+        return _tiles[i];
+    }
+
+    return null;
+  }
+  
+  public static bool GetTileHasSpawnedByID(string id)
+  {
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      if(_tiles[i] && _tiles[i]._pID == id && _tiles[i]._pHasSpawnedBuilding)
+        return true;
+    }
+
+    return false;
+  }
+  
+  /// <summary>
+  /// Starts at a random tile and walks the array in order, wrapping for up to 5 × length checks (at
+  /// least 10). For example, 4 tiles from offset 3 visit 3, 0, 1, 2 and then repeat. _tiles must be
+  /// non-empty and a raft must exist.
+  /// </summary>
+  public static Tile GetRandomUnlockedTile(bool excludeRaftWheelTiles = false, bool excludeSosBeacon = false)
+  {
+    int randOffset = UnityEngine.Random.Range(0, _tiles.Length);
+    int maxIterations = Mathf.Max(5*_tiles.Length, 2*5);
+    string raftId = _pRaft.GetRaftTileId();
+
+    // Loop through spawned tiles linearly until we find one thats suits conditions
+    for(int i = 0; i < maxIterations; ++i)
+    {
+      int key = (i + randOffset) % _tiles.Length;
+      Tile tile_empty = _tiles[key];
+
+      if(tile_empty._pIsEmpty && tile_empty._pIsUnlocked && tile_empty._pID.Contains("P_") == false) // Check not a peninsula tile.
+      {
+        // With excludeRaftWheelTiles, raft wheel tiles are skipped except the one whose id matches
+        // the raft's own tile id.
+        if(!excludeRaftWheelTiles || (tile_empty._pIsRaftWheelTile == false || tile_empty._pID == raftId))
+        {
+          if(!excludeSosBeacon || tile_empty._pID.Contains("SOS_") == false)
+          {
+            return tile_empty;   
+          }
+        }
+      }
+    }
+
+    return null;
+  }
+  
+  /// <summary>
+  /// Makes one wrapped pass, so each tile is checked once. It also requires _pIsLocked to be false
+  /// and always skips raft wheel tiles.
+  /// </summary>
+  public static Tile GetRandomBlankTile()
+  {
+    int randOffset = UnityEngine.Random.Range(0, _tiles.Length);
+    
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      int key = (i + randOffset) % _tiles.Length;
+
+      if(_tiles[key]._pIsEmpty && _tiles[key]._pIsUnlocked && _tiles[key]._pIsRaftWheelTile == false && _tiles[key]._pIsLocked == false)
+      {
+        return _tiles[key];  
+      }
+    }
+
+    return null;
+  }
+  #endregion
+
+  /// <summary>
+  /// A helper already in the list is ignored, and no event fires. Otherwise listeners hear of the
+  /// change before the raft's path movers are stopped. Needs the list created in startInitialising.
+  /// </summary>
+  public static void AddHelper(CharacterBase character)
+  {
+    if(!_helpersWithPlayer.Contains(character))
+    {
+      _helpersWithPlayer.Add(character);
+
+      if(_OnHelpersChanged != null)
+          _OnHelpersChanged();
+
+      GameManager.HelperAssignmentChanged();
+
+      if(character._IsInHiding)
+      {
+        character.OnInMessWithCrane();
+      }
+    }
+  }
+  
+  public static bool TryGetFreeHelper(out CharacterBase helper)
+  {
+    helper = null;
+
+    for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+    {
+      if(_helpersWithPlayer[i]._pIsFree)
+      {
+        helper = _helpersWithPlayer[i];
+        return true;
+      }
+    }
+
+    return false;
+  }
+  
+  public static int GetNumFreeHelpers()
+  {
+    int numFreeHelpers = 0;
+
+    for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+    {
+      if(_helpersWithPlayer[i]._pIsFree)
+      {
+        ++numFreeHelpers;
+      }
+    }
+    
+    return numFreeHelpers;
+  }
+  
+  /// <summary>
+  /// A tile with a HackJobDrill counts as worked when any helper has StateIndex 5, whichever tile
+  /// that helper is on. Other tiles need a helper whose _pWorkingTile is this tile.
+  /// </summary>
+  public static bool IsHelperWorkingTile(Tile tile)
+  {
+    if(tile._pSpawnedBuilding == null)
+    {
+      return false;
+    }
+
+    if(tile.TryGetComponent(out HackJobDrill hackJobDrill))
+    {
+      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+      {
+        if(_helpersWithPlayer[i].StateIndex == 5)
+        return true;
+      }
+    }
+    else
+    {
+      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+      {
+        if(_helpersWithPlayer[i]._pWorkingTile == tile)
+        return true;
+      }
+    }
+    
+    return false;
+  }
+
+  // Looking for idle working helper 
+  public static bool IsHelperRequiredOnRaft()
+  {
+    CharacterBase freeHelper;
+
+    if(GameManager.TryGetFreeHelper(out freeHelper))
+    {
+      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+      {
+        if(_helpersWithPlayer[i]._pIsWorking == false && _helpersWithPlayer[i] != freeHelper && _helpersWithPlayer[i]._pIsInHiding == false && _helpersWithPlayer[i]._pIsSaving == false && _helpersWithPlayer[i]._pPlacedTile == null)
+        {
+          return false;
+        }
+      }  
+    }
+    else
+    {
+      return false;
+    }
+    
+    return true;
+  }
+  
+  /// <summary>
+  /// True when the raft's mount tile is occupied, whoever occupies it.
+  /// </summary>
+  public static bool IsAnyOtherCharacterPoweringRaft(CharacterBase requestingCharacter)
+  {
+    return GameManager._pRaft && GameManager._pRaft._raftMountTile && GameManager._pRaft._raftMountTile._pIsOccupied;
+  }
+  
+  public static bool IsAnyJetEnginePoweringRaft()
+  {
+    return GameManager._pRaft && GameManager._pRaft._raftMountTile && GameManager._pRaft._raftMountTile._pPairedRaftMountTile && GameManager._pRaft._raftMountTile._pPairedRaftMountTile._pIsOccupied;
+  }
+
+  public static void HelperAssignmentChanged()
+  {
+    if(GameManager._pRaft)
+      GameManager._pRaft.StopAllPathMovers();
+  }
+
+  public static int GetJetEngineMetalRequirement(bool scaleForFtue = false, bool bypassNTesting = false)
+  {
+      return 0;
+  }
+
+  public static int GetJetEngineWoodRequirement(bool scaleForFtue = false)
+  {
+      return 0;
+  }
+
+  /// <summary>
+  /// Any spawn type other than COLLECTOR or DEFENSE reads the movement list.
+  /// </summary>
+  public static List<Tile.BlueprintAttributes> GetUnlockedWorkbenchBlueprintsForType(TileSpawner.SpawnType spawnType)
+  {
+    List<BlueprintParams> blueprintParams = spawnType == TileSpawner.SpawnType.COLLECTOR ? _pCollectionTiles : (spawnType == TileSpawner.SpawnType.DEFENSE ? _pDefenceTiles : _pMovementTiles);
+    List<Tile.BlueprintAttributes> validAttributes = new List<Tile.BlueprintAttributes>();
+
+    for(int i = 0; i < blueprintParams.Count; ++i)
+    {
+      Tile.BlueprintAttributes blueprintAttributes = blueprintParams[i]._pWorkbenchAttributes;
+
+      if(blueprintParams[i]._pWorkbenchAttributes._pIsUnlocked)
+      {
+        validAttributes.Add(blueprintAttributes);
+      }
+    }
+
+    return validAttributes;
+  }
+
+  public override void startInitialising()
+    {
+    // Runs before the helper list below is created. Anything added to the list during it is lost
+    // when the list is replaced.
+    OnInitialised(); // Set up the current biome and raft
+
+    _helpersWithPlayer = new List<CharacterBase>();
+
+    // Set before _OnInitialised fires, so listeners already see _pIsInitialised as true.
+    _isInitialised = true;
+
+    _extraHelpersCountdownLockedUntilNextArrival = true;
+
+    if(_OnInitialised != null)
+      _OnInitialised();
+
+    // Cleared after the listeners run, so they still see the previous safe haven.
+    _currentSafeHaven = null;
+  }
+  
+  public static void StartZombieHoarde(int duration = 10)
+  {
+
+  }
+
+  /// <summary>
+  /// Adds the multiplier to the interval instead of scaling it, so 60 s plus 1.5 gives 61.5 s.
+  /// </summary>
+  public static void ResetZombieHoardeRVCountdown(bool useAlternateCountdown = false)
+  {
+    _currentZombieHoardeCountdown = (_pInstance._timeBetweenZombieHoardes + GameManager.NTestMapping.zombie_board_time_stationary_multiplier);
+  }
+
+  public static void ResetExtraHelpersRVCountdown()
+  {
+    // Scaled by the raft's reward multiplier, so 30 s × 1.2 gives 36 s. Resetting also lifts the
+    // lock set in startInitialising.
+    _currentExtraHelpersCountdown = (_instance._extraHelpersCountdown * GetGoalRewardMultiplierForRaft());
+    _extraHelpersCountdownLockedUntilNextArrival = false;
+  }
+  
+  public static void RefreshTiles()
+  {
+    GameManager._pRaft.UpdateAffordIndicators();
+  }
+
+  /// <summary>
+  /// Only raises the chosen camera to priority 1000. A camera raised earlier stays at 1000 until
+  /// something else lowers it. An unknown camera changes nothing.
+  /// </summary>
+  public static void SwitchCamera(GameManager.ECamera camera)
+  {
+    GameManager.CameraParams cameraParams = _instance.GetCameraParams(camera);
+
+    if(cameraParams != null)
+      cameraParams._virtualCamera.Priority = 1000;
+  }
+
+  /// <summary>
+  /// ManualUpdate lets the brain apply the warp this frame, not on its next update.
+  /// </summary>
+  public static void WarpCameras(Vector3 delta)
+  {
+    CompositeExtensions.WarpCameras(delta);
+
+    _brain.ManualUpdate();
+  }
+  
+  /// <summary>
+  /// Durations add up, while intensity and frequency take the latest call. A 0.5 s shake followed
+  /// by a 0.3 s one runs 0.8 s at the second intensity.
+  /// </summary>
+  public static void ShakeCamera(float intensity, float duration, float frequency = 5f)
+  {
+    _channelPerlin.m_AmplitudeGain = intensity;
+    _channelPerlin.m_FrequencyGain = frequency;
+    _shakeDuration += duration;
+  }
+
+  public static void ShakeTiles()
+  {
+    // Each tile shakes for 2 s with strength 0.1, vibrato 30 and zero randomness, fading out.
+    // These loops dereference every entry, so _tiles must hold no destroyed tiles when they run.
+    _tiles.ToList().ForEach(t => { t.transform.DOShakePosition(2f, 0.1f, 30, 0.0f, false, true, ShakeRandomnessMode.Harmonic).SetEase(Ease.OutCirc); });
+  }
+
+    public static void UpdateTileRef(Tile tileSrc, Tile tileDest, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType)
+  {
+
+  }
+
+  public static void UpdateAllTileLockedVisuals()
+  {
+    _tiles.ToList().ForEach(t => { t.UpdateLockedVisuals(); });
+  }
+  
+  public static void ToggleAllTileLockedVisuals(bool isShown)
+  {
+    _tiles.ToList().ForEach(t => { t.ToggleLockedVisuals(isShown); });
+  }
+
+  public static int NumTilesUnlocked()
+  {
+    int numTiles = 0;
+
+    foreach(Tile tile in _tiles)
+    {
+      if(tile._pIsUnlocked)
+        ++numTiles;
+    }
+
+    return numTiles;
+  }
+ 
+  public static void FadeJoystick(float finalAlpha, float duration, bool isInteractable = true)
+	{
+        
+	}
+    
+  public static bool IsRaftMoving()
+  {
+    return _raft._pIsMoving;
+  }
+
+  /// <summary>
+  /// _resourceParams is indexed by the resource type's integer value, so its inspector order must
+  /// match EResourceType.
+  /// </summary>
+  public Sprite GetResourceIcon(GlobalDefines.EResourceType resourceType)
+  { 
+    return _resourceParams[resourceType.ToInt()]._icon;  
+  }
+
+  public Sprite GetCurrencyIcon(GlobalDefines.ECurrencyType currencyType)
+  {
+    return null;
+  }
+
+  public GameObject AllocateResourceFromPool(GlobalDefines.EResourceType resourceType)
+  {
+    return _resourceParams[resourceType.ToInt()].AllocateFromPool();
+  }
+
+  public void ReturnResourceToPool(GlobalDefines.EResourceType resourceType, GameObject obj)
+  {
+    _resourceParams[resourceType.ToInt()].ReturnToPool(obj);
+  }
+
+  public void PulseHelicopter()
+  {
+    
+  }
+
+  /// <summary>
+  /// Unlike AddHelper, this completes the JETENGINE goal on every call that passes the tag check.
+  /// It fires _OnHelpersChanged even when the helper was already listed, and it does not stop path
+  /// movers. Rafts tagged Faux or SOS return before anything happens.
+  /// </summary>
+  public void AddHelperToRaft(CharacterBase helper, bool persistent = true)
+  {
+    switch(_pRaft.gameObject.tag)
+    {
+      case ("Faux"):
+      case ("SOS"):
+        return;
+    }
+    
+    // Flag tile first
+    _pRaft.CompleteGoalWithSpecialIndicator(TileSpawner.TileType.JETENGINE);
+    
+    if(persistent)
+    {
+      if(!_helpersWithPlayer.Contains(helper))
+        _helpersWithPlayer.Add(helper);
+
+      if(_OnHelpersChanged != null)
+          _OnHelpersChanged();
+    }
+  }
+
+  /// <summary>
+  /// Skips destroyed entries and returns the first helper with no placed tile.
+  /// FindActiveHelperOnRaft below returns the first with one.
+  /// </summary>
+  public CharacterBase FindInactiveHelperOnRaft()
+  {
+    if(_helpersWithPlayer != null)
+    {
+      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+      {
+        if(_helpersWithPlayer[i])
+        {
+          if(_helpersWithPlayer[i]._pPlacedTile == null)
+          {
+            return _helpersWithPlayer[i];
+          }
+        }
+      }
+    }
+
+    return null;
+  }
+  
+  public CharacterBase FindActiveHelperOnRaft()
+  {
+    if(_helpersWithPlayer != null)
+    {
+      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
+      {
+        if(_helpersWithPlayer[i])
+        {
+          if(_helpersWithPlayer[i]._pPlacedTile != null)
+          {
+            return _helpersWithPlayer[i];
+          }
+        }
+      }
+    }
+
+    return null;
+  }
+
+  /// <summary>
+  /// Casts from the main camera through fromPos, so maxDistance is measured from the camera, not
+  /// from fromPos. On failure validPos stays Vector3.zero.
+  /// </summary>
+  public static bool TryGetValidPositionOnNavMesh(Vector3 fromPos, float maxDistance, LayerMask layer, out Vector3 validPos)
+  {
+    // Try a sphere cast from the from position to the target position
+
+    // Check if target position is valid and return
+    NavMeshHit hit;
+
+    validPos = Vector3.zero;
+
+    Ray ray = new Ray();
+    ray.direction = fromPos - _mainCamera.transform.position;
+    ray.origin = _mainCamera.transform.position;
+
+    LayerMask cachedExcludeMask = _mainCamera.cullingMask;
+    _mainCamera.cullingMask = 1 << layer;
+
+    RaycastHit rayHit;
+    bool hitSomething =  Physics.Raycast(ray, out rayHit, maxDistance, layer);
+    Debug.DrawLine(ray.origin, fromPos, hitSomething ? Color.yellow : Color.magenta, 3.0f);
+
+    // The culling mask is put back before either return, so callers see the camera unchanged.
+    _mainCamera.cullingMask = cachedExcludeMask;
+
+    // SamplePosition searches within 1 unit of the ray hit, on every NavMesh area.
+    if(hitSomething && NavMesh.SamplePosition(rayHit.point, out hit, 1, NavMesh.AllAreas))
+    {
+      // The y comes from _debugSphere, not from the NavMesh hit. _debugSphere must be assigned,
+      // and its height is the height callers receive.
+      validPos = new Vector3(hit.position.x, _pInstance._debugSphere.transform.position.y, hit.position.z);
+      Debug.DrawLine(rayHit.point, hit.position, Color.green, 2.0f);
+      _pInstance._debugSphere.transform.position = new Vector3(validPos.x, _pInstance._debugSphere.transform.position.y, validPos.z);
+
+      return true;
+    }
+
+    Debug.DrawLine(ray.origin, rayHit.point, Color.magenta, 2.0f);
+
+    // Try a sample position near the hit position
+    return false;
+  }
+
+  public static DirectionArrow GetDirectionArrow()
+  {
+    return _directionArrow;
+  }
+  
+  public static void RemoveSafeHaven()
+  {
+    if(_instance._safeHavenIndexs.Count > 0)
+      _instance._safeHavenIndexs.RemoveAt(0);
+  }
+    
+  public void OnChestRemoved(Chest chest)
+  {
+    _currentChest = null;
+  }
+
+  public void SetLeftForDeadCameraTarget(Transform target)
+  {
+    _leftForDeadCamera.Follow = target;
+    _leftForDeadCamera.LookAt = target;
+  }
+  
+  public void SetLeftForDeadCameraPriority(int priority)
+  {
+    _leftForDeadCamera.m_Priority = priority;
+  }
+  
+  public void SetLeftForDeadFov(float fov, float duration)
+  {
+    _leftForDeadCamera.m_Lens.FieldOfView = fov;  
+  }
+
+  public static void OnSeenLeftForDeadCutscene()
+  {
+    _hasSeenLeftForDeadCutscene = true;
+  }
+
+  public static void TakeHelperToNextLevel()
+  {
+      
+  }
+
+  #region private_functions
+
+  /// <summary>
+  /// FindObjectsOfType returns only active tiles. Each is initialised before it is set up for
+  /// purchasing.
+  /// </summary>
+  private void InitialiseTiles(bool bypassHomeBaseTiles = false)
+  {
+    _tiles = GameObject.FindObjectsOfType<Tile>();
+
+    for(int i = 0; i < _tiles.Length; ++i)
+    {
+      Tile tile = _tiles[i];
+
+      tile.Initialise();
+
+      // Initialise tiles allow the user to select WHICH blueprint to Build
+      if(_currentLevelIndex == 0 && tile._pIsUnlocked == false)
+        tile.SetupForPurchasing(bypassHomeBaseTiles);
+      else if(tile._pIsUnlocked == false)
+        tile.SetupForPurchasing(bypassHomeBaseTiles);
+    }
+  }
+
+
+  private void InitaliseBlueprints()
+  {
+    for(int i = 0; i < _defenseTiles.Count; ++i)
+    {
+      _defenseTiles[i].Initialise();
+      _defenseTiles[i]._pWorkbenchAttributes.ApplyIfUnlocked(); 
+    }
+
+    for(int i = 0; i < _movementTiles.Count; ++i)
+    {
+      _movementTiles[i].Initialise();
+      _movementTiles[i]._pWorkbenchAttributes.ApplyIfUnlocked();
+    }
+
+    for(int i = 0; i < _collectionTiles.Count; ++i)
+    {
+      _collectionTiles[i].Initialise();
+      _collectionTiles[i]._pWorkbenchAttributes.ApplyIfUnlocked(); 
+    }
+
+    for(int i = 0; i < this._resourceParams.Length; ++i)
+    {
+      _resourceParams[i].InitialisePool();
+    }
+  }
+
+  private void InitialiseBiomes()
+  {
+    _shuffledIndexesBiomes = new List<int>();
+    
+    for(int i = 0; i < _biomeParams.Length; ++i)
+    {
+      _shuffledIndexesBiomes.Add(i);
+    }
+    
+    _shuffledIndexesRafts = new List<int>();
+    
+    for(int i = 0; i < _raftParams.Length; ++i)
+    {
+      _shuffledIndexesRafts.Add(i);
+    }
+
+    _safeHavenIndexs = new List<int>();
+    
+    // Initialise biome pooling
+    for(int i = 0; i < _biomeParams.Length; ++i)
+    {
+      // Ensure we start randomly
+      int swapIndex = UnityEngine.Random.Range(i, _shuffledIndexesBiomes.Count);
+      // Fisher–Yates shuffle. Slot i swaps with a random slot from i to the end (Random.Range
+      // excludes its max), so every order is equally likely. With 3 biomes, slot 0 picks from 0–2
+      // and slot 1 from 1–2.
+      int swapValue = _shuffledIndexesBiomes[swapIndex];
+      _shuffledIndexesBiomes[swapIndex] = _shuffledIndexesBiomes[i];
+      _shuffledIndexesBiomes[i] = swapValue;
+
+      _biomeParams[i].InitialisePool(i == _currentBiomeInListIndex);
+
+      _raftParams[i]._raftPrefab.SetActive(false);
+      // One haven entry per biome here. On level 0, InitialiseRaft rebuilds the list with one
+      // entry per FTUE distance.
+      _safeHavenIndexs.Add(i);
+    }
+
+    // Get new Raft for biome
+    for(int i = 0; i < _raftParams.Length; ++i)
+    {
+      // Swap the new raft with any of the future ones and shuffle between Levels 1, 2 and 3
+      int rand_offset =  UnityEngine.Random.Range(3, _shuffledIndexesRafts.Count);
+      int swapIndex = UnityEngine.Random.Range(i, rand_offset);
+      int swapValue = _shuffledIndexesRafts[swapIndex];
+      _shuffledIndexesRafts[swapIndex] = _shuffledIndexesRafts[i];
+      _shuffledIndexesRafts[i] = swapValue;
+      // Ends at the last list position, _raftParams.Length - 1.
+      _currentRaftInListIndex = i;
+    }
+
+   
+  }
+
+  private void InitialiseFog()
+  {
+    RenderSettings.fogColor = GameManager._pCurrentBiomeParams._fogColour;
+
+    GameObject.Destroy(_mainSceneLight);
+    _mainSceneLight = GameObject.Instantiate(Resources.Load<Light>("Prefabs/MainSceneLighting"));
+    _mainSceneLight.transform.position = new Vector3(0, 50, 0);
+  }
+  
+  /// <summary>
+  /// On any level but 0, each call advances the stage and restarts at safe haven 0. Level 0 resets
+  /// stage, biome and raft to 0.
+  /// </summary>
+  private void InitialiseRaft()
+  {
+    _zombieHoardeCountdown = 0;
+    _currentZombieHoardeSize = 0;
+
+    // Spawn next Stage.
+    if(_currentLevelIndex != 0)
+    {
+      ++_currentStage;
+      _currentSafeHavenIndex = 0;
+    }
+    else
+    {
+      _currentStage = 0;
+      _currentBiomeIndex = 0;
+      _currentRaftIndex = 0;
+
+      _safeHavenIndexs.Clear();
+      
+      for(int i = 0; i < _safeHavenDistsFtue.Length; ++i)
+      {
+        _safeHavenIndexs.Add(i);
+      }
+    }
+    
+    // Pick stage
+    _currentSafeHaven = null;
+  }
+  
+  private void InitialisePlayer(Vector3 position, Transform parent)
+  {
+    _player.initialisePosition(position, parent, _raft.transform); 
+    // Raft index 0 is raised to 1, so per-raft lookups read index 1 or higher after this.
+    _currentRaftIndex = _currentRaftIndex == 0 ? _currentRaftIndex +1 : _currentRaftIndex;
+  }
+
+  private void InitialiseHelpers(bool resetHelpers)
+  {
+    ZombieController zombieController = _savedHelpers.Count == 0 ? GameObject.FindObjectOfType<ZombieController>() : null;
+
+    for(int i = 0; i < _savedHelpers.Count; ++i)
+    {
+      _savedHelpers[i].InitialisePosition(zombieController && !TutorialController._pIsDisabled ? zombieController._pHelperSpawnPoint.transform.position : _raft.transform.position + Vector3.up);
+      _savedHelpers[i].gameObject.SetActive(true);
+      _savedHelpers[i]._pHelpersBody.SetActive(true);
+      _savedHelpers[i].Initialise(null);
+      // Each helper takes the player's parent, so both sit under the same transform.
+      _savedHelpers[i].transform.SetParent(_player.transform.parent);
+
+      GameObject spawnFX = GameObject.Instantiate(_spawnHelperFX);
+      spawnFX.transform.position = _savedHelpers[i].transform.position;
+
+      if(zombieController && !TutorialController._pIsDisabled)
+      {
+        _savedHelpers[i].transform.DOMove(_raft.transform.position, 1.0f);
+      }
+
+      AddHelper(_savedHelpers[i]);
+    }
+  }
+
+  private void PopulateHomeRaft()
+  {
+    _hasAddedDebug = true;
+  }
+
+  private void CompleteInitialisation()
+  {
+    // set correct raft stop rotation for cut scene
+    Quaternion quat = Quaternion.LookRotation(_raft.transform.forward, Vector3.up);
+    // LookRotation keeps the raft's forward direction and removes roll. Any pitch in forward is
+    // kept.
+    _raft.transform.rotation = quat;
+  }
+  
+  /// <summary>
+  /// Acts only when an object tagged UIManager exists.
+  /// </summary>
+  private void CollectorsDeleteSavedData()
+  {
+    // collectors should only be able to delete saved data from the Title Screen.
+    if(GameObject.FindGameObjectWithTag(
+
+       "UIManager"))
+    {
+      // Is Title Screen
+      SaveData._saveData = SaveData.Create();
+      SaveData._saveData.Save();
+
+      _currentLevelIndex = 0;
+      _currentBiomeIndex = 0;
+      _currentRaftIndex = 0;
+      _currentStage = 0;
+
+      if(LevelSelect._pInstance)
+        GameObject.Destroy(LevelSelect._pInstance.gameObject);
+
+
+      PlayerPrefs.DeleteAll();
+      if(Application.isEditor)
+        Debug.LogWarning(DEBUG_LOG_PREFIX + "Save Data Reset & Player Prefs Deleted");
+    }
+  }
+ 
+
+  /// <summary>
+  /// Maps list positions to real indexes through the shuffled lists, so InitialiseBiomes must have
+  /// run.
+  /// </summary>
+  private void ReloadCurrentBiomeLevel()
+  {
+    // Make sure level is currently loaded one
+    GameManager._currentLevelIndex = 0;
+    _safeHavenIndexs.Clear();
+  
+    
+    for(int i = 0; i < _safeHavenDistsFtue.Length; ++i)
+    {
+      _safeHavenIndexs.Add(i);
+    }
+    
+    _currentBiomeIndex = _shuffledIndexesBiomes[_currentBiomeInListIndex]; 
+    _currentRaftIndex = _shuffledIndexesRafts[_currentRaftInListIndex];
+
+    ReloadCurrentLevel();
+  }
+  #endregion //private_functions
+
+  /// <summary>
+  /// Spawns one unit above the raft and drops the "(Clone)" suffix from the name. Returns null if
+  /// the prefab root has no CharacterBase.
+  /// </summary>
+  private CharacterBase SpawnHelper(bool spawnFX = false)
+  {
+    GameObject helperObj = GameObject.Instantiate(_helperPrefab, _raft.transform.position + Vector3.up, Quaternion.identity);
+
+    if(spawnFX)
+    {
+      GameObject spawnFXObj = GameObject.Instantiate(_spawnHelperFX, helperObj.transform.position + new Vector3(0, 0), Quaternion.identity);
+
+      spawnFXObj.name = _spawnHelperFX.name;
+    }
+
+    helperObj.name = _helperPrefab.name;
+
+    return helperObj.GetComponent<CharacterBase>();
+  }
+  
+  private void SpawnHaven()
+  {
+    // The previous haven is destroyed before a new one is made, so this path never leaves two. The
+    // spawn count rises on every call.
+    if(_currentSafeHaven)
+    {
+      GameObject.Destroy(_currentSafeHaven.gameObject);
+      _currentSafeHaven = null;
+    }
+
+    _safeHavenSpawnCount++;
+
+    GameObject havenObj = GameObject.Instantiate(GameManager._pCurrentBiomeParams._prefabPool.Get());
+
+    _currentSafeHaven = havenObj.GetComponent<SafeHaven>();
+    _currentSafeHaven.transform.position = new Vector3(0, 25, 0);
+  }
+
+  /// <summary>
+  /// The check comes before the decrement. The frame that brings the duration to zero still shakes,
+  /// and the gains drop to zero on the next frame.
+  /// </summary>
+  private void UpdateCameraShake()
+  {
+    _channelPerlin.m_AmplitudeGain = (_shakeDuration > 0) ? _channelPerlin.m_AmplitudeGain : 0;
+    _channelPerlin.m_FrequencyGain = (_shakeDuration > 0) ? _channelPerlin.m_FrequencyGain : 0;
+
+    _shakeDuration = Mathf.Max(0, _shakeDuration - Time.deltaTime);
+  }
+  
+  /// <summary>
+  /// While a chest exists the timer is held at 0. Once the chest is removed, the next one can spawn
+  /// on the following unpaused frame. No chests spawn at safe haven index 0 or with an interval of
+  /// 0.
+  /// </summary>
+  private void UpdateRewardChest()
+  {
+    if(_currentChest)
+    {
+      _rewardChestSpawnTimer = 0;
+      return;
+    }
+
+    if(_chestSpawnInterval > 0 && _rewardChestSpawnTimer <= 0 && _currentSafeHavenIndex > 0)
+    {
+      SpawnChest();
+
+      if(_rewardChestSpawnTimer > 0)
+        _rewardChestSpawnTimer = 0;
+    }
+    else
+      _rewardChestSpawnTimer = Mathf.Max(0, _rewardChestSpawnTimer - Time.deltaTime);
+  }
+  
+  /// <summary>
+  /// Returns false only on the tick that spawns an extra helper. The countdown is reset before the
+  /// spawn, so another spawn needs it to reach zero again.
+  /// </summary>
+  private bool UpdateExtraHelpersCountdown()
+  {
+    if(GameManager._pRaft == null || GameManager._pRaft._tag == "Maxwell" ) // Faux Raft flown away until end of level
+      return true;
+
+    if(_currentExtraHelpersCountdown <= 0)
+    {
+      ResetExtraHelpersRVCountdown();
+
+      GameObject raftObj = GameManager._pRaft.gameObject;
+
+      // Ensure we don't bother spawning extra Helpers for the King!
+      if(raftObj.tag != "Maxwell" && (!SaveData.IsDemo() || NPC.GetNPCLevel() > 4))
+      {
+        CharacterBase character = SpawnHelper(true);
+
+        Tile raftMountTile = GameManager._pRaft._raftMountTile;
+
+        Vector3 point = raftObj.transform.position;
+        Vector3 direction = raftObj.transform.forward;
+        // Cross(forward, up) points to the raft's left in Unity's left-handed axes. A raft facing
+        // +z gives (-1, 0, 0), so a dotSign of 1 means the left side.
+        Vector3 perpDir = Vector3.Cross(direction, Vector3.up).normalized;
+
+        // Pick a random side of the raft
+        int dotSign = UnityEngine.Random.value > 0.5f ? 1 : -1;
+
+        bool spawnedValid = false;
+
+        int randOffset = UnityEngine.Random.Range(0, _numChestResources);
+        int maxIterations = Mathf.Max(GameManager._pRaft._wheelTiles.Length, 2*_numChestResources);
+
+        // Search among raft wheel tiles for a valid spawn position
+        for(int i = 0; i < maxIterations; ++i)
+        {
+          int key = (i + randOffset) % _numChestResources;
+          Tile tile = GameManager._pRaft._wheelTiles[key];
+
+          if(tile != raftMountTile && tile._pIsEmpty)
+          {
+            Vector3 resourceDirection = tile.transform.position - point;
+            float dot = Vector3.Dot(resourceDirection, perpDir);
+
+            // Mathf.Sign returns 1 for zero, so a tile exactly on the raft's centre line counts as
+            // the dotSign 1 side.
+            if(Mathf.Sign(dot) != dotSign)
+              continue;
+
+            character.transform.position = tile.transform.position;
+            spawnedValid = true;
+            break;
+          }
+        }
+
+        // If no open space on the raft was found, spawn beside the raft
+        if(!spawnedValid)
+        {
+          Vector3 perpDirNormalized = perpDir * dotSign;
+
+          // Pushes out by half the raft's scale on x and z. For example, a raft facing +z with
+          // scale x 4 and dotSign 1 gets an offset of (-2, 0, 0).
+          perpDirNormalized.x *= raftObj.transform.localScale.x / 2f;
+          perpDirNormalized.y *= raftObj.transform.localScale.y;
+          perpDirNormalized.z *= raftObj.transform.localScale.z / 2f;
+
+          Vector3 raftSpawn = raftObj.transform.position + perpDirNormalized;
+          // Keeps the helper at the height SpawnHelper gave it, one unit above the raft origin.
+          raftSpawn.y = character.transform.position.y;
+
+          character.transform.position = raftSpawn;
+        }
+
+        return false;
+      }
+    }
+    
+    return true;
+  }
+
+  private bool UpdateZombieHoardeCountdown()
+  {
+    if(GameManager._pRaft == null || GameManager._pRaft._tag == "Maxwell" ) // Faux Raft flown away until end of level
+    {
+      // Resetting on every frame holds the countdown at its full value while there is no raft or
+      // the raft is tagged Maxwell.
+      ResetZombieHoardeRVCountdown();
+      return true;
+    }
+
+    if(_zombieHoardInProgress == false && _currentZombieHoardeCountdown <= 0)
+    {
+      // Hordes last 30 s, or 120 s when either ReviveHandler flag is set. Returns false only on
+      // the frame a horde starts.
+      int duration = 30;
+
+      if(ReviveHandler._hasCoinDuel)
+      duration = 120;
+      else if(ReviveHandler._hasZombieHoardeDuration)
+      duration = 120;
+        
+      StartZombieHoarde(duration); // seconds
+      ResetZombieHoardeRVCountdown();
+        
+      return false;
+    }
+    
+    return true;
+  }
+
+  /// <summary>
+  /// Shares _rewardChestSpawnTimer and _currentChest with UpdateRewardChest, which runs first in
+  /// the same Update. Does nothing until save data is loaded.
+  /// </summary>
+  private bool UpdateRewardWorkbenchChest()
+  {
+    if(_pSaveData == null)
+      return true;
+
+    if(_currentChest)
+    {
+      _rewardChestSpawnTimer = 0;
+      return true;
+    }
+
+    if(_workbenchCoinChestSpawnInterval > 0 && _rewardChestSpawnTimer <= 0)
+    {
+      SpawnChest();
+
+      if(_rewardChestSpawnTimer > 0)
+        _rewardChestSpawnTimer = 0;
+
+      return false;
+    }
+    else
+      _rewardChestSpawnTimer = Mathf.Max(0, _rewardChestSpawnTimer - Time.deltaTime);
+
+    return true;
+  }
+  
+  /// <summary>
+  /// Does nothing at safe haven index 0, the home haven.
+  /// </summary>
+  public void SpawnChest([Optional] Tile spawnTile)
+  {
+    if(_currentSafeHavenIndex > 0)
+    {
+      Vector3 raftToCameraOffsetXZ = GameManager._pInstance._pCameraParams_Follow._virtualCamera.transform.position - GameManager._pRaft.transform.position;
+      raftToCameraOffsetXZ.y = 0;
+
+      float distanceModifier = 0;
+
+      Tile chestSpawnTile = spawnTile;
+
+      Raft raft = GameManager._pRaft;
+
+      if(raft != null)
+      {
+        if(chestSpawnTile == null)
+          chestSpawnTile = raft.GetEmptyWheelTile();
+      }
+      else
+      {
+        chestSpawnTile = GameManager.GetRandomBlankTile();
+      }
+
+      // The given tile will have been right so no searching needed since it's in the distance.
+      _currentChest = GameObject.Instantiate(_chestPrefab, chestSpawnTile.transform.position, Quaternion.identity);
+      // Moves the chest away from the follow camera on the ground plane. A camera 10 units behind
+      // a raft facing +z, with _moveDistance 3, shifts the chest 3 units along +z.
+      _currentChest.transform.position -= raftToCameraOffsetXZ.normalized * _currentChest._moveDistance;
+      _currentChest._pDistanceModifierForRaftTiles = distanceModifier;
+    }
+  }
+
+  public GlobalDefines.Reward GetChestReward(Vector3 rewardedPos, bool isBeaconChest)
+  {
+    return null;
+  }
+
+  // Used for automated sequence of events such as Cut Scene, Rescue Cut Scene or zombie swarm incoming.
+  public static void PanFollowCameraToTarget(Transform targetTrans, float holdTime)
+  {
+    // Override the camera to pass through the raft first.
+    _instance._pFollowCameraManager.SetFollowTarget(GameManager._pRaft.transform, holdTime);
+    _instance._pFollowCameraManager.SetFollowTarget(targetTrans, holdTime);
+  }
+
+  private void SetCameraFollowTarget()
+  {
+    Raft raft = GameManager._pRaft;
+
+    GameManager._pInstance._pFollowCameraManager.SetFollowTarget(raft != null ? raft.transform : null);
+  }
+
+
+  #region saving
+
+  private void Load()
+  {
+    // Check if we have loaded any saved module if not do nothing and assume it's first time
+    SaveData saveData = SaveData.Load();
+
+    _saveData = saveData;
+
+    _currentSafeHavenIndex = _saveData._safeHavenIndex;
+
+    // A save at the home haven with a non-zero level is corrected to level 0 and written back at
+    // once.
+    if(_currentSafeHavenIndex == 0 && _currentLevelIndex != 0)
+    {
+        _currentLevelIndex = 0;
+        _saveData._level = 0;
+        _saveData.Save();
+        _numChestResources = 4; // Force no specialists achivied so the tutorial sets this when completed.
+    }
+
+    _currentStage = saveData._stage;
+    
+    if(_currentStage > 0) // Player has completed some levels so have some rewards
+    {
+      // A saved stage of 2 becomes 3 here. Past stage 0, the chest resource count becomes 9999 and
+      // the reward chest interval 0. That stops UpdateRewardChest but not the workbench chest.
+      ++_currentStage;
+
+      _pInstance._numChestResources = 9999;
+      _pInstance._chestSpawnInterval = 0;
+    }
+    else
+    {
+      _numChestResources = 4; // Force no specialists achivied so the tutorial sets this when completed.
+    }
+
+    _currentBiomeIndex = _saveData._biomeIndex; // saved only on safe haven reached
+    _currentRaftIndex = _saveData._raftIndex;
+
+    // Needs the shuffled lists built by InitialiseBiomes. An index missing from a list gives -1.
+    _currentBiomeInListIndex = _shuffledIndexesBiomes.IndexOf(_currentBiomeIndex);
+    _currentRaftInListIndex = _shuffledIndexesRafts.IndexOf(_currentRaftIndex);
+
+    _currentKingBounty = _saveData._currentKingBounty;
+
+    Debug.LogWarning("LOAD SAVE: ");
+    Debug.LogWarning(saveData.ToString());
+
+    // Refreshes _tiles from the active Tile objects in the scene.
+    _tiles = GameObject.FindObjectsOfType<Tile>();
+  }
+
+  // Store information about the state of the game
+  private static void Save()
+  {
+
+  }
+  #endregion
+
+
+  #region coroutines
+
+  // waits for the triggered zombie hoarde timer.
+  IEnumerator ZombieHoarde(int duration)
+  {
+    yield return null;
+  }
+  
+  // waits for camera to pan from car, to heli, back to walrus
+  IEnumerator OpeningCutScene()
+  {
+    yield return null;
+  }
+  
+  // waits for camera to pan from walrus, to heli, back to walrus
+  IEnumerator RescueCutScene()
+  {
+    yield return null;
+  }
+
+  // waits for camera to pan from walrus, to heli, to walrus, over the heli left text
+  IEnumerator ArriveAtSafeAreaHomeCutScene()
+  {
+    yield return null;
+  }
+
+  // waits for camera to pan from walrus, to heli, to walrus, over the heli left text
+  IEnumerator LeaveSafeAreaHomeCutScene()
+  {
+    yield return null;
+  }
+  
+  private static void SetGameplayModeForAnalytics()
+  {
+    Debug.Log("*!*!*SET-GAMEPLAY DCBrain.Instance.Init");
+
+    // for automated events for minion and survivor reaction based on performance
+    Debug.Log("**** change to optimising state");
+
+    Debug.Log("*!Init List");
+
+    Debug.Log("**** change to rescue state");
+    Debug.Log("**** change to rescue state");
+  }
+
+  private void OnAppClose()
+  {
+
+  }
+
+    #endregion coroutines
+    /// <summary>
+    /// The first call only creates the object, active, and leaves FrameCounter alone. Later calls
+    /// flip both, so the counter is disabled while the object is hidden. A FrameCounter must exist
+    /// in the scene.
+    /// </summary>
+    public static void ToggleFPSDisplay()
+  {
+    if(!_debugFPSObj)
+    {
+      GameObject debugObj = new GameObject("debug_fps");
+      debugObj.transform.SetParent(GameManager._pInstance.transform);
+
+      TMPro.TextMeshProUGUI fpsUI = debugObj.AddComponent<TMPro.TextMeshProUGUI>();
+      _debugFPSObj = debugObj;
+    }
+    else
+    {
+      FindObjectOfType<FrameCounter>().enabled = !_debugFPSObj.activeInHierarchy;
+      _debugFPSObj.SetActive(!_debugFPSObj.activeInHierarchy);
+    }
+  }
+  
+  private void AddDebugMenu()
+  {
+  }
+}

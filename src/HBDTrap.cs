@@ -1,0 +1,115 @@
+using UnityEngine;
+using UnityEngine.AI;
+using System.Collections;
+
+using Definitions;
+using DG.Tweening;
+using Input = UnityEngine.Input;
+ 
+public class HBDTrap : MonoBehaviour
+{
+	#region trap properties
+	#region serialized
+	private const string DEBUG_LOG_PREFIX = "[HBDTrap] ";
+	[SerializeField] private GameObject _dustCloudFX;
+	[SerializeField] private GameObject _trapResetFX;
+	[SerializeField] private GameObject _leavesFX;
+	[SerializeField] private GameObject _spikes;
+	[SerializeField] private NavMeshObstacle _obstruction;
+	#endregion
+
+	private Tile _tile;
+	#endregion
+
+	float _trapTriggeredTimer;
+	float _pauseTime;
+	bool _trapPrimed;
+	float _trapAnimTime;
+	float _trapStartAngle;
+
+	public string _pSaveKey { get; private set; }
+
+	public bool _pPileTrapSet => _trapPrimed;
+
+	void Awake()
+	{
+		
+	}
+
+	public void Initialise()
+	{
+		Load();
+	}
+
+	public void ZombieTrapped(Zombie zombie)
+	{
+	}
+
+	void Update()
+	{
+	}
+
+	public void PrimeTrap(bool doFX = true)
+	{
+		SetTrapPrimed(true);
+
+		if (doFX)
+		{
+			if (_trapResetFX != null)
+			{
+				// Clones copy the template's position, rotation and parent, so moving the template
+				// in the scene moves where the effect appears.
+				GameObject fx = Instantiate(_trapResetFX, _trapResetFX.transform.position, _trapResetFX.transform.rotation, _trapResetFX.transform.parent);
+			}
+
+			if (_leavesFX != null)
+			{
+				GameObject fx = Instantiate(_leavesFX, _leavesFX.transform.position, _leavesFX.transform.rotation, _leavesFX.transform.parent);
+			}
+
+			if (_dustCloudFX != null)
+			{
+				// The template is moved onto the spikes so the clone spawns there, then moved to
+				// the trap's own position rather than back to where it started.
+				_dustCloudFX.transform.position = _spikes.transform.position;
+				GameObject fx = Instantiate(_dustCloudFX, _dustCloudFX.transform.position, _dustCloudFX.transform.rotation, _dustCloudFX.transform.parent);
+				_dustCloudFX.transform.position = transform.position;
+			}
+		}
+
+		Save();
+	}
+
+	IEnumerator TrapTriggered(Zombie zombie)
+	{
+		return null;
+	}
+	
+	public void DeleteSaveData()
+	{
+		PlayerPrefs.DeleteKey(_pSaveKey);
+	}
+
+	void Load()
+	{
+		if (PlayerPrefs.HasKey(_pSaveKey))
+		{
+			// Rearms without effects when a saved key exists; PrimeTrap also saves again.
+			PrimeTrap(false);
+		}
+	}
+
+	void Save()
+	{
+		PlayerPrefs.SetInt(_pSaveKey, _trapPrimed ? 1 : 0);
+	}
+
+	void OnTriggerEnter(Collider other)
+	{
+	}
+
+	void SetTrapPrimed(bool primed)
+	{
+		_trapPrimed = primed;
+	}
+}

@@ -1,0 +1,30 @@
+namespace PrinoLix.Ads
+{
+    public class InterstitialAdController : AdControllerBase
+    {
+        public override EAdType _pAdType
+        {
+            get
+            {
+                return EAdType.Interstitial;
+            }
+        }
+
+        public void OnClosed(string placementID)
+        {
+        }
+
+        public InterstitialAdController()
+        {
+        }
+
+        public InterstitialAdController(string placementID)
+        {
+        }
+
+        /// <summary>
+        /// The base LOG_TAG is private, so this is a separate constant and hides nothing.
+        /// </summary>
+        private const string LOG_TAG = "[InterstitialAdController] ";
+    }
+}

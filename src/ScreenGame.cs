@@ -1,0 +1,403 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using static GlobalDefines;
+using TMPro;
+using DG.Tweening;
+using IxsaLinGameplayTools.StatTracking;
+
+/// <summary>
+/// HUD screen with resource slots keyed by type, coin and helper counters, and arrows for enemies.
+/// </summary>
+public class ScreenGame : ScreenBase<ScreenGame>
+{
+    private const string DEBUG_LOG_PREFIX = "[ScreenGame] ";
+
+    [SerializeField] PrefabPool _resourceSlotPool;
+    [SerializeField] RectTransform _resourceSlotRoot;
+
+    [SerializeField] TMP_Text _coinAmount;
+    [SerializeField] RectTransform _coinsRect;
+
+    [SerializeField] TMP_Text _helpersAmount;
+    [SerializeField] RectTransform _helpersRect;
+
+    [SerializeField] RectTransform _indicatorPanel;
+    [SerializeField] GameObject _content;
+    [SerializeField] GameObject _helperCountObj;
+    
+    [SerializeField] RectTransform[] _helperIndicators;
+
+    [SerializeField] UnityEngine.UI.Image _currencyIcon;
+    [SerializeField] UnityEngine.Sprite _helperSprite;
+
+    private ResourceSlot _tmpSlot;
+    private GameObject _tmpObj;
+    private Dictionary<GlobalDefines.EResourceType, ResourceSlot> _slotRefs;
+
+    public Vector3 _pCoinPosition => _coinsRect.position;
+    public bool _pContentVisible => _content.activeInHierarchy;
+
+    protected override void Update()
+    {
+        base.Update();
+        // Indicators and the helper counter are only refreshed while the content is active.
+        if (_content.activeSelf == false) return;
+
+        UpdateHelperIndicators();
+    }
+
+    public override void OnNewScreensRegistered()
+    {
+        var gm = PlayerStatsManager.Instance;
+        gm.OnHelpersChanged.AddListener(OnHelpersChanged);
+        gm.OnResourceAmountChanged.AddListener(OnResourceChanged);
+        ScreenLayerEffects.Instance.RegisterScreen(this);
+    }
+
+    public void UpdateResourceSlots()
+    {
+        var player = PlayerStatsManager.Instance;
+
+        var rates = player.GetRates();
+
+        foreach (var rate in rates)
+        {
+            // This only adds slots for types not yet shown; existing slots keep their amount.
+            if (HasResourceSlot(rate.ResourceType)) continue;
+
+            CreateNewSlot(rate.ResourceType, rate.Amount);
+        }
+    }
+
+    public ResourceSlot CreateNewSlot(GlobalDefines.EResourceType resourceType, int initialAmount)
+    {
+        var go = _resourceSlotPool.TakeFromPool();
+        go.transform.SetParent(_resourceSlotRoot);
+        go.transform.localScale = Vector3.one;
+
+        var slot = go.GetComponent<ResourceSlot>();
+        var rData = AssetManager.Instance.GetDataForResource(resourceType);
+        slot.Setup(rData.Icon, initialAmount);
+        // Dictionary.Add throws on a duplicate key, so callers check HasResourceSlot first.
+        _slotRefs.Add(resourceType, slot);
+        return slot;
+    }
+
+    public bool HasResourceSlot(GlobalDefines.EResourceType resourceType)
+    {
+        var has = _slotRefs.TryGetValue(resourceType, out var slot);
+        return has;
+    }
+
+    public Vector3 GetSlotPosition(GlobalDefines.EResourceType resourceType)
+    {
+        // Without a slot the caller gets Vector3.zero, which is a world position rather than a HUD
+        // point.
+        if (HasResourceSlot(resourceType) == false)
+        {
+            return Vector3.zero;
+        }
+
+        var slot = _slotRefs[resourceType];
+        return slot._pPosition;
+    }
+
+    public void PulseInventorySlot(GlobalDefines.EResourceType resourceType)
+    {
+        // ToggleContent also drops the Wood, Metal and Rope slots, so every pulse clears them
+        // until OnResourceChanged recreates them.
+        ToggleContent(true);
+        var has = _slotRefs.TryGetValue(resourceType, out var slot);
+        if (has)
+        {
+            var pfx = slot.GetComponent<SFXPlayer>();
+            pfx.DoPlay();
+        }
+        else
+        {
+            // A type with no slot falls back to refreshing the coin counter.
+            OnCoinValueChanged(0);
+        }
+
+        _currencyIcon.sprite = GetCurrencySprite();
+        _currencyIcon.SetNativeSize();
+    }
+
+    public void PulseCoins()
+    {
+        ToggleContent(true);
+        OnCoinValueChanged(0);
+
+        var pfx = _coinsRect.GetComponent<SFXPlayer>();
+        pfx.DoPlay();
+
+        _currencyIcon.sprite = GetCurrencySprite();
+        _currencyIcon.SetNativeSize();
+    }
+
+    public void PulseHelpers()
+    {
+        ToggleContent(true);
+        OnHelpersChanged();
+
+        var pfx = _helpersRect.GetComponent<SFXPlayer>();
+        pfx.DoPlay();
+
+        _currencyIcon.sprite = GetHelperSprite();
+        _currencyIcon.SetNativeSize();
+    }
+
+    public void ToggleContent(bool isActive)
+    {
+        _content.SetActive(isActive);
+        // These removals run on both show and hide.
+        RemoveSlot(EResourceType.Wood);
+        RemoveSlot(EResourceType.Metal);
+        RemoveSlot(EResourceType.Rope);
+    }
+
+    public Sprite GetCurrencySprite()
+    {
+        return AssetManager.Instance.GetDataForResource(EResourceType.Coin).Icon;
+    }
+
+    public Sprite GetHelperSprite()
+    {
+        return _helperSprite;
+    }
+
+    protected override void OnShowScreen()
+    {
+        base.OnShowScreen();
+        OnCoinValueChanged(0);
+        OnHelpersChanged();
+        // The content is visible only during gameplay.
+        ToggleContent(GameManager.Instance._pGameState == EGameState.Gameplay);
+    }
+
+    /// <summary>
+    /// The delta is ignored and the stored total is read, so passing 0 just forces a refresh.
+    /// </summary>
+    private void OnCoinValueChanged(int delta)
+    {
+        var data = PlayerStatsManager.Instance;
+        var coins = data.GetCurrentResourceValue(EResourceType.Coin);
+        _coinAmount.text = $"x{coins}";
+    }
+
+    private void OnHelpersChanged()
+    {
+        var data = PlayerStatsManager.Instance;
+        var helpers = data.GetCurrentNumHelpers();
+        _helpersAmount.text = $"x{helpers}";
+    }
+
+    private void RemoveSlot(EResourceType resourceType)
+    {
+        _slotRefs.TryGetValue(resourceType, out var slot);
+
+        // TryGetValue leaves slot null on a miss, so removing an absent type does nothing.
+        if (slot == null) return;
+
+        _slotRefs.Remove(resourceType);
+        _resourceSlotPool.ReturnToPool(slot);
+    }
+
+    private void UpdateHelperIndicators()
+    {
+        var viewport = GetComponent<RectTransform>();
+        // Hidden first, and re-enabled only when at least one indicator maps to an enemy.
+        _helperCountObj.SetActive(false);
+
+        var enemies = GameManager.Instance._enemies;
+        int afflicted = 0;
+
+        for (int i = 0; i < _helperIndicators.Length; i++)
+        {
+            // Indicator i follows enemies[i]; indicators past the enemy count or with null entries
+            // are hidden.
+            var e = i < enemies.Count ? enemies[i] : null;
+
+            if (e == null || i >= enemies.Count)
+            {
+                var arrow = _helperIndicators[i];
+                arrow.gameObject.SetActive(false);
+                continue;
+            }
+
+            // pull the indicator and its image
+            RectTransform r = _helperIndicators[i];
+            var rImage = r.GetComponent<UnityEngine.UI.Image>();
+
+            afflicted++;
+            _helperCountObj.SetActive(true);
+
+            // compute a world-space point along the board's forward direction
+            const float maxDistance = 2f; // how far along the board we stretch
+            Vector3 projectedWorld = Camera.main.transform.position + DEFINES.BOARD_LOGIC_FORWARD * maxDistance;
+
+            // convert into viewport coordinates (0..1)
+            Vector3 viewportPos3 = Camera.main.WorldToViewportPoint(projectedWorld);
+            // A negative z means the point is behind the camera.
+            if (viewportPos3.z < 0f)
+            {
+                r.gameObject.SetActive(false);
+                continue;
+            }
+
+            // clamp to 0..1 with small padding
+            const float pad = 0.05f;
+            float vx = Mathf.Clamp01(viewportPos3.x);
+            float vy = Mathf.Clamp01(viewportPos3.y);
+            Vector3 clamped = new Vector3(vx, vy, 0f);
+
+            // Viewport fraction times panel size: (0.5, 0.25) on a 1080x1920 rect gives (540, 480)
+            // in the parent's local space.
+            Vector3 screenPosPx = new Vector3(
+                clamped.x * viewport.rect.width,
+                clamped.y * viewport.rect.height,
+                0f
+            );
+
+            // apply in local space of your indicator panel
+            r.localPosition = screenPosPx;
+
+            Vector3 myFace = new Vector3(DEFINES.BOARD_LOGIC_BACKWARD.x, 0.0f, DEFINES.BOARD_LOGIC_BACKWARD.z);
+            Quaternion look = Quaternion.LookRotation(myFace, Vector3.up);
+            r.localRotation = look;
+
+            bool onScreen = viewportPos3.z >= 0.0f;
+            // With pad 0.05, an x of 0.97 or 0.03 already counts as off screen. onScreen is always
+            // true here, because negative z continued above.
+            bool isOffscreen = onScreen == false || (viewportPos3.x - pad < 0f || viewportPos3.x + pad > 1f || viewportPos3.y - pad < 0f || viewportPos3.y + pad > 1f);
+            r.gameObject.SetActive(true);
+            // The arrow stays active; only its image shows, and only when the point is near or
+            // past an edge.
+            rImage.enabled = isOffscreen;
+        }
+
+        // Every frame while the content is active, this replaces the count written by
+        // OnHelpersChanged with the number of tracked enemies.
+        _helpersAmount.text = $"x{afflicted}";
+    }
+
+    private void OnResourceChanged(GlobalDefines.EResourceType resourceType, int delta)
+    {
+        // Changes made while hidden are dropped; slots catch up only on a later change or on
+        // UpdateResourceSlots.
+        if (_content.activeSelf == false) return;
+
+        // The delta is unused; the slot shows the matching rate's Amount.
+        GlobalDefines.ResourcePerSecond rate = default;
+
+        if (PlayerStatsManager.Instance != null)
+        {
+            var rates = PlayerStatsManager.Instance.GetRates();
+            foreach (var r in rates)
+            {
+                if (r.ResourceType != resourceType) continue;
+                rate = r;
+                break;
+            }
+
+        }
+
+        if (HasResourceSlot(resourceType) == false)
+        {
+            // Slots appear only for a positive rate and are removed once it drops to zero or
+            // below.
+            if (rate.Amount > 0)
+            {
+                CreateNewSlot(resourceType, rate.Amount);
+            }
+
+            return;
+        }
+
+        if (rate.Amount <= 0)
+        {
+            RemoveSlot(resourceType);
+            return;
+        }
+
+        var slot = _slotRefs[resourceType];
+        slot.Refresh(rate.Amount);
+    }
+
+    /// <summary>
+    /// Returns the direction to worldPos projected onto the camera plane, with each component
+    /// within -1..1. Cross(forward, up) points to the camera's left, so a target straight ahead
+    /// gives (0, 0) and one directly to the right gives (-1, 0).
+    /// </summary>
+    public static Vector2 WorldToScreenPointProjected(Camera camera, Vector3 worldPos)
+    {
+
+        Vector3 toTarget = Vector3.Normalize(worldPos - camera.transform.position);
+
+        // Get camera Vectors
+        Vector3 up = camera.transform.up;
+        Vector3 left = Vector3.Cross(camera.transform.forward, up).normalized;
+
+        Vector3 targetV = Vector3.ProjectOnPlane(toTarget, camera.transform.forward);
+
+        float x = Vector3.Dot(left, targetV);
+        float y = Vector3.Dot(up, targetV);
+
+        return new Vector2(x, y);
+    }
+
+    public static Vector3 ScreenPointEdgeClamp(Vector2 screenPos, float edgeBuffer, out float angleDeg, out bool onScreen)
+    {
+        // Input 0.25 maps to 0 and 0.5 maps to 0.5, so the inside test accepts inputs 0..0.5 per
+        // axis, which then span the full screen; (0.25, 0.25) gives the screen centre.
+        screenPos *= 2.0f;
+        screenPos -= Vector2.one * 0.5f;
+        var x = screenPos.x;
+        var y = screenPos.y;
+
+        bool inside = Mathf.Abs(x) <= 0.5f && Mathf.Abs(y) <= 0.5f;
+
+        onScreen = inside;
+        if (!inside)
+        {
+            // Work out an angle that is constant with the rectangle
+            angleDeg = Mathf.Atan(y / x) * Mathf.Rad2Deg;
+
+            Vector2 dif;
+            if (x > 0.0f)
+            {
+                dif = new Vector2(x, y);
+            }
+            else
+            {
+                dif = new Vector2(-x, -y);
+            }
+
+
+            // Scales so the larger component becomes 0.5, putting the point on the border: (1.5,
+            // 0.75) becomes (0.5, 0.25), then pixel (W, 0.75H).
+            Vector2 boundPoint = dif * (0.5f / Mathf.Max(Mathf.Abs(dif.x), Mathf.Abs(dif.y)));
+
+            screenPos = boundPoint;
+        }
+        else
+        {
+            // Project a zero-distance point to the same spot
+            angleDeg = Mathf.Atan(y / x);
+            if (x < 0)
+            {
+                angleDeg += Mathf.PI;
+            }
+
+            angleDeg *= Mathf.Rad2Deg;
+        }
+
+        screenPos.x += 0.5f;
+        screenPos.y += 0.5f;
+        screenPos.x *= Screen.width;
+        screenPos.y *= Screen.height;
+
+        return new Vector3(screenPos.x, screenPos.y, 0.0f);
+    }
+}
