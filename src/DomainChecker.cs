@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,12 +9,36 @@ public class DomainChecker : InitialisationObject
 {
 	public override void startInitialising()
 	{
+		_isTrusted = CheckTrustedDomains();
+		if (!_isTrusted)
+			Debug.LogError(LOG_TAG + "This page is not on a trusted domain, the game will not start: " + Application.absoluteURL);
 	}
 
+	/// <summary> Start-up never goes past this step on an untrusted page. </summary>
+	public override InitialisationState updateInitialisation()
+	{
+		return _isTrusted ? InitialisationState.FINISHED : InitialisationState.INITIALISING;
+	}
+
+	/// <summary> Only a web build has a page to check; there the page's host must be, or be under, a trusted domain. </summary>
 	private bool CheckTrustedDomains()
 	{
+		if (_allowAllDomains || Application.platform != RuntimePlatform.WebGLPlayer)
+			return true;
+		Uri url;
+		if (!Uri.TryCreate(Application.absoluteURL, UriKind.Absolute, out url))
+			return false;
+		string host = url.Host.ToLowerInvariant();
+		foreach (string domain in _trustedDomains ?? new string[0])
+		{
+			string trusted = domain.Trim().ToLowerInvariant();
+			if (trusted.Length > 0 && (host == trusted || host.EndsWith("." + trusted)))
+				return true;
+		}
 		return false;
 	}
+
+	private bool _isTrusted;
 
 	private const string LOG_TAG = "[DomainChecker] ";
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class InitialisationProxy : InitialisationObject
@@ -9,27 +10,59 @@ public class InitialisationProxy : InitialisationObject
     [SerializeField]
     private MonoBehaviour _targetScript;
     private ITarget _target;
+    private static readonly HashSet<MonoBehaviour> _proxiedScripts = new HashSet<MonoBehaviour>();
 
     protected override void Awake()
     {
+        _target = _targetScript as ITarget;
+        if (_target == null)
+        {
+            Debug.LogError(LOG_TAG + name + ": the target script does not implement InitialisationProxy.ITarget");
+            return;
+        }
+        _proxiedScripts.Add(_targetScript);
+        base.Awake();
     }
 
     protected override void OnDestroy()
     {
+        _proxiedScripts.Remove(_targetScript);
+        base.OnDestroy();
     }
 
     public static bool IsProxied(MonoBehaviour script)
     {
-        return default(bool);
+        return script != null && _proxiedScripts.Contains(script);
+    }
+
+    /// <summary>
+    /// Gives a script a proxy at run time, on a child object, unless one already forwards to it.
+    /// </summary>
+    public static InitialisationProxy TryCreate(MonoBehaviour script)
+    {
+        if (script == null || IsProxied(script))
+            return null;
+        // Built inactive, so that the target is set before the proxy's Awake registers it.
+        GameObject proxyObject = new GameObject(script.name + " " + LOG_TAG.Trim());
+        proxyObject.SetActive(false);
+        proxyObject.transform.SetParent(script.transform, false);
+        InitialisationProxy proxy = proxyObject.AddComponent<InitialisationProxy>();
+        proxy._targetScript = script;
+        proxyObject.SetActive(true);
+        return proxy;
     }
 
     public override void startInitialising()
     {
+        _target._pInitialisationState = InitialisationState.INITIALISING;
+        _target.OnStartInitialising();
     }
 
     public override InitialisationState updateInitialisation()
     {
-        return default(InitialisationState);
+        InitialisationState state = _target.OnUpdateInitialising();
+        _target._pInitialisationState = state;
+        return state;
     }
 
     /// <summary>

@@ -4,6 +4,8 @@ public class SetScreenSleepTimeout : MonoBehaviour
 {
 	private void Awake()
 	{
+		Screen.sleepTimeout = (int)_sleepTimeout;
+		Debug.Log(LOG_TAG + "Screen sleep timeout set to " + _sleepTimeout);
 	}
 
 	private const string LOG_TAG = "[SetScreenSleepTimeout] ";

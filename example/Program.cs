@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Does the engine's part: loads the game's first scene, then steps frames (30 a second) until the
+/// start-up has finished, printing what the game logs. An argument caps the frames.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 3000;
+        Console.WriteLine("Loading scene " + FirstScene.NAME);
+        FirstScene.Load();
+
+        int frame = 0;
+        while (frame < maxFrames && !InitialisationManager._pInstance._pIsFinished)
+        {
+            EngineHost.Step();
+            frame++;
+        }
+        bool finished = InitialisationManager._pInstance._pIsFinished;
+        Console.WriteLine(finished
+            ? "Start-up finished after " + frame + " frames"
+            : "Start-up not finished after " + frame + " frames");
+
+        EngineHost.Quit();
+        return finished ? 0 : 1;
+    }
+}
