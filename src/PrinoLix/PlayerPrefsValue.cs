@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace PrinoLix
@@ -66,6 +67,68 @@ namespace PrinoLix
         }
 
         private ValueT _pDefaultValue => _getDefaultValue();
+
+        /// <summary>
+        /// A volatile value is written to the store on set but left for Unity's own save; a
+        /// non-volatile one is saved to disk at once.
+        /// </summary>
+        public bool _pIsVolatile
+        {
+            get { return !_saveOnSet; }
+            set { _saveOnSet = !value; }
+        }
+
+        public PlayerPrefsValue(string key) : this(key, default(ValueT))
+        {
+        }
+
+        /// <summary> Reads and writes the key with the PlayerPrefsUtils call that fits the value's type. </summary>
+        public PlayerPrefsValue(string key, ValueT defaultValue, bool saveOnSet = false) : this(key, GetTyped, SetTyped, defaultValue, saveOnSet)
+        {
+        }
+
+        /// <summary> Null-free creation for a type the store can hold; logs an error for any other. </summary>
+        public static PlayerPrefsValue<ValueT> TryCreate(string key, ValueT defaultValue)
+        {
+            if (!IsSupported)
+            {
+                Debug.LogError(LOG_TAG + "Type " + typeof(ValueT) + " cannot be kept in PlayerPrefs, key: " + key);
+            }
+            return new PlayerPrefsValue<ValueT>(key, defaultValue);
+        }
+
+        private static bool IsSupported => Array.IndexOf(new[] { typeof(bool), typeof(int), typeof(float), typeof(string), typeof(long), typeof(ulong), typeof(double), typeof(decimal), typeof(DateTime) }, typeof(ValueT)) >= 0;
+
+        private static ValueT GetTyped(string key, ValueT defaultValue)
+        {
+            object d = defaultValue;
+            object value;
+            if (d is bool b) value = PlayerPrefsUtils.GetBool(key, b);
+            else if (d is int i) value = PlayerPrefs.GetInt(key, i);
+            else if (d is float f) value = PlayerPrefs.GetFloat(key, f);
+            else if (d is long l) value = PlayerPrefsUtils.GetLong(key, l);
+            else if (d is ulong u) value = PlayerPrefsUtils.GetULong(key, u);
+            else if (d is double db) value = PlayerPrefsUtils.GetDouble(key, db);
+            else if (d is decimal dc) value = PlayerPrefsUtils.GetDecimal(key, dc);
+            else if (d is DateTime dt) value = PlayerPrefsUtils.GetDateTime(key, dt);
+            else if (typeof(ValueT) == typeof(string)) value = PlayerPrefs.GetString(key, (string)d);
+            else value = d;
+            return (ValueT)value;
+        }
+
+        private static void SetTyped(string key, ValueT value)
+        {
+            object v = value;
+            if (v is bool b) PlayerPrefsUtils.SetBool(key, b);
+            else if (v is int i) PlayerPrefs.SetInt(key, i);
+            else if (v is float f) PlayerPrefs.SetFloat(key, f);
+            else if (v is long l) PlayerPrefsUtils.SetLong(key, l);
+            else if (v is ulong u) PlayerPrefsUtils.SetULong(key, u);
+            else if (v is double db) PlayerPrefsUtils.SetDouble(key, db);
+            else if (v is decimal dc) PlayerPrefsUtils.SetDecimal(key, dc);
+            else if (v is DateTime dt) PlayerPrefsUtils.SetDateTime(key, dt);
+            else if (typeof(ValueT) == typeof(string)) PlayerPrefs.SetString(key, (string)v);
+        }
 
         public PlayerPrefsValue(string key, DGetValue getValue, DSetValue setValue, ValueT defaultValue, bool saveOnSet = false)
         {
