@@ -21,10 +21,34 @@ public class SimpleDataSerializer
     private const char INVALID_SEPARATOR = '\0';
 
     private char _recordSeparator;
-    private char _pairSeparator;
-    private char _keyValueSeparator;
+    public char _pairSeparator;
+    public char _keyValueSeparator;
     private string _nullValue;
     private StringBuilder _sb;
+
+    /// <summary>
+    /// 64 characters in ascending ASCII order, so that text made of them sorts as the numbers they
+    /// encode.
+    /// </summary>
+    public const string Base64OrderPreservingChars = "-0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ_abcdefghijklmnopqrstuvwxyz";
+
+    /// <summary>
+    /// How many labels a read pair keeps after its key; the last one keeps the rest of the pair.
+    /// </summary>
+    public int _maxLabelsPerPair = 1;
+
+    private readonly List<KeyValuePair<string, string[]>> _pairs = new List<KeyValuePair<string, string[]>>();
+
+    public int _pairCount => _pairs.Count;
+
+    public SimpleDataSerializer()
+    {
+        _recordSeparator = DEFAULT_RECORD_SEPARATOR;
+        _pairSeparator = DEFAULT_PAIR_SEPARATOR;
+        _keyValueSeparator = DEFAULT_KEY_VALUE_SEPARATOR;
+        _nullValue = null;
+        _sb = new StringBuilder();
+    }
 
     private static void SerializeRecords(int recordCount, Func<int, int> getPairCount, Func<int, int, string> getKey, Func<int, int, string> getValue, 
         char recordSeparator, char pairSeparator, char keyValueSeparator, string nullValue, StringBuilder sb)
@@ -168,6 +192,40 @@ public class SimpleDataSerializer
         _keyValueSeparator = keyValueSeparator ?? DEFAULT_KEY_VALUE_SEPARATOR;
         SerializePairs(properties.Count, (int i) => properties[i]._key, (int i) => properties[i]._serialize());
         return _sb.ToString();
+    }
+
+    // forget the pairs added or read so far
+    public void Clear()
+    {
+        _pairs.Clear();
+        _sb.Clear();
+    }
+
+    // add a pair of a key and its label
+    public void AddPair(string key, string label)
+    {
+        _pairs.Add(new KeyValuePair<string, string[]>(key, new[] { label }));
+    }
+
+    public string[] GetPairLabels(int pairIndex)
+    {
+        return _pairs[pairIndex].Value;
+    }
+
+    // serialize the pairs added: key1=label1;key2=label2;...
+    public string Serialize()
+    {
+        return SerializePairs(_pairs.Count, (int i) => _pairs[i].Key, (int i) => string.Join(_keyValueSeparator.ToString(), _pairs[i].Value));
+    }
+
+    // read pairs back, each split into its key and at most _maxLabelsPerPair labels
+    public void Deserialize(string data)
+    {
+        foreach (var pair in data.Split(_pairSeparator))
+        {
+            var parts = pair.Split(_keyValueSeparator, _maxLabelsPerPair + 1);
+            _pairs.Add(new KeyValuePair<string, string[]>(parts[0], parts[1..]));
+        }
     }
 
     // deserialize a serie of records, each record is a list of key-value pairs

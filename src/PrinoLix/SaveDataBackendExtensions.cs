@@ -33,5 +33,26 @@ namespace PrinoLix
             float floatValue = (float) value.ToOADate();
             backend.SetFloat( key, floatValue );
         }
+
+        public static float GetFloat( this ISaveDataBackend backend, string key, float defaultValue ) => backend.GetValue( key, defaultValue );
+
+        public static void SetFloat( this ISaveDataBackend backend, string key, float value ) => backend.SetValue( key, value );
+
+        public static string GetString( this ISaveDataBackend backend, string key, string defaultValue ) => backend.GetValue( key, defaultValue );
+
+        public static void SetString( this ISaveDataBackend backend, string key, string value ) => backend.SetValue( key, value );
+
+        /// <summary>
+        /// False, with a null value, when nothing is stored under the key.
+        /// </summary>
+        public static bool TryGetString( this ISaveDataBackend backend, string key, out string value )
+        {
+            value = backend.HasValue( key ) ? backend.GetValue( key, (string) null ) : null;
+            return value != null;
+        }
+
+        public static bool HasKey( this ISaveDataBackend backend, string key ) => backend.HasValue( key );
+
+        public static void DeleteKey( this ISaveDataBackend backend, string key ) => backend.ClearValue( key );
     }
 }

@@ -70,8 +70,8 @@ namespace PrinoLix.SaveData
         /// </summary>
         private static SimpleDataSerializer s_keyListSerializer = new SimpleDataSerializer()
         {
-            _pairSeparator = "\n",
-            _labelValueSeparator = "\t",
+            _pairSeparator = '\n',
+            _keyValueSeparator = '\t',
             _maxLabelsPerPair = 1,
         };
 
@@ -81,7 +81,7 @@ namespace PrinoLix.SaveData
         /// <summary>
         /// A null group id reports as the default group id.
         /// </summary>
-        public string _pGroupId => _groupId ?? SaveData.DEFAULT_GROUP_ID;
+        public string _pGroupId => _groupId ?? SaveDataFacade.DEFAULT_GROUP_ID;
 
         private bool _isPrefixKeys;
 
@@ -107,7 +107,7 @@ namespace PrinoLix.SaveData
         /// Null means the shared default backend. It is read on every call, so a change of the
         /// default applies at once.
         /// </summary>
-        private ISaveDataBackend _pBackend => _nonDefaultBackend ?? SaveData._pDefaultBackend;
+        private ISaveDataBackend _pBackend => _nonDefaultBackend ?? SaveDataFacade._pDefaultBackend;
 
         private List<KeyData> _keyDataList;
         private Dictionary<string, KeyData> _keyDataDict;
@@ -977,7 +977,7 @@ namespace PrinoLix.SaveData
         private bool DeserializeEntry( string serialized )
         {
             var kd = DeserializeEntry( serialized, out var key, out var vtd, out var value );
-            if( kd && SetValue( key, value, vtd ) )
+            if( kd && EnsureKeyData( key, vtd._valueType ) != null && SetValue( key, value, vtd ) )
                 return true;
 
             return false;
@@ -1036,7 +1036,7 @@ namespace PrinoLix.SaveData
 
         private string GetValue( string key, ValueTypeData valueTypeData )
         {
-            var fullKey = GetFullKey( key );
+            var fullKey = FindKeyData( key )._fullKey;
             var serializedValue = _pBackend.GetString( fullKey, default );
 
             // Every supported type is stored as plain text, so the value string is returned as
@@ -1084,7 +1084,7 @@ namespace PrinoLix.SaveData
 
         private bool SetValue(string key, string valueStr, ValueTypeData valueTypeData)
         {
-            var fullKey = GetFullKey( key );
+            var fullKey = FindKeyData( key )._fullKey;
 
             // All supported types are written as text. A NULL or unknown type is refused and false
             // is returned, which the setters log.

@@ -53,6 +53,12 @@ namespace PrinoLix.SaveData
         {
             get
             {
+                // The first read loads from the group with the current default.
+                if( !_hasValue )
+                {
+                    _value = _getValue( _key, _pDefaultValue, _group );
+                    _hasValue = true;
+                }
                 return _value;
             }
             set
@@ -60,10 +66,25 @@ namespace PrinoLix.SaveData
                 // The new value is stored before CheckSaveOnSet runs, so any save it triggers sees
                 // the new value, not the old one.
                 _value = value;
+                _hasValue = true;
 
                 CheckSaveOnSet();
             }
         }
+
+        /// <summary>
+        /// The same value under the name SafeTimer uses.
+        /// </summary>
+        public ValueT value
+        {
+            get { return _pValue; }
+            set { _pValue = value; }
+        }
+
+        /// <summary>
+        /// True once the value was read from the group or set.
+        /// </summary>
+        public bool _pIsLoaded => _hasValue;
 
         private ValueT _pDefaultValue
         {
@@ -78,6 +99,13 @@ namespace PrinoLix.SaveData
                 }
                 return _defaultValue;
             }
+        }
+
+        /// <summary>
+        /// Reads and writes the key in the group with the SaveDataFacade call that fits the value's type.
+        /// </summary>
+        public SaveDataValue( string groupID, string key, ValueT defaultValue ) : this( key, GetTyped, SetTyped, defaultValue, groupID )
+        {
         }
 
         /// <summary>
@@ -100,7 +128,7 @@ namespace PrinoLix.SaveData
 
         public SaveDataValue( string key, DGetValue getValue, DSetValue setValue, ValueT defaultValue, string groupID, bool saveOnSet = false )
         {
-            _group = null;
+            _group = SaveDataFacade.FindOrCreateSaveDataGroup( groupID );
             _value = default( ValueT );
             _defaultValue = defaultValue;
             _key = key;
@@ -132,7 +160,7 @@ namespace PrinoLix.SaveData
 
         public SaveDataValue( string key, DGetValue getValue, DSetValue setValue, DGetDefaultValue getDefaultValue, string groupID, bool saveOnSet = false )
         {
-            _group = null;
+            _group = SaveDataFacade.FindOrCreateSaveDataGroup( groupID );
             _value = default( ValueT );
             _defaultValue = default( ValueT );
             _key = key;
@@ -149,10 +177,62 @@ namespace PrinoLix.SaveData
         /// </summary>
         public void Delete()
         {
+            SaveDataFacade.DeleteKey( _key, _group );
+            _hasValue = false;
+        }
+
+        /// <summary>
+        /// Writes the value into its group.
+        /// </summary>
+        public void Save()
+        {
+            _setValue( _key, _pValue, _group );
+        }
+
+        /// <summary>
+        /// Writes the value into its group and the backend to its file, without raising
+        /// SaveDataFacade._pOnSave.
+        /// </summary>
+        public void SaveToDisk()
+        {
+            Save();
+            SaveDataFacade._pDefaultBackend.SaveToFile();
         }
 
         private void CheckSaveOnSet()
         {
+            _setValue( _key, _value, _group );
+
+            if( _saveOnSet )
+                SaveDataFacade.Save();
+        }
+
+        private static ValueT GetTyped( string key, ValueT defaultValue, ISaveDataGroup group )
+        {
+            object d = defaultValue;
+            object value;
+            if( d is bool b ) value = SaveDataFacade.GetBool( key, b, group );
+            else if( d is int i ) value = SaveDataFacade.GetInt( key, i, group );
+            else if( d is long l ) value = SaveDataFacade.GetLong( key, l, group );
+            else if( d is ulong u ) value = SaveDataFacade.GetULong( key, u, group );
+            else if( d is float f ) value = SaveDataFacade.GetFloat( key, f, group );
+            else if( d is double db ) value = SaveDataFacade.GetDouble( key, db, group );
+            else if( d is DateTime dt ) value = SaveDataFacade.GetDateTime( key, dt, group );
+            else value = SaveDataFacade.GetString( key, (string) d, group );
+            return (ValueT) value;
+        }
+
+        private static void SetTyped( string key, ValueT value, ISaveDataGroup group )
+        {
+            object v = value;
+            if( v is bool b ) SaveDataFacade.SetBool( key, b, group );
+            else if( v is int i ) SaveDataFacade.SetInt( key, i, group );
+            else if( v is long l ) SaveDataFacade.SetLong( key, l, group );
+            else if( v is ulong u ) SaveDataFacade.SetULong( key, u, group );
+            else if( v is float f ) SaveDataFacade.SetFloat( key, f, group );
+            else if( v is double db ) SaveDataFacade.SetDouble( key, db, group );
+            else if( v is DateTime dt ) SaveDataFacade.SetDateTime( key, dt, group );
+            else SaveDataFacade.SetString( key, (string) v, group );
         }
     }
 }

@@ -20,12 +20,19 @@ namespace PrinoLix.SaveData
         private static PlayerPrefsValue<string> _slotIdxListAsStr;
         private static List<int> _slotIdxList;
 
+        private const char SLOT_IDX_LIST_SEPARATOR = ',';
+
+        static SaveSlotFacade()
+        {
+            _currSlotIdx = new PlayerPrefsValue<int>( LOG_TAG + "_currSlotIdx", 0 );
+            _slotIdxListAsStr = new PlayerPrefsValue<string>( LOG_TAG + "_slotIdxListAsStr", "" );
+        }
 
         public static int _pCurrentSlot
         {
             get
             {
-                return 0;
+                return _pCurrSlotIdx;
             }
         }
 
@@ -41,19 +48,23 @@ namespace PrinoLix.SaveData
         {
             get
             {
-                return 0;
+                return _currSlotIdx._pValue;
             }
             set
             {
+                _currSlotIdx._pValue = value;
             }
         }
 
 
+        /// <summary>
+        /// The current slot's group, created on first use.
+        /// </summary>
         private static ISaveDataGroup _pCurrSlotData
         {
             get
             {
-                return null;
+                return FindOrCreateSlotData( _pCurrSlotIdx );
             }
         }
 
@@ -62,10 +73,11 @@ namespace PrinoLix.SaveData
         {
             get
             {
-                return null;
+                return _slotIdxListAsStr._pValue;
             }
             set
             {
+                _slotIdxListAsStr._pValue = value;
             }
         }
 
@@ -74,7 +86,10 @@ namespace PrinoLix.SaveData
         {
             get
             {
-                return null;
+                if( _slotIdxList == null )
+                    InitSlotIdxList();
+
+                return _slotIdxList;
             }
         }
 
@@ -85,140 +100,172 @@ namespace PrinoLix.SaveData
         /// </summary>
         public static void SetCurrentSlot( int newSlotIdx )
         {
+            _pCurrSlotIdx = newSlotIdx;
+            EnsureSlotData( newSlotIdx );
+
+            _OnCurrentSlotChanged?.Invoke();
         }
 
         public static bool HasSlotData( int slotIdx )
         {
-            return default( bool );
+            return _pSlotIdxList.Contains( slotIdx );
         }
 
         public static void DeleteSlotData( int slotIdx )
         {
+            SaveDataFacade.DeleteSaveDataGroup( SlotGroupId( slotIdx ) );
+            ForgetSlotIdx( slotIdx );
         }
 
         public static bool HasKey( string key )
         {
-            return default( bool );
+            return _pCurrSlotData.HasKey( key );
         }
 
         public static bool GetBool( string key, bool defaultValue )
         {
-            return default( bool );
+            return _pCurrSlotData.GetBool( key, defaultValue );
         }
 
         public static int GetInt( string key, int defaultValue )
         {
-            return default( int );
+            return _pCurrSlotData.GetInt( key, defaultValue );
         }
 
         public static long GetLong( string key, long defaultValue )
         {
-            return default( long );
+            return _pCurrSlotData.GetLong( key, defaultValue );
         }
 
         public static ulong GetULong( string key, ulong defaultValue )
         {
-            return default( ulong );
+            return _pCurrSlotData.GetULong( key, defaultValue );
         }
 
         public static float GetFloat( string key, float defaultValue )
         {
-            return default( float );
+            return _pCurrSlotData.GetFloat( key, defaultValue );
         }
 
         public static double GetDouble( string key, double defaultValue )
         {
-            return default( double );
+            return _pCurrSlotData.GetDouble( key, defaultValue );
         }
 
         public static string GetString( string key, string defaultValue )
         {
-            return null;
+            return _pCurrSlotData.GetString( key, defaultValue );
         }
 
         public static DateTime GetDateTime( string key, DateTime defaultValue )
         {
-            return default( DateTime );
+            return _pCurrSlotData.GetDateTime( key, defaultValue );
         }
 
         public static void SetBool( string key, bool value )
         {
+            _pCurrSlotData.SetBool( key, value );
         }
 
         public static void SetInt( string key, int value )
         {
+            _pCurrSlotData.SetInt( key, value );
         }
 
         public static void SetLong( string key, long value )
         {
+            _pCurrSlotData.SetLong( key, value );
         }
 
         public static void SetULong( string key, ulong value )
         {
+            _pCurrSlotData.SetULong( key, value );
         }
 
         public static void SetFloat( string key, float value )
         {
+            _pCurrSlotData.SetFloat( key, value );
         }
 
         public static void SetDouble( string key, double value )
         {
+            _pCurrSlotData.SetDouble( key, value );
         }
 
         public static void SetString( string key, string value )
         {
+            _pCurrSlotData.SetString( key, value );
         }
 
         public static void SetDateTime( string key, DateTime value )
         {
+            _pCurrSlotData.SetDateTime( key, value );
         }
 
         public static void DeleteAll()
         {
+            _pCurrSlotData.DeleteAll();
         }
 
         public static void DeleteKey( string key )
         {
+            _pCurrSlotData.DeleteKey( key );
         }
 
         private static string SlotGroupId( int slotIdx )
         {
-            return null;
+            return "SaveSlot_" + slotIdx;
         }
 
+        /// <summary>
+        /// The slot list, not the groups met in this run, tells which slots hold data.
+        /// </summary>
         private static ISaveDataGroup FindSlotData( int slotIdx )
         {
-            return null;
+            return HasSlotData( slotIdx ) ? SaveDataFacade.FindOrCreateSaveDataGroup( SlotGroupId( slotIdx ) ) : null;
         }
 
         private static ISaveDataGroup CreateSlotData( int slotIdx )
         {
-            return null;
+            RememberSlotIdx( slotIdx );
+            return SaveDataFacade.CreateSaveDataGroup( SlotGroupId( slotIdx ) );
         }
 
         private static ISaveDataGroup FindOrCreateSlotData( int slotIdx )
         {
-            return null;
+            return FindSlotData( slotIdx ) ?? CreateSlotData( slotIdx );
         }
 
         private static void EnsureSlotData( int slotIdx )
         {
+            FindOrCreateSlotData( slotIdx );
         }
 
         private static void InitSlotIdxList()
         {
+            _slotIdxList = new List<int>();
+            foreach( var idxStr in _pSlotIdxListAsStr.Split( new[] { SLOT_IDX_LIST_SEPARATOR }, StringSplitOptions.RemoveEmptyEntries ) )
+                _slotIdxList.Add( int.Parse( idxStr ) );
         }
 
         private static void SaveSlotIdxList()
         {
+            _pSlotIdxListAsStr = string.Join( SLOT_IDX_LIST_SEPARATOR.ToString(), _pSlotIdxList );
         }
 
         private static void RememberSlotIdx( int slotIdx )
         {
+            if( HasSlotData( slotIdx ) )
+                return;
+
+            _pSlotIdxList.Add( slotIdx );
+            SaveSlotIdxList();
         }
 
         private static void ForgetSlotIdx( int slotIdx )
         {
+            if( _pSlotIdxList.Remove( slotIdx ) )
+                SaveSlotIdxList();
         }
     }
 }
