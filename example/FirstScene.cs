@@ -20,5 +20,8 @@ public static class FirstScene
 
         SetScreenSleepTimeout sleep = new GameObject("SetScreenSleepTimeout").AddComponent<SetScreenSleepTimeout>();
         EngineHost.SetField(sleep, "_sleepTimeout", SetScreenSleepTimeout.ESleepTimeout.NEVER_SLEEP);
+
+        GameObject firstLaunch = new GameObject("FirstLaunchChecker");
+        EngineHost.SetField(firstLaunch.AddComponent<InitialisationProxy>(), "_targetScript", firstLaunch.AddComponent<PrinoLix.FirstLaunchChecker>());
     }
 }

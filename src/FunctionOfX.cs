@@ -9,14 +9,39 @@ using UnityEngine;
 [Serializable]
 public class FunctionOfX
 {
+	/// <summary>
+	/// The sum over the segments of multiplier * x^power.
+	/// </summary>
 	public float Run(float forX)
 	{
-		return 0.0f;
+		returnValue = 0.0f;
+		foreach (FunctionOfX.FunctionSegment segment in _segments)
+		{
+			tempPow = Mathf.Pow(forX, GetPower(segment));
+			returnValue += segment._multiplier * tempPow;
+		}
+		return returnValue;
 	}
 
+	/// <summary>
+	/// The segments highest power first, e.g. "2x^2 + 3x + 1"; the given array keeps its order.
+	/// </summary>
 	public static string MakeFunctionDescriptionString(FunctionOfX.FunctionSegment[] segments)
 	{
-		return null;
+		FunctionOfX.FunctionSegment[] sorted = (FunctionOfX.FunctionSegment[])segments.Clone();
+		Array.Sort(sorted, sortSegmentByPower);
+		string[] terms = new string[sorted.Length];
+		for (int i = 0; i < sorted.Length; i++)
+		{
+			float power = GetPower(sorted[i]);
+			terms[i] = sorted[i]._multiplier + (power == 0f ? "" : power == 1f ? "x" : "x^" + power);
+		}
+		return string.Join(" + ", terms);
+	}
+
+	private static float GetPower(FunctionOfX.FunctionSegment segment)
+	{
+		return segment._doUsePowerFloat ? segment._powerFloat : segment._powerInt;
 	}
 
 	/// <summary>
@@ -25,7 +50,8 @@ public class FunctionOfX
 	/// </summary>
 	private static int sortSegmentByPower(FunctionOfX.FunctionSegment segA, FunctionOfX.FunctionSegment segB)
 	{
-		return 0;
+		// Higher powers sort first.
+		return GetPower(segB).CompareTo(GetPower(segA));
 	}
 
 	public FunctionOfX.FunctionSegment[] _segments;

@@ -17,6 +17,12 @@ public class MirevexScriptableSingleton<T> : ScriptableObject where T : Scriptab
 	{
 		get
 		{
+			// On first use the asset is loaded from Resources under the type's name and initialised.
+			if (MirevexScriptableSingleton<T>._instance == null)
+			{
+				MirevexScriptableSingleton<T>._instance = Resources.Load<T>(typeof(T).Name);
+				(MirevexScriptableSingleton<T>._instance as MirevexScriptableSingleton<T>)?.Initialise();
+			}
 			return MirevexScriptableSingleton<T>._instance;
 		}
 	}

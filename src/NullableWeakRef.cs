@@ -6,10 +6,13 @@ public class NullableWeakRef<T> where T : class
 	{
 		get
 		{
-			return null;
+			// A destroyed engine object is still referenced until collected, but reads as gone.
+			T target = _ref?.Target as T;
+			return target is UnityEngine.Object unityObj && unityObj == null ? null : target;
 		}
 		set
 		{
+			_ref = value == null ? null : new WeakReference(value);
 		}
 	}
 

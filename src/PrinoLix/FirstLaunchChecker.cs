@@ -30,7 +30,7 @@ namespace PrinoLix
         }
 
         // Any true entries in here will cause it to be not a first launch
-        private static PlayerPrefsValue<bool> _hasDoneFirstLaunch = null;
+        private static PlayerPrefsValue<bool> _hasDoneFirstLaunch = default;
 
         void Awake()
         {
@@ -64,7 +64,7 @@ namespace PrinoLix
         private static void CheckSetFirstLaunchValue()
         {
             Debug.Log(LOG_TAG + "We're keeping track of stuff somehow");
-            if (_hasDoneFirstLaunch._value)
+            if (_hasDoneFirstLaunch._pValue)
             {
                 _isFirstLaunch = false;
             }
@@ -79,24 +79,32 @@ namespace PrinoLix
 
         private static void SetFirstLaunchValue()
         {
-            _hasDoneFirstLaunch._value = true;
+            _hasDoneFirstLaunch._pValue = true;
         }
 
         #region ITarget implementation details
         private InitialisationState _initState = new InitialisationState();
 
-        InitialisationState InitialisationProxy.ITarget.clp
+        InitialisationState InitialisationProxy.ITarget._pInitialisationState
         {
             get { return _initState; }
             set { _initState = value; }
         }
 
-        void InitialisationProxy.ITarget.__n790599987ae5f10113895dd9()
+        void InitialisationProxy.ITarget.OnStartInitialising()
         { }
 
-        InitialisationState InitialisationProxy.ITarget.__ne8ae775e01e289b7215f5ecd()
+        InitialisationState InitialisationProxy.ITarget.OnUpdateInitialising()
         {
             return InstanceInitialiseOnLoad(_initState);
+        }
+
+        /// <summary>
+        /// The check was made in Awake, so the start-up step is finished as soon as it is polled.
+        /// </summary>
+        private InitialisationState InstanceInitialiseOnLoad(InitialisationState state)
+        {
+            return InitialisationState.FINISHED;
         }
         #endregion // ITarget implementation details
     }

@@ -45,21 +45,21 @@ namespace PrinoLix
         {
             get
             {
-                return (!_isInitialized) ? InitialisationState.kNotInitialised : InitialisationState.kInitialisedSuccess;
+                return (!_isInitialized) ? InitialisationState.WAITING_TO_START : InitialisationState.FINISHED;
             }
             set
             {
                 // Success and failure both count as initialised, so the proxy does not run
                 // initialisation again after a failure.
-                _isInitialized = (value == InitialisationState.kInitialisedSuccess || value == InitialisationState.kInitialisedFailure);
+                _isInitialized = (value == InitialisationState.FINISHED);
             }
         }
 
         protected virtual void Awake()
         {
-            // kOnDemand managers stay uninitialised here until the initialisation proxy calls
+            // INIT_FACADE managers stay uninitialised here until the initialisation proxy calls
             // Initialise.
-            if (_initType != EInitializeType.kOnDemand)
+            if (_initType != EInitializeType.INIT_FACADE)
             {
                 _Initialize();
             }
@@ -69,7 +69,7 @@ namespace PrinoLix
         {
             // Registers only if Awake did not already initialise, so the manager is not
             // initialised twice.
-            if (InitialisationManager._pInstance != null && _initState == InitialisationState.kNotInitialised)
+            if (InitialisationManager._pInstance != null && _initState == InitialisationState.WAITING_TO_START)
             {
                 InitialisationManager._pInstance.RegisterTarget(this);
             }
@@ -85,7 +85,7 @@ namespace PrinoLix
 
         public void Initialize()
         {
-            if (_initType != EInitializeType.kOnDemand)
+            if (_initType != EInitializeType.INIT_FACADE)
             {
                 _Initialize();
             }
@@ -164,7 +164,7 @@ namespace PrinoLix
             _activeList = new LinkedList<InstanceT>();
             InitPrefabPool();
             OnInitializeManager();
-            _initState = InitialisationState.kInitialisedSuccess;
+            _initState = InitialisationState.FINISHED;
             OnManagerInitialized();
         }
 
@@ -237,16 +237,16 @@ namespace PrinoLix
             DestroyInstance(inst);
         }
 
-        void InitialisationProxy.ITarget.Initialise()
+        void InitialisationProxy.ITarget.OnStartInitialising()
         {
             // Skips this when Awake already initialised.
-            if (_initState == InitialisationState.kNotInitialised)
+            if (_initState == InitialisationState.WAITING_TO_START)
             {
                 _Initialize();
             }
         }
 
-        InitialisationState InitialisationProxy.ITarget.UpdateInitialisation()
+        InitialisationState InitialisationProxy.ITarget.OnUpdateInitialising()
         {
             return _initState;
         }

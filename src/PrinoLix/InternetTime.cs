@@ -74,7 +74,7 @@ namespace PrinoLix
 
         private void Start()
         {
-            if (InitialisationManager._pInstance != null && _initState == InitialisationState.kNotInitialised)
+            if (InitialisationManager._pInstance != null && _initState == InitialisationState.WAITING_TO_START)
             {
                 InitialisationManager._pInstance.RegisterTarget(this);
             }
@@ -180,6 +180,10 @@ namespace PrinoLix
 
         private void OnServerTimeSyncComplete()
         {
+            // No time server is asked, so a sync ends with no server data cached and GetNow keeps
+            // to the device clock.
+            _wantServerTimeSync = false;
+            _initState = InitialisationState.FINISHED;
         }
 
         private DateTime GetNow(bool fallback)
@@ -194,20 +198,24 @@ namespace PrinoLix
         {
             get
             {
-                return (!_isInitialised) ? InitialisationState.kNotInitialised : InitialisationState.kInitialisedSuccess;
+                return (!_isInitialised) ? InitialisationState.WAITING_TO_START : InitialisationState.FINISHED;
             }
             set
             {
-                _isInitialised = (value == InitialisationState.kInitialisedSuccess || value == InitialisationState.kInitialisedFailure);
+                _isInitialised = (value == InitialisationState.FINISHED);
             }
         }
 
-        void InitialisationProxy.ITarget.Initialise()
+        void InitialisationProxy.ITarget.OnStartInitialising()
         {
             Init(null);
+            if (_initState == InitialisationState.WAITING_TO_START)
+            {
+                _initState = InitialisationState.INITIALISING;
+            }
         }
 
-        InitialisationState InitialisationProxy.ITarget.UpdateInitialisation()
+        InitialisationState InitialisationProxy.ITarget.OnUpdateInitialising()
         {
             return _initState;
         }

@@ -35,6 +35,14 @@ namespace PrinoLix
             get { return _preLoadedTexture != null || _resourcePath != null; }
         }
       
+        /// <summary>
+        /// Null when no path is set or nothing is found there.
+        /// </summary>
+        private Texture LoadFromResourcesFolder()
+        {
+            return _resourcePath == null ? null : Resources.Load<Texture>(_resourcePath);
+        }
+
         public override string ToString()
         {
             return "{ _resourcePath:" + '"' + _resourcePath + '"'.ToString() + " preloaded icon is " + (_preLoadedTexture == null ? "null" : "valid") + " }";

@@ -29,7 +29,7 @@ namespace PrinoLix {
         private string _pSignedInStateSaveKey { get { return _pServiceName + "_SIGNED_IN_STATE"; } }
         private bool _pWasSignedIn {
             get {
-                return MyPlayerPrefs.GetBool(_pSignedInStateSaveKey);
+                return PlayerPrefsUtils.GetBool(_pSignedInStateSaveKey, false);
             }
         }
         /// <summary>
@@ -99,14 +99,15 @@ namespace PrinoLix {
         }
         protected abstract void _SignIn(bool isAutoSignIn, Action onResult);
         /// <summary>
-        /// Only acts from SIGNED_IN and takes no callback. The base leaves the state at
-        /// SIGNING_OUT.
+        /// Only acts from SIGNED_IN and takes no callback: once _SignOut returns, the state is
+        /// settled from _pIsSignedIn.
         /// </summary>
         public void SignOut() {
             if (_pCanSignOut) {
                 _signInState = ESignInState.SIGNING_OUT;
                 _OnSignInStateChanged();
                 _SignOut();
+                SetSignedInOrOut();
             }
         }
         protected abstract void _SignOut();
@@ -117,7 +118,7 @@ namespace PrinoLix {
         /// Saves before notifying, so listeners that read the saved flag see the new value.
         /// </summary>
         private void SetSignedInOrOut() { _signInState = _pIsSignedIn ? ESignInState.SIGNED_IN : ESignInState.SIGNED_OUT; SaveSignedInState(); _OnSignInStateChanged(); }
-        private void SaveSignedInState() { MyPlayerPrefs.SetBool(_pSignedInStateSaveKey, (_pIsSignedIn)); }
+        private void SaveSignedInState() { PlayerPrefsUtils.SetBool(_pSignedInStateSaveKey, (_pIsSignedIn)); }
         public abstract void GetUserImage(Action<Texture2D> onResult);
     }
 }

@@ -17,6 +17,10 @@ namespace PrinoLix {
         private Operator _cachedOp;
         #endregion // Variables
 
+        #region Constructor
+        public SimpleMathExpression(string expr, SimpleMathParser.EParseOptions parseOptions) { _expr = expr; _parseOptions = parseOptions; _rpnTokens = new List<RpnToken>(); }
+        #endregion // Constructor
+
         #region Static Methods
         /// <summary>
         /// Builds a new instance per call, so nothing is reused between calls.
@@ -43,12 +47,13 @@ namespace PrinoLix {
             });
         }
         /// <summary>
-        /// Shunting-yard conversion to postfix. It is rebuilt on every evaluation.
+        /// Shunting-yard conversion to postfix. It is rebuilt on every evaluation, and false if the
+        /// expression does not parse.
         /// </summary>
-        private void CreateRpn() {
+        private bool CreateRpn() {
             _rpnTokens.Clear();
             var opStack = new Stack<Operator>();
-            SimpleMathParser.ParseExpression(_expr, (str, val) => { _rpnTokens.Add(new RpnToken() { _str = str, _value = val }); }, (opStr, opArity) => {
+            return SimpleMathParser.ParseExpression(_expr, (str, val) => { _rpnTokens.Add(new RpnToken() { _str = str, _value = val }); }, (opStr, opArity) => {
                 var o1 = FindOperator(opStr);
                 // Symbols the parser accepts but the table lacks, such as '=' or '<', are dropped
                 // here.
@@ -88,18 +93,19 @@ namespace PrinoLix {
         private int GetOperatorPrecedence(string op) { return op.Equals("(") ? OPERATOR_PRECEDENCE_OPEN_BRACKET : FindOperator(op)._prec; }
         private bool IsOperatorLeftAssociative(string op) { return op.Equals("(") || FindOperator(op)._left; }
         private bool EvaluateRpn(DNamedTokenHandler namedTokenHandler, out float result) {
-            CreateRpn();
+            if (!CreateRpn()) { result = 0f; return false; }
             var valueStack = new ValueStack();
             // PopValues fills the buffer from the top down, so operands[0] is the right operand.
             // For "7 2 -", rhs is 2 and lhs is 7, giving 5.
             var operands = new float[2];
             float lhs = 0f, rhs = 0f;
+            var lacksOperands = false;
             System.Func<bool> leftAndRightAreNumbers = () => {
-                if (!valueStack.PopValues(2, operands)) { return false; }
+                if (!valueStack.PopValues(2, operands)) { lacksOperands = true; return false; }
                 rhs = operands[0]; lhs = operands[1]; return true;
             };
             System.Func<bool> operandIsNumber = () => {
-                if (!valueStack.PopValues(1, operands)) { return false; }
+                if (!valueStack.PopValues(1, operands)) { lacksOperands = true; return false; }
                 lhs = operands[0]; return true;
             };
             foreach (var o in _rpnTokens) {
@@ -134,15 +140,15 @@ namespace PrinoLix {
                         #endregion // Not operators but a continuation of parsing, so going with it
                         default:
                         // Names go to the caller. A false return aborts the whole evaluation with
-                        // 0. Operators lacking operands push nothing, and evaluation continues.
+                        // 0.
                         if (!namedTokenHandler(o._str, valueStack)) { result = 0f; return false; }
                         break;
                     }
                 }
             }
-            // An empty stack means failure. If several values remain, only the top one is
-            // returned.
-            if (valueStack.Count == 0) { result = 0f; return false; }
+            // An operator lacking operands, an empty stack, or several values left over (operands
+            // with no operator between them) means failure.
+            if (lacksOperands || valueStack.Count != 1) { result = 0f; return false; }
             result = valueStack.Pop(); return true;
         }
         #endregion // Methods

@@ -128,6 +128,8 @@ namespace PrinoLix {
                         if (!isExpectingOperand) { onOperator("*", 2); }
                         onNumber(expr.Substring(idx, tokenLen), value); explicitOperatorCount = 0; isExpectingOperand = false;
                     }
+                    // An operand straight after another, with no implicit multiplication, does not parse.
+                    else { tokenLen = 0; }
                 }
                 else if (IsOperator(expr, idx, !isExpectingOperand, out tokenLen, out arity)) {
                     var opStr = expr.Substring(idx, tokenLen);
@@ -152,6 +154,7 @@ namespace PrinoLix {
                         if (!isExpectingOperand) { onOperator("*", 2); }
                         onVariable(varName); explicitOperatorCount = 0; isExpectingOperand = false;
                     }
+                    else { tokenLen = 0; }
                 }
                 // Whitespace matches no token, so it also stops parsing here.
                 if (tokenLen == 0) { UnityEngine.Debug.LogError(LOG_TAG + "Cannot parse at index " + idx + ": '" + expr[idx] + "'"); return false; }

@@ -21,7 +21,7 @@ namespace PrinoLix {
 
 
 		#region Private Fields
-		private StringBuilder _sb;
+		private StringBuilder _sb			= new StringBuilder();
 		private EPart _lastPart			= EPart.NULL;
 		#endregion
 
@@ -29,6 +29,7 @@ namespace PrinoLix {
 		#region Public Functions
 		public void Reset() {
 			_lastPart = EPart.NULL;
+			_sb?.Clear();
 		}
 
 		public UrlBuilder SetUrl(string url) {
@@ -51,6 +52,10 @@ namespace PrinoLix {
 			if(_lastPart != EPart.SCHEME)
 				throw new Exception("Wrong order - Scheme [Auth] (Path*) (Query*), where * means repeatable");
 			_lastPart	= EPart.AUTH;
+			if(user != null) {
+				_sb?.Append(user);
+				_sb?.Append('@');
+			}
 			_sb?.Append(host);
 			if(port != -1) {
 				_sb?.Append(':');
