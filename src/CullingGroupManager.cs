@@ -12,18 +12,25 @@ public class CullingGroupManager : InitialisationObject
 	private Plane[] _planes;
 	private Camera _camera;
 
+	public static CullingGroupManager I { get; private set; }
+
 	/// <summary>
 	/// The static collections are recreated on every Awake, and register calls made before this
 	/// point are ignored by their null checks.
 	/// </summary>
 	protected override void Awake()
 	{
+		base.Awake();
+		I = this;
 		_staticMembers = new List<IStaticMember>();
 		_dynamicMembers = new HashSet<IDynamicMember>();
 	}
 
 	protected void Update()
 	{
+		// The camera is found when this step starts.
+		if (_camera == null) return;
+
 		if (_planes == null)
 		{
 			_planes = GeometryUtility.CalculateFrustumPlanes(_camera);
@@ -34,6 +41,7 @@ public class CullingGroupManager : InitialisationObject
 			// frame.
 			GeometryUtility.CalculateFrustumPlanes(_camera, _planes);
 		}
+		TestDynamicMembers();
 	}
 
 	protected override void OnDestroy()
@@ -77,6 +85,22 @@ public class CullingGroupManager : InitialisationObject
 		_group.SetBoundingSphereCount(count);
 	}
 
+	public static void RegisterStaticCullingMember(IStaticMember member)
+	{
+		if (member == null || _staticMembers == null) return;
+		_staticMembers.Add(member);
+	}
+
+	public void RegisterDynamicMember(IDynamicMember member, int cullingGroupId)
+	{
+		RegisterDynamicCullingMember(member);
+	}
+
+	public void UnRegisterDynamicMember(IDynamicMember member)
+	{
+		UnRegisterDynamicCullingMember(member);
+	}
+
 	public static void RegisterDynamicCullingMember(IDynamicMember member)
 	{
 		if (member == null || _dynamicMembers == null) return;
@@ -113,42 +137,47 @@ public class CullingGroupManager : InitialisationObject
 		}
 		else
 		{
-			if (_dynamicMembers == null) return;
+			TestDynamicMembers();
+		}
+	}
 
-			bool processed = false;
-			foreach (IDynamicMember member in _dynamicMembers)
+	private void TestDynamicMembers()
+	{
+		if (_dynamicMembers == null) return;
+
+		bool processed = false;
+		foreach (IDynamicMember member in _dynamicMembers)
+		{
+			if (member == null) continue;
+
+			bool checkVisibilityResult;
+			if (_camera != null && _planes != null)
 			{
-				if (member == null) continue;
+				checkVisibilityResult = GeometryUtility.TestPlanesAABB(_planes, member._pBounds);
+			}
+			else
+			{
+				// Without a camera or planes the stored flag is reused, so no visibility
+				// change can fire.
+				checkVisibilityResult = member._pIsVisible;
+			}
 
-				bool checkVisibilityResult;
-				if (_camera != null && _planes != null)
+			if (member._pIsVisible != checkVisibilityResult)
+			{
+				if (checkVisibilityResult)
 				{
-					checkVisibilityResult = GeometryUtility.TestPlanesAABB(_planes, member._pBounds);
+					member._pIsVisible = true;
+					if (!member._pWasVisible)
+						member.OnVisible();
 				}
 				else
 				{
-					// Without a camera or planes the stored flag is reused, so no visibility
-					// change can fire.
-					checkVisibilityResult = member._pIsVisible;
+					member._pIsVisible = false;
+					if (member._pWasVisible)
+						member.OnInvisible();
 				}
 
-				if (member._pIsVisible != checkVisibilityResult)
-				{
-					if (checkVisibilityResult)
-					{
-						member._pIsVisible = true;
-						if (!member._pWasVisible)
-							member.OnVisible();
-					}
-					else
-					{
-						member._pIsVisible = false;
-						if (member._pWasVisible)
-							member.OnInvisible();
-					}
-
-					member._pWasVisible = member._pIsVisible;
-				}
+				member._pWasVisible = member._pIsVisible;
 			}
 		}
 	}

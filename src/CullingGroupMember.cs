@@ -26,6 +26,15 @@ public class CullingGroupMember : MonoBehaviour, CullingGroupManager.IStaticMemb
 		_renderers = GetComponentsInChildren<Renderer>();
 	}
 
+	/// <summary>
+	/// Registers after every Awake of the scene, the manager's included, and before the manager builds
+	/// its spheres when its start-up step begins.
+	/// </summary>
+	private void Start()
+	{
+		CullingGroupManager.RegisterStaticCullingMember(this);
+	}
+
 	public void OnInvisible()
 	{
 		if (_renderers != null)

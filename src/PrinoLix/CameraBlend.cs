@@ -25,17 +25,20 @@ namespace PrinoLix
                 // The implicit conversion snapshots the camera into a new CameraState. Later
                 // changes to that camera are not reflected in the target.
                 _targetState = target;
+                _targetCamera = target;
                 Setup(CameraSetup._pDefault);
             }
 
             // If the camera has changed, force complete the last blend and setup a new blend
-            if (target != _blendCamera)
+            if (target != _targetCamera)
             {
                 // Advances the current blend one step before restarting from the new camera.
                 Update(dt);
-                // The new blend starts from the new camera's current settings.
-                _startState.CopyFrom(target);
+                // The new blend starts from where the blend camera is now.
+                _startState.CopyFrom(_blendCamera);
                 _targetState = target;
+                _targetCamera = target;
+                _clock = 0f;
             }
 
             // Update the blend
