@@ -23,5 +23,10 @@ public static class FirstScene
 
         GameObject firstLaunch = new GameObject("FirstLaunchChecker");
         EngineHost.SetField(firstLaunch.AddComponent<InitialisationProxy>(), "_targetScript", firstLaunch.AddComponent<PrinoLix.FirstLaunchChecker>());
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>();
+
+        new GameObject("CullingGroupManager").AddComponent<CullingGroupManager>();
     }
 }
