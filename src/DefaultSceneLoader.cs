@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using PrisaNia.Logger;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Logger = PrisaNia.Logger.Logger;
 
 /// <summary>
 /// Scene Loader for the game. This class is static as there should not be a reason to change it ingame.
@@ -46,11 +44,22 @@ public static class DefaultSceneLoader
                      sceneName ||
                  SceneManager.GetSceneByName (sceneName).isLoaded == true))
         {
-            Logger.W (LOG_TAG,
+            Debug.LogWarning (LOG_TAG +
                     "Trying to load scene that is already loaded! Switch to an explicit reload method if this is needed.");
 
             return false;
         }
+
+        CheckCreateInstance ();
+
+        if (IsInBuildSettings (sceneName) == false)
+        {
+            Debug.LogError (LOG_TAG + "Scene " + sceneName + " is not in the build settings.");
+
+            return false;
+        }
+
+        _instance.Load (sceneName, isAsync, isAdditive, onComplete, isWaitForSceneInit, isIgnoreScreenFlowInit);
 
         return true;
     }
@@ -60,7 +69,8 @@ public static class DefaultSceneLoader
     /// </summary>
     public static bool ClearScene (bool isAsync = true, Action onComplete = null)
     {
-        return true;
+        // Leaves only the build's empty scene (GlobalDefines.EMPTY_SCENE_NAME) open.
+        return LoadLevel ("Empty", isAsync, false, true, onComplete);
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public class HueFader : MonoBehaviour
@@ -6,6 +7,7 @@ public class HueFader : MonoBehaviour
 	//-----------------------------
 
 	private const string DEBUG_LOG_PREFIX = "[HueFader] ";
+	private const float FADE_OUT_TIME = 0.25f;
 
 	/// <summary>
 	/// The CanvasGroup's alpha applies to the whole panel and its children at once.
@@ -19,9 +21,13 @@ public class HueFader : MonoBehaviour
 
 	public void FadeOut()
 	{
+		Fade(0f, FADE_OUT_TIME, false);
 	}
 
 	public void Fade(float finalAlpha, float duration, bool isInteractable = true)
 	{
+		_canvasGroup.DOFade(finalAlpha, duration);
+		_canvasGroup.interactable = isInteractable;
+		_canvasGroup.blocksRaycasts = isInteractable;
 	}
 }

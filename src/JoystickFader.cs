@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public class JoystickFader : MirevexMonoSingleton<JoystickFader>
@@ -19,5 +20,8 @@ public class JoystickFader : MirevexMonoSingleton<JoystickFader>
 	/// </summary>
 	public void Fade(float finalAlpha, float duration, bool isInteractable = true)
 	{
+		_canvasGroup.DOFade(finalAlpha, duration);
+		_canvasGroup.interactable = isInteractable;
+		_canvasGroup.blocksRaycasts = isInteractable;
 	}
 }

@@ -1,11 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a camera transform field and no behaviour.
+/// Keeps facing the way the main camera faces, as a billboard does.
 /// </summary>
 public class LookAtCamera : MonoBehaviour
 {
 	private const string DEBUG_LOG_PREFIX = "[LookAtCamera] ";
 
 	private Transform _cameraTrans;
+
+	private void Start()
+	{
+		_cameraTrans = Camera.main.transform;
+	}
+
+	private void LateUpdate()
+	{
+		transform.rotation = _cameraTrans.rotation;
+	}
 }

@@ -4,40 +4,59 @@ using UnityEngine;
 
 public sealed class SceneObjectReference : MonoBehaviour
 {
+	/// <summary>
+	/// The name the object is found by: the override when set, else the object's own name.
+	/// </summary>
 	private string _pName
 	{
 		get
 		{
-			return null;
+			return string.IsNullOrEmpty(_nameOverride) ? gameObject.name : _nameOverride;
 		}
 	}
 
 	public static GameObject FindGameObject(string name)
 	{
-		return null;
+		SceneObjectReference @ref;
+		return _sReferencesDict.TryGetValue(name, out @ref) ? @ref.gameObject : null;
 	}
 
+	/// <summary>
+	/// The referenced component of type T, or the object's own T when the reference names none.
+	/// </summary>
 	public static T FindComponent<T>(string name) where T : Component
 	{
-		return default(T);
+		SceneObjectReference @ref;
+		if (!_sReferencesDict.TryGetValue(name, out @ref))
+		{
+			return null;
+		}
+
+		return DoesReferenceMatchType(@ref, typeof(T)) ? @ref._component as T : @ref.GetComponent<T>();
 	}
 
 	private static void RegisterReference(SceneObjectReference @ref)
 	{
+		_sReferencesDict[@ref._pName] = @ref;
 	}
 
 	private static void UnregisterReference(SceneObjectReference @ref)
 	{
+		SceneObjectReference registered;
+		if (_sReferencesDict.TryGetValue(@ref._pName, out registered) && registered == @ref)
+		{
+			_sReferencesDict.Remove(@ref._pName);
+		}
 	}
 
 	private static bool DoesReferenceMatchType(SceneObjectReference @ref, Type type)
 	{
-		return false;
+		return type.IsAssignableFrom(@ref._type);
 	}
 
 	private static bool DoesReferenceExactlyMatchType(SceneObjectReference @ref, Type type)
 	{
-		return false;
+		return @ref._type == type;
 	}
 
 	/// <summary>
@@ -45,18 +64,23 @@ public sealed class SceneObjectReference : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
+		Initialize();
 	}
 
 	private void OnDestroy()
 	{
+		UnregisterReference(this);
 	}
 
 	private void Initialize()
 	{
+		SetType();
+		RegisterReference(this);
 	}
 
 	private void SetType()
 	{
+		_type = _component != null ? _component.GetType() : typeof(GameObject);
 	}
 
 	/// <summary>
@@ -64,6 +88,7 @@ public sealed class SceneObjectReference : MonoBehaviour
 	/// </summary>
 	static SceneObjectReference()
 	{
+		_sReferencesDict = new Dictionary<string, SceneObjectReference>();
 	}
 
 	private const string LOG_TAG = "[SceneObjectReference] ";

@@ -1,6 +1,3 @@
-using DG.Tweening;
-using OBROFEN.Server;
-using PrisaNia.TweenUtility;
 using UnityEngine;
 using UnityEngine.Assertions;
 
@@ -48,13 +45,33 @@ public class ScreenAnimations : MonoBehaviour, IScreenTweener
 	/// <summary>
 	/// These only record the state; a screen stays in EXIT until ResetTween is called.
 	/// </summary>
-	void IScreenTweener.TweenIn () => _animState = EAnimState.SHOW;
+	void IScreenTweener.TweenIn ()
+	{
+		_animState = EAnimState.SHOW;
+		_animation.Play(_showScreenAnimID);
+	}
 
-    void IScreenTweener.TweenOut () => _animState = EAnimState.EXIT;
+    void IScreenTweener.TweenOut ()
+	{
+		_animState = EAnimState.EXIT;
+		_animation.Play(_exitScreenAnimID);
+	}
 
     void IScreenTweener.ResetTween () => _animState = EAnimState.NULL;
 
     #endregion
+
+
+	/// <summary>
+	/// A show or exit ends with its clip.
+	/// </summary>
+	private void Update ()
+	{
+		if (_animState != EAnimState.NULL && _animation.isPlaying == false)
+		{
+			((IScreenTweener) this).ResetTween ();
+		}
+	}
 
 
     private enum EAnimState

@@ -1,9 +1,5 @@
-using OBROFEN.Server;
-using PrisaNia.Logger;
-using PrisaNia.TweenUtility;
 using UnityEngine;
 using UnityEngine.Assertions;
-using Logger = PrisaNia.Logger.Logger;
 
 [RequireComponent (typeof(Animator))]
 public class ScreenAnimator : MonoBehaviour, IScreenTweener

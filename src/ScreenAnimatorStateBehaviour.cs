@@ -1,8 +1,4 @@
-using DG.Tweening;
-using OBROFEN.Server;
-using PrisaNia.Logger;
 using UnityEngine;
-using Logger = PrisaNia.Logger.Logger;
 
 public class ScreenAnimatorStateBehaviour : StateMachineBehaviour
 {

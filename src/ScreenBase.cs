@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System;
 using PrinoLix;
 using TMPro;
+using I2.Loc;
+using ScreenManager = ScreenFacade;
 
 public class ScreenBase : MonoBehaviour {
     /// <summary>
@@ -163,6 +165,72 @@ public class ScreenBase : MonoBehaviour {
         get { return _screenSafeRect; }
     }
 
+    public bool _pIsVisible
+    {
+        get { return _isVisible; }
+    }
+
+    /// <summary>
+    /// Whether the screen's object is on, which it stays while it shows and until its exit ends.
+    /// </summary>
+    public bool _pIsTransElementVisible
+    {
+        get { return gameObject.activeInHierarchy; }
+    }
+
+    public Canvas canvas
+    {
+        get { return _canvas; }
+    }
+
+    /// <summary>
+    /// Whether the screen's canvas keeps its own sorting order instead of taking one from the screen manager.
+    /// </summary>
+    public bool overrideSorting
+    {
+        get { return _canvas != null && _canvas.overrideSorting; }
+    }
+
+    public int sortingOrder
+    {
+        get { return _uguiScreenDepth; }
+    }
+
+    public int depth
+    {
+        get { return _pDepth; }
+    }
+
+    public int priority
+    {
+        get { return _uguiScreenDepth; }
+    }
+
+    /// <summary>
+    /// Called by ScreenManager when it registers the screen: the screen finds its panel and tweeners and
+    /// stays hidden until it is shown.
+    /// </summary>
+    public void Init(ScreenFacade screenFacade)
+    {
+        this._panel = GetComponent<CanvasGroup>();
+        this._tweeners = GetComponentsInChildren<IScreenTweener>(true);
+
+        if (this._isShowing == false)
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    public virtual bool CanShow()
+    {
+        return true;
+    }
+
+    public void Hide(bool isForceExitImmediate, bool doClearHistory)
+    {
+        this.ExitScreen(false, isForceExitImmediate);
+    }
+
     /// <summary>
     /// Unity3D Awake(). Calls when creating an instance of the screen / object
     /// </summary>
@@ -199,7 +267,7 @@ public class ScreenBase : MonoBehaviour {
             }
             else
             {
-                DebugUtil.LogError("Screen manager missing!");
+                Debug.LogError("Screen manager missing!");
             }
         }
     }
@@ -220,7 +288,7 @@ public class ScreenBase : MonoBehaviour {
         // and then ForEachLayer visits it each time.
         if (layer._pIsLayer == false)
         {
-            DebugUtil.LogError("This screen:" + layer + " is not a layer");
+            Debug.LogError("This screen:" + layer + " is not a layer");
             return;
         }
 
@@ -235,7 +303,7 @@ public class ScreenBase : MonoBehaviour {
     {
         if (layer != null && layer._pIsLayer == false)
         {
-            DebugUtil.LogError("This screen:" + layer + " is not a layer");
+            Debug.LogError("This screen:" + layer + " is not a layer");
             return;
         }
 
@@ -245,7 +313,7 @@ public class ScreenBase : MonoBehaviour {
         {
             if (layer._pIsShowing == true)
             {
-                DebugUtil.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers" 
+                Debug.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers" 
                     + "\nCurrent Screen:" + ScreenManager._pInstance._pCurrentScreen + " - Has a layer called " + layer._pScreenName + " - and this is active" );
             }
 
@@ -262,7 +330,7 @@ public class ScreenBase : MonoBehaviour {
         {
             if (layer._pIsShowing == true)
             {
-                DebugUtil.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers"
+                Debug.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers"
                     + "\nCurrent Screen:" + ScreenManager._pInstance._pCurrentScreen + " - Has a layer called " + layer._pScreenName + " - and this is active");
             }
         }
@@ -468,6 +536,9 @@ public class ScreenBase : MonoBehaviour {
         if (gameObject.activeInHierarchy == false)
         {
             this.OnScreenSoftExitComplete();
+            Action onSoftExitComplete = this._onNextSoftExitComplete;
+            this._onNextSoftExitComplete = null;
+            onSoftExitComplete?.Invoke();
         }
     }
 
@@ -515,6 +586,7 @@ public class ScreenBase : MonoBehaviour {
 
     public void ShowScreen(ScreenFlow screenFlow, bool isScreenTransition, Action onComplete = null)
     {
+        this.gameObject.SetActive(true);
         this._onNextShowComplete = onComplete;
         this._screenFlow = screenFlow;
         this._isShowing = true;
@@ -538,6 +610,15 @@ public class ScreenBase : MonoBehaviour {
             // cached rect.
             RefeshScreenSafe();
         }
+
+        this._isVisible = true;
+        this._panel.alpha = 1;
+        this._tweenType = ScreenTweenType.TweenIn;
+        this._endingTweenType = ScreenTweenType.TweenIn;
+        this._transitioningTimer = 0;
+        this.OnShowScreen();
+        this._pOnShowScreen?.Invoke();
+        this.ForEachTweener(t => t.TweenIn());
     }
 
     public void CancelShowScreen()
@@ -550,8 +631,30 @@ public class ScreenBase : MonoBehaviour {
     {
         // The state changes here, and Update drives the exit from the next frame onward.
         this._tweenType = ScreenTweenType.TweenOut;
+        this._endingTweenType = ScreenTweenType.TweenOut;
         this._isShowing = false;
         this._isManualShow = false;
+
+        this._isVisible = false;
+        this._transitioningTimer = 0;
+        this.OnExitScreen();
+        this._pOnExitScreen?.Invoke();
+        this.ForEachTweener(t => t.TweenOut());
+
+        if (isForceExitImmediate)
+        {
+            this._tweenType = ScreenTweenType.Idle;
+            this.CheckTweenEnded();
+        }
+    }
+
+    /// <summary>
+    /// Exits the screen and calls onExitComplete once its exit has finished.
+    /// </summary>
+    public void ExitScreen(bool isScreenTransition, bool isForceExitImmediate, Action onExitComplete)
+    {
+        this._onNextHardExitComplete = onExitComplete;
+        this.ExitScreen(isScreenTransition, isForceExitImmediate);
     }
 
     protected virtual void Update()
@@ -689,6 +792,50 @@ public class ScreenBase : MonoBehaviour {
         {
             this.RefreshCanvasSortingOrder();
         }
+
+        this.CheckTweenEnded();
+    }
+
+    /// <summary>
+    /// Completes a show or an exit once its tween has come to Idle: a shown screen comes back on
+    /// screen; an exited one is hidden.
+    /// </summary>
+    private void CheckTweenEnded()
+    {
+        ScreenTweenType ended = this._endingTweenType;
+        if (this._tweenType != ScreenTweenType.Idle || ended == ScreenTweenType.Idle)
+        {
+            return;
+        }
+
+        this._endingTweenType = ScreenTweenType.Idle;
+
+        if (ended == ScreenTweenType.TweenIn)
+        {
+            this.transform.localPosition = Vector3.zero;
+            this.OnScreenShowComplete();
+            this._pOnShowComplete?.Invoke();
+            Action onShowComplete = this._onNextShowComplete;
+            this._onNextShowComplete = null;
+            onShowComplete?.Invoke();
+        }
+        else
+        {
+            this._panel.alpha = 0;
+            this.OnScreenExitComplete();
+            this._pOnExitComplete?.Invoke();
+            Action onExitComplete = this._onNextHardExitComplete;
+            this._onNextHardExitComplete = null;
+            onExitComplete?.Invoke();
+        }
+    }
+
+    private void ForEachTweener(Action<IScreenTweener> action)
+    {
+        foreach (IScreenTweener iScreenTweener in this._tweeners)
+        {
+            action(iScreenTweener);
+        }
     }
 
     public void EndTweenIn()
@@ -754,7 +901,7 @@ public class ScreenBase : MonoBehaviour {
 
     protected string Localise(string key)
     {
-        return LocalisationUtils.getLocString(key);
+        return LocalizationManager.GetTranslation(key);
     }
 
     /// <summary>
@@ -970,6 +1117,8 @@ public class ScreenBase : MonoBehaviour {
     private Rect _lastSafeArea;
 
     private ScreenTweenType _tweenType;
+    private ScreenTweenType _endingTweenType;
+    private float _transitioningTimer;
 
     protected bool _isReadyToExitTransition;
 

@@ -16,6 +16,13 @@ public partial class ScreenFacade : MonoBehaviour
 
     public static event Action _pOnCurrentLocationChanged;
 
+    /// <summary>
+    /// Raised when a popup tells the game that it has hidden.
+    /// </summary>
+    public static event Action _pOnHidePopup;
+
+    public static ScreenFacade _pInstance { get; private set; }
+
     private const bool DO_DEBUG = true;
 
     private static Comparison<ScreenFlow> _sCompareScreenFlowDepth;
@@ -33,6 +40,12 @@ public partial class ScreenFacade : MonoBehaviour
 
     [SerializeField]
     private Canvas _secondaryCanvas;
+
+    /// <summary>
+    /// The sorting order that screens on overlay canvases add to their own depth.
+    /// </summary>
+    [SerializeField]
+    private int _systemScreenDepth;
     
     private JobCounter _screenRegistrationJobs;
 
@@ -88,6 +101,16 @@ public partial class ScreenFacade : MonoBehaviour
         get { return _activeScreenFlows != null && _activeScreenFlows.Count > 1; }
     }
 
+    public ScreenFacade _pScreenModel
+    {
+        get { return this; }
+    }
+
+    public int _pSystemScreenDepth
+    {
+        get { return _systemScreenDepth; }
+    }
+
     public bool _pIsAnyScreenTweening
     {
         get
@@ -108,8 +131,7 @@ public partial class ScreenFacade : MonoBehaviour
 
     public void Awake()
     {
-        GameData.EquippedSickerAmount = 16;
-        GameData.EquippedBrowserSticker = 4;
+        _pInstance = this;
 
         Assert.IsNotNull(_uguiMainCanvas);
 
@@ -124,6 +146,34 @@ public partial class ScreenFacade : MonoBehaviour
     public void Start()
     {
         InitScreenFlows();
+
+        BackButtonHandler._pOnDeviceBackButtonPressed += OnDeviceBackButtonPressed;
+
+        // Every screen in the scene registers, then they all hear that registration has ended.
+        BeginRegisteringScreens();
+        foreach (var screen in FindObjectsOfType<ScreenBase>(true)) {
+            screen.RegisterScreen();
+        }
+        EndRegisteringScreens();
+    }
+
+    private void LateUpdate()
+    {
+        CheckRefreshScreenOrder();
+    }
+
+    private void OnDestroy()
+    {
+        BackButtonHandler._pOnDeviceBackButtonPressed -= OnDeviceBackButtonPressed;
+
+        if (_pInstance == this) {
+            _pInstance = null;
+        }
+    }
+
+    public static ScreenFacade getInstance()
+    {
+        return _pInstance;
     }
 
     #endregion
@@ -150,12 +200,12 @@ public partial class ScreenFacade : MonoBehaviour
             _screenRegistrationJobs = new JobCounter(OnEndScreenRegistrationJobs);
         }
 
-        _screenRegistrationJobs.BeginJob();
+        _screenRegistrationJobs.addNewJob();
     }
 
     private void EndScreenRegistrationJob()
     {
-        _screenRegistrationJobs.EndJob();
+        _screenRegistrationJobs.markJobAsComplete();
     }
 
     private void OnEndScreenRegistrationJobs()
@@ -163,7 +213,7 @@ public partial class ScreenFacade : MonoBehaviour
         // Runs when all screen registration jobs are complete.
 
         for (int i = 0; i < _screens.Count; i++) {
-            _screens[i].OnInitialized();
+            _screens[i].OnNewScreensRegistered();
         }
 
         RefreshActiveScreenOrder();
@@ -181,6 +231,11 @@ public partial class ScreenFacade : MonoBehaviour
         RegisterScreen(screen);
 
         return screen;
+    }
+
+    public void RegisterUIScreen(ScreenFlow screenFlow)
+    {
+        RegisterScreen(screenFlow._pCurrentScreen);
     }
 
     private void RegisterScreen(ScreenBase screen)
@@ -268,6 +323,40 @@ public partial class ScreenFacade : MonoBehaviour
         newFlow.ShowPopupOverlay(screen, onShowComplete, onFlowEnd);
     }
 
+    public void ShowPopupOverlay(ScreenBase from, ScreenBase popup, Action onShowComplete, Action onPopupOverlayEnd)
+    {
+        ShowPopupOverlay(popup, onShowComplete, onPopupOverlayEnd);
+    }
+
+    /// <summary>
+    /// Shows the next screen in the flow of the screen that asks.
+    /// </summary>
+    public void Navigate(ScreenBase from, ScreenBase nextScreen, bool doClearHistory, bool doAddCurrentScreenToHistory, Action onComplete)
+    {
+        GetScreenFlow(from).ShowScreen(nextScreen, doClearHistory, doAddCurrentScreenToHistory, onComplete);
+    }
+
+    public void NavigateBack(ScreenBase from, Action onComplete)
+    {
+        GetScreenFlow(from).ShowPreviousScreen(onComplete);
+    }
+
+    public void EndFlow(ScreenBase from, Action onComplete)
+    {
+        GetScreenFlow(from).End(onComplete);
+    }
+
+    private ScreenFlow GetScreenFlow(ScreenBase screen)
+    {
+        var flow = screen != null ? _activeScreenFlows.Find(f => f._pCurrentScreen == screen) : null;
+        return flow ?? _mainScreenFlow;
+    }
+
+    public void SendHidePopupMessageToGame()
+    {
+        _pOnHidePopup?.Invoke();
+    }
+
     public bool IsScreenOnTop(ScreenBase screen)
     {
         // Screen is top of active non-overlay flows.
@@ -323,8 +412,8 @@ public partial class ScreenFacade : MonoBehaviour
 
     public T GetScreenInstance<T>() where T : ScreenBase
     {
-        Assert.Break();
-        return null;
+        _screenSingletons.TryGetValue(typeof(T), out var screen);
+        return screen as T;
     }
 
     #endregion
@@ -393,9 +482,11 @@ public partial class ScreenFacade : MonoBehaviour
             var newFlow = _screenFlowPool.Object;
             flow = newFlow;
             flow.Activate();
+            flow._pOnEnd += () => DestroyScreenFlow(newFlow);
         }
 
         flow.Init(this, onFlowEnd);
+        flow._pOnScreenChanged += () => OnScreenChanged(flow);
         // Flows are appended, so the last entry is the topmost one and RefreshCurrentScreen reads
         // it.
         _activeScreenFlows.Add(flow);
@@ -523,10 +614,34 @@ public partial class ScreenFacade : MonoBehaviour
 
     private void OnCurrentScreenChanged()
     {
+        _pOnCurrentScreenChanged?.Invoke();
+        RefreshCurrentLocation();
     }
 
     private void OnCurrentLocationChanged()
     {
+        _pOnCurrentLocationChanged?.Invoke();
+    }
+
+    /// <summary>
+    /// The location names the current screen of each active flow, bottom first: "ScreenGame/ScreenOverlayChest".
+    /// </summary>
+    private void RefreshCurrentLocation()
+    {
+        _currentLocationBuilder.Length = 0;
+
+        foreach (var flow in _activeScreenFlows) {
+            if (flow._pCurrentScreen == null) { continue; }
+            if (_currentLocationBuilder.Length > 0) { _currentLocationBuilder.Append('/'); }
+            _currentLocationBuilder.Append(flow._pCurrentScreen._pScreenName);
+        }
+
+        string location = _currentLocationBuilder.ToString();
+        if (location != _currentLocation) {
+            _previousLocation = _currentLocation ?? string.Empty;
+            _currentLocation = location;
+            OnCurrentLocationChanged();
+        }
     }
 
     #endregion
@@ -537,7 +652,7 @@ public partial class ScreenFacade : MonoBehaviour
     {
         // With no current screen, isHandled is left as the caller passed it.
         if (_currentScreen != null) {
-            _currentScreen.OnClickBack(ref isHandled);
+            _currentScreen.NotifyDeviceBackButtonPressed(ref isHandled);
         }
     }
 
@@ -547,6 +662,27 @@ public partial class ScreenFacade : MonoBehaviour
 
     public void DebugRender()
     {
+    }
+
+    /// <summary>
+    /// The screen manager's checks: a failed one is logged as an error with the message set before it.
+    /// </summary>
+    private static class Assert
+    {
+        public static string Message { private get; set; }
+
+        public static void IsNotNull(object value)
+        {
+            if (value == null || (value is UnityEngine.Object o && !o)) {
+                Break();
+            }
+        }
+
+        public static void Break()
+        {
+            Debug.LogError("[ScreenManager] Assert: " + Message);
+            Message = null;
+        }
     }
 
     public static void Log(string message, UnityEngine.Object o = null)

@@ -12,9 +12,35 @@ public class ScreenFlowInit : InitialisationObject
 	[SerializeField] private ScreenBase _screenPrefabEditorOnly;
 	[SerializeField] private bool _doClearHistory;
 
-	public override void startInitialising () { }
+	/// <summary>
+	/// Shows the first screen, unless showing screens at start-up is disabled.
+	/// </summary>
+	public override void startInitialising ()
+	{
+		if (_isDisableAll == false)
+		{
+			ScreenFacade._pInstance.ShowScreen(_screenName, _doClearHistory);
+		}
+	}
 
-	public static void DisableAll (object requester) { }
+	public static void DisableAll (object requester)
+	{
+		RequestDisableAll(requester, true);
+	}
 
-	public static void ReenableAll (object requester) { }
+	public static void ReenableAll (object requester)
+	{
+		RequestDisableAll(requester, false);
+	}
+
+	private static void RequestDisableAll (object requester, bool isDisabled)
+	{
+		if (_disableAddRequests == null)
+		{
+			_disableAddRequests = new BooleanStateRequests();
+		}
+
+		_disableAddRequests.RequestBooleanState(requester, isDisabled);
+		_isDisableAll = _disableAddRequests._pCurrentState;
+	}
 }

@@ -1,5 +1,4 @@
 using System;
-using MapAbstractionLayer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +14,12 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 
 	[SerializeField]
 	private Animation _animation;
+
+	[SerializeField]
+	private string _showAnimationName;
+
+	[SerializeField]
+	private string _exitAnimationName;
 
 	[SerializeField]
 	private TextMeshProUGUI _txtTitle;
@@ -35,7 +40,7 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 	{
 		base.OnShowScreen();
 
-		_animation.Play(Singleton<ScreenFader>.Instance.ScreenLoaded2DAnimationName);
+		_animation.Play(_showAnimationName);
 		_exiting = false;
 		_delayCountdown = INITIAL_DELAY_BEFORE_SCROLL_SEC;
 
@@ -47,7 +52,7 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 	{
 		base.OnExitScreen();
 		
-		Singleton<ScreenManager>.Instance.SendHidePopupMessageToGame();
+		ScreenFacade._pInstance.SendHidePopupMessageToGame();
 	}
 
 	protected override void Update()
@@ -56,6 +61,12 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 
 		if (_exiting)
 		{
+			// The popup hides once its exit animation has played.
+			if (_pIsShowing && _animation.isPlaying == false)
+			{
+				HideScreen();
+			}
+
 			return;
 		}
 
@@ -111,7 +122,7 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 			return;
 		}
 
-		_animation.Play(Singleton<ScreenFader>.Instance.ScreenExitAnimationName);
+		_animation.Play(_exitAnimationName);
 		_exiting = true;
 	}
 }

@@ -8,7 +8,7 @@ namespace PrinoLix {
 		#endregion
 
 
-		private static BooleanStateRequests _blockRequests;
+		private static BooleanStateRequests _blockRequests = new BooleanStateRequests(SetInputBlocked);
 		private static EventSystem _blockedEventSystem = null;
 
 

@@ -34,6 +34,9 @@ namespace UnityEngine
         public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get; set; }
+
+        /// <summary>True for a scene that the host registered (a scene in the build).</summary>
+        public static bool CanStreamedLevelBeLoaded(string levelName) { return EngineHost.SceneBuild(levelName) != null; }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isFocused { get; set; } = true;

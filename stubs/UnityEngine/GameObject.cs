@@ -77,11 +77,32 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type)) return type.IsInstanceOfType(_transform) ? _transform : ReplaceTransform(type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = this;
             _components.Add(c);
             EngineHost.OnComponentAdded(c);
             return c;
+        }
+
+        // A RectTransform takes the place of the object's Transform, keeping its place and children.
+        private Transform ReplaceTransform(Type type)
+        {
+            Transform old = _transform;
+            _transform = (Transform)Activator.CreateInstance(type, true);
+            _transform._gameObject = this;
+            _components[_components.IndexOf(old)] = _transform;
+            _transform._parent = old._parent;
+            if (old._parent != null) old._parent._children[old._parent._children.IndexOf(old)] = _transform;
+            foreach (Transform child in old._children)
+            {
+                child._parent = _transform;
+                _transform._children.Add(child);
+            }
+            _transform.localPosition = old.localPosition;
+            _transform.localRotation = old.localRotation;
+            _transform.localScale = old.localScale;
+            return _transform;
         }
 
         internal IEnumerable<Component> Live { get { return _components.Where(IsAlive); } }

@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.Events: UnityEvent and UnityAction, listeners added in code and called on Invoke.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> _calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { _calls.Add(call); }
+        public void RemoveListener(UnityAction call) { _calls.Remove(call); }
+        public void RemoveAllListeners() { _calls.Clear(); }
+        public void Invoke() { foreach (UnityAction c in _calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { _calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { _calls.Remove(call); }
+        public void RemoveAllListeners() { _calls.Clear(); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in _calls.ToArray()) c(arg0); }
+    }
+
+    public class UnityEvent<T0, T1>
+    {
+        private readonly List<UnityAction<T0, T1>> _calls = new List<UnityAction<T0, T1>>();
+        public void AddListener(UnityAction<T0, T1> call) { _calls.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { _calls.Remove(call); }
+        public void RemoveAllListeners() { _calls.Clear(); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in _calls.ToArray()) c(arg0, arg1); }
+    }
+}
