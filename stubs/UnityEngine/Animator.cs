@@ -100,7 +100,7 @@ namespace UnityEngine
 
         public bool Play() { return clip != null && Start(clip); }
 
-        public bool Play(string animation) { return _clips.TryGetValue(animation, out AnimationClip c) && Start(c); }
+        public bool Play(string animation) { return animation != null && _clips.TryGetValue(animation, out AnimationClip c) && Start(c); }
 
         public void Stop() { _end = 0f; }
 
