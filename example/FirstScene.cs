@@ -18,6 +18,20 @@ public static class FirstScene
     {
         new GameObject("InitialisationManager").AddComponent<InitialisationManager>();
 
+        // The screen manager with its canvases, the back button, and the first screen under the canvas.
+        new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>();
+        Canvas mainCanvas = new GameObject("MainCanvas", typeof(RectTransform)).AddComponent<Canvas>();
+        Canvas secondaryCanvas = new GameObject("SecondaryCanvas", typeof(RectTransform)).AddComponent<Canvas>();
+        ScreenFacade screens = new GameObject("ScreenFacade").AddComponent<ScreenFacade>();
+        EngineHost.SetField(screens, "_uguiMainCanvas", mainCanvas);
+        EngineHost.SetField(screens, "_secondaryCanvas", secondaryCanvas);
+        EngineHost.SetField(screens, "_screenFlowCountMax", 4);
+        var loading = new GameObject("ScreenLoading", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup));
+        loading.transform.SetParent(mainCanvas.transform, false);
+        EngineHost.SetField(loading.AddComponent<ScreenLoading>(), "_canvas", loading.GetComponent<Canvas>());
+        ScreenFlowInit screenFlowInit = new GameObject("ScreenFlowInit").AddComponent<ScreenFlowInit>();
+        EngineHost.SetField(screenFlowInit, "_screenName", "ScreenLoading");
+
         SetScreenSleepTimeout sleep = new GameObject("SetScreenSleepTimeout").AddComponent<SetScreenSleepTimeout>();
         EngineHost.SetField(sleep, "_sleepTimeout", SetScreenSleepTimeout.ESleepTimeout.NEVER_SLEEP);
     }

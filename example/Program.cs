@@ -11,6 +11,8 @@ public static class Program
     {
         int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 3000;
         Console.WriteLine("Loading scene " + FirstScene.NAME);
+        ScreenFacade._pOnCurrentScreenChanged += () =>
+            Console.WriteLine("Screen: " + (ScreenFacade._pInstance._pCurrentScreen != null ? ScreenFacade._pInstance._pCurrentScreen._pScreenName : "none"));
         FirstScene.Load();
 
         int frame = 0;
