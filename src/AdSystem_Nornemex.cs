@@ -1,5 +1,6 @@
 using RenteVio.NornemexBelly;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using PrinoLix.Ads;
 using PrinoLix.Kernel;
@@ -91,12 +92,12 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void ShowRewardVideoAd(string placement)
     {
-		this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.DISPLAY, RenteVio.NornemexBelly.AdType.REWARD, placement);
+		this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.Show, RenteVio.NornemexBelly.AdType.REWARD, placement);
 	}
 
     private void ShowInterstitialAd(string placement)
 	{
-        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.DISPLAY, RenteVio.NornemexBelly.AdType.INTERSTITIAL, placement);
+        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.Show, RenteVio.NornemexBelly.AdType.INTERSTITIAL, placement);
     }
 
     #region Rewarded Videos
@@ -105,12 +106,12 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
     {
         // Only a change to available is reported. Losing availability sends nothing.
         if (available)
-            this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.AVAILABLE, RenteVio.NornemexBelly.AdType.REWARD, placement);
+            this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.Loaded, RenteVio.NornemexBelly.AdType.REWARD, placement);
 	}
 
 	private void OnRewardedVideoAdStartedEvent(string placement)
 	{
-        TrackAdEvent(RenteVio.NornemexBelly.AdAction.DISPLAY, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Show, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
 	}
 
 	private void OnRewardedVideoAdEndedEvent()
@@ -123,18 +124,18 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void OnRewardedVideoAdClickedEvent(string placement)
 	{
-        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.CLICK, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
+        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.Clicked, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
 	}
 
 	private void OnRewardedVideoAdRewardedEvent(VideoAdReward videoAdReward)
 	{
-        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.REWARD, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
+        this.TrackAdEvent(RenteVio.NornemexBelly.AdAction.RewardReceived, RenteVio.NornemexBelly.AdType.REWARD, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.REWARD));
     }
 
 	private void OnRewardedVideoAdShowFailedEvent(string placement)
 	{
         // The failure is reported under the placement the SDK passes in.
-        TrackAdEvent(RenteVio.NornemexBelly.AdAction.FAILED_DISPLAY, RenteVio.NornemexBelly.AdType.REWARD, placement);
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.FailedShow, RenteVio.NornemexBelly.AdType.REWARD, placement);
 	}
 
 	#endregion Rewarded Videos
@@ -143,11 +144,12 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void OnInterstitialAdReadyEvent()
     {
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Loaded, RenteVio.NornemexBelly.AdType.INTERSTITIAL, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.INTERSTITIAL));
     }
 
 	private void OnInterstitialAdLoadFailedEvent()
 	{
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.FailedShow, RenteVio.NornemexBelly.AdType.INTERSTITIAL, GetMoPubPlacement(RenteVio.NornemexBelly.AdType.INTERSTITIAL));
 	}
 
 	private void OnInterstitialAdOpenedEvent()
@@ -161,16 +163,17 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
     private void OnInterstitialAdShowSucceededEvent(string placement)
     {
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Show, RenteVio.NornemexBelly.AdType.INTERSTITIAL, placement);
     }
 
 	private void OnInterstitialAdShowFailedEvent(string placement)
 	{
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.FailedShow, RenteVio.NornemexBelly.AdType.INTERSTITIAL, placement);
 	}
 
 	private void OnInterstitialAdClickedEvent(string placement)
 	{
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Clicked, RenteVio.NornemexBelly.AdType.INTERSTITIAL, placement);
     }
 
 	#endregion Interstitial Ads
@@ -179,7 +182,7 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void OnBannerAdScreenPresentedEvent(string placement)
 	{
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Show, RenteVio.NornemexBelly.AdType.BANNER, placement);
 	}
 
 	private void OnBannerAdScreenDismissedEvent()
@@ -189,12 +192,12 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void OnBannerAdLoadFailedEvent(string placement)
 	{
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.FailedShow, RenteVio.NornemexBelly.AdType.BANNER, placement);
 	}
 
 	private void OnBannerAdLoadedEvent(string placement)
 	{
-        
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Loaded, RenteVio.NornemexBelly.AdType.BANNER, placement);
 	}
 
 	private void OnBannerAdLeftApplicationEvent()
@@ -204,6 +207,7 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 
 	private void OnBannerAdClickedEvent(string placement)
 	{
+        TrackAdEvent(RenteVio.NornemexBelly.AdAction.Clicked, RenteVio.NornemexBelly.AdType.BANNER, placement);
     }
 
 	#endregion Banner Ads
@@ -217,6 +221,8 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
 	/// </summary>
 	private void TrackAdEvent(RenteVio.NornemexBelly.AdAction action, RenteVio.NornemexBelly.AdType adType, string placement)
 	{
+        if (placement != null)
+            _lastPlacements[adType] = placement;
         string segmentA = Singleton<AnalyticsManager>.Instance.GetAnalyticsModule().GetAdsUserSegmentA();
         string segmentB = Singleton<AnalyticsManager>.Instance.GetAnalyticsModule().GetAdsUserSegmentB();
 
@@ -225,6 +231,17 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
         // GameObject changes the reported system name.
         Singleton<AnalyticsFacade>.Instance.TrackAd(this.ToString(), adType.ToString(), action.ToString(), placement, segmentA, segmentB);
     }
+
+	/// <summary>
+	/// The placement the SDK last named for each ad type, for the events that name none.
+	/// </summary>
+	private readonly Dictionary<RenteVio.NornemexBelly.AdType, string> _lastPlacements = new Dictionary<RenteVio.NornemexBelly.AdType, string>();
+
+	private string GetMoPubPlacement(RenteVio.NornemexBelly.AdType adType)
+	{
+		_lastPlacements.TryGetValue(adType, out string placement);
+		return placement;
+	}
 
     private new string AdSystemName => base.AdSystemName;
     private new bool IsInitialised => base.IsInitialised;

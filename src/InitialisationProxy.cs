@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ public class InitialisationProxy : InitialisationObject
     [SerializeField]
     private MonoBehaviour _targetScript;
     private ITarget _target;
+    private Action _extraInit;
     private static readonly HashSet<MonoBehaviour> _proxiedScripts = new HashSet<MonoBehaviour>();
 
     protected override void Awake()
@@ -52,8 +54,21 @@ public class InitialisationProxy : InitialisationObject
         return proxy;
     }
 
+    /// <summary>
+    /// As TryCreate(script), and extraInit runs when the target's turn comes, just before it starts.
+    /// The dependencies are scene objects that the target uses; they wake with the scene.
+    /// </summary>
+    public static InitialisationProxy TryCreate(MonoBehaviour script, GameObject[] dependencies, Action extraInit)
+    {
+        InitialisationProxy proxy = TryCreate(script);
+        if (proxy != null)
+            proxy._extraInit = extraInit;
+        return proxy;
+    }
+
     public override void startInitialising()
     {
+        _extraInit?.Invoke();
         _target._pInitialisationState = InitialisationState.INITIALISING;
         _target.OnStartInitialising();
     }

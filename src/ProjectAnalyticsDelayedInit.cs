@@ -1,5 +1,3 @@
-using PrinoLix.UserLevels;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>

@@ -43,7 +43,7 @@ namespace PrinoLix.Ads
 		public static event Action _OnEndFullScreenAd;
 		public static event DOnAdRevenue _OnAdRevenue;
 
-		public bool _pIsShowingFullScreenAd { get { return false; } }
+		public bool _pIsShowingFullScreenAd { get { return _isShowingFullScreenAd; } }
 
 		private bool _isPausingForAd = false;
 
@@ -60,8 +60,8 @@ namespace PrinoLix.Ads
 		}
 
 
-		public static bool _pHasPersonalizedAdConsentAnswer { get { return PlayerPrefsHelper.HasKey(SAVE_KEY_PERSONALIZED_AD_CONSENT); } }
-		public static bool _pHasPersonalizedAdConsent { get { return PlayerPrefsHelper.GetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT); } }
+		public static bool _pHasPersonalizedAdConsentAnswer { get { return PlayerPrefs.HasKey(SAVE_KEY_PERSONALIZED_AD_CONSENT); } }
+		public static bool _pHasPersonalizedAdConsent { get { return PlayerPrefsUtils.GetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT, false); } }
 
 
 		private class RuntimePlacementData
@@ -266,7 +266,7 @@ namespace PrinoLix.Ads
 		public bool IsPlacementReady(string placementID)
 		{
 			var runtimeData = FindRuntimePlacementData(placementID);
-			return runtimeData != null && runtimeData._adSystem != null && runtimeData._adSystem._pIsAdReady(true);
+			return runtimeData != null && runtimeData._adSystem != null && runtimeData._adSystem.IsAdReady(runtimeData._placementDef);
 		}
 
 
@@ -314,14 +314,13 @@ namespace PrinoLix.Ads
 		{
 			if (!_isInitialized && onResult != null)
 			{
-				onResult(EAdResult.END);
+				onResult(EAdResult.OK_COMPLETED);
 				return true;
 			}
 
-			if (!NetStatusHelper.isNetConnected)
+			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
-				UIManager._pInstance.ShowToast(K.Text.TOAST_NO_INTERNET_NEEDED);
-				onResult?.Invoke(EAdResult.ERROR);
+				onResult?.Invoke(EAdResult.ERROR_UNKNOWN);
 				return false;
 			}
 
@@ -331,7 +330,7 @@ namespace PrinoLix.Ads
 			if (runtimeData == null)
 			{
 				Debug.LogWarning(LOG_TAG + "Ad placement " + placementID + " is not defined");
-				onResult?.Invoke(EAdResult.ERROR);
+				onResult?.Invoke(EAdResult.ERROR_UNKNOWN);
 				return false;
 			}
 
@@ -341,7 +340,7 @@ namespace PrinoLix.Ads
 				if (runtimeData._adSystem == null)
 				{
 					Debug.LogWarning(LOG_TAG + "Ad system not found for placement " + placementID);
-					onResult?.Invoke(EAdResult.ERROR);
+					onResult?.Invoke(EAdResult.ERROR_UNKNOWN);
 					return false;
 				}
 			}
@@ -369,7 +368,7 @@ namespace PrinoLix.Ads
 				}
 			}
 
-			runtimeData._adSystem.HideBanner(runtimeData);
+			runtimeData._adSystem.HideAd(runtimeData._placementDef);
 		}
 
 
@@ -404,13 +403,14 @@ namespace PrinoLix.Ads
 		/// </summary>
 		private void Init(Action onComplete)
 		{
-			if (!_initState.IsBusy())
+			if (_initState != InitialisationState.INITIALISING)
 				return;
-			_initState = InitialisationState.BUSY;
+			_initState = InitialisationState.INITIALISING;
 
 			FindAdSystems();
 			CheckLoadSettings();
 			CheckInitRuntimePlacementData();
+			_sMainSystems.ForEach(s => s.OnAdRevenue += OnAdRevenue);
 
 			MaxSdkCallbacks.OnSdkInitializedEvent += (sdkConfiguration) =>
 			{
@@ -453,7 +453,7 @@ namespace PrinoLix.Ads
 					runtimeData._adSystem = _pInstance.ChooseSystemForAdPlacement(placementDef);
 					_sRuntimePlacementDataList.Add(runtimeData);
 					if (!placementDef._isShared)
-						_sRuntimePlacementDataLookup.Add(placementDef._ID, runtimeData);
+						_sRuntimePlacementDataLookup.Add(placementDef._pPlacementID, runtimeData);
 				}
 			}
 		}
@@ -511,19 +511,19 @@ namespace PrinoLix.Ads
 
 		private static void SetUserAge()
 		{
-			// An age of 0 means unknown and is passed as null.
-			var parentalConsent = new ParentalConsent(_pUserAge > 0 ? (int?)_pUserAge : null);
-			MaxSdk.SetHasUserConsent(parentalConsent._pIsOverMinimumAge);
+			// An unknown age gives no consent, like an age under the child limit.
+			var parentalConsent = _pIsPlayerAdultAge;
+			MaxSdk.SetHasUserConsent(parentalConsent);
 		}
 
 
 		private static void SetUserConsent()
 		{
 			int playerAge = _pUserAge;
-			int[] ages = Platform.CURRENT_PLATFORM == EPlatform.ANDROID_ROW ? K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.ROW] : K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.US];
+			int[] ages = TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.ROW] : K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.US];
 			for (int i = 0; i < ages.Length; ++i)
 				if (playerAge <= ages[i]) playerAge = ages[i];
-			PlayerPrefsHelper.SetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT, playerAge < 18);
+			PlayerPrefsUtils.SetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT, playerAge < 18);
 		}
 
 
@@ -579,7 +579,7 @@ namespace PrinoLix.Ads
 
 		private static AdPlacementDefinition FindPlacementDefinition(string placementID)
 		{
-			return Array.Find(_sSettings._adPlacements, p => p._ID == placementID);
+			return Array.Find(_sSettings._adPlacements, p => p._pPlacementID == placementID);
 		}
 
 
@@ -608,10 +608,10 @@ namespace PrinoLix.Ads
 
 			// One-entry cache keyed by placement ID, so asking for the same placement twice skips
 			// the search. clearCache forces a fresh search.
-			if (_cachedAdSystem != null && !string.IsNullOrEmpty(_cachedPlacementID) && _cachedPlacementID.Equals(placementDef._ID))
+			if (_cachedAdSystem != null && !string.IsNullOrEmpty(_cachedPlacementID) && _cachedPlacementID.Equals(placementDef._pPlacementID))
 				return _cachedAdSystem;
 
-			if (IsPlacementSupported(placementDef._ID))
+			if (IsPlacementSupported(placementDef._pPlacementID))
 			{
 				for (int i = 0; i < placementDef._supportedAdTypes.Length; ++i)
 				{
@@ -626,10 +626,10 @@ namespace PrinoLix.Ads
 						for (int a = 0; a < adSystems.Count; ++a)
 						{
 							var adSystem = adSystems[a];
-							if (method._idMethod(adSystem).Equals(placementDef._ID))
+							if (method._idMethod(adSystem).Equals(placementDef._pPlacementID))
 							{
 								_cachedAdSystem = adSystem;
-								_cachedPlacementID = placementDef._ID;
+								_cachedPlacementID = placementDef._pPlacementID;
 
 								return adSystem;
 							}
@@ -660,13 +660,13 @@ namespace PrinoLix.Ads
 			var adSystem = runtimeData._adSystem;
 			var placementDef = runtimeData._placementDef;
 
-			if (!_initState.IsReady())
+			if (_initState != InitialisationState.FINISHED)
 				return;
 
-			if (!IsPlacementSupported(placementDef._ID))
+			if (!IsPlacementSupported(placementDef._pPlacementID))
 				return;
 
-			if (adSystem._pIsAdReady(true))
+			if (adSystem.IsAdReady(placementDef))
 				return;
 
 			// Check the ad can show
@@ -680,7 +680,7 @@ namespace PrinoLix.Ads
 				{
 					adSystem._pLoadState = EAdLoadState.IN_PROGRESS;
 					adSystem._pLoadStartTimeout = Time.unscaledTime + K.Ads.MAX_LOAD_TIME_SECS;
-					adSystem.DoPrepareAd(runtimeData);
+					adSystem.LoadAd(placementDef);
 				}
 				break;
 				case EAdLoadState.IN_PROGRESS:
@@ -697,7 +697,7 @@ namespace PrinoLix.Ads
 					// Retry ad load
 					adSystem._pLoadState = EAdLoadState.IN_PROGRESS;
 					adSystem._pLoadStartTimeout = Time.unscaledTime + K.Ads.MAX_LOAD_TIME_SECS;
-					adSystem.DoPrepareAd(runtimeData);
+					adSystem.LoadAd(placementDef);
 				}
 				break;
 				case EAdLoadState.FAILED:
@@ -713,7 +713,7 @@ namespace PrinoLix.Ads
 						adSystem._pLoadState = EAdLoadState.IN_PROGRESS;
 						adSystem._pLastLoadRetryTime = Time.unscaledTime;
 						adSystem._pLoadStartTimeout = Time.unscaledTime + K.Ads.MAX_LOAD_TIME_SECS;
-						adSystem.DoPrepareAd(runtimeData);
+						adSystem.LoadAd(placementDef);
 					}
 				}
 				break;
@@ -727,44 +727,41 @@ namespace PrinoLix.Ads
 		/// </summary>
 		private bool ShowAd(RuntimePlacementData runtimeData, DAdResultCallback onResult)
 		{
-			if (!_initState.IsReady() || runtimeData == null)
+			if (_initState != InitialisationState.FINISHED || runtimeData == null)
 			{
-				onResult?.Invoke(EAdResult.ERROR);
+				onResult?.Invoke(EAdResult.ERROR_UNKNOWN);
 				return false;
 			}
 			// Show the ad
 			var adSystem = runtimeData._adSystem;
-			UIManager._pInstance.ShowNetworkFade(true, U.Ads.NET_BUSY_FADE_SHOW_DELAY_SECONDS, U.Ads.NET_BUSY_FADE_COLOUR);
-			var success = adSystem.DoShowAd(runtimeData, (result) =>
+			var success = adSystem.ShowAd(runtimeData._placementDef, (result) =>
 			{
 				switch (result)
 				{
-					case EAdResult.BEGIN:
+					case EAdResult.NULL:
 					{
 						OnBeginFullScreenAd(runtimeData);
 
-						if (runtimeData._placementDef._type == EAdType.INTERSTITIAL)
+						if (runtimeData._placementDef._pAdType == EAdType.INTERSTITIAL)
 							OnInterstitialShown();
 
-						if (runtimeData._placementDef._type == EAdType.REWARD_VIDEO)
+						if (runtimeData._placementDef._pAdType == EAdType.REWARD_VIDEO)
 							OnRewardVideoShown();
 					}
 					break;
-					case EAdResult.INTERRUPTED:
-					case EAdResult.END:
+					case EAdResult.OK_SKIPPED:
+					case EAdResult.OK_COMPLETED:
 					{
-						UIManager._pInstance.ShowNetworkFade(false);
 						OnEndFullScreenAd(runtimeData);
-						if (runtimeData._placementDef._type == EAdType.INTERSTITIAL)
+						if (runtimeData._placementDef._pAdType == EAdType.INTERSTITIAL)
 							OnInterstitialAdComplete();
 
-						if (runtimeData._placementDef._type == EAdType.REWARD_VIDEO)
+						if (runtimeData._placementDef._pAdType == EAdType.REWARD_VIDEO)
 							OnRewardVideoAdComplete();
 					}
 					break;
-					case EAdResult.ERROR:
+					case EAdResult.ERROR_UNKNOWN:
 					{
-						UIManager._pInstance.ShowNetworkFade(false);
 						NotifyAdError(runtimeData);
 					}
 					break;
@@ -790,13 +787,13 @@ namespace PrinoLix.Ads
 			if (!_isShowingFullScreenAd)
 			{
 				_isShowingFullScreenAd = true;
-				_fullScreenAdPlacementID = runtimeData._placementDef._ID;
+				_fullScreenAdPlacementID = runtimeData._placementDef._pPlacementID;
 				_fullScreenAdTimer = 0f;
 				SoundManager.Mute = true;
 				SoundManager.SetMusicMute(true);
-				_isPausingForAd = Utilities.TimeScale > 0;
+				_isPausingForAd = Time.timeScale > 0;
 				if (_isPausingForAd)
-					Utilities.SetAndSaveTimescale(false, 0f);
+					Time.timeScale = 0f;
 				_OnBeginFullScreenAd?.Invoke();
 			}
 		}
@@ -812,13 +809,12 @@ namespace PrinoLix.Ads
 				SoundManager.SetMusicMute(false);
 				if (_isPausingForAd)
 				{
-					Utilities.SetAndSaveTimescale(false, 1f);
+					Time.timeScale = 1f;
 					_isPausingForAd = false;
 				}
 				_OnEndFullScreenAd?.Invoke();
 
-				Utilities.ClearAllPointerEvents();
-				UIAnnouncementPopup._pTryShowNext();
+				Input.ResetInputAxes();
 			}
 		}
 
@@ -838,13 +834,13 @@ namespace PrinoLix.Ads
 					var runtimeData = FindRuntimePlacementData(_fullScreenAdPlacementID);
 					var adSystem = runtimeData._adSystem;
 					var placementDef = runtimeData._placementDef;
-					adSystem.DoHideAd(runtimeData);
+					adSystem.HideAd(placementDef);
 					OnEndFullScreenAd(runtimeData);
 
-					if (placementDef._type == EAdType.INTERSTITIAL)
+					if (placementDef._pAdType == EAdType.INTERSTITIAL)
 						OnInterstitialAdComplete();
 
-					if (placementDef._type == EAdType.REWARD_VIDEO)
+					if (placementDef._pAdType == EAdType.REWARD_VIDEO)
 						OnRewardVideoAdComplete();
 				}
 				else
@@ -852,7 +848,7 @@ namespace PrinoLix.Ads
 					SoundManager.Mute = false;
 					if (_isPausingForAd)
 					{
-						Utilities.SetAndSaveTimescale(false, 1f);
+						Time.timeScale = 1f;
 						_isPausingForAd = false;
 					}
 				}
@@ -904,7 +900,7 @@ namespace PrinoLix.Ads
 				_OnAdRevenue(adPlatform, currency, value, extraData);
 		}
 
-        InitialisationState InitialisationProxy.ITarget.current
+        InitialisationState InitialisationProxy.ITarget._pInitialisationState
         {
             get
             {
@@ -915,23 +911,23 @@ namespace PrinoLix.Ads
                 _initState = value;
             }
         }
-        void InitialisationProxy.ITarget.RequestInit()
+        void InitialisationProxy.ITarget.OnStartInitialising()
         {
             Init(OnInitComplete);
         }
-        InitialisationState InitialisationProxy.ITarget.GetReadyStateToLeaveBusyState()
+        InitialisationState InitialisationProxy.ITarget.OnUpdateInitialising()
         {
             return GetReadyState();
         }
 
         private void OnInitComplete()
         {
-			_initState = InitialisationState.READY;
+			_initState = InitialisationState.FINISHED;
         }
 
         private InitialisationState GetReadyState()
         {
-			return InitialisationState.READY;
+			return _initState;
         }
 
         /// <summary>
@@ -942,27 +938,27 @@ namespace PrinoLix.Ads
 		{
 			get
 			{
-				return _pHasUserAge && _pUserAge >= (Platform.CURRENT_PLATFORM == EPlatform.ANDROID_ROW ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US);
+				return _pHasUserAge && _pUserAge >= (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US);
 			}
 		}
 
 		public static bool _pShouldAskAdPermission
 		{
-			get { return _pHasUserAge && _pUserAge >= (Platform.CURRENT_PLATFORM == EPlatform.ANDROID_ROW ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US); }
+			get { return _pHasUserAge && _pUserAge >= (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US); }
 		}
 
 		public bool _pIsInterstitialAdBlocked { get { return _pInterstitialBlockedReason != EInterstitialBlockedReason.NULL; } }
 
 		public bool _pHaveAdsBeenRemoved
 		{
-			get { return _haveAdsBeenRemoved._value; }
-			private set { _haveAdsBeenRemoved._value = value; }
+			get { return _haveAdsBeenRemoved._pValue; }
+			private set { _haveAdsBeenRemoved._pValue = value; }
 		}
 
 		public bool _pHaveInterstitialsBeenActivated
 		{
-			get { return _haveInterstitialsBeenActivated._value; }
-			private set { _haveInterstitialsBeenActivated._value = value; }
+			get { return _haveInterstitialsBeenActivated._pValue; }
+			private set { _haveInterstitialsBeenActivated._pValue = value; }
 		}
 
 		private bool _pIsMakingPurchase { get { return BooleanStateRequests.GetCurrentState(Purchaser.purchaseStateRequests); } }
@@ -1005,8 +1001,27 @@ namespace PrinoLix.Ads
 		}
 
 
+		/// <summary>
+		/// A blocked interstitial answers OK_BLOCKED and false; the reason is kept. The per-day
+		/// count starts again on a new day.
+		/// </summary>
 		public bool CheckShowInterstitial(string placementID, DAdResultCallback onContinue)
 		{
+			CheckBeginDay();
+			var settings = _pSettings._interstitialSettings;
+			var reason = _pInterstitialBlockedReason;
+			reason = reason == EInterstitialBlockedReason.NULL && !_pHaveInterstitialsBeenActivated && !settings._activatedFromStart ? EInterstitialBlockedReason.NOT_ACTIVATED : reason;
+			reason = reason == EInterstitialBlockedReason.NULL && _isShowingFullScreenAd ? EInterstitialBlockedReason.FULL_SCREEN_AD : reason;
+			reason = reason == EInterstitialBlockedReason.NULL && _interstitialPerDayCount._pValue >= settings._perDayMax ? EInterstitialBlockedReason.PER_DAY_COUNT : reason;
+			reason = reason == EInterstitialBlockedReason.NULL && _interstitialPerSessionCount._pValue >= settings._perSessionMax ? EInterstitialBlockedReason.PER_SESSION_COUNT : reason;
+			reason = reason == EInterstitialBlockedReason.NULL && DateTime.Now < _nextInterstitialTime._pValue ? EInterstitialBlockedReason.DELAY : reason;
+			_lastInterstitialBlockedReason = reason;
+			if (reason != EInterstitialBlockedReason.NULL)
+			{
+				onContinue?.Invoke(EAdResult.OK_BLOCKED);
+				return false;
+			}
+
 			var result = ShowPlacement(placementID, onContinue);
 
 			return result;
@@ -1025,8 +1040,8 @@ namespace PrinoLix.Ads
 		/// </summary>
 		public void DelayNextInterstitial(DateTime time)
 		{
-			if (_nextInterstitialTime._value < time)
-				_nextInterstitialTime._value = time;
+			if (_nextInterstitialTime._pValue < time)
+				_nextInterstitialTime._pValue = time;
 		}
 
 
@@ -1051,40 +1066,51 @@ namespace PrinoLix.Ads
 
 		public static void OnBeginFtue(object source)
 		{
-			_isFtueActiveRequests.RequestSet(source, true);
+			_isFtueActiveRequests.RequestBooleanState(source, true);
 		}
 
 
 		public static void OnEndFtue(object source)
 		{
-			_isFtueActiveRequests.RequestSet(source, false);
+			_isFtueActiveRequests.RequestBooleanState(source, false);
+			SetFtueActive(_isFtueActiveRequests._pCurrentState);
+			_pInstance?.DelayNextInterstitial(_pSettings?._interstitialSettings._delayAfterFTUE ?? 0f);
 		}
 
 
+		/// <summary>
+		/// Start-up begins a session, restores a past remove-ads purchase and listens for new ones.
+		/// </summary>
 		private void Init_Extras()
 		{
 			LoadUserAge();
+			Purchaser._OnPurchaseComplete += OnPurchaseComplete;
+			Purchaser._OnPurchaseRestored += OnPurchaseRestored;
+			CheckLoadSettings();
+			CheckRemoveAdsPurchase();
+			OnBeginSession();
 		}
 
 
 		private void OnBeginSession()
 		{
-			_interstitialPerSessionCount._value = 0;
+			_interstitialPerSessionCount._pValue = 0;
+			DelayNextInterstitial(_pSettings._interstitialSettings._delayAfterSessionStart);
 		}
 
 
 		private void CheckBeginDay()
 		{
 			var today = DateTime.Today;
-			if (_dayStartTime._value < today)
+			if (_dayStartTime._pValue < today)
 				OnBeginDay(today);
 		}
 
 
 		private void OnBeginDay(DateTime today)
 		{			
-			_interstitialPerDayCount._value = 0;
-			_dayStartTime._value = today;
+			_interstitialPerDayCount._pValue = 0;
+			_dayStartTime._pValue = today;
 		}
 
 
@@ -1096,8 +1122,9 @@ namespace PrinoLix.Ads
 			if (!_pHaveInterstitialsBeenActivated)
 				return;
 
-			++_interstitialPerSessionCount._value;
-			++_interstitialPerDayCount._value;
+			++_interstitialPerSessionCount._pValue;
+			++_interstitialPerDayCount._pValue;
+			DelayNextInterstitial(_pSettings._interstitialSettings._delayAfterPreviousAd);
 
 			// Check day reset
 			CheckBeginDay();
@@ -1128,6 +1155,7 @@ namespace PrinoLix.Ads
 			var index = Array.IndexOf(_pSettings._removeAdsPurchaseIDs, productID);
 			if (index >= 0)
 				RemoveAds();
+			DelayNextInterstitial(_pSettings._interstitialSettings._delayAfterMakePurchase);
 		}
 
 
@@ -1139,6 +1167,8 @@ namespace PrinoLix.Ads
 
 		private void CheckRemoveAdsPurchase()
 		{
+			foreach (var productID in _pSettings._removeAdsPurchaseIDs)
+				CheckRemoveAdsPurchase(productID);
 		}
 
 

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using UnityEngine;
 
 namespace PrinoLix.Ads
@@ -14,7 +16,9 @@ namespace PrinoLix.Ads
 
 		public static string[] GetPlacementIDsInEditor()
 		{
-			return null;
+			// The placements are known once AdFacade has loaded its settings.
+			var placements = AdFacade._pSettings != null ? AdFacade._pSettings._adPlacements : new AdPlacementDefinition[0];
+			return Array.ConvertAll(placements, p => p._pPlacementID).Prepend(NO_PLACEMENT_ID).ToArray();
 		}
 	}
 }

@@ -21,19 +21,29 @@ namespace PrinoLix.Ads
 		[SerializeField]
 		private bool _prepareOnInit;
 
+		/// <summary>
+		/// Read by AdFacade: a shared placement is left out of the lookup by ID; the supported ad
+		/// types decide which systems may serve it; mediation picks the matching search methods.
+		/// </summary>
+		public bool _isShared;
+
+		public EAdType[] _supportedAdTypes;
+
+		public bool _useMediation;
+
 		public string _pPlacementID
 		{
-			get { return null; }
+			get { return _placementID; }
 		}
 
 		public EAdType _pAdType
 		{
-			get { return default(EAdType); }
+			get { return _adType; }
 		}
 
 		public bool _pPrepareOnInit
 		{
-			get { return default(bool); }
+			get { return _prepareOnInit; }
 		}
 
 		/// <summary>
@@ -44,7 +54,7 @@ namespace PrinoLix.Ads
 
 		public override string ToString()
 		{
-			return null;
+			return "(" + _placementID + ", " + _adType + ")";
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace PrinoLix.Ads
 
 		public static bool IsReady(this EAdState adState)
 		{
-			return default(bool);
+			return adState == EAdState.READY;
 		}
 	}
 }

@@ -55,6 +55,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_interstitialAdController._pAdReady = value;
 			}
 		}
 
@@ -62,6 +63,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_interstitialAdController._pPrepareAd = value;
 			}
 		}
 
@@ -69,6 +71,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_interstitialAdController._pShowAd = value;
 			}
 		}
 
@@ -76,6 +79,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_bannerAdController._pAdReady = value;
 			}
 		}
 
@@ -83,6 +87,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_bannerAdController._pPrepareAd = value;
 			}
 		}
 
@@ -90,6 +95,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_bannerAdController._pShowAd = value;
 			}
 		}
 
@@ -97,6 +103,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_bannerAdController._pHideBanner = value;
 			}
 		}
 
@@ -104,6 +111,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_rewardVideoAdController._pAdReady = value;
 			}
 		}
 
@@ -111,6 +119,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_rewardVideoAdController._pPrepareAd = value;
 			}
 		}
 
@@ -118,6 +127,7 @@ namespace PrinoLix.Ads
 		{
 			set
 			{
+				_rewardVideoAdController._pShowAd = value;
 			}
 		}
 
@@ -126,113 +136,210 @@ namespace PrinoLix.Ads
 		/// </summary>
 		private IReadOnlyDictionary<string, string> _pPlacementIdMap
 		{
-			get { return null; }
+			get
+			{
+				CheckInitRuntimePlacementIdMap();
+				return _runtimePlacementIdMap;
+			}
 		}
+
+		public string AdSystemName => GetType().Name;
+
+		public bool IsInitialised { get; private set; }
+
+		/// <summary>
+		/// No system here reports revenue itself; a subclass whose SDK does raises its own.
+		/// </summary>
+		public event AdFacade.DOnAdRevenue OnAdRevenue;
+
+		public EAdLoadState _pLoadState { get; set; }
+
+		public float _pLoadStartTimeout { get; set; }
+
+		public float _pLastLoadRetryTime { get; set; }
 
 		protected virtual void Awake()
 		{
+			_interstitialAdController = new InterstitialAdController();
+			_bannerAdController = new BannerAdController();
+			_rewardVideoAdController = new RewardVideoAdController();
+			_adControllers = new Dictionary<EAdType, AdControllerBase>
+			{
+				{ EAdType.INTERSTITIAL, _interstitialAdController },
+				{ EAdType.BANNER, _bannerAdController },
+				{ EAdType.REWARD_VIDEO, _rewardVideoAdController }
+			};
 		}
 
 		protected virtual void Update()
 		{
+			_rewardVideoAdController.Update(Time.unscaledDeltaTime);
 		}
 
 		protected virtual void OnApplicationPause(bool pause)
 		{
+			_rewardVideoAdController.OnApplicationPause(pause);
 		}
 
+		/// <summary>
+		/// The game's placement id as the ad system knows it; an id with no row passes unchanged.
+		/// </summary>
 		protected string ValidatePlacementId(string placementID)
 		{
-			return null;
+			if (string.IsNullOrEmpty(placementID))
+				Debug.LogWarning(LOG_TAG + "Empty placement id");
+			else if (_pPlacementIdMap.TryGetValue(placementID, out string sysPlacementId))
+				return sysPlacementId;
+			return placementID;
+		}
+
+		public bool Initialise(Action onComplete)
+		{
+			IsInitialised = true;
+			onComplete?.Invoke();
+			return true;
+		}
+
+		/// <summary>
+		/// The SDK adapters pass age and consent on to their SDK; the base has none to tell.
+		/// </summary>
+		public void SetUserAge(int age)
+		{
+		}
+
+		public void SetUserConsent(UserTrackingFacade.EUserConsentState consentState)
+		{
+		}
+
+		/// <summary>
+		/// A type is supported when a show hook is plugged in for it.
+		/// </summary>
+		public bool IsAdTypeSupported(EAdType adType)
+		{
+			return _adControllers.TryGetValue(adType, out AdControllerBase controller) && controller._pShowAd != null;
+		}
+
+		public bool LoadAd(AdPlacementDefinition placementDef)
+		{
+			return PrepareAd(placementDef);
+		}
+
+		public bool HideAd(AdPlacementDefinition placementDef)
+		{
+			return placementDef._pAdType == EAdType.BANNER && HideBanner(placementDef);
+		}
+
+		public void DestroyAd(AdPlacementDefinition placementDef)
+		{
+			HideAd(placementDef);
 		}
 
 		protected void OnInterstitialAdReady([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_pLoadState = EAdLoadState.LOADED;
+			_interstitialAdController.OnReady(placementID);
 		}
 
 		protected void OnInterstitialAdShown([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_interstitialAdController.OnShown(placementID);
 		}
 
 		protected void OnInterstitialAdClicked([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_interstitialAdController.OnClicked(placementID);
 		}
 
 		protected void OnInterstitialAdClosed([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_interstitialAdController.OnClosed(placementID);
 		}
 
 		protected void OnInterstitialAdError(string errorMessage, [System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_interstitialAdController.OnError(placementID, errorMessage);
 		}
 
 		protected void OnBannerAdReady([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_pLoadState = EAdLoadState.LOADED;
+			_bannerAdController.OnReady(placementID);
 		}
 
 		protected void OnBannerAdShown([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_bannerAdController.OnShown(placementID);
 		}
 
 		protected void OnBannerAdClicked([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_bannerAdController.OnClicked(placementID);
 		}
 
 		protected void OnBannerAdError(string errorMessage, [System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_bannerAdController.OnError(placementID, errorMessage);
 		}
 
 		protected void OnRewardVideoAdCompleted([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_rewardVideoAdController.OnCompleted(placementID);
 		}
 
 		protected void OnRewardVideoAdReady([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_pLoadState = EAdLoadState.LOADED;
+			_rewardVideoAdController.OnReady(placementID);
 		}
 
 		protected void OnRewardVideoAdShown([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_rewardVideoAdController.OnShown(placementID);
 		}
 
 		protected void OnRewardVideoAdClicked([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_rewardVideoAdController.OnClicked(placementID);
 		}
 
 		protected void OnRewardVideoAdClosed([System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_rewardVideoAdController.OnClosed(placementID);
 		}
 
 		protected void OnRewardVideoAdError(string errorMessage, [System.Runtime.InteropServices.Optional] string placementID)
 		{
+			_rewardVideoAdController.OnError(placementID, errorMessage);
 		}
 
 		protected void OnPlacementError(AdPlacementDefinition placementDef, [System.Runtime.InteropServices.Optional] string errorMessage)
 		{
+			_adControllers[placementDef._pAdType].OnError(ValidatePlacementId(placementDef._pPlacementID), errorMessage);
 		}
 
 		protected EAdState GetAdState(EAdType adType)
 		{
-			return default(EAdState);
+			return _adControllers[adType]._pCurrentPlacementState;
 		}
 
-		protected EAdState GetAdState(AdPlacementDefinition placementDef)
+		public EAdState GetAdState(AdPlacementDefinition placementDef)
 		{
-			return default(EAdState);
+			return _adControllers[placementDef._pAdType].GetAdState(ValidatePlacementId(placementDef._pPlacementID));
 		}
 
 		protected bool PrepareAd(AdPlacementDefinition placementDef)
 		{
-			return default(bool);
+			return _adControllers[placementDef._pAdType].PrepareAd(ValidatePlacementId(placementDef._pPlacementID));
 		}
 
-		protected bool ShowAd(AdPlacementDefinition placementDef, DAdResultCallback onResult)
+		public bool ShowAd(AdPlacementDefinition placementDef, DAdResultCallback onResult)
 		{
-			return default(bool);
+			return _adControllers[placementDef._pAdType].ShowAd(ValidatePlacementId(placementDef._pPlacementID), onResult);
 		}
 
 		protected bool HideBanner(AdPlacementDefinition placementDef)
 		{
-			return default(bool);
+			return _bannerAdController.HideBanner(ValidatePlacementId(placementDef._pPlacementID));
 		}
 
 		/// <summary>
@@ -240,6 +347,18 @@ namespace PrinoLix.Ads
 		/// </summary>
 		private void CheckInitRuntimePlacementIdMap()
 		{
+			if (_runtimePlacementIdMap != null)
+				return;
+			_runtimePlacementIdMap = new Dictionary<string, string>();
+			foreach (PlacementIdMapEntry entry in _placementIdMap ?? new PlacementIdMapEntry[0])
+			{
+				if (string.IsNullOrEmpty(entry._appPlacementId))
+					continue;
+				if (_runtimePlacementIdMap.ContainsKey(entry._appPlacementId))
+					Debug.LogWarning(LOG_TAG + "Placement " + entry._appPlacementId + " is mapped twice");
+				else
+					_runtimePlacementIdMap.Add(entry._appPlacementId, entry._sysPlacementId);
+			}
 		}
 	}
 }

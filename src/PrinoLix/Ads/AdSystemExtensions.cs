@@ -9,12 +9,12 @@ namespace PrinoLix.Ads
 	{
 		public static bool IsAdReady(this IAdSystem adSystem, AdPlacementDefinition placementDef)
 		{
-			return default(bool);
+			return adSystem.GetAdState(placementDef).IsReady();
 		}
 
 		public static bool IsAdShowing(this IAdSystem adSystem, AdPlacementDefinition placementDef)
 		{
-			return default(bool);
+			return adSystem.GetAdState(placementDef) == EAdState.SHOWING;
 		}
 	}
 }

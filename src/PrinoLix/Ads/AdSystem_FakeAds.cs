@@ -1,6 +1,4 @@
 using System;
-using PrinoLix.Core;
-using DG.Tweening;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
@@ -22,12 +20,21 @@ namespace PrinoLix.Ads
         protected override void Awake()
         {
             base.Awake();
-
+            _pInterstitialAdReady = id => FakeAds._pInstance._pInterstitialReady;
+            _pPrepareInterstitialAd = id => FakeAds._pInstance.PrepareInterstitial(() => OnInterstitialAdReady(id));
+            _pShowInterstitialAd = id => FakeAds._pInstance.ShowInterstitial(() => OnInterstitialAdShown(id), () => OnInterstitialAdClicked(id), () => OnInterstitialAdClosed(id));
+            _pBannerAdReady = id => FakeAds._pInstance._pBannerReady;
+            _pPrepareBannerAd = id => FakeAds._pInstance.PrepareBanner(() => OnBannerAdReady(id));
+            _pShowBannerAd = id => FakeAds._pInstance.ShowBanner(() => OnBannerAdShown(id), () => OnBannerAdClicked(id));
+            _pHideBannerAd = id => FakeAds._pInstance.HideBanner();
+            _pRewardVideoAdReady = id => FakeAds._pInstance._pRewardVideoReady;
+            _pPrepareRewardVideoAd = id => FakeAds._pInstance.PrepareRewardVideo(() => OnRewardVideoAdReady(id));
+            _pShowRewardVideoAd = id => FakeAds._pInstance.ShowRewardVideo(() => OnRewardVideoAdShown(id), () => OnRewardVideoAdClicked(id), () => OnRewardVideoAdClosed(id), () => OnRewardVideoAdCompleted(id));
         }
 
-        string IAdSystem.pName => null;
+        string IAdSystem.AdSystemName => AdSystemName;
 
-        bool IAdSystem.pIsInitialised => false;
+        bool IAdSystem.IsInitialised => IsInitialised;
 
         event AdFacade.DOnAdRevenue IAdSystem.OnAdRevenue
         {
@@ -36,12 +43,9 @@ namespace PrinoLix.Ads
             remove { }
         }
 
-        /// <summary>
-        /// Returns false and never calls onComplete.
-        /// </summary>
         bool IAdSystem.Initialise(Action onComplete)
         {
-            return false;
+            return Initialise(onComplete);
         }
 
         void IAdSystem.SetUserAge(int age)
@@ -58,35 +62,32 @@ namespace PrinoLix.Ads
         {
 
             // The answer ignores adType, so every type gets the same result.
-            return IsPlatformSupported();
+            return _pWantActive;
         }
 
         EAdState IAdSystem.GetAdState(AdPlacementDefinition placementDef)
         {
-            // Always NotLoaded, matching IsAdLoaded, which always returns false.
-            return EAdState.NotLoaded;
+            return GetAdState(placementDef);
         }
 
-        bool IAdSystem.IsAdLoaded(AdPlacementDefinition placementDef)
+        private bool IsAdLoaded(AdPlacementDefinition placementDef)
         {
-            return false;
+            return ((IAdSystem)this).IsAdReady(placementDef);
         }
 
         bool IAdSystem.ShowAd(AdPlacementDefinition placementDef, DAdResultCallback onResult)
         {
-            // Reports the show as accepted without invoking onResult, so no result reaches the
-            // caller.
-            return true;
+            return ShowAd(placementDef, onResult);
         }
 
-        bool IAdSystem.IsAdShowing(AdPlacementDefinition placementDef)
+        private bool IsAdShowing(AdPlacementDefinition placementDef)
         {
-            return false;
+            return ((IAdSystem)this).IsAdShowing(placementDef);
         }
 
-        void IAdSystem.LoadAd(AdPlacementDefinition placementDef)
+        bool IAdSystem.LoadAd(AdPlacementDefinition placementDef)
         {
-
+            return LoadAd(placementDef);
         }
     }
 }

@@ -11,13 +11,17 @@ namespace PrinoLix.Ads
         private const string LOG_TAG = "[AdSystem_NoAds] ";
         
 #region IAdSystem
-        string IAdSystem.systemName => AdSystemNaming.NO_ADS;
-        bool IAdSystem.isShowingAd => false;
+        string IAdSystem.AdSystemName => AdSystemNaming.NO_ADS;
+        private bool isShowingAd => false;
+        bool IAdSystem.IsInitialised => false;
+        EAdLoadState IAdSystem._pLoadState { get; set; }
+        float IAdSystem._pLoadStartTimeout { get; set; }
+        float IAdSystem._pLastLoadRetryTime { get; set; }
 
         /// <summary>
         /// Handlers are discarded on add, so revenue subscribers never get events from this system.
         /// </summary>
-        event AdFacade.DOnAdRevenue IAdSystem._onAdRevenue
+        event AdFacade.DOnAdRevenue IAdSystem.OnAdRevenue
         {
             add
             {
@@ -30,12 +34,12 @@ namespace PrinoLix.Ads
         /// <summary>
         /// Returns false and never invokes onComplete, so nothing is set up when ads are off.
         /// </summary>
-        bool IAdSystem.Init(Action onComplete)
+        bool IAdSystem.Initialise(Action onComplete)
         {
             return default(bool);
         }
 
-        void IAdSystem.SetAgeOfUser(int age)
+        void IAdSystem.SetUserAge(int age)
         {
         }
 
@@ -46,17 +50,17 @@ namespace PrinoLix.Ads
         /// <summary>
         /// Every ad type reports as disabled.
         /// </summary>
-        bool IAdSystem.IsAdTypeEnabled(EAdType adType)
+        bool IAdSystem.IsAdTypeSupported(EAdType adType)
         {
             return default(bool);
         }
 
-        EAdState IAdSystem.CheckAdState(AdPlacementDefinition placementDef)
+        EAdState IAdSystem.GetAdState(AdPlacementDefinition placementDef)
         {
             return default(EAdState);
         }
 
-        bool IAdSystem.ForceHasAds(AdPlacementDefinition placementDef)
+        bool IAdSystem.LoadAd(AdPlacementDefinition placementDef)
         {
             return default(bool);
         }
@@ -65,17 +69,22 @@ namespace PrinoLix.Ads
         /// Returns false without invoking onResult, so a show request never produces a result
         /// callback.
         /// </summary>
-        bool IAdSystem.ShowAdFromServer(AdPlacementDefinition placementDef, DAdResultCallback onResult)
+        bool IAdSystem.ShowAd(AdPlacementDefinition placementDef, DAdResultCallback onResult)
         {
             return default(bool);
         }
 
-        bool IAdSystem.IsAdDisplayed(AdPlacementDefinition placementDef)
+        private bool IsAdDisplayed(AdPlacementDefinition placementDef)
         {
             return default(bool);
         }
 
-        void IAdSystem.HideAd(AdPlacementDefinition placementDef)
+        bool IAdSystem.HideAd(AdPlacementDefinition placementDef)
+        {
+            return default(bool);
+        }
+
+        void IAdSystem.DestroyAd(AdPlacementDefinition placementDef)
         {
         }
 #endregion

@@ -12,7 +12,7 @@ namespace PrinoLix.Ads
 
 		public static bool IsFullscreen(this EAdType type)
 		{
-			return default(bool);
+			return type == EAdType.INTERSTITIAL || type == EAdType.REWARD_VIDEO || type == EAdType.OFFERWALL;
 		}
 	}
 }

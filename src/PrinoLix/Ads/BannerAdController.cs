@@ -8,7 +8,7 @@ namespace PrinoLix.Ads
         {
             get
             {
-                return EAdType.Banner;
+                return EAdType.BANNER;
             }
         }
 
@@ -22,7 +22,12 @@ namespace PrinoLix.Ads
 
         public bool HideBanner(string placementID)
         {
-            return default(bool);
+            if (_pHideBanner == null)
+                return false;
+            _pHideBanner(placementID);
+            ResetEvents();
+            SetReadyOrNot();
+            return true;
         }
 
         private const string LOG_TAG = "[BannerAdController] ";

@@ -30,13 +30,13 @@ namespace PrinoLix.Ads {
         private System.Action _onFullScreenAdGUIClosed;
         private GUIStyle _fullScreenAdGUIButtonStyle;
 
-        public bool _pInterstitialReady { get { return _interstitialState == EAdState.WAITING4SHOW; } }
-        public bool _pBannerReady { get { return _bannerState == EAdState.WAITING4SHOW; } }
-        public bool _pRewardVideoReady { get { return _rewardVideoState == EAdState.WAITING4SHOW; } }
+        public bool _pInterstitialReady { get { return _interstitialState == EAdState.READY; } }
+        public bool _pBannerReady { get { return _bannerState == EAdState.READY; } }
+        public bool _pRewardVideoReady { get { return _rewardVideoState == EAdState.READY; } }
 
-        public bool _pInterstitialShowing { get { return _interstitialState == EAdState.SHOW; } }
-        public bool _pBannerShowing { get { return _bannerState == EAdState.SHOW; } }
-        public bool _pRewardVideoShowing { get { return _rewardVideoState == EAdState.SHOW; } }
+        public bool _pInterstitialShowing { get { return _interstitialState == EAdState.SHOWING; } }
+        public bool _pBannerShowing { get { return _bannerState == EAdState.SHOWING; } }
+        public bool _pRewardVideoShowing { get { return _rewardVideoState == EAdState.SHOWING; } }
 
         private void Awake() {
             _pInstance = this;
@@ -50,7 +50,7 @@ namespace PrinoLix.Ads {
         }
 
         private void Update() {
-            if (_bannerState == EAdState.SHOW) {
+            if (_bannerState == EAdState.SHOWING) {
                 if (Input.GetMouseButtonDown(0)) {
                     Vector3 mousePos = Input.mousePosition;
                     // Input.mousePosition counts y from the bottom, while IMGUI counts from the
@@ -74,7 +74,7 @@ namespace PrinoLix.Ads {
         }
 
         private void OnGUI() {
-            if (_bannerState == EAdState.SHOW) {
+            if (_bannerState == EAdState.SHOWING) {
                 // Drawn at the top-left corner at the texture's own pixel size, which matches the
                 // hit test in Update.
                 GUI.DrawTexture(new Rect(0, 0, _bannerTexture.width, _bannerTexture.height), _bannerTexture);
@@ -98,12 +98,12 @@ namespace PrinoLix.Ads {
         }
 
         public void ShowInterstitial(System.Action onShown, System.Action onClick, System.Action onContinue) {
-            Assert.IsTrue(AdsManager._pCanShowFullscreenAd); //Else this would pause the Unity engine, and never close the ads!
-            Assert.IsTrue(_interstitialState == EAdState.WAITING4SHOW);
+            Assert.IsTrue(!AdFacade._pInstance._pIsShowingFullScreenAd); //Else this would pause the Unity engine, and never close the ads!
+            Assert.IsTrue(_interstitialState == EAdState.READY);
             
-            // Stays SHOW until the panel closes. After that it drops to NONE, so the ad must be
+            // Stays SHOWING until the panel closes. After that it drops to NOT_READY, so the ad must be
             // prepared again before the next show.
-            _interstitialState = EAdState.SHOW;
+            _interstitialState = EAdState.SHOWING;
 
             System.Action origOnShown = onShown;
             System.Action origOnContinue = onContinue;
@@ -118,13 +118,13 @@ namespace PrinoLix.Ads {
                     origOnContinue();
                 }
 
-                Assert.IsTrue(_interstitialState == EAdState.SHOW);
-                _interstitialState = EAdState.NONE;
+                Assert.IsTrue(_interstitialState == EAdState.SHOWING);
+                _interstitialState = EAdState.NOT_READY;
             });
         }
 
         public void ShowBanner(System.Action onShown, System.Action onClick) {
-            _bannerState = EAdState.SHOW;
+            _bannerState = EAdState.SHOWING;
 
             if (onShown != null) {
                 onShown();
@@ -134,16 +134,16 @@ namespace PrinoLix.Ads {
         }
 
         public void HideBanner() {
-            // Goes back to WAITING4SHOW rather than NONE, so the banner can be shown again without
+            // Goes back to READY rather than NOT_READY, so the banner can be shown again without
             // another prepare.
-            _bannerState = EAdState.WAITING4SHOW;
+            _bannerState = EAdState.READY;
         }
 
         public void ShowRewardVideo(System.Action onShown, System.Action onClick, System.Action onContinue, System.Action onComplete) {
-            Assert.IsTrue(AdsManager._pCanShowFullscreenAd); //Else this would pause the Unity engine, and never close the ads!
-            Assert.IsTrue(_rewardVideoState == EAdState.WAITING4SHOW);
+            Assert.IsTrue(!AdFacade._pInstance._pIsShowingFullScreenAd); //Else this would pause the Unity engine, and never close the ads!
+            Assert.IsTrue(_rewardVideoState == EAdState.READY);
             
-            _rewardVideoState = EAdState.SHOW;
+            _rewardVideoState = EAdState.SHOWING;
 
             System.Action origOnShown = onShown;
             System.Action origOnContinue = onContinue;
@@ -171,22 +171,22 @@ namespace PrinoLix.Ads {
                         onComplete();
                     }
 
-                    Assert.IsTrue(_rewardVideoState == EAdState.SHOW);
+                    Assert.IsTrue(_rewardVideoState == EAdState.SHOWING);
                     // Reset only after the second panel closes, so _pRewardVideoShowing stays true
                     // across both panels.
-                    _rewardVideoState = EAdState.NONE;
+                    _rewardVideoState = EAdState.NOT_READY;
                 });
             });
         }
 
         private IEnumerator PrepareInterstitialInt(System.Action onReady) {
-            // Each call starts its own coroutine. Calls that overlap each set WAITING4SHOW and
+            // Each call starts its own coroutine. Calls that overlap each set READY and
             // fire their own onReady.
-            _interstitialState = EAdState.PREPARE;
+            _interstitialState = EAdState.PREPARING;
 
             yield return new WaitForSecondsRealtime(_adPrepareTime); //We use realtime here, because ads are usually prepared while the game is paused anyway!
 
-            _interstitialState = EAdState.WAITING4SHOW;
+            _interstitialState = EAdState.READY;
 
             if (onReady != null) {
                 onReady();
@@ -194,11 +194,11 @@ namespace PrinoLix.Ads {
         }
 
         private IEnumerator PrepareBannerInt(System.Action onReady) {
-            _bannerState = EAdState.PREPARE;
+            _bannerState = EAdState.PREPARING;
 
             yield return new WaitForSecondsRealtime(_adPrepareTime); //We use realtime here, because ads are usually prepared while the game is paused anyway!
 
-            _bannerState = EAdState.WAITING4SHOW;
+            _bannerState = EAdState.READY;
 
             if (onReady != null) {
                 onReady();
@@ -206,11 +206,11 @@ namespace PrinoLix.Ads {
         }
 
         private IEnumerator PrepareRewardVideoInt(System.Action onReady) {
-            _rewardVideoState = EAdState.PREPARE;
+            _rewardVideoState = EAdState.PREPARING;
 
             yield return new WaitForSecondsRealtime(_adPrepareTime); //We use realtime here, because ads are usually prepared while the game is paused anyway!
 
-            _rewardVideoState = EAdState.WAITING4SHOW;
+            _rewardVideoState = EAdState.READY;
 
             if (onReady != null) {
                 onReady();
@@ -222,11 +222,11 @@ namespace PrinoLix.Ads {
             bool wantEnabled = !wantBlocked;
 
             if (eventSystem != null && eventSystem.enabled != wantEnabled) {
-                AppDebug.Log("{0} Game should {1}now only receive FakeAds input...", LOG_TAG, wantBlocked ? "" : "NOT ");
+                Debug.LogFormat("{0} Game should {1}now only receive FakeAds input...", LOG_TAG, wantBlocked ? "" : "NOT ");
                 bool exists = eventSystem.enabled = wantEnabled;
 
                 if (!exists) {
-                    AppDebug.LogWarning("{0} Dude, you need an EventSystem on the current scene for the game to block its input...", LOG_TAG);
+                    Debug.LogWarningFormat("{0} Dude, you need an EventSystem on the current scene for the game to block its input...", LOG_TAG);
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace PrinoLix.Ads {
         /// Replaces any panel already up. Its closed callback is dropped without being run.
         /// </summary>
         private void BeginFullScreenAdGUI(string text, Action onOpened, Action onClosed) {
-            AppDebug.Log("{0} Game should start showing `{1}`...", LOG_TAG, text);
+            Debug.LogFormat("{0} Game should start showing `{1}`...", LOG_TAG, text);
 
             _fullScreenAdGUIText = text;
             _fullScreenAdGUITimer = 0.0f;

@@ -6,12 +6,13 @@ namespace PrinoLix.Ads
         {
             get
             {
-                return EAdType.Interstitial;
+                return EAdType.INTERSTITIAL;
             }
         }
 
         public void OnClosed(string placementID)
         {
+            OnResult(EAdResult.OK_COMPLETED);
         }
 
         public InterstitialAdController()

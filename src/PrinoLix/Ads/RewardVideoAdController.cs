@@ -6,7 +6,7 @@ namespace PrinoLix.Ads
         {
             get
             {
-                return EAdType.RewardVideo;
+                return EAdType.REWARD_VIDEO;
             }
         }
 
@@ -16,18 +16,22 @@ namespace PrinoLix.Ads
         /// </summary>
         public void Update(float dt)
         {
+            _rvResultHandler.Update(dt);
         }
 
         public void OnApplicationPause(bool pause)
         {
+            _rvResultHandler.OnApplicationPause(pause);
         }
 
         public void OnClosed(string placementID)
         {
+            _rvResultHandler.OnRewardVideoClosed();
         }
 
         public void OnCompleted(string placementID)
         {
+            _rvResultHandler.OnRewardVideoComplete();
         }
 
         protected override void OnResetEvents()
@@ -36,13 +40,15 @@ namespace PrinoLix.Ads
 
         public RewardVideoAdController()
         {
+            _rvResultHandler = new RvResultHandler { _OnContinue = OnResult };
         }
 
         protected override void OnPreShowAd()
         {
+            _rvResultHandler.PreShowRewardVideo();
         }
 
-        public RewardVideoAdController(string placementID)
+        public RewardVideoAdController(string placementID) : this()
         {
         }
 

@@ -13,7 +13,7 @@ namespace PrinoLix.Ads
 		/// </summary>
 		private const float FALLBACK_ON_CONTINUE_TIME_DEFAULT = 1f;
 
-		private float _fallbackOnContinueTime;
+		private float _fallbackOnContinueTime = FALLBACK_ON_CONTINUE_TIME_DEFAULT;
 
 		private bool _isPausingForAd;
 
@@ -34,23 +34,48 @@ namespace PrinoLix.Ads
 		/// </summary>
 		public void Update(float dt)
 		{
+			if (!_isDelayingOnContinue || _isPausingForAd)
+				return;
+			_waitingForOnContinueTimer += dt;
+			if (_waitingForOnContinueTimer >= _fallbackOnContinueTime)
+				Continue(_giveRewardOnClose ? EAdResult.OK_COMPLETED : EAdResult.OK_SKIPPED);
 		}
 
 		public void OnApplicationPause(bool pause)
 		{
+			_isPausingForAd = pause;
 		}
 
+		/// <summary>
+		/// False while the previous ad still waits for its result.
+		/// </summary>
 		public bool PreShowRewardVideo()
 		{
-			return default(bool);
+			if (_isWaitingForOnContinue)
+				return false;
+			_isWaitingForOnContinue = true;
+			_isDelayingOnContinue = false;
+			_giveRewardOnClose = false;
+			_waitingForOnContinueTimer = 0f;
+			return true;
 		}
 
+		/// <summary>
+		/// Closed before completed: the completed call may still follow, within the fallback time.
+		/// </summary>
 		public void OnRewardVideoClosed()
 		{
+			if (_giveRewardOnClose)
+				Continue(EAdResult.OK_COMPLETED);
+			else
+				_isDelayingOnContinue = _isWaitingForOnContinue;
 		}
 
 		public void OnRewardVideoComplete()
 		{
+			_giveRewardOnClose = true;
+			if (_isDelayingOnContinue)
+				Continue(EAdResult.OK_COMPLETED);
 		}
 
 		private void CheckHandleMissingOnContinue()
@@ -59,6 +84,11 @@ namespace PrinoLix.Ads
 
 		private void Continue(EAdResult result)
 		{
+			if (!_isWaitingForOnContinue)
+				return;
+			_isWaitingForOnContinue = false;
+			_isDelayingOnContinue = false;
+			_OnContinue?.Invoke(result);
 		}
 	}
 }

@@ -44,9 +44,22 @@ namespace PrinoLix.Ads
             }
         }
 
+        /// <summary>
+        /// Only iOS asks for tracking permission. With no answer the step gives up after the
+        /// settings' maximum wait.
+        /// </summary>
         public override void startInitialising()
         {
+            _isRequestingTrackingPermission = Application.platform == RuntimePlatform.IPhonePlayer && !_oldTrackingPermissionDetermined;
+            _trackingPermissionRequestTime = Time.realtimeSinceStartup;
+        }
 
+        public override InitialisationState updateInitialisation()
+        {
+            if (_isRequestingTrackingPermission && Time.realtimeSinceStartup - _trackingPermissionRequestTime < _pSettings._maxTimeToWaitForSystemPopupSecs)
+                return InitialisationState.INITIALISING;
+            _isRequestingTrackingPermission = false;
+            return InitialisationState.FINISHED;
         }
     }
 }

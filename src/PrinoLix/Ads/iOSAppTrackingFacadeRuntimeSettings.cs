@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace PrinoLix.Ads
 {
     // This class is essentially a container for the iOSAppTrackingFacade.Settings global settings object.
@@ -17,7 +19,7 @@ namespace PrinoLix.Ads
                 if (_instance != null)
                     return _instance;
 
-                _instance = LoadSerializableObjectFromResources<iOSAppTrackingFacadeRuntimeSettings>("iOSAppTrackingFacadeRuntimeSettings");
+                _instance = Resources.Load<iOSAppTrackingFacadeRuntimeSettings>("iOSAppTrackingFacadeRuntimeSettings");
                 return _instance;
             }
         }
@@ -33,7 +35,7 @@ namespace PrinoLix.Ads
                 if (serializableSettings == null)
                     return null;
 
-                return serializableSettings._pSerializableObject;
+                return serializableSettings._pData;
             }
         }
     }
