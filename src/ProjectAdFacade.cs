@@ -122,10 +122,25 @@ public class ProjectAdFacade : InitialisationObject
 		CheckShowInterstitialAd(FindPlacementID(EAdType.INTERSTITIAL), null);
 	}
 
+	public static bool IsRewardVideoAdAvailable(string placement)
+	{
+		return IsPlacementAvailable(placement);
+	}
+
+	public static bool IsInterstitialAdAvailable(string placement)
+	{
+		return IsPlacementAvailable(placement);
+	}
+
+	public static bool IsBannerAdAvailable(string placement)
+	{
+		return IsPlacementAvailable(placement);
+	}
+
 	/// <summary>
 	/// A placement that is not ready yet is asked to prepare, so that it may be ready later.
 	/// </summary>
-	public static bool IsRewardVideoAdAvailable(string placement)
+	private static bool IsPlacementAvailable(string placement)
 	{
 		if (AdFacade._pInstance == null)
 			return false;
@@ -133,16 +148,6 @@ public class ProjectAdFacade : InitialisationObject
 			return true;
 		AdFacade._pInstance.PreparePlacement(placement);
 		return false;
-	}
-
-	public static bool IsInterstitialAdAvailable(string placement)
-	{
-		return IsRewardVideoAdAvailable(placement);
-	}
-
-	public static bool IsBannerAdAvailable(string placement)
-	{
-		return IsRewardVideoAdAvailable(placement);
 	}
 
 	/// <summary>

@@ -142,6 +142,9 @@ public class AdTests : EngineTest
     public void InterstitialsArePacedLimitedPerSessionAndBlockedByARequest()
     {
         Start();
+        ProjectAdFacade.SetFtueActive(true);
+        Assert.False(InterstitialShows(3f));
+        ProjectAdFacade.SetFtueActive(false);
         object blocker = new object();
         ProjectAdFacade.BlockInterstitials(blocker);
         Assert.False(InterstitialShows(3f));

@@ -104,6 +104,11 @@ namespace PrinoLix.Ads
         /// </summary>
         public bool _pIsRewardVideoAdReady { get { return _sRewardVideoAdHandler.IsRewardVideoAdReady(_placementID); } }
 
+        private void Awake()
+        {
+            _pButton = GetComponent<Button>();
+        }
+
         // Call this at runtime to register an Ad Handler to be responsible for showing Reward Video Ads on buttons managed by this button helper.
         public static void SetRewardVideoAdHandler(IRewardVideoAdHandler handler) { _sRewardVideoAdHandler = handler; }
 
@@ -280,8 +285,8 @@ namespace PrinoLix.Ads
 
         private void OnResult(EAdResult result)
         {
-            // Only Success counts as rewarded. Every other result reports false.
-            if (result == EAdResult.Success)
+            // Only OK_COMPLETED counts as rewarded. Every other result reports false.
+            if (result == EAdResult.OK_COMPLETED)
             {
                 FireRewardVideoAdCompleteEvent(true);
             }
