@@ -139,6 +139,20 @@ public class AdTests : EngineTest
     }
 
     [Fact]
+    public void AFullScreenAdThatNeverEndsGivesTheGameBackAfterTheTimeOut()
+    {
+        Start(SETTINGS.Replace("\"_fullScreenAdTimeOutSecs\": 60", "\"_fullScreenAdTimeOutSecs\": 2"));
+        ProjectAdFacade.BlockInterstitials(this);
+        ProjectAdFacade.ShowRewardVideoAd("REWARD_VIDEO", r => { });
+        Assert.True(EngineHost.StepUntil(() => _facade._pIsShowingFullScreenAd, 60));
+        Assert.Equal(0f, Time.timeScale);
+
+        Assert.True(EngineHost.StepUntil(() => !_facade._pIsShowingFullScreenAd, 90));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(SoundManager.Mute);
+    }
+
+    [Fact]
     public void InterstitialsArePacedLimitedPerSessionAndBlockedByARequest()
     {
         Start();
