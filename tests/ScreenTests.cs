@@ -180,12 +180,12 @@ public class ScreenTests : EngineTest
         float y = content.localPosition.y;
         Assert.True(y > 0f);
 
-        Input.touchCount = 1;
+        Input.SetTouches(new Touch());
         EngineHost.Step();
         y = content.localPosition.y;
         EngineHost.StepSeconds(1f);
         Assert.Equal(y, content.localPosition.y);
-        Input.touchCount = 0;
+        Input.SetTouches();
         EngineHost.StepSeconds(2f);
         Assert.True(content.localPosition.y > y);
     }

@@ -77,6 +77,14 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // Components the type requires are added first, as the engine does.
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                {
+                    if (required != null && GetComponent(required) == null && !required.IsAbstract) AddComponent(required);
+                }
+            }
             if (typeof(Transform).IsAssignableFrom(type)) return type.IsInstanceOfType(_transform) ? _transform : ReplaceTransform(type);
             Component c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = this;

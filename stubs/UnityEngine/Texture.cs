@@ -5,13 +5,15 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
         /// <summary>The screen shows nothing, so there are no pixels to read.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { }
