@@ -2,6 +2,7 @@
 // box), a Rigidbody keeps what is set on it (no dynamics), Physics answers ray, sphere-cast and overlap
 // queries with layer masks, and at each fixed step overlapping colliders get OnTriggerEnter/Stay/Exit
 // (one of the two is a trigger) or OnCollisionEnter/Stay/Exit (neither is, one has a non-kinematic body).
+// A mesh collider is its mesh's box; 2D bodies and box colliders keep what is set on them.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -69,6 +70,39 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
+        public float maxAngularVelocity { get; set; } = 7f;
+        public RigidbodyConstraints constraints { get; set; }
+
+        private bool _sleeping;
+
+        public void WakeUp() { _sleeping = false; }
+
+        public void Sleep() { _sleeping = true; }
+
+        public bool IsSleeping() { return _sleeping; }
+    }
+
+    [System.Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
+
+    [System.Flags]
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity { get; set; }
+        public float angularVelocity { get; set; }
+        public bool isKinematic { get; set; }
+        public float mass { get; set; } = 1f;
+        public float gravityScale { get; set; } = 1f;
+        public RigidbodyConstraints2D constraints { get; set; }
+    }
+
+    public class BoxCollider2D : Behaviour
+    {
+        public Vector2 offset { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public class Collider : Component
@@ -129,6 +163,18 @@ namespace UnityEngine
         internal override float WorldRadius
         {
             get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); }
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        internal override void LocalBox(out Vector3 c, out Vector3 s)
+        {
+            Bounds b = sharedMesh != null ? sharedMesh.bounds : new Bounds();
+            c = b.center;
+            s = b.size;
         }
     }
 

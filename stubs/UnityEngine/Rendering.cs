@@ -72,6 +72,8 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Color[] colors { get; set; } = new Color[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
+        public Vector4[] tangents { get; set; } = new Vector4[0];
+        public Color32[] colors32 { get { return colors.Select(c => (Color32)c).ToArray(); } set { colors = value.Select(c => (Color)c).ToArray(); } }
         public Bounds bounds { get; set; }
         public int vertexCount { get { return _vertices.Length; } }
         public int subMeshCount { get { return _indices.Count; } }
@@ -169,6 +171,17 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
         internal override Mesh BoundsMesh { get { return sharedMesh; } }
+
+        /// <summary>Copies the mesh as it is posed now into the given mesh; with no bones, its shared mesh as it is.</summary>
+        public void BakeMesh(Mesh mesh)
+        {
+            mesh.vertices = sharedMesh.vertices;
+            mesh.normals = sharedMesh.normals;
+            mesh.uv = sharedMesh.uv;
+            mesh.tangents = sharedMesh.tangents;
+            mesh.colors = sharedMesh.colors;
+            mesh.triangles = sharedMesh.triangles;
+        }
     }
 
     public class LineRenderer : Renderer
