@@ -25,6 +25,12 @@ namespace DestructionEngine
 
         private readonly DicItem[] _dictionary;
 
+        public ArrayDictionary(int size)
+        {
+            _dictionary = new DicItem[size];
+            _size = size;
+        }
+
         /// <summary>
         /// Consider to always return true to disable checks
         /// </summary>

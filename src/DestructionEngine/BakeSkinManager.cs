@@ -9,6 +9,12 @@ namespace DestructionEngine
         private readonly List<GameObject> _bakedObjects;
         private readonly GameObject _parent;
 
+        public BakeSkinManager(GameObject parent)
+        {
+            _parent = parent;
+            _bakedObjects = new List<GameObject>();
+        }
+
         /// <summary>
         /// Create game object, that share same parent
         /// </summary>

@@ -19,7 +19,7 @@ namespace DestructionEngine
 			}
 			else
 			{
-				this._slowMotionSpeed = 0f;
+				Time.timeScale = 1f;
 			}
 		}
 

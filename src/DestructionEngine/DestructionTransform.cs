@@ -10,25 +10,26 @@ namespace DestructionEngine
 	{
 		public DestructionTransform(Transform unityTransform)
 		{
-			this._position = default(Vector3);
-			this._rotation = default(Quaternion);
-			this._localScale = default(Vector3);
-			this._parent = null;
+			this._position = unityTransform.position;
+			this._rotation = unityTransform.rotation;
+			this._localScale = unityTransform.localScale;
+			this._parent = unityTransform.parent;
 		}
 
 		public Vector3 InverseTransformDirection(Vector3 dir)
 		{
-			return default(Vector3);
+			return Quaternion.Inverse(this._rotation) * dir;
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 pnt)
 		{
-			return default(Vector3);
+			Vector3 local = Quaternion.Inverse(this._rotation) * (pnt - this._position);
+			return new Vector3(local.x / this._localScale.x, local.y / this._localScale.y, local.z / this._localScale.z);
 		}
 
 		public Vector3 TransformPoint(Vector3 pnt)
 		{
-			return default(Vector3);
+			return this._position + this._rotation * Vector3.Scale(this._localScale, pnt);
 		}
 
 		public Vector3 _position;

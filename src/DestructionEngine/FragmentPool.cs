@@ -138,6 +138,7 @@ namespace DestructionEngine
 					typeof(Rigidbody2D),
 					typeof(Fragment)
 				});
+				UnityEngine.Object.Destroy(original);
 				original = original2;
 			}
 			// Parents to the static instance, not to this. The two are the same only when this
@@ -158,6 +159,7 @@ namespace DestructionEngine
 				gameObject.SetActive(false);
 			}
 			this._pool = list.ToArray();
+			UnityEngine.Object.Destroy(original);
 		}
 
 		public void ResetTransform()

@@ -12,6 +12,11 @@ namespace DestructionEngine
 			}
 		}
 
+		public virtual void Awake()
+		{
+			Singleton<T>._instance = this as T;
+		}
+
 		public virtual void OnDestroy()
 		{
 			// Only the registered instance clears the static reference and unloads unused assets.
