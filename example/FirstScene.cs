@@ -37,6 +37,9 @@ public static class FirstScene
 
         GameObject firstLaunch = new GameObject("FirstLaunchChecker");
         EngineHost.SetField(firstLaunch.AddComponent<InitialisationProxy>(), "_targetScript", firstLaunch.AddComponent<PrinoLix.FirstLaunchChecker>());
+        PrinoLix.InternetTime internetTime = new GameObject("InternetTime").AddComponent<PrinoLix.InternetTime>();
+        EngineHost.SetField(internetTime, "_serverTimeSyncPeriodSecs", 300f);
+        EngineHost.SetField(internetTime, "_initWaitTimeout", 5f);
         GameObject mainCamera = new GameObject("Main Camera");
         mainCamera.tag = "MainCamera";
         mainCamera.AddComponent<Camera>();

@@ -539,11 +539,11 @@ namespace PrinoLix
             return null;
         }
 
-        // Output a normalised vector that points from 'inDir', and the length
+        // Output a normalised vector that points from fromRect to toRect, and the length
         // between the rects
         private static void GetLinkVector(Rect fromRect, Rect toRect, out Vector2 dir, out float dist)
         {
-            // Rect is a struct, so widening fromRect below doesn't touch the caller's copy.
+            // Rect is a struct, so widening combinedRect below doesn't touch fromRect.
             Rect combinedRect = fromRect;
             combinedRect.center = (fromRect.center + toRect.center) / 2.0f;
             dist = Vector2.Distance(fromRect.center, toRect.center);
@@ -553,13 +553,10 @@ namespace PrinoLix
             combinedRect.height += dist;
 
             // Attempting to "normalise" the angles so that offset screen positions
-            // aren't favoured.
-            fromRect.width = combinedRect.width;
-            fromRect.height = combinedRect.height;
-
-            Vector2 fromNms = CameraUtil.GetNormalisedViewSpace(fromRect, fromRect.center);
-            Vector2 toNms = CameraUtil.GetNormalisedViewSpace(fromRect, toRect.center);
-            dir = (fromNms - toNms).normalized;
+            // aren't favoured. Both centres are measured in the combined rect.
+            Vector2 fromNms = CameraUtil.GetNormalisedViewSpace(combinedRect, fromRect.center);
+            Vector2 toNms = CameraUtil.GetNormalisedViewSpace(combinedRect, toRect.center);
+            dir = (toNms - fromNms).normalized;
         }
 
         private void ActivateScreen(IScreen screen)
@@ -572,6 +569,11 @@ namespace PrinoLix
         private void ActivateElements(IScreen screen)
         {
             screen.ActivateElements();
+
+            foreach (IElement element in screen.Elements)
+            {
+                ActivateElement(element);
+            }
         }
 
         private void ActivateElement(IElement element)
@@ -587,6 +589,8 @@ namespace PrinoLix
         private void DeactivateElements(IScreen screen)
         {
             screen.DeactivateElements();
+
+            _activeElements.RemoveAll(screen.ContainsElement);
         }
 
         private void DeactivateScreen(IScreen screen)

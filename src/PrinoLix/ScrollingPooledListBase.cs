@@ -108,6 +108,8 @@ namespace PrinoLix {
 		private void OnEnable() {
 			// Initialise list element pool
 			InitialiseListElementPool();
+			// Row size is not serialized, so it is read from the prefab here as well as in the editor
+			InitialiseListElementSize();
 		}
 
 		/// <summary>
@@ -186,7 +188,7 @@ namespace PrinoLix {
 			int n = Mathf.Min(_ownerInt._pElementCount, _activeElementFirst + _activeElementUIs.Count);
 
 			for(int i = _activeElementFirst; i < n; ++i) {
-				var activeIndex = (i - _activeElementFirst) % _activeElementUIs.Count;
+				var activeIndex = i % _activeElementUIs.Count;
 
 				if (_activeElementUIs[activeIndex]._go != null) {
 					action(_activeElementUIs[activeIndex]._go, i);
@@ -521,8 +523,7 @@ namespace PrinoLix {
 			// For each element UI we want, if we don't have it allocate it
 			for(int i = 0; i < _activeElementUIs.Count; ++i) {
 				int elementIdx			= _activeElementFirst + i;
-				// Here slot i maps to element first + i.
-				int activeIdx			= i % _activeElementUIs.Count;
+				int activeIdx			= elementIdx % _activeElementUIs.Count;
 
 				// A visible row past the end is only hidden. A hidden one is released on a later
 				// pass.
@@ -572,9 +573,8 @@ namespace PrinoLix {
 		}
 		
 		private void AddActiveElementUI(GameObject elementUI, int elementIdx) {
-			// The slot is (first + elementIdx) mod Count. With first 3, element 5 and 7 slots,
-			// that is slot 1.
-			int activeIdx			= (_activeElementFirst + elementIdx) % _activeElementUIs.Count;
+			// The slot is elementIdx mod Count. With element 5 and 7 slots, that is slot 5.
+			int activeIdx			= elementIdx % _activeElementUIs.Count;
 			// Can only be active UIs, or uninitialised UIs
 			if(_activeElementUIs[activeIdx]._go != null && _activeElementUIs[activeIdx]._go.activeSelf) {
 				HideElementUI(_activeElementUIs[activeIdx]._go);
@@ -671,14 +671,14 @@ namespace PrinoLix {
 		}
 
 		private GameObject AllocateElementUI() {
-			GameObject element	= _listElementUIPool.PopElement();
+			GameObject element	= _listElementUIPool.AllocateObject();
 			ShowElementUI(element);
 			return element;
 		}
 
 		private void FreeElementUI(GameObject elementUI) {
 			HideElementUI(elementUI);
-			_listElementUIPool.PushElement(elementUI);
+			_listElementUIPool.FreeObject(elementUI);
 		}
 
 		private void ShowElementUI(GameObject elementUI) {

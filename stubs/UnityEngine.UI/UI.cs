@@ -96,4 +96,10 @@ namespace UnityEngine.UI
     {
         public bool showMaskGraphic { get; set; } = true;
     }
+
+    public class Outline : MonoBehaviour
+    {
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
+        public bool useGraphicAlpha { get; set; } = true;
+    }
 }

@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Linq;
+using PrinoLix;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ScrollingPooledListTests : EngineTest
+{
+    /// <summary> A list owner that records which element each row shows. </summary>
+    private class Owner : MonoBehaviour, ScrollingPooledListBase.IOwner
+    {
+        public int Count = 20;
+        public readonly Dictionary<GameObject, int> Shown = new Dictionary<GameObject, int>();
+
+        public int _pElementCount => Count;
+
+        public void InitialiseElementUI(GameObject elementUI, int elementIdx) { Shown[elementUI] = elementIdx; }
+
+        public void UninitialiseElementUI(GameObject elementUI, int elementIdx)
+        {
+            Assert.Equal(elementIdx, Shown[elementUI]);
+            Shown.Remove(elementUI);
+        }
+    }
+
+    [Fact]
+    public void AFewRowsShowTheElementsInViewAsTheListScrolls()
+    {
+        GameObject rowPrefab = EngineHost.CreatePrefab("Row");
+        rowPrefab.AddComponent<RectTransform>().sizeDelta = new Vector2(300f, 100f);
+        Owner owner = null;
+        VerticalScrollingPooledList list = null;
+        RectTransform content = null;
+        Load(() =>
+        {
+            owner = new GameObject("Owner").AddComponent<Owner>();
+            var root = new GameObject("List", typeof(RectTransform), typeof(ScrollRect));
+            var mask = new GameObject("Mask", typeof(RectTransform)).GetComponent<RectTransform>();
+            mask.SetParent(root.transform);
+            mask.sizeDelta = new Vector2(300f, 480f);
+            content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+            content.SetParent(mask);
+            // As the scene holds the list once its editor menu has built the structure.
+            list = root.AddComponent<VerticalScrollingPooledList>();
+            foreach (var (field, value) in new (string, object)[] { ("_owner", owner), ("_listElementUIPrefab", rowPrefab),
+                ("_listPadding", new RectOffset(0, 0, 20, 20)), ("_scrollRectTrans", mask), ("_contentTrans", content),
+                ("_scrollRect", root.GetComponent<ScrollRect>()) })
+                EngineHost.SetField(list, field, value);
+        });
+
+        // 480 / 100 rows in view plus 2: seven rows, each where its element belongs.
+        void AssertShows(int first, int last)
+        {
+            EngineHost.Step();
+            var visited = new Dictionary<GameObject, int>();
+            list.ForEachActiveElement((row, idx) => visited[row] = idx);
+            Assert.Equal(Enumerable.Range(first, last - first + 1), owner.Shown.Values.OrderBy(i => i));
+            Assert.Equal(owner.Shown.OrderBy(p => p.Value), visited.OrderBy(p => p.Value));
+            Assert.All(owner.Shown, p => Assert.Equal(list.GetElementPosition(p.Value), p.Key.GetComponent<RectTransform>().anchoredPosition.y));
+            Assert.Equal(owner.Shown.Count, content.GetComponentsInChildren<RectTransform>().Count(r => r != content));
+        }
+        AssertShows(0, 6);
+        Assert.Equal(2230f, content.sizeDelta.y);
+
+        // Scrolled 420 down: (420 - 20) / (2230 - 480) of the 20 - 7 first indices.
+        content.localPosition = new Vector3(0f, 420f, 0f);
+        AssertShows(3, 9);
+        // To the end and back: the rows freed past the end come back into their own slots.
+        content.localPosition = new Vector3(0f, 1750f, 0f);
+        EngineHost.Step(2);
+        content.localPosition = new Vector3(0f, 420f, 0f);
+        AssertShows(3, 9);
+
+        // Fewer elements: the rows past the end go and the list goes back to the top.
+        owner.Count = 5;
+        list.OnElementCountChanged();
+        content.localPosition = Vector3.zero;
+        AssertShows(0, 4);
+        Assert.Equal(580f, content.sizeDelta.y);
+    }
+}

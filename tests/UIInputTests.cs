@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using PrinoLix;
+using UnityEngine;
+using Xunit;
+
+public class UIInputTests : EngineTest
+{
+    [Fact]
+    public void AnAnalogButtonRampsUpWhileHeldAndBackFromTheTopWhenReleased()
+    {
+        var buttonParams = new AnalogButtonParams { _pDownTime = 0.2f };
+        // A straight line from 0 to 1 over the 0.2 s down time.
+        EngineHost.SetField(buttonParams, "_downCurve", new AnimationCurve(new Keyframe(0f, 0f, 5f, 5f), new Keyframe(0.2f, 1f, 5f, 5f)));
+        AnalogButton button = null;
+        Load(() => button = Make<AnalogButton>("Button", ("_params", buttonParams)));
+
+        button.OnPressed();
+        EngineHost.Step(3);
+        Assert.Equal(0.5f, button._pValue, 3);
+        EngineHost.Step(30);
+        Assert.Equal(1f, button._pValue, 3);
+        button.OnReleased();
+        EngineHost.Step(3);
+        Assert.Equal(0.5f, button._pValue, 3);
+        EngineHost.Step(30);
+        Assert.Equal(0f, button._pValue, 3);
+    }
+
+    private class NavScreen : DpadUI.IScreen
+    {
+        public readonly List<DpadUI.IElement> Items = new List<DpadUI.IElement>();
+        public bool Pushthrough => true;
+        public bool ForceShowCandidateElements => false;
+        public IEnumerable<DpadUI.IElement> Elements => Items;
+        public bool ContainsElement(DpadUI.IElement element) { return Items.Contains(element); }
+        public void ActivateNav() { }
+        public void DeactivateNav() { }
+        public void ActivateElements() { }
+        public void DeactivateElements() { }
+        public void ScreenLosingFocus() { }
+        public void ScreenGainedFocus() { }
+        public void FocusChanged(DpadUI.IElement oldFocusElement, DpadUI.IElement newFocusElement, Vector2 dir) { }
+        public DpadUI.IElement LookForMatchingLink(int indexFrom, Vector2 prefixDir, Vector2 inDir) { return null; }
+    }
+
+    private class NavElement : DpadUI.IElement
+    {
+        public readonly List<DpadUI.IDirectionalLink> Links = new List<DpadUI.IDirectionalLink>();
+        public NavScreen Screen;
+        public Rect Rect;
+        public bool Focused;
+        public DpadUI.IScreen ScreenParent => Screen;
+        public IEnumerable<DpadUI.IDirectionalLink> DirectionalLinks => Links;
+        public bool ForceTargetable => false;
+        public bool Pushthrough => false;
+        public Rect? GetRect() { return Rect; }
+        public bool CheckRectVisible(Rect? rect) { return rect != null; }
+        public void OnFocus() { Focused = true; }
+        public void OnDefocus() { Focused = false; }
+        public void ActivateNav() { }
+    }
+
+    [Fact]
+    public void TheDpadMovesTheFocusAlongTheLinkInThePressedDirection()
+    {
+        // A row left, middle, right, and one element above the middle; links join neighbours.
+        var screen = new NavScreen();
+        var e = new Dictionary<string, NavElement>();
+        foreach (var (name, x, y) in new[] { ("left", 0f, 0f), ("middle", 200f, 0f), ("right", 400f, 0f), ("up", 200f, 200f) })
+            screen.Items.Add(e[name] = new NavElement { Screen = screen, Rect = new Rect(x, y, 100f, 50f) });
+        foreach (var (from, to) in new[] { ("left", "middle"), ("middle", "right"), ("middle", "up") })
+        {
+            e[from].Links.Add(new DpadUI.DirectionalLink { FromElement = e[from], TargetElement = e[to] });
+            e[to].Links.Add(new DpadUI.DirectionalLink { FromElement = e[to], TargetElement = e[from] });
+        }
+        var dpad = new DpadUI();
+        dpad.OnShowScreen(screen);
+        dpad.OnShowScreenComplete(screen);
+        var changes = new List<DpadUI.IElement>();
+        dpad._pOnFocusElementChanged += (oldElement, newElement) => changes.Add(newElement);
+        dpad._pFocusElement = e["left"];
+        var path = new List<DpadUI.IElement>();
+        foreach (Vector2 dir in new[] { Vector2.right, Vector2.right, Vector2.left, Vector2.up, Vector2.up, Vector2.down })
+        {
+            dpad.ChangeFocus(dir);
+            path.Add(dpad._pFocusElement);
+        }
+        // No link upwards from the top element: the focus stays and no change is told.
+        Assert.Equal(new[] { e["middle"], e["right"], e["middle"], e["up"], e["up"], e["middle"] }, path);
+        Assert.Equal(new[] { e["left"], e["middle"], e["right"], e["middle"], e["up"], e["middle"] }, changes);
+        Assert.Equal(new[] { false, true, false, false }, new[] { e["left"].Focused, e["middle"].Focused, e["right"].Focused, e["up"].Focused });
+
+        dpad.OnExitScreen(screen);
+        Assert.Equal(0, dpad._pActiveScreenCount);
+    }
+}
