@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using PrinoLix;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class UIInputTests : EngineTest
@@ -92,5 +94,29 @@ public class UIInputTests : EngineTest
 
         dpad.OnExitScreen(screen);
         Assert.Equal(0, dpad._pActiveScreenCount);
+    }
+
+    [Fact]
+    public void TheInputModuleReadsTouchesFromTheInstalledOverrides()
+    {
+        OverridableInputModule module = null;
+        Load(() => module = new GameObject("EventSystem").AddComponent<OverridableInputModule>());
+        BaseInput input = module.input;
+        Assert.Same(OverridableInput._pInstance, input);
+
+        // Until the overrides are installed, reading touches is refused.
+        Assert.Throws<InvalidOperationException>(() => input.touchCount);
+        Assert.Throws<InvalidOperationException>(() => input.GetTouch(0));
+        var asked = new List<int>();
+        OverridableInput._pInstance._pGetTouchCountOverride = () => 2;
+        OverridableInput._pInstance._pGetTouchOverride = index => { asked.Add(index); return new Touch(); };
+        Assert.Equal(2, input.touchCount);
+        input.GetTouch(1);
+        Assert.Equal(new[] { 1 }, asked);
+
+        // A second one is refused and the first stays the instance.
+        new GameObject("Second").AddComponent<OverridableInput>();
+        Assert.Same(input, OverridableInput._pInstance);
+        Assert.Contains(Debug.Errors, e => e.Contains("Expected to be the only component"));
     }
 }

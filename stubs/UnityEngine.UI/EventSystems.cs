@@ -30,7 +30,12 @@ namespace UnityEngine.EventSystems
         protected override void OnDisable() { _systems.Remove(this); }
     }
 
-    public class BaseInput : UIBehaviour { }
+    /// <summary>The input that a module reads: the device's, unless a subclass answers otherwise.</summary>
+    public class BaseInput : UIBehaviour
+    {
+        public virtual int touchCount { get { return Input.touchCount; } }
+        public virtual Touch GetTouch(int index) { return Input.GetTouch(index); }
+    }
 
     public abstract class BaseInputModule : UIBehaviour
     {

@@ -1,10 +1,14 @@
 // Smallest stand-in for UnityEngine.Input that the screens call: the host's device, whose keys,
 // mouse buttons and touch count the example or a test sets (the ads developer writes the full one).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum KeyCode { None = 0, Escape = 27, UpArrow = 273, DownArrow = 274 }
+
+    /// <summary>A touch on the host's device; the game only hands touches on.</summary>
+    public struct Touch { }
 
     public static class Input
     {
@@ -29,6 +33,12 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return _keys.ContainsKey(key); }
         public static bool GetKeyDown(KeyCode key) { return _keys.TryGetValue(key, out int frame) && frame == Time.frameCount; }
         public static bool GetMouseButton(int button) { return _mouseButtons.Contains(button); }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
+            return new Touch();
+        }
 
         internal static void Reset()
         {
