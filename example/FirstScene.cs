@@ -18,6 +18,10 @@ public static class FirstScene
     {
         new GameObject("InitialisationManager").AddComponent<InitialisationManager>();
 
+        // The device's fidelity, scored when it wakes, so before any low-fidelity user; a start-up target.
+        GameObject fidelity = new GameObject("FidelityFacade");
+        EngineHost.SetField(fidelity.AddComponent<InitialisationProxy>(), "_targetScript", fidelity.AddComponent<FidelityFacade>());
+
         // The screen manager with its canvases, the back button, and the first screen under the canvas.
         new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>();
         Canvas mainCanvas = new GameObject("MainCanvas", typeof(RectTransform)).AddComponent<Canvas>();

@@ -26,7 +26,7 @@ public class FidelityFacade : MirevexMonoSingleton<FidelityFacade>, Initialisati
 
 	private DeviceAnalyser _deviceAnalyser = null;
 	private int _deviceScore = 0;
-	private InitialisationState _initState = InitialisationState.None;
+	private InitialisationState _initState = InitialisationState.WAITING_TO_START;
 
 	#endregion
 
@@ -59,15 +59,30 @@ public class FidelityFacade : MirevexMonoSingleton<FidelityFacade>, Initialisati
 	}
 	#endregion
 
-	#region InitialisationProxy.ITarget Functions
+	#region MirevexMonoSingleton Functions
 
-	void InitialisationProxy.ITarget.StartInitialising()
+	/// <summary>
+	/// The low-fidelity users read _pIsLowFidelity in their Awake, before the start-up reaches
+	/// DoInit, so the score is known as soon as the instance is.
+	/// </summary>
+	protected override void OnInitialise()
 	{
-		DoInit();
-		_initState = InitialisationState.Finished;
+		_deviceAnalyser = new DeviceAnalyser();
+		_deviceAnalyser.CalculateScores();
+		_deviceScore = (int)_deviceAnalyser._pOverallScore;
 	}
 
-	InitialisationState InitialisationProxy.ITarget.UpdateInitialising()
+	#endregion
+
+	#region InitialisationProxy.ITarget Functions
+
+	void InitialisationProxy.ITarget.OnStartInitialising()
+	{
+		DoInit();
+		_initState = InitialisationState.FINISHED;
+	}
+
+	InitialisationState InitialisationProxy.ITarget.OnUpdateInitialising()
 	{
 		return _initState;
 	}
@@ -78,6 +93,20 @@ public class FidelityFacade : MirevexMonoSingleton<FidelityFacade>, Initialisati
 
 	private void DoInit()
 	{
+		Debug.Log( LOG_TAG + "Device score " + _deviceScore + ( _pIsLowFidelity ? ": low fidelity" : ": high fidelity" ) );
+		Application.targetFrameRate = _targetFrameRate;
+		if( _pIsLowFidelity )
+		{
+			int qualityLevel = System.Array.IndexOf( QualitySettings.names, _lowFidelityQuality );
+			if( qualityLevel >= 0 )
+			{
+				QualitySettings.SetQualityLevel( qualityLevel, _isApplyFullLoFiQualitySettings );
+			}
+			if( Camera.main != null )
+			{
+				ApplyCameraSettings( Camera.main );
+			}
+		}
 	}
 
 	#endregion

@@ -5,14 +5,21 @@ public class SwapGameObjectOnLowFidelity : MonoBehaviour
 {
 	private void Awake()
 	{
+		CheckSwap();
 	}
 
 	private void CheckSwap()
 	{
+		if (FidelityFacade._pInstance._pIsLowFidelity)
+		{
+			DoSwap();
+		}
 	}
 
 	private void DoSwap()
 	{
+		originalGO.SetActive(false);
+		lowFiGO.SetActive(true);
 	}
 
 	private const string LOG_TAG = "[DeactivateOnLowFidelity] ";
