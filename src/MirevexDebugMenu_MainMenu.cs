@@ -1,15 +1,18 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 /// <summary>
 /// Main page of the debug menu, laid out as two info columns.
 /// </summary>
 public class MirevexDebugMenu_MainMenu : MirevexDebugMenu_TwoInfoColumns
 {
-	private string GetLeftDebugText()
+	protected override string GetLeftDebugText()
 	{
-		return null;
+		return Application.productName + " " + Application.version + "\n" + Application.platform + "\nUnity " + Application.unityVersion;
 	}
 
-	private string GetRightDebugText()
+	protected override string GetRightDebugText()
 	{
-		return null;
+		return "Scene: " + SceneManager.GetActiveScene().name + "\nFrame: " + Time.frameCount + "\nTime: " + Time.time.ToString("0.0") + "s";
 	}
 }

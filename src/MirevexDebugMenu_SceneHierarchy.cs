@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using PrinoLix;
 
 /// <summary>
 /// Browses loaded objects: the root list when no object is current, otherwise the current object,
@@ -19,8 +20,6 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 	private const string BUTTON_LABEL_OFF = "[OFF]";
 
 	private static List<WeakReference> _rootObjects;
-
-	private string _menuName;
 
 	private WeakReference _currObj;
 
@@ -70,7 +69,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 			// same transform twice.
 			foreach (GameObject gameObject in SceneManager.GetSceneAt(i).GetRootGameObjects())
 			{
-				if (gameObject.IsNotNull())
+				if (!gameObject._IsNull())
 				{
 					Transform transform = gameObject.transform;
 					hashSet.Add(transform);
@@ -100,7 +99,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
         _rootObjects.Sort(sortFunc);
 	}
 
-	private void RefreshMenuName()
+	public override void RefreshMenuName()
 	{
 		Transform pCurrObj = this._pCurrObj;
 		if (pCurrObj == null)
@@ -151,7 +150,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 	
 	private void AddObjectButton(Transform obj)
 	{
-		if (obj.IsNull())
+		if (obj._IsNull())
 		{
 			return;
 		}
@@ -192,8 +191,8 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		// re-pivoted to sit on it.
 		if (obj.childCount > 0)
 		{
-			GameObject gameObject2 = Resources.Fetch<GameObject>(MirevexDebugMenuButton.FrameName_ViewArrow);
-			mirevexDebugMenuButton.SetButtonStateScriptAndDisable(gameObject2.Instantiate(mirevexDebugMenuButton._pButtonObj.transform));
+			GameObject gameObject2 = Resources.Load<GameObject>(MirevexDebugMenuButton.FrameName_ViewArrow);
+			mirevexDebugMenuButton.SetButtonStateScriptAndDisable(UnityEngine.Object.Instantiate(gameObject2, mirevexDebugMenuButton._pButtonObj.transform));
 			Transform transform = mirevexDebugMenuButton.transform.Find("label1");
 			if (transform != null)
 			{
@@ -207,7 +206,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 
 	private void AddComponentButton(Component comp)
 	{
-		if (comp.IsNull())
+		if (comp._IsNull())
 		{
 			return;
 		}
@@ -283,7 +282,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 
 	private void ViewComponent(Component comp)
 	{
-		if (!comp.IsNull())
+		if (!comp._IsNull())
 		{
 			// One inspector page is created lazily and reused for every component viewed.
 			if (this._componentMenu == null)
@@ -300,7 +299,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 	{
 		// Uses activeSelf, so a child under an inactive parent still shows "[ON]". A null object
 		// shows "[OFF]".
-		if (!obj.IsNull())
+		if (!obj._IsNull())
 		{
 			if (!obj.activeSelf)
 			{

@@ -97,7 +97,7 @@ public partial class MirevexDebugMenu_SystemObject : MirevexDebugMenu
 		this.RefreshButtons();
 	}
 
-	private void RefreshMenuName()
+	public override void RefreshMenuName()
 	{
         this._menuName = ((this._pathStack != null && this._pathStack.Count > 0) ? this._pathStack.Peek() : null);
 	}
@@ -136,6 +136,15 @@ public partial class MirevexDebugMenu_SystemObject : MirevexDebugMenu
 		else
 		{
 			this._infoTextBuilder.Clear();
+		}
+		object target = this._pCurrentTarget;
+		this._infoTextBuilder.Append(this._pCurrentPath).Append(" : ").AppendLine(this._pCurrentType != null ? this._pCurrentType.Name : "");
+		if (target != null)
+		{
+			foreach (MemberInfo member in GetMembers(this._pCurrentType))
+			{
+				this._infoTextBuilder.Append(member.Name).Append(" = ").AppendLine((GetValue(member, target) ?? "null").ToString());
+			}
 		}
 		return this._infoTextBuilder.ToString();
 	}

@@ -26,9 +26,7 @@ namespace PrinoLix.SaveData {
         public static event Action _pOnSave;
         public static event Action _pOnLoaded;
 
-#if MIREVEX_DEBUG_MENU
         public static MirevexDebugMenu _pDebugMenu { get; private set; } = null;
-#endif
 
         /// <summary>
         /// An explicit static constructor, even an empty one, makes the field initializers above
