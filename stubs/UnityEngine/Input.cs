@@ -10,6 +10,10 @@ namespace UnityEngine
     {
         private static readonly Dictionary<KeyCode, int> _keys = new Dictionary<KeyCode, int>();
         private static readonly HashSet<int> _mouseButtons = new HashSet<int>();
+        private static readonly Dictionary<int, int> _mouseDownFrames = new Dictionary<int, int>();
+
+        /// <summary>In screen pixels from the bottom left; the host moves it.</summary>
+        public static Vector3 mousePosition { get; set; }
 
         public static int touchCount { get; set; }
 
@@ -22,18 +26,20 @@ namespace UnityEngine
 
         public static void SetMouseButton(int button, bool isDown)
         {
-            if (isDown) _mouseButtons.Add(button);
-            else _mouseButtons.Remove(button);
+            if (isDown && _mouseButtons.Add(button)) _mouseDownFrames[button] = Time.frameCount + 1;
+            else if (!isDown) _mouseButtons.Remove(button);
         }
 
         public static bool GetKey(KeyCode key) { return _keys.ContainsKey(key); }
         public static bool GetKeyDown(KeyCode key) { return _keys.TryGetValue(key, out int frame) && frame == Time.frameCount; }
         public static bool GetMouseButton(int button) { return _mouseButtons.Contains(button); }
+        public static bool GetMouseButtonDown(int button) { return _mouseButtons.Contains(button) && _mouseDownFrames[button] == Time.frameCount; }
 
         internal static void Reset()
         {
             _keys.Clear();
             _mouseButtons.Clear();
+            mousePosition = Vector3.zero;
             touchCount = 0;
         }
     }

@@ -8,7 +8,7 @@ using System;
 namespace Facebook.Unity.Example {
     class GraphRequest : MenuBase
     {
-        string apiQuery;
+        string apiQuery = "/me?fields=name,picture";
 
         Texture2D profilePic;
 
