@@ -104,6 +104,16 @@ namespace UnityEngine
             return hasDefault ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
         }
 
+        // A class the engine serializes by value (events included) gets its own copy in the clone.
+        private static bool IsSerializableClass(Type t)
+        {
+            for (; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t.IsDefined(typeof(SerializableAttribute), false)) return true;
+            }
+            return false;
+        }
+
         private static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized || f.IsStatic) return false;
@@ -128,7 +138,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map, all, depth + 1));
                 return copy;
             }
-            if (t.IsDefined(typeof(SerializableAttribute)) && !all)
+            if (IsSerializableClass(t))
             {
                 object copy = New(t);
                 CopyFields(value, copy, map, false);

@@ -7,6 +7,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    [System.Serializable]
     public class UnityEvent
     {
         private readonly List<UnityAction> _calls = new List<UnityAction>();
@@ -16,6 +17,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (UnityAction c in _calls.ToArray()) c(); }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
@@ -25,6 +27,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in _calls.ToArray()) c(arg0); }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0, T1>
     {
         private readonly List<UnityAction<T0, T1>> _calls = new List<UnityAction<T0, T1>>();
