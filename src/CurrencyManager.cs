@@ -21,19 +21,14 @@ public class CurrencyManager : InitialisationObject
 	}
 
 	/// <summary>
-	/// Callers cannot await this. Coins are added only when the flying-coin animation completes,
-	/// not when the method returns.
+	/// Coins are added only when the flying-coin animation completes, not when the method returns.
 	/// </summary>
-	public static async void AddCoin(Vector3 fromPosition, int value = 1)
+	public static void AddCoin(Vector3 fromPosition, int value = 1)
 	{
-		UIFromToMover.FromTarget fromTarget = new UIFromToMover.FromTarget(fromPosition);
-
-		UIFromToMover mover = await UIFromToMover.FetchPool(parent: UIManager._pTemporaryUI, preload: value);
-		mover
-			.Activate(fromTarget, _CoinUI._pInstance._pCoinUIttarget, 1f, 0.4f)
-			.SetOnCompleteAction(() =>
+		ResourceManager.FlyToHud(fromPosition, hud => hud._pCoinPosition, ScreenLayerEffects.EMoverType.COIN, () =>
 			{
 				_coins += value;
+				Save();
 				if (_OnCoinValueChanged != null)
 				{
 					_OnCoinValueChanged(_coins);
@@ -41,21 +36,18 @@ public class CurrencyManager : InitialisationObject
 			});
 	}
 
-	public static async void AddCoinUI(Vector3 fromUIPosition, int value = 1)
+	/// <summary>
+	/// From a point already on the HUD, where the effects layer flies nothing, so the coins are
+	/// added at once.
+	/// </summary>
+	public static void AddCoinUI(Vector3 fromUIPosition, int value = 1)
 	{
-		UIFromToMover.FromTarget fromTarget = new UIFromToMover.FromTarget(fromUIPosition, UIManager._pTemporaryUI);
-
-		UIFromToMover mover = await UIFromToMover.FetchPool(parent: UIManager._pTemporaryUI, preload: value);
-		mover
-			.Activate(fromTarget, _CoinUI._pInstance._pCoinUIttarget, 1f, 0.4f)
-			.SetOnCompleteAction(() =>
-			{
-				_coins += value;
-				if (_OnCoinValueChanged != null)
-				{
-					_OnCoinValueChanged(_coins);
-				}
-			});
+		_coins += value;
+		Save();
+		if (_OnCoinValueChanged != null)
+		{
+			_OnCoinValueChanged(_coins);
+		}
 	}
 
 	public static void DeductCoins(int amount)
@@ -63,6 +55,7 @@ public class CurrencyManager : InitialisationObject
 		_coins -= amount;
 		// The balance is clamped at zero, so deducting more than the balance just empties it.
 		_coins = Math.Max(0, _coins);
+		Save();
 		if (_OnCoinValueChanged != null)
 		{
 			_OnCoinValueChanged(_coins);
@@ -71,7 +64,7 @@ public class CurrencyManager : InitialisationObject
 
 	private void Load()
 	{
-		int savedCoins = OfflineSave._Instance.GetCoinAmount();
+		int savedCoins = PlayerPrefs.GetInt(GlobalDefines.SK_COINS, -1);
 		// A negative saved value means nothing was stored yet, so the start amount is used and
 		// written back.
 		if (savedCoins > -1)
@@ -89,8 +82,8 @@ public class CurrencyManager : InitialisationObject
 		}
 	}
 
-	private void Save()
+	private static void Save()
 	{
-		OfflineSave._Instance.SetCoinAmount(_coins);
+		PlayerPrefs.SetInt(GlobalDefines.SK_COINS, _coins);
 	}
 }

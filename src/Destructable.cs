@@ -1,5 +1,4 @@
 using UnityEngine;
-using QFSW.MOP2;
 
 public class Destructable : MonoBehaviour
 {
@@ -24,7 +23,7 @@ public class Destructable : MonoBehaviour
 		if (otherObj.CompareTag("Vehicle") || otherObj.CompareTag("Boat"))
 		{
 			_isDestroyed = true;
-			ObjectPooler.ReturnToPool(gameObject);
+			gameObject.SetActive(false);
 		}
 	}
 }

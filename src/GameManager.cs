@@ -25,6 +25,14 @@ public partial class GameManager : InitialisationObject
     private const string SK_SHOWN_OPENING_CUT_SCENE = "gm-hdocs";
     private const string SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE = "gm-hdsaacs"; 
 
+    // Terrain.
+    private const float TERRAIN_SECTION_LENGTH = 100f;
+    private const int TERRAIN_SECTIONS_AHEAD = 3;
+
+    // Cut scenes.
+    private const float CUT_SCENE_SHOT_TIME = 2f;
+    private const float CUT_SCENE_FADE_TIME = 0.5f;
+
   #endregion
   
   #region enums
@@ -69,8 +77,8 @@ public partial class GameManager : InitialisationObject
 
   #region param_classes
   /// <summary>
-  /// Each InitialisePool call replaces the pool, so objects allocated before it are later returned
-  /// to the new pool. InitialisePool must run before any allocate or return.
+  /// InitialisePool readies the pool set up in the inspector (an entry with none gets an empty
+  /// one). InitialisePool must run before any allocate or return.
   /// </summary>
   [System.Serializable]
   public class ParamBase
@@ -79,18 +87,19 @@ public partial class GameManager : InitialisationObject
     
     public void InitialisePool(bool bypassAnyShuffling = false)
     {
-      _prefabPool = new PrefabPool();
-      _prefabPool.Setup();
+      if (_prefabPool == null)
+        _prefabPool = new PrefabPool();
+      _prefabPool.Initialise();
     }
     
     public GameObject AllocateFromPool()
     {
-      return _prefabPool.Get();
+      return _prefabPool.AllocateObject();
     }
     
     public void ReturnToPool(GameObject obj)
     {
-      _prefabPool.ReturnItem(obj);
+      _prefabPool.FreeObject(obj);
     }
   }
   
@@ -133,8 +142,15 @@ public partial class GameManager : InitialisationObject
     public Sprite _icon;
     public Tile.ResourceRequirement[] _resources;
 
+    /// <summary> Reads the blueprint's workbench details and tile type from its prefab. </summary>
     public void Initialise()
     {
+      Tile tile = _prefab.GetComponent<Tile>();
+      _pWorkbenchAttributes = tile._workbenchAttributes;
+      _pTileType = tile._pTileType;
+      int workbenchCost = _pTileType == TileSpawner.TileType.Magnet ? NTestMapping.magnet_workbench_cost : (_pTileType == TileSpawner.TileType.HPDTrap ? NTestMapping.hbd_workbench_cost : (_pTileType == TileSpawner.TileType.Treadmill ? NTestMapping.treadmill_workbench_cost : (_pTileType == TileSpawner.TileType.LeafPile ? NTestMapping.leaf_trap_workbench_cost : 0)));
+      if (_pWorkbenchAttributes != null && workbenchCost > 0)
+        _pWorkbenchAttributes._workbenchCost = workbenchCost;
     }
   }
 
@@ -197,6 +213,51 @@ public partial class GameManager : InitialisationObject
         public static int[] rope_repair_requirement_for_raft;
         public static int[] metal_repair_requirement_for_raft;
         public static int[] coin_repair_requirement_for_raft;
+
+        /// <summary> The defaults the game runs with until other values are set. </summary>
+        static NTestMapping()
+        {
+            resource_chest_reward_amount = 10;
+            coin_reward_at_wood_shop = coin_reward_at_rope_shop = coin_reward_at_metal_shop = 5;
+            resource_per_coin_reward_at_wood_shop = resource_per_coin_reward_at_rope_shop = resource_per_coin_reward_at_metal_shop = 5;
+            zombie_board_time_stationary_multiplier = zombie_board_time_moving_multiplier = zombie_board_time_ftue_multiplier = 1f;
+            raft_tile_cost_multiplier = Fill(MAX_INDEX, i => 1f + 0.25f * i);
+            percent_wood_drop_weight = 40;
+            percent_metal_drop_weight = 35;
+            percent_rope_drop_weight = 25;
+            tree_wood_drops_per_min = 6;
+            zombies_spiked_per_coin_multiplier = 1f;
+            magnet_workbench_cost = 50;
+            hbd_workbench_cost = 75;
+            treadmill_workbench_cost = 100;
+            leaf_trap_workbench_cost = 60;
+            seconds_per_tree_farm_drop = 10;
+            seconds_per_magnet_metal_attract = 8;
+            claw_resource_collection_rate = 5f;
+            safe_haven_wood_allowance = Fill(MAX_INDEX, i => 6 + i);
+            safe_haven_metal_allowance = Fill(MAX_INDEX, i => 4 + i);
+            safe_haven_rope_allowance = Fill(MAX_INDEX, i => 3 + i);
+            raft_goal_ids = new int[MAX_INDEX, 1];
+            raft_reward_multiplier = Fill(MAX_INDEX, i => 1f + 0.2f * i);
+            auto_rescue_on_sos_beacon_repair = true;
+            survivors_for_homebase_level = Fill(MAX_INDEX, i => 3 * (i + 1));
+            coin_drop_count_on_zombie_death = 1;
+            wood_repair_requirement_for_raft = Fill(MAX_INDEX, i => 10 + 5 * i);
+            rope_repair_requirement_for_raft = Fill(MAX_INDEX, i => 5 + 5 * i);
+            metal_repair_requirement_for_raft = Fill(MAX_INDEX, i => 10 + 5 * i);
+            coin_repair_requirement_for_raft = Fill(MAX_INDEX, i => 20 + 10 * i);
+        }
+
+        /// <summary> Per-raft and per-haven arrays hold this many entries. </summary>
+        private const int MAX_INDEX = 64;
+
+        private static T[] Fill<T>(int length, Func<int, T> valueAt)
+        {
+            T[] values = new T[length];
+            for (int i = 0; i < length; ++i)
+                values[i] = valueAt(i);
+            return values;
+        }
     }
 
   #endregion
@@ -230,6 +291,7 @@ public partial class GameManager : InitialisationObject
 
   [Header("Characters"), SerializeField] private GameObject _playerPrefab;
   [SerializeField] private GameObject _helperPrefab;
+  [SerializeField] private Sprite _coinIcon;
 
   [SerializeField] private Helicopter _helicopter;
   [SerializeField] private CrashedHelicopter _crashedHelicopter; // Fades in if all helpers die.
@@ -353,7 +415,22 @@ public partial class GameManager : InitialisationObject
   private float _rewardChestSpawnTimer;
   private Chest _currentChest;
   private LevelSelect _levelSelect;
+  private Coroutine _panFollowCameraRoutine;
+  private readonly List<GameObject> _terrainSections = new List<GameObject>();
   
+  /// <summary> The level being played: 0 is the FTUE or home, 1 to 4 the levels after it. </summary>
+  private static int _currentLevelIndex;
+  public static bool _pIsFtue { get { return _currentLevelIndex == 0; } }
+  private static List<CharacterBase> _savedHelpers = new List<CharacterBase>();
+  private string _msgPrefix;
+  public CameraParams _pCameraParams_Follow { get { return GetCameraParams(ECamera.FOLLOW); } }
+
+  /// <summary> How much of the extra helpers countdown is left, from 1 down to 0. </summary>
+  public static float _pExtraHelpersCountdownFrac { get { return _instance == null || _instance._extraHelpersCountdown <= 0f ? 0f : Mathf.Clamp01(_currentExtraHelpersCountdown / (_instance._extraHelpersCountdown * GetGoalRewardMultiplierForRaft())); } }
+
+  /// <summary> How much of the wait for the next zombie hoarde is left, from 1 down to 0. </summary>
+  public static float _pZombieHoardeCountdownFrac { get { return _instance == null || _instance._timeBetweenZombieHoardes <= 0f ? 0f : Mathf.Clamp01(_currentZombieHoardeCountdown / _instance._timeBetweenZombieHoardes); } }
+
   public static event Action _OnInitialised;
   public static event Action _OnHelpersChanged;
   public static event Action<GameManager.EGameState> _OnGameStateChanged;
@@ -365,40 +442,40 @@ public partial class GameManager : InitialisationObject
     base.Awake();
 
     _instance = this;
+    _isInitialised = false;
 
     _msgPrefix = DEBUG_LOG_PREFIX;
     
-    // Check if building level/flags are above thresholds, initialise if there is, uses SaveData and NPCData as variables to confirm.
+    // Check if building level/flags are above thresholds, initialise if there is, uses SaveData as variables to confirm.
     SaveData saveData = SaveData.Load();
 
-    // Check home safe area has the target NPCs
     if(SaveData.IsDemo())
     {
             // These demo values still pass through the clamps below. A demo therefore ends with
-            // level 4 and tutorial flags 15, unless the NPC level is 0.
+            // level 4 and tutorial flags 15.
             saveData._level = 5;
             saveData._tutorialFlags = 15;
     }
-    else if(SaveData.IsFfamilyDemo() && NPC.GetNPCLevel() < 5)
-    {
-        NPC.SetNPCData(1, 5);
-        NPC.SetNPCData(2, 5);
-        NPC.SetNPCData(3, 10);
-        NPC.SetNPCData(4, 15);
-    }
 
-    // Clamps tutorial flags to 0–15 and level to 0–4. Level is forced to 0 while the NPC level is
-    // 0. For example, flags 20 and level 7 at NPC level 3 become 15 and 4.
+    // Clamps tutorial flags to 0–15 and level to 0–4. For example, flags 20 and level 7 become
+    // 15 and 4.
     saveData._tutorialFlags = Mathf.Max(0, Mathf.Min(saveData._tutorialFlags, 15));
-    saveData._level = NPC.GetNPCLevel() == 0 ? 0 : Mathf.Max(0, Mathf.Min(saveData._level, 4));
+    saveData._level = Mathf.Max(0, Mathf.Min(saveData._level, 4));
 
-    // Fix broken save states, can't trust using a variable when run condition of the UI_Manager on that same variable.
-    // For example, it's at 11 with level 0 so this also sets level to zero.
-    if(NPC.GetNPCLevel() == 0)
-    {
-      saveData._level = 0;
-      saveData._tutorialFlags = 10;
-    }
+    _saveData = saveData;
+    _currentLevelIndex = saveData._level;
+  }
+
+  /// <summary> Progress is saved when the app goes to the background or closes. </summary>
+  private void OnApplicationPause(bool isPaused)
+  {
+    if(isPaused)
+      OnAppClose();
+  }
+
+  private void OnApplicationQuit()
+  {
+    OnAppClose();
   }
 
     protected override void OnDestroy()
@@ -414,10 +491,16 @@ public partial class GameManager : InitialisationObject
     private void Update()
   {
     // Camera shake keeps running while the shop is open. The chest, horde and helper timers below
-    // advance only while it is closed.
+    // advance only while it is closed, and once the run has started.
     UpdateCameraShake();
+
+    UpdateTerrain();
+
+    // The next safe haven appears once the raft is on its way with none ahead.
+    if(_isInitialised && !_currentSafeHaven && !_pBlockHavenSpawning && (_gameState == EGameState.MOVE_RAFT || _gameState == EGameState.RESUME_LEVEL))
+      SpawnSafeHaven();
     
-    if(R_UI_MainMenuResponder._pIsShopOpen == false)
+    if(_isInitialised && (ScreenOverlayWorkbench._pInstance == null || ScreenOverlayWorkbench._pInstance._pIsShowing == false))
     {
       UpdateRewardChest();
       UpdateZombieHoardeCountdown();
@@ -440,26 +523,83 @@ public partial class GameManager : InitialisationObject
   #region callbacks
   public static void SwitchGameState(GameManager.EGameState state)
   {
+    Debug.Log(DEBUG_LOG_PREFIX + "Game state " + _gameState + " -> " + state);
+    _gameState = state;
+
+    switch(state)
+    {
+      case EGameState.OPENING_CUTSCENE:
+        _instance.StartCoroutine(_instance.OpeningCutScene());
+        break;
+      case EGameState.SAFE_HAVEN:
+        // Docked: the raft stops, and the extra helpers countdown may run again.
+        _raft.Stop();
+        ResetExtraHelpersRVCountdown();
+        Save();
+        break;
+      case EGameState.HELICOPTER_RESCUE:
+        _instance.StartCoroutine(_instance.RescueCutScene());
+        break;
+      case EGameState.LOAD_NEXT_LEVEL:
+        // The next level is played with the next biome and raft in their shuffled orders.
+        SetLevelIndex(_currentLevelIndex + 1);
+        _currentBiomeInListIndex = (_currentBiomeInListIndex + 1) % _shuffledIndexesBiomes.Count;
+        _currentRaftInListIndex = (_currentRaftInListIndex + 1) % _shuffledIndexesRafts.Count;
+        _currentBiomeIndex = _shuffledIndexesBiomes[_currentBiomeInListIndex];
+        _currentRaftIndex = _shuffledIndexesRafts[_currentRaftInListIndex];
+        ReloadCurrentLevel();
+        break;
+      case EGameState.LOAD_RANDOM_LEVEL:
+        _currentBiomeIndex = _shuffledIndexesBiomes[UnityEngine.Random.Range(0, _shuffledIndexesBiomes.Count)];
+        _currentRaftIndex = _shuffledIndexesRafts[UnityEngine.Random.Range(0, _shuffledIndexesRafts.Count)];
+        ReloadCurrentLevel();
+        break;
+      case EGameState.LOAD_CURRENT_LEVEL:
+        ReloadCurrentLevel();
+        break;
+      case EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA:
+        _instance.StartCoroutine(_instance.ArriveAtSafeAreaHomeCutScene());
+        break;
+      case EGameState.HELICOPTER_LEAVE_HOME_SAFE_AREA:
+        _instance.StartCoroutine(_instance.LeaveSafeAreaHomeCutScene());
+        break;
+    }
+
+    if(_OnGameStateChanged != null)
+      _OnGameStateChanged(state);
   }
 
   public static void OnSaveHelper(CharacterBase helper)
   {
-
+    // The helper leaves the haven for the raft and counts towards the raft's goal.
+    if(_currentSafeHaven && _currentSafeHaven._pHelpers != null)
+      _currentSafeHaven._pHelpers.Remove(helper as Helper);
+    helper.transform.SetParent(null);
+    _raft.OnSaveHelper(helper);
+    PlayerPrefs.SetInt(GlobalDefines.SK_NUM_HELPERS_SAVED_COUNT, PlayerPrefs.GetInt(GlobalDefines.SK_NUM_HELPERS_SAVED_COUNT, 0) + 1);
   }
 
   public static void OnRaftMove()
   {
+    // Setting off from a haven or a resumed run puts the raft back on its way.
+    if(_gameState == EGameState.SAFE_HAVEN || _gameState == EGameState.RESUME_LEVEL || _gameState == EGameState.RESUME_SAFE_AREA)
+      SwitchGameState(EGameState.MOVE_RAFT);
 
+    if(_raft)
+      _raft.Move();
   }
 
   public static void OnRaftStop()
   {
-
+    // The raft stops once none of its wheels is powered.
+    if(_raft && System.Array.TrueForAll(_raft.GetComponentsInChildren<RaftWheel>(), wheel => !wheel._pIsPowered))
+      _raft.Stop();
   }
 
   public static void SpawnSafeHaven()
   {
-
+    if(!_pBlockHavenSpawning)
+      _instance.SpawnHaven();
   }
 
   /// <summary>
@@ -533,13 +673,27 @@ public partial class GameManager : InitialisationObject
 
   public static void OnZombieKilled()
   {
-
+    // A zombie of the hoarde is gone; the hoarde ends when none are left to kill.
+    if(_zombieHoardInProgress && _zombieHoardeLeftToKill > 0)
+      --_zombieHoardeLeftToKill;
   }
 
   // Forms a hoarde
   public static bool AddToZombieHoarde()
   {
     // Block any new hoardes until current is done spawning to ensure only one gets uprooted.
+    if(!_zombieHoardForming)
+      return false;
+
+    // A full hoarde stops forming, and spawning zombies no longer join it.
+    if(_currentZombieHoardeSize >= _zombieHoardeSize)
+    {
+      _zombieHoardForming = false;
+      return false;
+    }
+
+    ++_currentZombieHoardeSize;
+    ++_zombieHoardeLeftToKill;
     return true;
   }
 
@@ -575,7 +729,7 @@ public partial class GameManager : InitialisationObject
         currentTransform = currentTransform.parent;
       }
 
-      if(currentTransform.TryGetComponent(out Resource foundResource) && foundResource._pResourceType == resourceType)
+      if(currentTransform.TryGetComponent(out ResourcePickup foundResource) && foundResource._pResourceType == resourceType)
       {
         foundResourcesOnFloor.Add(currentTransform.gameObject);
       }
@@ -586,37 +740,76 @@ public partial class GameManager : InitialisationObject
 
   public static void ReloadCurrentLevel()
   {
-
+    Save();
+    DefaultSceneLoader.ReloadLevel();
   }
 
   public static bool IsAdjacentTile(Tile fromTile, Tile toTile)
   {
-    return false;
+    // One grid step along x or z.
+    Vector3 offset = toTile.transform.position - fromTile.transform.position;
+    return Mathf.RoundToInt(Mathf.Abs(offset.x) + Mathf.Abs(offset.z)) == GlobalDefines.TILE_SIZE && (Mathf.Abs(offset.x) < 0.5f || Mathf.Abs(offset.z) < 0.5f);
   }
 
   public static Tile[] GetTileNeighbours(Tile tile)
   {
-    return null;
+    if(_tiles == null)
+      return new Tile[0];
+
+    return System.Array.FindAll(_tiles, other => other && other != tile && IsAdjacentTile(tile, other));
   }
 
   public static Vector3 GetTilesAverageCenter()
   {
-    return Vector3.zero;
+    Vector3 sum = Vector3.zero;
+    int count = 0;
+    for(int i = 0; _tiles != null && i < _tiles.Length; ++i)
+    {
+      if(_tiles[i] && _tiles[i]._pIsUnlocked)
+      {
+        sum += _tiles[i].transform.position;
+        ++count;
+      }
+    }
+
+    return count > 0 ? sum / count : Vector3.zero;
   }
 
   public static Tile GetNearestUnlockedTile(Vector3 from)
   {
-    return null;
+    Tile nearest = null;
+    for(int i = 0; _tiles != null && i < _tiles.Length; ++i)
+    {
+      if(_tiles[i] && _tiles[i]._pIsUnlocked && (nearest == null || (_tiles[i].transform.position - from).sqrMagnitude < (nearest.transform.position - from).sqrMagnitude))
+        nearest = _tiles[i];
+    }
+
+    return nearest;
   }
 
   public static bool GetTilePosRange(out int xPosMinOut, out int zPosMinOut, out int xPosMaxOut, out int zPosMaxOut)
   {
-    xPosMinOut = 0;
-    zPosMinOut = 0;
-    xPosMaxOut = 0;
-    zPosMaxOut = 0;
+    // The grid indices (positions over TILE_SIZE) the tiles span.
+    xPosMinOut = zPosMinOut = int.MaxValue;
+    xPosMaxOut = zPosMaxOut = int.MinValue;
+    bool found = false;
+    for(int i = 0; _tiles != null && i < _tiles.Length; ++i)
+    {
+      if(!_tiles[i])
+        continue;
 
-    return false;
+      int x = Mathf.RoundToInt(_tiles[i].transform.position.x / GlobalDefines.TILE_SIZE);
+      int z = Mathf.RoundToInt(_tiles[i].transform.position.z / GlobalDefines.TILE_SIZE);
+      xPosMinOut = Mathf.Min(xPosMinOut, x);
+      zPosMinOut = Mathf.Min(zPosMinOut, z);
+      xPosMaxOut = Mathf.Max(xPosMaxOut, x);
+      zPosMaxOut = Mathf.Max(zPosMaxOut, z);
+      found = true;
+    }
+
+    if(!found)
+      xPosMinOut = zPosMinOut = xPosMaxOut = zPosMaxOut = 0;
+    return found;
   }
 
   public static bool GetTileRowColumn(Tile tile, out int rowIdxOut, out int columnIdxOut)
@@ -624,7 +817,12 @@ public partial class GameManager : InitialisationObject
     rowIdxOut = 0;
     columnIdxOut = 0;
 
-    return false;
+    if(!GetTilePosRange(out int xPosMin, out int zPosMin, out _, out _))
+      return false;
+
+    rowIdxOut = Mathf.RoundToInt(tile.transform.position.z / GlobalDefines.TILE_SIZE) - zPosMin;
+    columnIdxOut = Mathf.RoundToInt(tile.transform.position.x / GlobalDefines.TILE_SIZE) - xPosMin;
+    return true;
   }
 
   #region hacks_for_moron_testing
@@ -655,7 +853,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < ids.Length; ++i)
     {
-      Tile tile = _tiles.Where(x => x._pID == ids[i]).FirstOrDefault();
+      Tile tile = _tiles.Where(x => x._pId == ids[i]).FirstOrDefault();
       if(tile && !tile._pIsUnlocked)
         tile.SetupForPurchasing();
     }
@@ -663,7 +861,8 @@ public partial class GameManager : InitialisationObject
   
   public static void AddExtraHelpers(int amount)
   {
-
+    _instance.StartCoroutine(_instance.AddHelpersScene(amount));
+    ResetExtraHelpersRVCountdown();
   }
   
   /// <summary>
@@ -681,11 +880,10 @@ public partial class GameManager : InitialisationObject
     {
       CharacterBase helper = SpawnHelper();
       helper.gameObject.SetActive(true);
-      helper._pHelpersBody.SetActive(true);
       
       yield return new WaitForEndOfFrame();
       {
-        helper.Initialise(null);
+        ((Helper)helper).Initialise(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
         AddHelper(helper);
       }
     }
@@ -716,7 +914,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < _tiles.Length; ++i)
     {
-      if(_tiles[i] && _tiles[i]._pID == id)
+      if(_tiles[i] && _tiles[i]._pId == id)
         return _tiles[i];
     }
 
@@ -727,7 +925,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < _tiles.Length; ++i)
     {
-      if(_tiles[i] && _tiles[i]._pID == id && _tiles[i]._pHasSpawnedBuilding)
+      if(_tiles[i] && _tiles[i]._pId == id && _tiles[i]._pHasSpawnedBuilding)
         return true;
     }
 
@@ -751,13 +949,13 @@ public partial class GameManager : InitialisationObject
       int key = (i + randOffset) % _tiles.Length;
       Tile tile_empty = _tiles[key];
 
-      if(tile_empty._pIsEmpty && tile_empty._pIsUnlocked && tile_empty._pID.Contains("P_") == false) // Check not a peninsula tile.
+      if(tile_empty._pIsEmpty && tile_empty._pIsUnlocked && tile_empty._pId.Contains("P_") == false) // Check not a peninsula tile.
       {
         // With excludeRaftWheelTiles, raft wheel tiles are skipped except the one whose id matches
         // the raft's own tile id.
-        if(!excludeRaftWheelTiles || (tile_empty._pIsRaftWheelTile == false || tile_empty._pID == raftId))
+        if(!excludeRaftWheelTiles || (tile_empty._pIsRaftWheelTile == false || tile_empty._pId == raftId))
         {
-          if(!excludeSosBeacon || tile_empty._pID.Contains("SOS_") == false)
+          if(!excludeSosBeacon || tile_empty._pId.Contains("SOS_") == false)
           {
             return tile_empty;   
           }
@@ -804,11 +1002,6 @@ public partial class GameManager : InitialisationObject
           _OnHelpersChanged();
 
       GameManager.HelperAssignmentChanged();
-
-      if(character._IsInHiding)
-      {
-        character.OnInMessWithCrane();
-      }
     }
   }
   
@@ -844,8 +1037,7 @@ public partial class GameManager : InitialisationObject
   }
   
   /// <summary>
-  /// A tile with a HackJobDrill counts as worked when any helper has StateIndex 5, whichever tile
-  /// that helper is on. Other tiles need a helper whose _pWorkingTile is this tile.
+  /// A tile counts as worked when a helper's _pWorkTile is this tile.
   /// </summary>
   public static bool IsHelperWorkingTile(Tile tile)
   {
@@ -854,22 +1046,11 @@ public partial class GameManager : InitialisationObject
       return false;
     }
 
-    if(tile.TryGetComponent(out HackJobDrill hackJobDrill))
-    {
       for(int i = 0; i < _helpersWithPlayer.Count; ++i)
       {
-        if(_helpersWithPlayer[i].StateIndex == 5)
+        if(_helpersWithPlayer[i]._pWorkTile == tile)
         return true;
       }
-    }
-    else
-    {
-      for(int i = 0; i < _helpersWithPlayer.Count; ++i)
-      {
-        if(_helpersWithPlayer[i]._pWorkingTile == tile)
-        return true;
-      }
-    }
     
     return false;
   }
@@ -907,7 +1088,7 @@ public partial class GameManager : InitialisationObject
   
   public static bool IsAnyJetEnginePoweringRaft()
   {
-    return GameManager._pRaft && GameManager._pRaft._raftMountTile && GameManager._pRaft._raftMountTile._pPairedRaftMountTile && GameManager._pRaft._raftMountTile._pPairedRaftMountTile._pIsOccupied;
+    return GameManager._pRaft && GameManager._pRaft.GetComponentInChildren<JetEngine>() != null && IsAnyOtherCharacterPoweringRaft(null);
   }
 
   public static void HelperAssignmentChanged()
@@ -918,20 +1099,32 @@ public partial class GameManager : InitialisationObject
 
   public static int GetJetEngineMetalRequirement(bool scaleForFtue = false, bool bypassNTesting = false)
   {
-      return 0;
+    return GetJetEngineRequirement(GlobalDefines.EResourceType.METAL, scaleForFtue, bypassNTesting);
   }
 
   public static int GetJetEngineWoodRequirement(bool scaleForFtue = false)
   {
-      return 0;
+    return GetJetEngineRequirement(GlobalDefines.EResourceType.WOOD, scaleForFtue, false);
   }
 
   /// <summary>
-  /// Any spawn type other than COLLECTOR or DEFENSE reads the movement list.
+  /// The jet engine blueprint's cost in the resource, scaled for the raft unless bypassed, and
+  /// halved in the FTUE when asked.
+  /// </summary>
+  private static int GetJetEngineRequirement(GlobalDefines.EResourceType resourceType, bool scaleForFtue, bool bypassNTesting)
+  {
+    BlueprintParams jetEngine = _pMovementTiles.Find(blueprint => blueprint._pTileType == TileSpawner.TileType.JetEngine);
+    Tile.ResourceRequirement requirement = jetEngine == null ? null : System.Array.Find(jetEngine._resources, r => r._resourceType == resourceType);
+    float amount = requirement == null ? 0f : requirement._amount * (bypassNTesting ? 1f : GetTileCostMultiplierForRaft());
+    return Mathf.RoundToInt(scaleForFtue && _pIsFtue ? amount * 0.5f : amount);
+  }
+
+  /// <summary>
+  /// Any spawn type other than Collection or Defence reads the movement list.
   /// </summary>
   public static List<Tile.BlueprintAttributes> GetUnlockedWorkbenchBlueprintsForType(TileSpawner.SpawnType spawnType)
   {
-    List<BlueprintParams> blueprintParams = spawnType == TileSpawner.SpawnType.COLLECTOR ? _pCollectionTiles : (spawnType == TileSpawner.SpawnType.DEFENSE ? _pDefenceTiles : _pMovementTiles);
+    List<BlueprintParams> blueprintParams = spawnType == TileSpawner.SpawnType.Collection ? _pCollectionTiles : (spawnType == TileSpawner.SpawnType.Defence ? _pDefenceTiles : _pMovementTiles);
     List<Tile.BlueprintAttributes> validAttributes = new List<Tile.BlueprintAttributes>();
 
     for(int i = 0; i < blueprintParams.Count; ++i)
@@ -949,16 +1142,16 @@ public partial class GameManager : InitialisationObject
 
   public override void startInitialising()
     {
-    // Runs before the helper list below is created. Anything added to the list during it is lost
-    // when the list is replaced.
-    OnInitialised(); // Set up the current biome and raft
-
+    // Created before the level is set up, so helpers added during it are kept.
     _helpersWithPlayer = new List<CharacterBase>();
+
+    OnInitialised(); // Set up the current biome and raft
 
     // Set before _OnInitialised fires, so listeners already see _pIsInitialised as true.
     _isInitialised = true;
 
     _extraHelpersCountdownLockedUntilNextArrival = true;
+    ResetZombieHoardeRVCountdown();
 
     if(_OnInitialised != null)
       _OnInitialised();
@@ -969,15 +1162,22 @@ public partial class GameManager : InitialisationObject
   
   public static void StartZombieHoarde(int duration = 10)
   {
-
+    // The hoarde grows with the stage and the raft; it forms as zombies spawn and ends when all are
+    // killed or its time is up.
+    _zombieHoardeSize = 3 + _currentStage + _currentRaftIndex;
+    _currentZombieHoardeSize = 0;
+    _zombieHoardeLeftToKill = 0;
+    _zombieHoardForming = true;
+    _zombieHoardInProgress = true;
+    _instance.StartCoroutine(_instance.ZombieHoarde(duration));
   }
 
   /// <summary>
-  /// Adds the multiplier to the interval instead of scaling it, so 60 s plus 1.5 gives 61.5 s.
+  /// Scales the interval by the multiplier, so 60 s × 1.5 gives 90 s.
   /// </summary>
   public static void ResetZombieHoardeRVCountdown(bool useAlternateCountdown = false)
   {
-    _currentZombieHoardeCountdown = (_pInstance._timeBetweenZombieHoardes + GameManager.NTestMapping.zombie_board_time_stationary_multiplier);
+    _currentZombieHoardeCountdown = (_pInstance._timeBetweenZombieHoardes * GameManager.NTestMapping.zombie_board_time_stationary_multiplier);
   }
 
   public static void ResetExtraHelpersRVCountdown()
@@ -1005,14 +1205,32 @@ public partial class GameManager : InitialisationObject
       cameraParams._virtualCamera.Priority = 1000;
   }
 
+  public CameraParams GetCameraParams(ECamera camera)
+  {
+    return System.Array.Find(_cameraParams, cameraParams => cameraParams._camera == camera);
+  }
+
+  /// <summary> Sets the camera's priority, so a camera raised for a cut scene can be lowered again. </summary>
+  private static void SetCameraPriority(ECamera camera, int priority)
+  {
+    CameraParams cameraParams = _instance.GetCameraParams(camera);
+    if(cameraParams != null)
+      cameraParams._virtualCamera.Priority = priority;
+  }
+
   /// <summary>
-  /// ManualUpdate lets the brain apply the warp this frame, not on its next update.
+  /// Moves every virtual camera by delta with the world. ManualUpdate lets the brain apply the
+  /// warp this frame, not on its next update.
   /// </summary>
   public static void WarpCameras(Vector3 delta)
   {
-    CompositeExtensions.WarpCameras(delta);
+    foreach(CameraParams cameraParams in _instance._cameraParams)
+      cameraParams._virtualCamera.transform.position += delta;
+    if(_instance._leftForDeadCamera)
+      _instance._leftForDeadCamera.transform.position += delta;
 
-    _brain.ManualUpdate();
+    if(_brain)
+      _brain.ManualUpdate();
   }
   
   /// <summary>
@@ -1021,6 +1239,9 @@ public partial class GameManager : InitialisationObject
   /// </summary>
   public static void ShakeCamera(float intensity, float duration, float frequency = 5f)
   {
+    if(_channelPerlin == null)
+      return;
+
     _channelPerlin.m_AmplitudeGain = intensity;
     _channelPerlin.m_FrequencyGain = frequency;
     _shakeDuration += duration;
@@ -1035,7 +1256,13 @@ public partial class GameManager : InitialisationObject
 
     public static void UpdateTileRef(Tile tileSrc, Tile tileDest, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType)
   {
-
+    // The new tile takes the old one's place in the list, and the change is saved.
+    int index = System.Array.IndexOf(_tiles, tileSrc);
+    if(index >= 0)
+      _tiles[index] = tileDest;
+    else
+      _tiles = _tiles.Concat(new[] { tileDest }).ToArray();
+    Save();
   }
 
   public static void UpdateAllTileLockedVisuals()
@@ -1063,7 +1290,8 @@ public partial class GameManager : InitialisationObject
  
   public static void FadeJoystick(float finalAlpha, float duration, bool isInteractable = true)
 	{
-        
+	  if(JoystickFader._pInstance)
+	    JoystickFader._pInstance.Fade(finalAlpha, duration, isInteractable);
 	}
     
   public static bool IsRaftMoving()
@@ -1082,7 +1310,7 @@ public partial class GameManager : InitialisationObject
 
   public Sprite GetCurrencyIcon(GlobalDefines.ECurrencyType currencyType)
   {
-    return null;
+    return _coinIcon;
   }
 
   public GameObject AllocateResourceFromPool(GlobalDefines.EResourceType resourceType)
@@ -1097,13 +1325,13 @@ public partial class GameManager : InitialisationObject
 
   public void PulseHelicopter()
   {
-    
+    if(_helicopter)
+      _helicopter.AnimateInShort();
   }
 
   /// <summary>
-  /// Unlike AddHelper, this completes the JETENGINE goal on every call that passes the tag check.
-  /// It fires _OnHelpersChanged even when the helper was already listed, and it does not stop path
-  /// movers. Rafts tagged Faux or SOS return before anything happens.
+  /// Unlike AddHelper, this fires _OnHelpersChanged even when the helper was already listed, and
+  /// it does not stop path movers. Rafts tagged Faux or SOS return before anything happens.
   /// </summary>
   public void AddHelperToRaft(CharacterBase helper, bool persistent = true)
   {
@@ -1113,9 +1341,6 @@ public partial class GameManager : InitialisationObject
       case ("SOS"):
         return;
     }
-    
-    // Flag tile first
-    _pRaft.CompleteGoalWithSpecialIndicator(TileSpawner.TileType.JETENGINE);
     
     if(persistent)
     {
@@ -1253,10 +1478,59 @@ public partial class GameManager : InitialisationObject
 
   public static void TakeHelperToNextLevel()
   {
-      
+    // Counted for the next level, which starts with that many helpers.
+    PlayerPrefs.SetInt(GlobalDefines.SK_NUM_HELPERS_TAKEN_NEXT_LEVEL, PlayerPrefs.GetInt(GlobalDefines.SK_NUM_HELPERS_TAKEN_NEXT_LEVEL, 0) + 1);
+    if(_raft)
+      ++_raft._helpersTakenToNextLevelCount;
   }
 
   #region private_functions
+
+  /// <summary>
+  /// Builds the level: progress, biome and raft, the raft with the player and helpers on it, the
+  /// tiles, fog and cameras, then enters the first state.
+  /// </summary>
+  private void OnInitialised()
+  {
+    InitialiseBiomes();
+    Load();
+    InitaliseBlueprints();
+
+    _currentBiomeParams = _biomeParams[Mathf.Clamp(_currentBiomeIndex, 0, _biomeParams.Length - 1)];
+    _currentRaftParams = _currentLevelIndex == 0 ? _raftParamsFtue : _raftParams[Mathf.Clamp(_currentRaftIndex, 0, _raftParams.Length - 1)];
+    InitialiseRaft();
+    if(_currentBiomeParams._startTerrain)
+      GameObject.Instantiate(_currentBiomeParams._startTerrain);
+
+    GameObject raftObj = GameObject.Instantiate(_currentRaftParams._raftPrefab);
+    raftObj.SetActive(true);
+    _raft = raftObj.GetComponent<Raft>();
+    _raft.Initialise();
+    _raft.RegisterWorldResetMember();
+
+    _player = GameObject.Instantiate(_playerPrefab).GetComponent<CharacterBase>();
+    InitialisePlayer(_raft.transform.position + Vector3.up, null);
+
+    // The helpers taken on from the last level come too.
+    _savedHelpers.Clear();
+    for(int i = PlayerPrefs.GetInt(GlobalDefines.SK_NUM_HELPERS_TAKEN_NEXT_LEVEL, 0); i > 0; --i)
+      _savedHelpers.Add(SpawnHelper());
+    PlayerPrefs.SetInt(GlobalDefines.SK_NUM_HELPERS_TAKEN_NEXT_LEVEL, 0);
+
+    InitialiseTiles();
+    InitialiseFog();
+    InitialiseHelpers(false);
+    CompleteInitialisation();
+
+    _mainCamera = Camera.main;
+    _brain = _mainCamera ? _mainCamera.GetComponent<CinemachineBrain>() : null;
+    CameraParams followCamera = GetCameraParams(ECamera.FOLLOW);
+    _channelPerlin = followCamera != null ? followCamera._virtualCamera.GetComponent<CinemachineBasicMultiChannelPerlin>() : null;
+    _directionArrow = _ftueArrow;
+    SetCameraFollowTarget();
+
+    SwitchGameState(_hasShownOpeningCutScene ? EGameState.RESUME_LEVEL : EGameState.OPENING_CUTSCENE);
+  }
 
   /// <summary>
   /// FindObjectsOfType returns only active tiles. Each is initialised before it is set up for
@@ -1349,7 +1623,7 @@ public partial class GameManager : InitialisationObject
     for(int i = 0; i < _raftParams.Length; ++i)
     {
       // Swap the new raft with any of the future ones and shuffle between Levels 1, 2 and 3
-      int rand_offset =  UnityEngine.Random.Range(3, _shuffledIndexesRafts.Count);
+      int rand_offset =  UnityEngine.Random.Range(Mathf.Min(3, _shuffledIndexesRafts.Count), _shuffledIndexesRafts.Count);
       int swapIndex = UnityEngine.Random.Range(i, rand_offset);
       int swapValue = _shuffledIndexesRafts[swapIndex];
       _shuffledIndexesRafts[swapIndex] = _shuffledIndexesRafts[i];
@@ -1405,28 +1679,29 @@ public partial class GameManager : InitialisationObject
   
   private void InitialisePlayer(Vector3 position, Transform parent)
   {
-    _player.initialisePosition(position, parent, _raft.transform); 
+    _player.InitialisePosition(position);
+    _player.transform.SetParent(parent);
     // Raft index 0 is raised to 1, so per-raft lookups read index 1 or higher after this.
     _currentRaftIndex = _currentRaftIndex == 0 ? _currentRaftIndex +1 : _currentRaftIndex;
   }
 
   private void InitialiseHelpers(bool resetHelpers)
   {
-    ZombieController zombieController = _savedHelpers.Count == 0 ? GameObject.FindObjectOfType<ZombieController>() : null;
+    // In the opening, the helpers come running from where the zombies appear.
+    Transform zombieSpawnPoint = _hasShownOpeningCutScene ? null : _openCutSceneZombieSpawnPoint;
 
     for(int i = 0; i < _savedHelpers.Count; ++i)
     {
-      _savedHelpers[i].InitialisePosition(zombieController && !TutorialController._pIsDisabled ? zombieController._pHelperSpawnPoint.transform.position : _raft.transform.position + Vector3.up);
+      _savedHelpers[i].InitialisePosition(zombieSpawnPoint ? zombieSpawnPoint.position : _raft.transform.position + Vector3.up);
       _savedHelpers[i].gameObject.SetActive(true);
-      _savedHelpers[i]._pHelpersBody.SetActive(true);
-      _savedHelpers[i].Initialise(null);
+      ((Helper)_savedHelpers[i]).Initialise(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
       // Each helper takes the player's parent, so both sit under the same transform.
       _savedHelpers[i].transform.SetParent(_player.transform.parent);
 
       GameObject spawnFX = GameObject.Instantiate(_spawnHelperFX);
       spawnFX.transform.position = _savedHelpers[i].transform.position;
 
-      if(zombieController && !TutorialController._pIsDisabled)
+      if(zombieSpawnPoint)
       {
         _savedHelpers[i].transform.DOMove(_raft.transform.position, 1.0f);
       }
@@ -1534,10 +1809,54 @@ public partial class GameManager : InitialisationObject
 
     _safeHavenSpawnCount++;
 
-    GameObject havenObj = GameObject.Instantiate(GameManager._pCurrentBiomeParams._prefabPool.Get());
+    // The FTUE has its own havens and distances; later levels take the raft's havens in turn.
+    bool isFtue = _pIsFtue && _safeHavensFtue.Length > 0;
+    int ftueIndex = Mathf.Min(_pSafeHavenFtueIndex, _safeHavensFtue.Length - 1);
+    GameObject havenPrefab = isFtue ? _safeHavensFtue[ftueIndex] : _currentRaftParams._safeHavenPrefabs[_currentSafeHavenIndex % _currentRaftParams._safeHavenPrefabs.Length];
+    float havenDist = isFtue && ftueIndex < _safeHavenDistsFtue.Length ? _safeHavenDistsFtue[ftueIndex] : _safeHavenDist;
+    GameObject havenObj = GameObject.Instantiate(havenPrefab);
 
     _currentSafeHaven = havenObj.GetComponent<SafeHaven>();
-    _currentSafeHaven.transform.position = new Vector3(0, 25, 0);
+    _currentSafeHaven.OnSpawn(_raft.transform.position.z + havenDist, isFtue);
+    ++_currentSafeHavenIndex;
+    if(isFtue)
+      ++_pSafeHavenFtueIndex;
+  }
+
+  /// <summary> A helper for a safe haven to hold until the player saves it. </summary>
+  public Helper SpawnHelperAt(Vector3 position)
+  {
+    GameObject helperObj = GameObject.Instantiate(_helperPrefab, position, Quaternion.identity);
+    helperObj.name = _helperPrefab.name;
+    return helperObj.GetComponent<Helper>();
+  }
+
+  /// <summary>
+  /// Terrain streams past: the biome's sections are laid end to end ahead of the raft and go back
+  /// to their pool once the raft has left them behind.
+  /// </summary>
+  private void UpdateTerrain()
+  {
+    if(!_isInitialised || !_raft || _currentBiomeParams == null || _currentBiomeParams._prefabPool == null)
+      return;
+
+    float raftZ = _raft.transform.position.z;
+    while(_terrainSections.Count == 0 || _terrainSections[_terrainSections.Count - 1].transform.position.z < raftZ + TERRAIN_SECTION_LENGTH * TERRAIN_SECTIONS_AHEAD)
+    {
+      GameObject section = _currentBiomeParams.AllocateFromPool();
+      if(!section)
+        return;
+
+      float sectionZ = _terrainSections.Count == 0 ? raftZ - TERRAIN_SECTION_LENGTH : _terrainSections[_terrainSections.Count - 1].transform.position.z + TERRAIN_SECTION_LENGTH;
+      section.transform.position = new Vector3(0f, GlobalDefines.GROUND_LEVEL, sectionZ);
+      _terrainSections.Add(section);
+    }
+
+    while(_terrainSections[0].transform.position.z < raftZ - 2f * TERRAIN_SECTION_LENGTH)
+    {
+      _currentBiomeParams.ReturnToPool(_terrainSections[0]);
+      _terrainSections.RemoveAt(0);
+    }
   }
 
   /// <summary>
@@ -1546,6 +1865,9 @@ public partial class GameManager : InitialisationObject
   /// </summary>
   private void UpdateCameraShake()
   {
+    if(_channelPerlin == null)
+      return;
+
     _channelPerlin.m_AmplitudeGain = (_shakeDuration > 0) ? _channelPerlin.m_AmplitudeGain : 0;
     _channelPerlin.m_FrequencyGain = (_shakeDuration > 0) ? _channelPerlin.m_FrequencyGain : 0;
 
@@ -1585,6 +1907,11 @@ public partial class GameManager : InitialisationObject
     if(GameManager._pRaft == null || GameManager._pRaft._tag == "Maxwell" ) // Faux Raft flown away until end of level
       return true;
 
+    // Held until the next arrival at a haven; otherwise it counts down.
+    if(_extraHelpersCountdownLockedUntilNextArrival)
+      return true;
+    _currentExtraHelpersCountdown -= Time.deltaTime;
+
     if(_currentExtraHelpersCountdown <= 0)
     {
       ResetExtraHelpersRVCountdown();
@@ -1592,7 +1919,7 @@ public partial class GameManager : InitialisationObject
       GameObject raftObj = GameManager._pRaft.gameObject;
 
       // Ensure we don't bother spawning extra Helpers for the King!
-      if(raftObj.tag != "Maxwell" && (!SaveData.IsDemo() || NPC.GetNPCLevel() > 4))
+      if(raftObj.tag != "Maxwell" && !SaveData.IsDemo())
       {
         CharacterBase character = SpawnHelper(true);
 
@@ -1609,14 +1936,15 @@ public partial class GameManager : InitialisationObject
 
         bool spawnedValid = false;
 
-        int randOffset = UnityEngine.Random.Range(0, _numChestResources);
-        int maxIterations = Mathf.Max(GameManager._pRaft._wheelTiles.Length, 2*_numChestResources);
+        Tile[] wheelTiles = GameManager._pRaft._wheelTiles;
+        int randOffset = UnityEngine.Random.Range(0, wheelTiles.Length);
+        int maxIterations = Mathf.Max(wheelTiles.Length, 2*_numChestResources);
 
         // Search among raft wheel tiles for a valid spawn position
-        for(int i = 0; i < maxIterations; ++i)
+        for(int i = 0; wheelTiles.Length > 0 && i < maxIterations; ++i)
         {
-          int key = (i + randOffset) % _numChestResources;
-          Tile tile = GameManager._pRaft._wheelTiles[key];
+          int key = (i + randOffset) % wheelTiles.Length;
+          Tile tile = wheelTiles[key];
 
           if(tile != raftMountTile && tile._pIsEmpty)
           {
@@ -1652,6 +1980,11 @@ public partial class GameManager : InitialisationObject
           character.transform.position = raftSpawn;
         }
 
+        // On the raft the helper joins the others; beside it, it waits to be saved.
+        ((Helper)character).Initialise(spawnedValid ? BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT : BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED);
+        if(spawnedValid)
+          AddHelper(character);
+
         return false;
       }
     }
@@ -1669,16 +2002,14 @@ public partial class GameManager : InitialisationObject
       return true;
     }
 
+ 
+    if(_zombieHoardInProgress == false)
+      _currentZombieHoardeCountdown -= Time.deltaTime;
+
     if(_zombieHoardInProgress == false && _currentZombieHoardeCountdown <= 0)
     {
-      // Hordes last 30 s, or 120 s when either ReviveHandler flag is set. Returns false only on
-      // the frame a horde starts.
+      // Hordes last 30 s. Returns false only on the frame a horde starts.
       int duration = 30;
-
-      if(ReviveHandler._hasCoinDuel)
-      duration = 120;
-      else if(ReviveHandler._hasZombieHoardeDuration)
-      duration = 120;
         
       StartZombieHoarde(duration); // seconds
       ResetZombieHoardeRVCountdown();
@@ -1746,6 +2077,8 @@ public partial class GameManager : InitialisationObject
       }
 
       // The given tile will have been right so no searching needed since it's in the distance.
+      if(chestSpawnTile == null)
+        return;
       _currentChest = GameObject.Instantiate(_chestPrefab, chestSpawnTile.transform.position, Quaternion.identity);
       // Moves the chest away from the follow camera on the ground plane. A camera 10 units behind
       // a raft facing +z, with _moveDistance 3, shifts the chest 3 units along +z.
@@ -1756,22 +2089,55 @@ public partial class GameManager : InitialisationObject
 
   public GlobalDefines.Reward GetChestReward(Vector3 rewardedPos, bool isBeaconChest)
   {
-    return null;
+    // A beacon chest holds its coins; any other is coins or a resource picked by the drop weights.
+    GlobalDefines.Reward reward = new GlobalDefines.Reward();
+    reward.currencyType = GlobalDefines.ECurrencyType.COIN;
+    if(isBeaconChest)
+    {
+      reward.rewardType = GlobalDefines.ERewardType.SOS_BEACON_COINS;
+      return reward;
+    }
+
+    int wood = NTestMapping.percent_wood_drop_weight;
+    int metal = NTestMapping.percent_metal_drop_weight;
+    int roll = UnityEngine.Random.Range(0, wood + metal + NTestMapping.percent_rope_drop_weight);
+    reward.rewardType = UnityEngine.Random.value < 0.5f ? GlobalDefines.ERewardType.RESOURCE : GlobalDefines.ERewardType.CURRENCY;
+    reward.resourceType = roll < wood ? GlobalDefines.EResourceType.WOOD : (roll < wood + metal ? GlobalDefines.EResourceType.METAL : GlobalDefines.EResourceType.ROPE);
+    return reward;
   }
 
   // Used for automated sequence of events such as Cut Scene, Rescue Cut Scene or zombie swarm incoming.
   public static void PanFollowCameraToTarget(Transform targetTrans, float holdTime)
   {
     // Override the camera to pass through the raft first.
-    _instance._pFollowCameraManager.SetFollowTarget(GameManager._pRaft.transform, holdTime);
-    _instance._pFollowCameraManager.SetFollowTarget(targetTrans, holdTime);
+    if(_instance._panFollowCameraRoutine != null)
+      _instance.StopCoroutine(_instance._panFollowCameraRoutine);
+    _instance._panFollowCameraRoutine = _instance.StartCoroutine(_instance.PanFollowCamera(targetTrans, holdTime));
+  }
+
+  /// <summary> The follow camera holds on the target, then goes back to the raft. </summary>
+  private IEnumerator PanFollowCamera(Transform targetTrans, float holdTime)
+  {
+    SetFollowTarget(targetTrans);
+    yield return new WaitForSeconds(holdTime);
+    SetCameraFollowTarget();
+  }
+
+  private void SetFollowTarget(Transform target)
+  {
+    CameraParams follow = GetCameraParams(ECamera.FOLLOW);
+    if(follow == null)
+      return;
+
+    follow._virtualCamera.Follow = target;
+    follow._virtualCamera.LookAt = target;
   }
 
   private void SetCameraFollowTarget()
   {
     Raft raft = GameManager._pRaft;
 
-    GameManager._pInstance._pFollowCameraManager.SetFollowTarget(raft != null ? raft.transform : null);
+    GameManager._pInstance.SetFollowTarget(raft != null ? raft.transform : null);
   }
 
 
@@ -1819,7 +2185,9 @@ public partial class GameManager : InitialisationObject
     _currentBiomeInListIndex = _shuffledIndexesBiomes.IndexOf(_currentBiomeIndex);
     _currentRaftInListIndex = _shuffledIndexesRafts.IndexOf(_currentRaftIndex);
 
-    _currentKingBounty = _saveData._currentKingBounty;
+    _hasShownOpeningCutScene = PlayerPrefs.GetInt(SK_SHOWN_OPENING_CUT_SCENE, 0) == 1;
+    _hasShownArriveAtSaveAreaCutScene = PlayerPrefs.GetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, 0) == 1;
+    _hasSeenLeftForDeadCutscene = PlayerPrefs.GetInt(GlobalDefines.SK_SEEN_LEFT_FOR_DEAD_CUTSCENE, 0) == 1;
 
     Debug.LogWarning("LOAD SAVE: ");
     Debug.LogWarning(saveData.ToString());
@@ -1829,9 +2197,26 @@ public partial class GameManager : InitialisationObject
   }
 
   // Store information about the state of the game
-  private static void Save()
+  public static void Save()
   {
+    if(_saveData == null || _tiles == null)
+      return;
 
+    // The home raft's tiles are kept apart from the level's.
+    if(_raft is HomeRaft)
+      _saveData.SetSafeAreaTileData(_tiles);
+    else
+      _saveData.SetLevelTileData(_tiles);
+
+    _saveData._level = _currentLevelIndex;
+    _saveData._stage = _currentStage;
+    _saveData._biomeIndex = _currentBiomeIndex;
+    _saveData._raftIndex = _currentRaftIndex;
+    _saveData._safeHavenIndex = _currentSafeHavenIndex;
+    PlayerPrefs.SetInt(SK_SHOWN_OPENING_CUT_SCENE, _hasShownOpeningCutScene ? 1 : 0);
+    PlayerPrefs.SetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, _hasShownArriveAtSaveAreaCutScene ? 1 : 0);
+    PlayerPrefs.SetInt(GlobalDefines.SK_SEEN_LEFT_FOR_DEAD_CUTSCENE, _hasSeenLeftForDeadCutscene ? 1 : 0);
+    _saveData.Save();
   }
   #endregion
 
@@ -1841,31 +2226,92 @@ public partial class GameManager : InitialisationObject
   // waits for the triggered zombie hoarde timer.
   IEnumerator ZombieHoarde(int duration)
   {
-    yield return null;
+    // The camera looks at the raft as the hoarde gathers, then the hoarde runs until every zombie in
+    // it is killed or its time is up.
+    PanFollowCameraToTarget(_raft.transform, 2f);
+    float endTime = Time.time + duration;
+    while(Time.time < endTime && (_zombieHoardForming || _zombieHoardeLeftToKill > 0))
+      yield return null;
+
+    _zombieHoardForming = false;
+    _zombieHoardInProgress = false;
+    if(_raft)
+      _raft.OnZombieHoardeFinished();
   }
   
   // waits for camera to pan from car, to heli, back to walrus
   IEnumerator OpeningCutScene()
   {
-    yield return null;
+    FadeJoystick(0f, 0f, false);
+    SwitchCamera(ECamera.OPENING_CUT_SCENE_1);
+    _player.TryStartBehaviour(BehaviourBase.EBehaviour.PLAYER_OPENING_CUT_SCENE);
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SwitchCamera(ECamera.OPENING_CUT_SCENE_2);
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SetCameraPriority(ECamera.OPENING_CUT_SCENE_1, 0);
+    SetCameraPriority(ECamera.OPENING_CUT_SCENE_2, 0);
+    _hasShownOpeningCutScene = true;
+    PlayerPrefs.SetInt(SK_SHOWN_OPENING_CUT_SCENE, 1);
+    FadeJoystick(1f, CUT_SCENE_FADE_TIME);
+    SwitchGameState(EGameState.MOVE_RAFT);
   }
   
   // waits for camera to pan from walrus, to heli, back to walrus
   IEnumerator RescueCutScene()
   {
-    yield return null;
+    // The helicopter comes in, everyone on the raft boards it, and it flies them to the next level.
+    FadeJoystick(0f, CUT_SCENE_FADE_TIME, false);
+    SwitchCamera(ECamera.RESCUE_CUT_SCENE_1);
+    _helicopter.AnimateIn();
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+
+    // With every helper dead, no one defends it: the helicopter crashes and a random level follows.
+    if(_helpersWithPlayer.Count > 0 && _helpersWithPlayer.TrueForAll(helper => !helper || helper._pIsDead) && _crashedHelicopter)
+    {
+      _helicopterHasCrashed = true;
+      _helicopter.Reset(false);
+      _crashedHelicopter.gameObject.SetActive(true);
+      yield return _crashedHelicopter.StartCoroutine(_crashedHelicopter.CrashSequence());
+      SwitchGameState(EGameState.LOAD_RANDOM_LEVEL);
+      yield break;
+    }
+
+    SwitchCamera(ECamera.RESCUE_CUT_SCENE_2);
+    _player.TryStartBehaviour(BehaviourBase.EBehaviour.BOARD_HELICOPTER);
+    foreach(CharacterBase helper in _helpersWithPlayer)
+    {
+      if(helper)
+        helper.TryStartBehaviour(BehaviourBase.EBehaviour.BOARD_HELICOPTER);
+    }
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SwitchCamera(ECamera.RESCUE_CUT_SCENE_3);
+    _helicopter.AnimateOut();
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SwitchGameState(EGameState.LOAD_NEXT_LEVEL);
   }
 
   // waits for camera to pan from walrus, to heli, to walrus, over the heli left text
   IEnumerator ArriveAtSafeAreaHomeCutScene()
   {
-    yield return null;
+    FadeJoystick(0f, CUT_SCENE_FADE_TIME, false);
+    SwitchCamera(ECamera.RESCUE_CUT_SCENE_4);
+    _helicopter.AnimateIn();
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SetCameraPriority(ECamera.RESCUE_CUT_SCENE_4, 0);
+    _hasShownArriveAtSaveAreaCutScene = true;
+    PlayerPrefs.SetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, 1);
+    FadeJoystick(1f, CUT_SCENE_FADE_TIME);
+    SwitchGameState(EGameState.HOME_SAFE_AREA);
   }
 
   // waits for camera to pan from walrus, to heli, to walrus, over the heli left text
   IEnumerator LeaveSafeAreaHomeCutScene()
   {
-    yield return null;
+    FadeJoystick(0f, CUT_SCENE_FADE_TIME, false);
+    SwitchCamera(ECamera.RESCUE_CUT_SCENE_4);
+    _helicopter.AnimateOut();
+    yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
+    SwitchGameState(EGameState.LOAD_NEXT_LEVEL);
   }
   
   private static void SetGameplayModeForAnalytics()
@@ -1883,14 +2329,12 @@ public partial class GameManager : InitialisationObject
 
   private void OnAppClose()
   {
-
+    Save();
   }
 
     #endregion coroutines
     /// <summary>
-    /// The first call only creates the object, active, and leaves FrameCounter alone. Later calls
-    /// flip both, so the counter is disabled while the object is hidden. A FrameCounter must exist
-    /// in the scene.
+    /// The first call only creates the object, active. Later calls show or hide it.
     /// </summary>
     public static void ToggleFPSDisplay()
   {
@@ -1904,7 +2348,6 @@ public partial class GameManager : InitialisationObject
     }
     else
     {
-      FindObjectOfType<FrameCounter>().enabled = !_debugFPSObj.activeInHierarchy;
       _debugFPSObj.SetActive(!_debugFPSObj.activeInHierarchy);
     }
   }

@@ -187,6 +187,11 @@ public static class GlobalDefines
 		CHEST
 	}
 
+	public static int ToInt(this EResourceType resourceType)
+	{
+		return (int)resourceType;
+	}
+
 	/// <summary>
 	/// Serializable so Unity can show Reward in the inspector and store it in assets. A new Reward
 	/// defaults to NONE, WOOD and COIN, the zero member of each enum.

@@ -21,42 +21,66 @@ public class GlobalDownloadQueue : MirevexMonoSingleton<GlobalDownloadQueue>
 
 	private void Update()
 	{
+		// Finished downloads are reported, then waiting ones start while there is room and no one has
+		// asked for a pause.
+		foreach (WebRequestQueue.Entry entry in _downloadQueue._pRunning.ToArray())
+		{
+			if (entry._request._pIsDone)
+			{
+				_downloadQueue.RemoveAll(e => e == entry);
+				EndDownload(entry);
+			}
+		}
+
+		while (!_pauseRequests._pCurrentState && _downloadQueue._pWaiting.Count > 0 && _downloadQueue._pRunning.Count < _maxConcurrentDownloads)
+		{
+			StartDownload(_downloadQueue._pWaiting[0]);
+		}
 	}
 
 	public int Download(DownloadRequest request, [Optional] object groupId)
 	{
-		return 0;
+		return _downloadQueue.Add(request, groupId, false)._id;
 	}
 
 	public int DownloadNext(DownloadRequest request, [Optional] object groupId)
 	{
-		return 0;
+		return _downloadQueue.Add(request, groupId, true)._id;
 	}
 
 	public int DownloadNow(DownloadRequest request, [Optional] object groupId)
 	{
-		return 0;
+		// Starts at once, even over the limit.
+		WebRequestQueue.Entry entry = _downloadQueue.Add(request, groupId, true);
+		StartDownload(entry);
+		return entry._id;
 	}
 
 	public void CancelDownload(int downloadId)
 	{
+		foreach (WebRequestQueue.Entry entry in _downloadQueue.RemoveAll(e => e._id == downloadId))
+			EndDownload(entry);
 	}
 
 	public void CancelDownloads([Optional] object groupId)
 	{
+		foreach (WebRequestQueue.Entry entry in _downloadQueue.RemoveAll(e => groupId == null || Equals(e._groupId, groupId)))
+			EndDownload(entry);
 	}
 
 	public bool IsAllDownloadsEnded([Optional] object groupId)
 	{
-		return false;
+		return !_downloadQueue.IsAnyInGroup(groupId);
 	}
 
 	public void PauseDownloads(bool wantPaused, object requester)
 	{
+		_pauseRequests.RequestBooleanState(requester, wantPaused);
 	}
 
 	protected override void OnInitialise()
 	{
+		_downloadQueue = new WebRequestQueue();
 	}
 
 	protected override bool OnResolveSingletonConflict(GlobalDownloadQueue newInstance)
@@ -70,4 +94,21 @@ public class GlobalDownloadQueue : MirevexMonoSingleton<GlobalDownloadQueue>
 	private int _maxConcurrentDownloads;
 
 	private WebRequestQueue _downloadQueue;
+
+	private readonly BooleanStateRequests _pauseRequests = new BooleanStateRequests();
+
+	private void StartDownload(WebRequestQueue.Entry entry)
+	{
+		_downloadQueue.Start(entry);
+		_pOnDownloadStarted?.Invoke(entry._id);
+	}
+
+	/// <summary> A download ended, finished or cancelled: the caller and listeners hear of it. </summary>
+	private void EndDownload(WebRequestQueue.Entry entry)
+	{
+		entry._request._onComplete?.Invoke(entry._request);
+		_pOnDownloadEnded?.Invoke(entry._id);
+		if (IsAllDownloadsEnded())
+			_pOnAllDownloadsEnded?.Invoke();
+	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.AI;
 using System.Collections;
 
-using Definitions;
 using DG.Tweening;
 using Input = UnityEngine.Input;
  
@@ -33,7 +32,10 @@ public class HBDTrap : MonoBehaviour
 
 	void Awake()
 	{
-		
+		_tile = GetComponentInParent<Tile>();
+		_pSaveKey = _tile._pSaveKey + "_hbd";
+		_trapStartAngle = _spikes.transform.localEulerAngles.x;
+		_trapAnimTime = 0.2f;
 	}
 
 	public void Initialise()
@@ -43,10 +45,15 @@ public class HBDTrap : MonoBehaviour
 
 	public void ZombieTrapped(Zombie zombie)
 	{
+		if (_trapPrimed && !zombie._pIsDead)
+			StartCoroutine(TrapTriggered(zombie));
 	}
 
 	void Update()
 	{
+		// A primed trap keeps its spikes down.
+		if (_trapPrimed)
+			_spikes.transform.localRotation = Quaternion.Euler(_trapStartAngle, 0f, 0f);
 	}
 
 	public void PrimeTrap(bool doFX = true)
@@ -80,9 +87,24 @@ public class HBDTrap : MonoBehaviour
 		Save();
 	}
 
+	/// <summary>
+	/// Springs the spikes up through the zombie, which dies. The trap stays sprung until a helper
+	/// primes it again.
+	/// </summary>
 	IEnumerator TrapTriggered(Zombie zombie)
 	{
-		return null;
+		SetTrapPrimed(false);
+		Save();
+		zombie.Kill();
+		if (_dustCloudFX != null)
+			Instantiate(_dustCloudFX, _spikes.transform.position, _dustCloudFX.transform.rotation, _dustCloudFX.transform.parent);
+
+		for (_trapTriggeredTimer = 0f; _trapTriggeredTimer < _trapAnimTime; _trapTriggeredTimer += Time.deltaTime)
+		{
+			_spikes.transform.localRotation = Quaternion.Euler(Mathf.Lerp(_trapStartAngle, 0f, _trapTriggeredTimer / _trapAnimTime), 0f, 0f);
+			yield return null;
+		}
+		_spikes.transform.localRotation = Quaternion.identity;
 	}
 	
 	public void DeleteSaveData()
@@ -106,10 +128,16 @@ public class HBDTrap : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
+		Zombie zombie = other.GetComponentInParent<Zombie>();
+		if (other.CompareTag(GlobalDefines.TAG_ZOMBIE) && zombie != null)
+			ZombieTrapped(zombie);
 	}
 
 	void SetTrapPrimed(bool primed)
 	{
 		_trapPrimed = primed;
+		// Sprung spikes block the way.
+		if (_obstruction != null)
+			_obstruction.enabled = !primed;
 	}
 }

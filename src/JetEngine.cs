@@ -3,8 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Speeds the raft up when active gameplay starts. Flags the level complete on a later frame when
-/// the raft is on the safe haven again. Does nothing until Initialise runs.
+/// Speeds the raft up when active gameplay starts. Does nothing until Initialise runs.
 /// </summary>
 public class JetEngine : MonoBehaviour
 {
@@ -27,7 +26,7 @@ public class JetEngine : MonoBehaviour
     {
 		// Pairs with the subscription in Initialise so the manager keeps no handler on a destroyed
 		// engine.
-		GameManager.Instance.OnGameStateChanged -= new OnGameStateChangedDelegate(OnGameStateChanged);
+		GameManager._OnGameStateChanged -= OnGameStateChanged;
 	}
 
 
@@ -41,42 +40,37 @@ public class JetEngine : MonoBehaviour
 		_restartAfterSafeHavenCooldownTimer = Mathf.Min(2f, _restartAfterSafeHavenCooldownTimer + Time.deltaTime);
 
 		// Is game started and we are currently on safe haven?
-		if (!GameManager.Instance.GameStarted || !RaftController.Instance.OnSafeHaven())
+		if (!GameManager._pIsInitialised || GameManager._pGameState != GameManager.EGameState.SAFE_HAVEN)
         {
 			return;
 		}
 
 		// Track if we've been on safe haven at least once,
-		// so that being on it at the start doesn't complete the level immediately.
+		// since the run started.
 		if (!_playerHasBeenOnSafeHavenAtLeastOnce)
         {
 			_playerHasBeenOnSafeHavenAtLeastOnce = true;
 			Debug.Log("[JetEngine] Player has been on safe haven at least once");
 
-			// The first frame on the haven only sets the flag; completion needs a later frame
-			// still or again on it.
+			// The first frame on the haven only sets the flag.
 			return;
 		}
-
-		Debug.Log("[JetEngine] Player has been on safe haven again - Level complete");
-
-		GameScene.Instance._pLevelComplete = true;
 	}
 
 	private void OnGameStateChanged(GameManager.EGameState gameState)
 	{
 		switch (gameState)
         {
-			case GameManager.EGameState.Instance:
+			case GameManager.EGameState.SAFE_HAVEN:
 				Debug.Log("[JetEngine] Instance state");
 				break;
-			case GameManager.EGameState.Respawn:
+			case GameManager.EGameState.RESUME_LEVEL:
 				_restartAfterSafeHavenCooldownTimer = 0f;
 				_canRestart = true;
 
 				Debug.Log("[JetEngine] Respawn state");
 				break;
-			case GameManager.EGameState.ActiveGameplay:
+			case GameManager.EGameState.MOVE_RAFT:
 				// Reset on every run start, so each run needs its own first visit before
 				// completion.
 				_playerHasBeenOnSafeHavenAtLeastOnce = false;
@@ -85,16 +79,15 @@ public class JetEngine : MonoBehaviour
 
 				Debug.Log("[JetEngine] Active Gameplay state");
 
-				// Multiplies instead of assigning, so entering this state again compounds it: a
-				// multiplier of 1.5 twice gives 2.25 times speed.
-				RaftController.Instance._pRaftMoveSpeed *= _raftSpeedMultiplier;
+				// Assigned, not multiplied, so entering this state again keeps the same speed.
+				GameManager._pRaft.ApplyJetSpeedMutliplier(_raftSpeedMultiplier);
 				break;
 		}
 	}
 
 	public void Initialise()
 	{
-		GameManager.Instance.OnGameStateChanged += new OnGameStateChangedDelegate(OnGameStateChanged);
+		GameManager._OnGameStateChanged += OnGameStateChanged;
 
 		// Update stays idle until this flag is set.
 		_initialised = true;

@@ -45,6 +45,12 @@ public partial class MetalFarm : MonoBehaviour
 	/// </summary>
 	public bool _pOnCooldown => !_canHammer;
 
+	private void Awake()
+	{
+		_resourcePickupsCollected = new List<ResourcePickup>();
+		_canHammer = true;
+	}
+
 	public void ToggleHammerMetal()
 	{
 		_canHammer = !_canHammer;
@@ -54,29 +60,39 @@ public partial class MetalFarm : MonoBehaviour
 	{
         _react.Shake(1f);
 
+		// Each hit knocks a piece of metal loose, held on the farm until the metal is spawned.
+		if (!_pIsFull)
+			_resourcePickupsCollected.Add(ResourcePickup.Allocate(GlobalDefines.EResourceType.METAL, _react.transform));
+
 		if (spawnMetal)
 		{
 			// Metal spawns only when asked; a default hit just shakes and plays effects.
 			SpawnMetal();
 		}
 
-        GameObject obj = ObjectPool.Instance.AllocateFromPool(GameScene.Instance._pdustFX);
+        GameObject obj = _dust;
         // The child is switched off before moving and back on after, so it restarts at the farm
-        // rather than at its last pooled position.
+        // rather than at its last position.
         obj.transform.GetChild(0).gameObject.SetActive(false);
 
         obj.transform.position = transform.position;
-        // The pooled object sits 2 units above the farm while its child sits at the farm itself.
+        // The dust object sits 2 units above the farm while its child sits at the farm itself.
         obj.transform.position += Vector3.up * 2;
 
         obj.transform.GetChild(0).position = transform.position;
 
         obj.transform.GetChild(0).gameObject.SetActive(true);
 
-        AudioManager.Instance.PlaySound(AudioManager.AudioItem.Sound.use_hammer_01); 
-
-        ObjectPool.Instance.ReturnFromPool(obj, GameScene.Instance._pdustFX);
-
-        VibrationManager.Light();
+        AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_ENVIRONMENT_HIT, transform.position);
     }
+
+	/// <summary> Sends every held piece of metal flying to the player. </summary>
+	private void SpawnMetal()
+	{
+		foreach (ResourcePickup resourcePickup in _resourcePickupsCollected.ToArray())
+		{
+			if (resourcePickup.SpawnAtPosition(_react.transform.position + Vector3.right))
+				resourcePickup.StartCoroutine(resourcePickup.OnPickupCollectedMagnetised(() => _resourcePickupsCollected.Remove(resourcePickup)));
+		}
+	}
 }

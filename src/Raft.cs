@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.AI;
+using Unity.AI.Navigation;
 
 public class Raft : MonoBehaviour, IWorldResetMember {
   [System.Serializable] public class Goal {
@@ -22,24 +23,16 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     public int _rewardValue;
     [HideInInspector] public GlobalDefines.EResourceType _targetResourceCollectionType;
 
+    bool _isCompleted;
+
     //-------------------------------------------------------------------------
 
     public void Initialise() {
-#if ANALYTICS_UNITY || ANALYTICS_ADJUST
-      AnalyticsClient.GoalStarted(_pID, 0, 0, 0, deprecated: true);
-#else
-      AnalyticsClient.GoalStarted(_pID, 0, 0, 0);
-#endif
-
-      if (UIManager.totalStartedGoals == 0) {
-        // track first goal
-        AnalyticsClient.TrackFirstGoalStarted();
-      }
-      UIManager.totalStartedGoals++;
-
       _currentValue = 0;
+      _isCompleted = false;
 
-      ExpandHelperManager.OnAnyTileUnlockedEvent += OnAnyTileUnlocked;
+      Tile._OnAnyTileUnlocked += OnAnyTileUnlocked;
+      ResourceManager._OnResourceChanged += OnResourceChanged;
 
       if (_type == EGoalType.COLLECT_RESOURCE) {
         OnResourceChanged(_targetResourceCollectionType, 0);
@@ -53,33 +46,22 @@ public class Raft : MonoBehaviour, IWorldResetMember {
         Raft._helpersSavedCount = 0;
       }
 
-      int numTotalCompletedGoals = UIManager.totalCompletedGoalsInSession;
-      AnalyticsClient.GoalEnded(_pID, AnalyticsClient.EGoalEndedResult.Win, numTotalCompletedGoals + 1, ExpandHelperManager._pNumHelpers_Default, Raft._helpersSavedCount,
-        deprecated: true
-      );
-      UIManager.totalCompletedGoalsInSession++;
+      CurrencyManager.AddCoin(GameManager._pRaft.transform.position, _rewardValue);
 
-      InventorySystem.IncrementOrAddCoinRewardCounterBy(_rewardValue);
-      InventorySystem.IncrementOrAddCoinRewardCounterDuringSessionBy(_rewardValue);
+      Tile._OnAnyTileUnlocked -= OnAnyTileUnlocked;
+      ResourceManager._OnResourceChanged -= OnResourceChanged;
+    }
 
-      if (_type == EGoalType.EXPAND_RAFT) {
-        GameProgression.IncrementNumLifeExpansionsCompleted();
-      }
-      else if (_type == EGoalType.SAVE_SURVIVORS) {
-        GameProgression.IncrementNumGoalSurvivorsSaved(_targetValue);
+    //-------------------------------------------------------------------------
+
+    /// <summary> Asks the raft to run the completion sequence once the target is reached. </summary>
+    void CheckGoalComplete() {
+      if (_isCompleted || _currentValue < _targetValue) {
+        return;
       }
 
-      GameEvents.OnGoalComplete(0);
-
-      if (_type == EGoalType.SAVE_SURVIVORS) {
-        HelperQuestInfo.CompleteQuest(
-          isFakeBoss: false,
-          bossPieceProgressEarned: 0,
-          descriptionOnBossButtonOnMaxBossPieceProgress: "");
-      }
-
-      ExpandHelperManager.OnAnyTileUnlockedEvent -= OnAnyTileUnlocked;
-      ResourceManager.resourceChangedEvent -= OnResourceChanged;
+      _isCompleted = true;
+      GameManager._pRaft.OnCompleteGoal();
     }
 
     //-------------------------------------------------------------------------
@@ -93,7 +75,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
       if (_currentValue >= _targetValue) {
         _currentValue = _targetValue;
       }
-      UIManager.RaftGoalResourceCostActionPerformed();
+      CheckGoalComplete();
     }
 
     //-------------------------------------------------------------------------
@@ -104,7 +86,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
       }
 
       _currentValue++;
-      UIManager.RaftGoalResourceCostActionPerformed();
+      CheckGoalComplete();
     }
 
 
@@ -128,7 +110,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
         _currentValue = _targetValue;
       }
 
-      UIManager.RaftGoalUnlockTileActionPerformed();
+      CheckGoalComplete();
     }
 
     void OnResourceChanged(GlobalDefines.EResourceType resourceType, int delta) {
@@ -141,8 +123,8 @@ public class Raft : MonoBehaviour, IWorldResetMember {
         return;
       }
 
-      _currentValue = ResourceManager._pinstance.GetResourceAmount(resourceType);
-      UIManager.RaftGoalResourceCostActionPerformed();
+      _currentValue = ResourceManager.GetResourceAmount(resourceType);
+      CheckGoalComplete();
     }
   }
 
@@ -209,7 +191,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   float _zombieHoardeBoardIntervalTimer = 0.0f;
   bool  _zombieHoardeBoardIntervalReached = false;
   float _zombieBoardIntervalTimer = 0.0f;
-  bool  _zombieBoardIntervalReached = false;
+  bool  _zombieBoardIntervalReached = true;
 
   float _potentialSpeed;
   float _currentSpeed;
@@ -224,6 +206,10 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   public bool _pIsMoving {
     get { return _isMoving; }
+  }
+
+  public string _tag {
+    get { return gameObject.tag; }
   }
 
   public int _level;
@@ -248,6 +234,16 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     get { return _helpersOnRaft; }
   }
 
+  /// <summary> The raft's first wheel tile, where the raft is powered from. </summary>
+  public Tile _raftMountTile {
+    get { return System.Array.Find(_wheelTiles, tile => tile._pIsRaftWheelTile); }
+  }
+
+  /// <summary> The raft's wheel tiles and its blank tiles, where wheels may stand. </summary>
+  public Tile[] _wheelTiles {
+    get { return System.Array.FindAll(GetComponentsInChildren<Tile>(), tile => tile._pIsRaftWheelTile || tile._pIsEmpty); }
+  }
+
   int _currentHoardeBoarded = 0;
 
   int _currentGoalIndex;
@@ -263,7 +259,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   //---------------------------------------------------------------------------
 
-  void Awake() {
+  protected void Awake() {
     _transform = transform;
 
     _level = 1;
@@ -279,12 +275,13 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
     SetupGoals();
 
-    ZombieHorde._numAttackingZombiesOnBoardingZones = 0;
+    RegisterWorldResetMember();
   }
 
   //---------------------------------------------------------------------------
 
-  void OnDestroy() {
+  protected void OnDestroy() {
+    UnRegisterWorldResetMember();
     _raftGoals = null;
     _initialResources = null;
 
@@ -305,14 +302,12 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   void Update() {
-    if (UIManager._pinstance._pIsSaveRestoreInProgress) {
-      return;
-    }
-
     _deltaTime = Time.deltaTime;
 
     UpdateZombieBoardTimer();
     UpdateLocomotion();
+    // The raft travels along world +z, carrying its agents with it.
+    _transform.position += Vector3.forward * (_currentSpeed * _deltaTime);
     UpdateAgents();
   }
 
@@ -325,10 +320,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   public void Move() {
-    if (  TutorialController._pinstance._pIsBlockingInput
-      || _pIsMovementBlocked
-      || MenuPromotionController._pinstance._pIsShopping) {
-
+    if (_pIsMovementBlocked || _isMoving) {
       return;
     }
 
@@ -337,7 +329,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     _potentialSpeed = _baseSpeed;
     _isMoving = true;
 
-    SoundManager._pinstance.PlayRaftMove(ref _raftMoveAS);
+    _raftMoveAS = AudioHelper.PlayLoopingSfxFollowTarget(GlobalDefines.AUDIO_SFX_RAFT_MOVE, _transform);
   }
 
   //---------------------------------------------------------------------------
@@ -350,7 +342,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     _potentialSpeed = 0.0f;
     _isMoving = false;
 
-    SoundManager._pinstance.StopRaftMove(ref _raftMoveAS);
+    AudioHelper.StopLoopingSfxByAudioSource(_raftMoveAS);
   }
 
   //---------------------------------------------------------------------------
@@ -360,7 +352,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
       return false;
     }
 
-    int raftDistance = HomeRaftController._pinstance._pCurrentLandTiles.Count;
+    int raftDistance = GameManager.NumTilesUnlocked();
     for (int i = 0; i < _boardingCap.Length; ++i) {
       if (raftDistance < _boardingCap[i]._numTiles) {
         if (_zombiesOnRaft.Count >= _boardingCap[i]._cap) {
@@ -373,6 +365,41 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     }
 
     return true;
+  }
+
+  //---------------------------------------------------------------------------
+
+  public string GetRaftTileId() {
+    Tile mountTile = _raftMountTile;
+    return mountTile != null ? mountTile._pId : "";
+  }
+
+  //---------------------------------------------------------------------------
+
+  /// <summary> Helpers walking about the raft stop where they are and pick their way again. </summary>
+  public void StopAllPathMovers() {
+    foreach (CharacterBase helper in _helpersOnRaft) {
+      if (helper && helper.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT) {
+        helper.SetNavAgentDestination(helper.transform.position);
+      }
+    }
+  }
+
+  //---------------------------------------------------------------------------
+
+  /// <summary> Locked tiles show again whether the player can pay for them. </summary>
+  public void UpdateAffordIndicators() {
+    foreach (Tile tile in GetComponentsInChildren<Tile>()) {
+      tile.UpdateLockedVisual();
+    }
+  }
+
+  //---------------------------------------------------------------------------
+
+  /// <summary> A random unlocked blank tile of the raft, or null. </summary>
+  public Tile GetEmptyWheelTile() {
+    Tile[] emptyTiles = System.Array.FindAll(_wheelTiles, tile => tile._pIsEmpty && tile._pIsUnlocked);
+    return emptyTiles.Length > 0 ? emptyTiles[Random.Range(0, emptyTiles.Length)] : null;
   }
 
   //---------------------------------------------------------------------------
@@ -391,8 +418,8 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   // ReSharper disable UnusedMember.Global
 
   public static void ResetGoals() {
-    for (int i = 0; i < GameData._pInstance._goalCollection._goals.Length; ++i) {
-      Goal goal = GameData._pInstance._goalCollection._goals[i];
+    for (int i = 0; i < GameManager._pRaft._raftGoals.Length; ++i) {
+      Goal goal = GameManager._pRaft._raftGoals[i];
       if (goal == null) {
         continue;
       }
@@ -405,7 +432,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   public void OnSOSBeaconRepair(int cost) {
-    _currentRaftGoal.OnRepairSOSBeacon(cost);
+    _currentRaftGoal?.OnRepairSOSBeacon(cost);
   }
 
   //---------------------------------------------------------------------------
@@ -414,45 +441,25 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     // We add to a var that gets analysed when a goal is complete. It counts how many helpers were saved during a goal.
     _helpersSavedCount++;
 
-    helper.AddToHomeRaft();
+    AddAgent(helper._pNavMeshAgent);
+    OnAddHelperToHomeRaft();
 
-    _currentRaftGoal.OnSaveHelper();
+    _currentRaftGoal?.OnSaveHelper();
   }
 
   //---------------------------------------------------------------------------
 
   public void OnZombieBoard(CharacterBase zombie) {
-    if (  _currentHoardeBoarded > 0
-      && zombie._pModel._pType != CharacterModel.EType.HOARD_SMALL
-      && zombie._pModel._pType != CharacterModel.EType.HOARD_BIG) {
-
-      zombie.SetToDie();
+    // While a hoarde is aboard, only its own zombies may join it.
+    if (_currentHoardeBoarded > 0 && !GameManager._p_ZombieHoardInProgress) {
+      zombie.Kill();
       return;
     }
-    else if (zombie._pModel._pType == CharacterModel.EType.HOARD_SMALL) {
-      zombie.SetForRaftHoarde();
-      zombie.GetComponent<HordeBoat>().GetBoat();
-      _currentHoardeBoarded = 20;
-      return;
-    }
-    else if (zombie._pModel._pType == CharacterModel.EType.HOARD_BIG) {
-      zombie.SetForRaftHoarde();
-      zombie.GetComponent<HordeBoat>().GetBoat();
-      _currentHoardeBoarded = 30;
-      return;
+    else if (GameManager._p_ZombieHoardInProgress) {
+      _currentHoardeBoarded++;
     }
 
     NavMeshAgent agent = zombie.GetComponent<NavMeshAgent>();
-    Vector3 pos = SpawnHordeManager._pinstance.LocateBoardingZones();
-    if (pos != null) {
-      agent.Warp(pos);
-    }
-    else {
-      zombie.SetToDie();
-      return;
-    }
-    
-    zombie.SetForRaftPersistence();
 
     AddAgent(agent);
   }
@@ -460,6 +467,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   public void OnZombieDeath(CharacterBase zombie) {
+    RemoveAgent(zombie._pNavMeshAgent);
   }
 
   //---------------------------------------------------------------------------
@@ -483,12 +491,12 @@ public class Raft : MonoBehaviour, IWorldResetMember {
         continue;
       }
 
-      CharacterInteractive pInteractive = pBase as CharacterInteractive;
+      Helper pInteractive = pBase as Helper;
       if (pInteractive == null) {
         continue;
       }
 
-      if (!pInteractive.IsAbleToMove()) {
+      if (pInteractive._pWorkTile == null) {
         return pInteractive.GetComponent<NavMeshAgent>();
       }
     }
@@ -507,22 +515,17 @@ public class Raft : MonoBehaviour, IWorldResetMember {
         continue;
       }
 
-      CharacterInteractive pInteractive = pBase as CharacterInteractive;
+      Helper pInteractive = pBase as Helper;
       if (pInteractive == null) {
         continue;
       }
 
       // get the helper that is most ready to dock
-      if (AreaManager._pinstance._pCurrentArea != AreaManager.EArea.HOME) {
-        CharacterState state = pInteractive.GetComponent<CharacterStateMachine>()._currentState;
-        if (  (state != null && state.GetType() == typeof(CHSRaftFollowTarget))
-          || pInteractive._pIsTransitionInProgress) {
-
-          return pInteractive.GetComponent<NavMeshAgent>();
-        }
+      if (pInteractive.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT) {
+        return pInteractive.GetComponent<NavMeshAgent>();
       }
 
-      if (!pInteractive.IsAbleToMove()) {
+      if (pInteractive._pWorkTile == null) {
         return pInteractive.GetComponent<NavMeshAgent>();
       }
     }
@@ -532,26 +535,26 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   //---------------------------------------------------------------------------
 
+  /// <summary>
+  /// Agents on the raft are carried along with it. A persistent helper also joins the player's
+  /// helpers.
+  /// </summary>
   public void AddAgent(NavMeshAgent agent, bool persistent = true) {
+    if (_agentsOnRaft.Contains(agent)) {
+      return;
+    }
     _agentsOnRaft.Add(agent);
 
     CharacterBase character = agent.GetComponent<CharacterBase>();
-    if (character._pModel._pType == CharacterModel.EType.ZOMBIE) {
+    if (character is Zombie) {
       _zombiesOnRaft.Add(character);
     }
 
-    if (character._pModel._pType == CharacterModel.EType.HELPER) {
-      if (character._pModel._hasOxygenProtection) {
-        AreaManager._pinstance._pHomeRaft.AddHelper(character);
+    if (character is Helper) {
+      _helpersOnRaft.Add(character);
+      if (persistent) {
+        GameManager.AddHelper(character);
       }
-      else {
-        _helpersOnRaft.Add(character);
-        ExpandHelperManager._pinstance.AddHelper(character);
-      }
-    }
-
-    if (persistent) {
-      character.SetForRaftPersistence();
     }
   }
 
@@ -617,116 +620,29 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     DebugManager._pinstance.Notify("Goal complete!");
 #endif
 
-    if (_currentGoalIndex == GameData._pInstance._goalCollection._goals.Length && HelperQuestInfo.CurrentQuestIsBoss()) {
-      _raftGoals = null;
-      SetupGoals();
-    }
-
-    FTUEManager.Block();
-
-    if (_currentGoalIndex >= GameData._pInstance._goalCollection._goals.Length) {
-      if (!HelperQuestInfo.CurrentQuestIsBoss()) {
-        QuestManager._pinstance.SetCurrentQuestToRandom(QuestManager.EQuestTag.FAKE_BOSS);
-      }
-    }
-
-#if UNITY_EDITOR
-    GameObject particleSystemPrefab = (GameObject)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/Game.Art/Meshes_and_Materials/_ParticlePlayground/BeamUpParticles.prefab", typeof(GameObject));
-    GameObject particleSystemGo = Instantiate(particleSystemPrefab);
-#else
-    GameObject particleSystemGo = AssetBundlesLoader.GetPrefab(AssetBundlesLoader._pinstance._jetMenuAssetBundle_ParticleEffects, AssetBundlesLoader.EJetMenu_ParticleEffects.BeamUpParticles);
-#endif
-    particleSystemGo.transform.SetParent(transform);
-    particleSystemGo.transform.localPosition = new Vector3(0.0f, 0.4f, 0.0f);
-    particleSystemGo.transform.localRotation = Quaternion.identity;
-    particleSystemGo.transform.localScale = Vector3.one;
-
     yield return new WaitForSeconds(0.25f);
 
     _pGoalCompleteReact.Go();
 
-    CameraShake.Go(0.03f, 0.5f);
+    GameManager.ShakeCamera(0.03f, 0.5f);
 
     yield return new WaitForSeconds(1.0f);
 
     _raftGoals[_currentGoalIndex].OnGoalComplete();
 
-    for (int i = 0; i < _helpersOnRaft.Count; i++) {
-      if (_helpersOnRaft[i] != null) {
-        _helpersOnRaft[i].GetComponent<CharacterLifetime>().IncrementLifetimeBy(CharacterLifetime._pMaxAllocatedRaftTime);
-      }
-    }
-
-    bool pIsFTUE = GameData._pInstance._ftue._pUIManager._pIsFTUEGameSession;
-    if (_currentGoalIndex + 1 < _raftGoals.Length || pIsFTUE && GameUIManager._pinstance._pInEmptyGoal) {
+    // The next goal follows; after the last one the raft has no goal.
+    if (_currentGoalIndex + 1 < _raftGoals.Length) {
       _currentGoalIndex++;
-    }
+      PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_GOAL_INDEX, _currentGoalIndex);
 
-    _currentRaftGoal = _raftGoals[_currentGoalIndex];
-    _currentRaftGoal.Initialise();
-
-    GameUIManager ui = GameUIManager._pinstance;
-
-    if (ui._pInRaftLevelAchievement) {
-      ui.CompleteRaftLevelAchievement();
-    }
-
-    if (TilesSpawnController._spaceManaged >= TilesSpawnController._maxTileSpaceAllocated) {
-      TilesSpawnController._spaceManaged = 0;
-    }
-    TilesSpawnController._maxTileSpaceAllocated += TilesSpawnController._spaceIncrementStep;
-
-    GameUIManager ui2 = GameUIManager._pinstance;
-    if (pIsFTUE && ui2._pInEmptyGoal) {
-      UIManager._pinstance.SetCurrentSequence(StateManager.ESequenceID.ACTIVATING_FTUE);
-      ui2.CompleteEmptyGoalDuringFtue();
-    }
-
-    yield return new WaitForSeconds(0.5f);
-
-    yield return new WaitForSeconds(0.5f);
-
-    if (GameData._pInstance._ftue._pUIManager._pFirstTimeOpeningJetMenu) {
-      yield return new WaitForSeconds(0.5f);
+      _currentRaftGoal = _raftGoals[_currentGoalIndex];
+      _currentRaftGoal.Initialise();
     }
     else {
-      StateManager.UpgradeState upgradeState = new StateManager.UpgradeState(isDeveloperDebugJetLevelUp: false, openJetMenu: UIManager._pinstance._pIsSaveRestoreInProgress == false);
-      StateManager._pinstance.NotifyNewState(upgradeState);
+      ClearCurrentGoal();
     }
 
-    if (particleSystemGo != null) {
-      Destroy(particleSystemGo);
-      particleSystemGo = null;
-    }
-
-    FTUEManager.Unblock();
-
-    if (  ui._pCurrentState == GameUIManager.EState.LEVEL_COMPLETE_PAUSETEST
-        || ui._pCurrentState == GameUIManager.EState.END_OF_SIMULATED_SESSION
-        || ui._pCurrentState == GameUIManager.EState.SIMULATE_FTUE_RETENTIONTEST) {
-
-      yield break;
-    }
-
-    if (_currentGoalIndex >= GameData._pInstance._goalCollection._goals.Length) {
-      int jetLevel = jetLevelController._pinstance._jetLevel;
-
-      if (  (UIManager._pinstance._pCurrentSequence == StateManager.ESequenceID.NONE || UIManager._pinstance._pCurrentSequence == StateManager.ESequenceID.INTRO)
-        && !QuestManager._pinstance._pFTUE._pUIManager._pIsFTUEGameSession) {
-
-        // UpgradeState is entered before pressing Play button
-        switch (jetLevel) {
-          default: {
-            // allow time for the player to access Quest Menu and launch new mission
-            if (GameUIManager._pinstance._pCurrentState != GameUIManager.EState.END_OF_SIMULATED_SESSION) {
-              GameUIManager._pinstance.OpenHelperQuestMenu(
-                exitQuestGameButtonText: GameDataManager._pinstance._localisation.GetTextByKey("QS_HUD_Close"));
-            }
-          }
-          break;
-        }
-      }
-    }
+    yield return new WaitForSeconds(0.5f);
 
     _goalSequenceInProgress = false;
     yield return null;
@@ -735,54 +651,17 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   private void SetupGoals() {
-    if (_currentGoalIndex >= GameData._pInstance._goalCollection._goals.Length) {
-      Goal goalReplay = new Goal();
-      goalReplay._type = Goal.EGoalType.SAVE_SURVIVORS;
-      goalReplay._pDisplayText = HelperQuestInfo._pinstance._pRaftGoalDisplayText;
-      goalReplay._pID = UpgradePointsSystem.GetUpgradePointCurrentIndexForJet();
-      goalReplay._currentValue = 0;
-
-      foreach (ReactPath react in HelperQuestInfo._pinstance._pRewards) {
-        if (react._target.name == "SurvivorPowerup") {
-          goalReplay._targetValue = react._count;
-          goalReplay._rewardValue = react._rewardType == EReward.REWARD_2 ? react._rewardValue : 0;
-        }
-      }
-
-      _raftGoals = new[] { goalReplay };
-    }
-    else {
-      List<Goal> pGoals = new List<Goal>();
-      pGoals.AddRange(_raftGoals == null ? new Goal[0] : System.Linq.Enumerable.ToArray(_raftGoals));
-
-      int[] collectCosts = new[] { 50, 100, 150, 200 };
-      for (int i = 0; i < collectCosts.Length; ++i) {
-        GlobalDefines.EResourceType targetResource = ChoseRandomResource();
-        pGoals.Insert(0, new Goal
-        {
-            _type = Goal.EGoalType.COLLECT_RESOURCE,
-            _targetResourceCollectionType = targetResource,
-            _currentValue = ResourceManager._pinstance.GetResourceAmount(targetResource),
-            _targetValue = collectCosts[i]
-        });
-      }
-
-      int[] beaconCosts = { GameData._pInstance._sosBeaconCost._cost };
-      for (int i = 0; i < beaconCosts.Length; ++i) {
-        pGoals.Insert(0, new Goal
-        {
-            _pID = GlobalDefines._pinstance._iapDefines._upgradePointsIDs[i + 1]._UpgradeID,
-            _type = Goal.EGoalType.SOS_BEACON,
-            _targetResourceCollectionType = GlobalDefines.EResourceType.METAL,
-            _currentValue = ResourceManager._pinstance.GetResourceAmount(GlobalDefines.EResourceType.METAL),
-            _targetValue = beaconCosts[i]
-        });
-      }
-
-      _raftGoals = pGoals.ToArray();
+    if (_raftGoals == null || _raftGoals.Length == 0) {
+      return;
     }
 
-    UIManager._pinstance.SetCurrentSequence(StateManager.ESequenceID.NONE);
+    // The resource a goal asks for is hidden in the inspector and chosen here.
+    for (int i = 0; i < _raftGoals.Length; ++i) {
+      _raftGoals[i]._pID = i;
+      _raftGoals[i]._targetResourceCollectionType = ChoseRandomResource();
+    }
+
+    _currentGoalIndex = Mathf.Clamp(PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_GOAL_INDEX, 0), 0, _raftGoals.Length - 1);
     _currentRaftGoal = _raftGoals[_currentGoalIndex];
     _currentRaftGoal.Initialise();
   }
@@ -790,23 +669,20 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   GlobalDefines.EResourceType ChoseRandomResource() {
-    int index = Random.Range(0, System.Enum.GetNames(typeof(GlobalDefines.EResourceType)).Length);
+    int index = Random.Range(0, (int)GlobalDefines.EResourceType.NUM_RESOURCES);
 
     switch (index) {
       case 0: {
         return GlobalDefines.EResourceType.METAL;
       }
       case 1: {
-        return GlobalDefines.EResourceType.TEXTILE;
+        return GlobalDefines.EResourceType.WOOD;
       }
       case 2: {
-        return GlobalDefines.EResourceType.MEAT;
-      }
-      case 3: {
-        return GlobalDefines.EResourceType.ELECTRONICS;
+        return GlobalDefines.EResourceType.ROPE;
       }
       default: {
-        return GlobalDefines.EResourceType.RESOURCE_TYPE_COUNT;
+        return GlobalDefines.EResourceType.NUM_RESOURCES;
       }
     }
   }
@@ -817,12 +693,12 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     int ret = 0;
     foreach (System.Enum value in System.Enum.GetValues(typeof(GlobalDefines.EResourceType))) {
       GlobalDefines.EResourceType resourceType = (GlobalDefines.EResourceType)value;
-      if (resourceType == GlobalDefines.EResourceType.RESOURCE_TYPE_COUNT) {
+      if (resourceType == GlobalDefines.EResourceType.NUM_RESOURCES) {
         continue;
       }
 
       int delta = _currentRaftGoal._targetValue - _currentRaftGoal._currentValue;
-      int resource = ResourceManager._pinstance.GetResourceAmount(resourceType);
+      int resource = ResourceManager.GetResourceAmount(resourceType);
       if (delta > ret && resource <= delta) {
         ret = (int)resourceType;
       }
@@ -834,82 +710,38 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   //---------------------------------------------------------------------------
 
   private void UpdateGoalUI() {
-    GameUIManager ui = GameUIManager._pinstance;
-    if (_pCurrentRaftGoal._type == Goal.EGoalType.EXPAND_RAFT && _currentRaftGoal._currentValue < _currentRaftGoal._targetValue) {
-      if (!ui._pIsAnimInProgress) {
-        ui.OpenExpandHelperMenu();
-      }
-    }
-
     UpdateDisplayText();
   }
 
   //---------------------------------------------------------------------------
 
   void UpdateDisplayText(bool isInit = false) {
-    GameUIManager ui = GameUIManager._pinstance;
-    if (  ui._pCurrentState == GameUIManager.EState.END_OF_SIMULATED_SESSION
-      || ui._pCurrentState == GameUIManager.EState.LEVEL_COMPLETE_PAUSETEST) {
-
+    if (_currentRaftGoal == null) {
       return;
     }
 
-    // #robustness
-    GameUIManager._pinstance.OnHomeRaftCollectedResourcePickup(ref _raftGoals[0], UIManager._pinstance._pGoalText, isInit);
+    // The goal's progress, e.g. "3/10".
+    _currentRaftGoal._pDisplayText = _currentRaftGoal._currentValue + "/" + _currentRaftGoal._targetValue;
   }
 
   //---------------------------------------------------------------------------
 
   protected void HideLevelBar() {
-    GameUIManager.NotifyLevelBar on = new GameUIManager.NotifyLevelBar(false, 0.5f);
-    GameUIManager.NotifyState newState = new GameUIManager.NotifyState(GameUIManager.EAction.LEVEL_BAR_VISIBILITY, on);
-    GameUIManager._pinstance.OnGameEvent(newState);
   }
 
   //---------------------------------------------------------------------------
 
+  /// <summary>
+  /// The raft's speed eases toward the base speed plus each powered wheel's share (the FTUE speed
+  /// in the FTUE), and drops to nothing once it stops.
+  /// </summary>
   private void UpdateLocomotion() {
-    if (!_isMoving) return;
+    _raftWheels = GetComponentsInChildren<RaftWheel>();
 
-    if (GameData._pInstance._ftue._pFtueCompleted) {
-      float totalInterval = _intervalMoving;
-      if (_deltaTime < totalInterval) {
-        _currentSpeed = _baseSpeed;
-      }
-      else {
-        float amountReached = totalInterval;
-        int numWheelsCounted = 0;
-        bool increaseSpeed = false;
-        bool decreaseSpeed = false;
-        bool equilibrium = false;
-
-        while (!(increaseSpeed || decreaseSpeed || equilibrium) && numWheelsCounted < _raftWheels.Length) {
-          bool isColliding   = _raftWheels[numWheelsCounted]._pIsColliding;
-          totalInterval     += isColliding ? _raftWheels[numWheelsCounted]._collisionInterval : _raftWheels[numWheelsCounted]._airborneInterval;
-          increaseSpeed      = !isColliding && _deltaTime < totalInterval;
-          decreaseSpeed      = isColliding && _deltaTime < totalInterval;
-          equilibrium        = _deltaTime == totalInterval;
-          numWheelsCounted++;
-
-          if (increaseSpeed) {
-            _potentialSpeed = Mathf.Min(_raftWheels.Length * _wheelSpeedEffector + _baseSpeed, _potentialSpeed + _wheelSpeedEffector);
-          }
-        }
-
-        if (decreaseSpeed) {
-          _potentialSpeed -= _wheelSpeedEffector;
-          _potentialSpeed = _potentialSpeed <= _baseSpeed ? _baseSpeed : _potentialSpeed;
-        }
-      }
-    }
-    else {
-      float totalInterval = _intervalFtue;
-      if (_deltaTime < totalInterval) {
-        _currentSpeed = _ftueSpeed;
-      }
-      else {
-        _currentSpeed = Mathf.Min(_baseSpeed, _currentSpeed + _baseSpeed * _deltaTime);
-      }
+    if (_isMoving) {
+      int numWheelsPowered = System.Array.FindAll(_raftWheels, wheel => wheel._pIsPowered).Length;
+      float targetSpeed = GameManager._pIsFtue ? _ftueSpeed : _baseSpeed + numWheelsPowered * _wheelSpeedEffector;
+      _potentialSpeed = Mathf.MoveTowards(_potentialSpeed, targetSpeed, Mathf.Max(_baseSpeed, _wheelSpeedEffector) * _deltaTime);
     }
 
     if (_jetSpeedMultiplier != 0f) {
@@ -924,30 +756,17 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   private void UpdateZombieBoardTimer() {
     float interval;
-    if (!GameData._pInstance._ftue._pFtueCompleted) {
-      interval = GameData._pInstance._zombieBoardingIntervalFTUE;
+    if (GameManager._pIsFtue) {
+      interval = _intervalFtue * GameManager.NTestMapping.zombie_board_time_ftue_multiplier;
     }
     else {
-      interval = GameData._pInstance._zombieBoardingInterval;
+      interval = _isMoving ? _intervalMoving * GameManager.NTestMapping.zombie_board_time_moving_multiplier : _intervalStationary * GameManager.NTestMapping.zombie_board_time_stationary_multiplier;
     }
 
-    if (!_isMoving) {
+    // A zombie tries to board every interval.
+    if (_zombieBoardIntervalReached) {
       _zombieBoardIntervalReached = false;
       _zombieBoardIntervalTimer = interval;
-      _zombieHoardeBoardIntervalReached = false;
-      _zombieHoardeBoardIntervalTimer = SpawnHordeManager._pinstance.GetHordeInterval();
-    }
-
-    if (!_zombieHoardeBoardIntervalReached) {
-      _zombieHoardeBoardIntervalTimer -= _deltaTime;
-      if (_zombieHoardeBoardIntervalTimer <= 0.0f) {
-        SpawnHordeManager._pinstance.BoardZombieHorde();
-        _zombieHoardeBoardIntervalReached = true;
-      }
-    }
-
-    if (_zombieBoardIntervalReached) {
-      return;
     }
 
     _zombieBoardIntervalTimer -= _deltaTime;
@@ -955,11 +774,8 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     if (_zombieBoardIntervalTimer <= 0.0f) {
       _zombieBoardIntervalReached = true;
 
-      if (CanZombieBoard()) {
-        float rnd = Random.value;
-        if (rnd < GameData._pInstance._zombieBoardingProbability) {
-          ZombieSpawnManager._pinstance.BoardZombie();
-        }
+      if (CanZombieBoard() && ZombieManager._pInstance) {
+        ZombieManager._pInstance.BoardZombie();
       }
     }
   }
@@ -970,25 +786,29 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     float amount = _currentSpeed * _deltaTime;
 
     foreach (NavMeshAgent agent in _agentsOnRaft) {
-      agent.transform.position += Vector3.right * amount;
+      agent.transform.position += Vector3.forward * amount;
     }
   }
 
   //---------------------------------------------------------------------------
 
   public void RegisterWorldResetMember() {
-    WorldReset._pinstance.RegisterMember(WorldReset.EResetMemberType.RAFT, this);
+    if (WorldResetManager._pInstance) {
+      WorldResetManager._pInstance.AddWorldResetMember(this);
+    }
   }
 
   //---------------------------------------------------------------------------
 
   public void UnRegisterWorldResetMember() {
-    WorldReset._pinstance.UnRegisterMember(WorldReset.EResetMemberType.RAFT);
+    if (WorldResetManager._pInstance) {
+      WorldResetManager._pInstance.RemoveWorldResetMember(this);
+    }
   }
 
   //---------------------------------------------------------------------------
 
   public void ResetWorldPosition(float offsetPosition) {
-    _transform.position = new Vector3(offsetPosition, 0.0f, 0.0f);
+    _transform.position += Vector3.back * offsetPosition;
   }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapAbstractionLayer;
 
 public class ShopReveal : MonoBehaviour
 {
@@ -7,22 +6,25 @@ public class ShopReveal : MonoBehaviour
     private GlobalDefines.EResourceType _resourceExchangeType;
 
     private const string DEBUG_LOG_PREFIX = "[ShopReveal] ";
+    private const string SK_SHOP_REVEAL = "sk_shrv";
+
+    /// <summary> Whether the player has found the shop, kept in PlayerPrefs. </summary>
+    public static bool _pIsRevealed => PlayerPrefs.GetInt(SK_SHOP_REVEAL, 0) == 1;
 
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.tag == "PlayerUnit")
+        if (other.gameObject.tag == GlobalDefines.TAG_PLAYER)
         {
             // The unlock is saved only once, and later entries skip it.
-            if (Singleton<SaveManager>.Instance.SaveData.ShopReveal == false)
+            if (_pIsRevealed == false)
             {
-                Singleton<SaveManager>.Instance.SaveData.ShopReveal = true;
-                Singleton<SaveManager>.Instance.Save();
+                PlayerPrefs.SetInt(SK_SHOP_REVEAL, 1);
+                PlayerPrefs.Save();
 
-                // The component is found by type name, the enum value's name plus
-                // "ShopCoinExchange", so renaming either one breaks the lookup.
-                var shopExchange = GameObjectUtil.SafeFind("ShopCoinExchange_DAY");
-                ((Behaviour) shopExchange.GetComponent(_resourceExchangeType + "ShopCoinExchange"))
+                // The exchange is the shop, under ShopCoinExchange_DAY, that buys this resource.
+                var shopExchange = GameObject.Find("ShopCoinExchange_DAY");
+                ((UnityEngine.Behaviour) GetShopCoinExchange(shopExchange))
                 .enabled = true;
             }
         }
@@ -30,12 +32,17 @@ public class ShopReveal : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.tag == "PlayerUnit")
+        if (other.gameObject.tag == GlobalDefines.TAG_PLAYER)
         {
             // This runs on every exit, even before the unlock.
-            var shopExchange = GameObjectUtil.SafeFind("ShopCoinExchange_DAY");
-            ((Behaviour) shopExchange.GetComponent(_resourceExchangeType + "ShopCoinExchange"))
+            var shopExchange = GameObject.Find("ShopCoinExchange_DAY");
+            ((UnityEngine.Behaviour) GetShopCoinExchange(shopExchange))
             .enabled = false;
         }
+    }
+
+    SimpleShop GetShopCoinExchange(GameObject shopExchange)
+    {
+        return System.Array.Find(shopExchange.GetComponentsInChildren<SimpleShop>(true), shop => shop._pResourceExchangeType == _resourceExchangeType);
     }
 }

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using DG.Tweening;
-using Game.UI.Animations;
-using Game.UI;
-using MapAbstractionLayer;
 using UnityEngine;
 using UnityEngine.Assertions;
 
@@ -48,15 +45,34 @@ public class SimpleShop : MonoBehaviour
 	private float _exchangeTime;
 	private bool _exchangeInProgress;
 
+	public GlobalDefines.EResourceType _pResourceExchangeType => _resourceExchangeType;
+
 	private void Start()
 	{
 		// The sign stays hidden until the player first enters.
 		_shopSignBubble?.gameObject.SetActive(false);
+
+		// Each kind of shop pays the rate set for it.
+		switch (_resourceExchangeType)
+		{
+			case GlobalDefines.EResourceType.WOOD:
+				_resourcePerExchange = GameManager.NTestMapping.resource_per_coin_reward_at_wood_shop;
+				_coinsPerExchange = GameManager.NTestMapping.coin_reward_at_wood_shop;
+				break;
+			case GlobalDefines.EResourceType.METAL:
+				_resourcePerExchange = GameManager.NTestMapping.resource_per_coin_reward_at_metal_shop;
+				_coinsPerExchange = GameManager.NTestMapping.coin_reward_at_metal_shop;
+				break;
+			case GlobalDefines.EResourceType.ROPE:
+				_resourcePerExchange = GameManager.NTestMapping.resource_per_coin_reward_at_rope_shop;
+				_coinsPerExchange = GameManager.NTestMapping.coin_reward_at_rope_shop;
+				break;
+		}
 	}
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if (other.gameObject.CompareTag("PlayerUnit"))
+		if (other.gameObject.CompareTag(GlobalDefines.TAG_PLAYER))
 		{
 			ShowSignAlert();
 
@@ -69,43 +85,18 @@ public class SimpleShop : MonoBehaviour
 		}
 	}
 
-	private async void SendResource(Vector3 fromPos, GlobalDefines.EResourceType resourceType)
+	/// <summary>
+	/// The coins of one trade fly from the shop to the HUD, counted as they land. The icon is
+	/// shown for _exchangeTime seconds.
+	/// </summary>
+	private void SendResource(Vector3 fromPos, GlobalDefines.EResourceType resourceType)
 	{
 		_exchangeInProgress = true;
 
 		_currentItemIndex = (int) resourceType;
-		string itemName = null;
-		switch (resourceType)
-		{
-			case GlobalDefines.EResourceType.Wood:
-				itemName = "TX_CMN_Wood";
-				break;
-			case GlobalDefines.EResourceType.Metal:
-				_currentItemIndex += -1;
-				itemName = "TX_CMN_Metal";
-				break;
-			case GlobalDefines.EResourceType.Rope:
-				_currentItemIndex += -2;
-				itemName = "TX_CMN_Rope";
-				break;
-		}
+		CurrencyManager.AddCoin(fromPos + Vector3.up, _coinsPerExchange);
 
-		InventoryItem inventoryItem = 
-			new InventoryItem(((GlobalDefines.EResourceType) _currentItemIndex).ToString(), new GlobalDefines.VInt2(1, 1));
-		if (Singleton<DescriptionTooltip>.Instance != null)
-		{
-			Singleton<DescriptionTooltip>.Instance.SetItemInfo(itemName, "TX_CMN_Exchange");
-		}
-		
-		UIFromToMover game =  await Singleton<CollectHelper>.Instance.MoveIcon(inventoryItem, _collectionPointTransform.position,
-			fromPos + Vector3.up);
-		
-		// The icon lives for _exchangeTime seconds, which OnTriggerStay or OnTriggerExit may
-		// already have set to zero.
-		Destroy(game.gameObject, _exchangeTime);
-		
-		// Update drives MoveItem only while this flag is set, which is while the icon flight is
-		// awaited.
+		// Update drives the item icon only while this flag is set.
 		_exchangeInProgress = false;
 	}
 
@@ -114,10 +105,11 @@ public class SimpleShop : MonoBehaviour
 		var exchanged = false;
 		int resourceAmount = 0;
 
-		foreach (GlobalDefines.EResourceType type in Enum.GetValues(typeof(GlobalDefines.EResourceType)))
+		// The shop buys only its own resource.
+		foreach (GlobalDefines.EResourceType type in new[] { _resourceExchangeType })
 		{
 			// No point in trying to exchange resource if player does not have enough of them.
-			if (Singleton<InventoryResource>.Instance.GetCountResource(type) < _resourcePerExchange)
+			if (ResourceManager.GetResourceAmount(type) < _resourcePerExchange || _resourcePerExchange <= 0)
 			{
 				continue;
 			}
@@ -125,11 +117,10 @@ public class SimpleShop : MonoBehaviour
 			// Stop keeping count after a valid resource has been found.
 			if (resourceAmount == 0)
 			{
-				resourceAmount = Singleton<InventoryResource>.Instance.GetCountResource(type);
+				resourceAmount = ResourceManager.GetResourceAmount(type);
 			}
 			
-			Singleton<InventoryResource>.Instance.AddResource(type, -_resourcePerExchange);
-			Singleton<InventoryResource>.Instance.AddResource(_resourceExchangeType, _coinsPerExchange);
+			ResourceManager.AddResource(type, -_resourcePerExchange);
 
 			// Only exchange for one visible resource per call, no matter the count of resources, prevents large area of coin effects
 			exchanged = true;
@@ -150,37 +141,46 @@ public class SimpleShop : MonoBehaviour
 
 	private IEnumerator ShopCoinExchange()
 	{
-		if (GlobalDefines.PlayMode != GlobalDefines.EPlayMode.Campaign && Singleton<SaveManager>.Instance.SaveData.ShopReveal)
+		if (ShopReveal._pIsRevealed)
 		{
 			_shopSignBubble.gameObject.SetActive(false);
 		}
 		else
 		{
-			_shopSignBubble.SetFunctionMode(SpeechBubble.EMode.SHOP);
+			ShowExchange();
 		}
 
 		// When started from OnTriggerStay, both fields were just set to zero, so this wait is zero
 		// seconds.
 		yield return new WaitForSeconds(_startExchangeDelay + _exchangeTime * 0.5f);
 
-		_shopSignBubble.SetFunctionMode(SpeechBubble.EMode.CHECK);
+		_shopSignBubble.Hide();
 		SendResource(_collectionPointTransform.parent.position,_resourceExchangeType);
 	}
 	
 	public void ShowSignAlert()
 	{
 		_canHideSign = false;
-		if (GlobalDefines.PlayMode != GlobalDefines.EPlayMode.Campaign && Singleton<SaveManager>.Instance.SaveData.ShopReveal)
+		if (ShopReveal._pIsRevealed)
 		{
 			_shopSignBubble.gameObject.SetActive(true);
-			Singleton<LeanTweenManager>.Instance.AddTween(_shopSignBubble.rectTransform, UIPopup.POPUP_MOV_Y, UIPopup.POPUP_SPEED_HALF,
-				5.5f, new Vector3(0, 0.5f, 0), _shopSignBubble.rectTransform.localPosition.x + 0.5f, false).SetOnComplete(
+			// The sign rises a little into view; it may hide once it has arrived.
+			_shopSignBubble.transform.DOLocalMove(_shopSignBubble.transform.localPosition + new Vector3(0, 0.5f, 0), JUMP_TIME).OnComplete(
 				() => _canHideSign = true);
 		}
 		else
 		{
-			_shopSignBubble.SetFunctionMode(SpeechBubble.EMode.SHOP);
+			ShowExchange();
 		}
+	}
+
+	/// <summary> The sign shows the trade: the resource and amount taken for the coins paid. </summary>
+	private void ShowExchange()
+	{
+		_shopSignBubble.SetExchangeSourceSprite(_resourceExchangeType == GlobalDefines.EResourceType.WOOD ? woodIcon : (_resourceExchangeType == GlobalDefines.EResourceType.METAL ? metalIcon : ropeIcon));
+		_shopSignBubble._pSourceText.text = $"x{_resourcePerExchange}";
+		_shopSignBubble._pDestinationText.text = $"x{_coinsPerExchange}";
+		_shopSignBubble.Show();
 	}
 
 	public void HideSignAlert()
@@ -191,7 +191,7 @@ public class SimpleShop : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		if (other.gameObject.CompareTag("PlayerUnit"))
+		if (other.gameObject.CompareTag(GlobalDefines.TAG_PLAYER))
 		{
 			_startExchangeDelay = 0;
 			_exchangeTime = 0;
@@ -207,7 +207,7 @@ public class SimpleShop : MonoBehaviour
 
 	private void OnTriggerStay(Collider other)
 	{
-		if (other.gameObject.CompareTag("PlayerUnit"))
+		if (other.gameObject.CompareTag(GlobalDefines.TAG_PLAYER))
 		{
 			if (_startExchangeDelay < 0.3f)
 			{
@@ -229,18 +229,5 @@ public class SimpleShop : MonoBehaviour
 
 	private void Update()
 	{
-		// Each frame of an exchange starts another coroutine. Every one waits _exchangeTime and
-		// then reads the current _currentItemIndex, not its argument.
-		if (GlobalDefines.IsInGameLoop && _currentItemIndex < 3 && _exchangeInProgress && Singleton<SaveManager>.Instance.SaveData.ShopReveal)
-		{
-			Singleton<CollectHelper>.Instance.MoveItem((GlobalDefines.EResourceType) _currentItemIndex);
-			IEnumerator WaitFor(int resourceType)
-			{
-				yield return new WaitForSeconds(_exchangeTime);
-
-				Singleton<CollectHelper>.Instance.MoveItem((GlobalDefines.EResourceType) _currentItemIndex, false);
-			}
-			StartCoroutine(WaitFor(_currentItemIndex));
-		}
 	}
 }

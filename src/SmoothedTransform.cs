@@ -46,19 +46,19 @@ public class SmoothedTransform : MonoBehaviour
     /// </summary>
     private void FixedUpdate()
     {
-        if(_updateType == PrinoLix.EUpdateType.FIXED)
+        if(_updateType == PrinoLix.EUpdateType.FIXED_UPDATE)
             DoSmoothing(Time.fixedDeltaTime);
     }
 
     private void Update()
     {
-        if (_updateType == PrinoLix.EUpdateType.RENDER)
+        if (_updateType == PrinoLix.EUpdateType.UPDATE)
             DoSmoothing(Time.deltaTime);
     }
 
     private void LateUpdate()
     {
-        if (_updateType == PrinoLix.EUpdateType.LATE)
+        if (_updateType == PrinoLix.EUpdateType.LATE_UPDATE)
             DoSmoothing(Time.deltaTime);
     }
 

@@ -44,6 +44,16 @@ public class SosBeacon : MonoBehaviour
 
 	private const string DEBUG_LOG_PREFIX = "[SosBeacon] ";
 
+	private const int HELPER_REPAIR_COST = 1;
+
+	/// <summary> The player fixes the beacon from within about 3 units of the stand point. </summary>
+	private const float FIX_RANGE_SQRD = 9f;
+
+	/// <summary> Seconds between one payment and the next while fixing. </summary>
+	private const float REPAIR_INTERVAL = 0.3f;
+
+	private float _nextRepairTime;
+
 	[Header("SOS machine parts")]
 	[SerializeField]
 	private RepairRequirement[] _repairRequirements;
@@ -110,7 +120,7 @@ public class SosBeacon : MonoBehaviour
 
 	private int _numRequirements;
 
-	public bool _pIsUnlocked => GameData.StoryProgress_SafeArea >= 1;
+	public bool _pIsUnlocked => _tile != null && _tile._pIsUnlocked;
 
 	/// <summary>
 	/// Depends on _tile, which is only set in Start, so the key can't be read before then.
@@ -123,9 +133,9 @@ public class SosBeacon : MonoBehaviour
 
 	public GameObject _pActionCircle => null;
 
-	public int _pCurrentRepairCost => Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResources;
+	public int _pCurrentRepairCost => GetResourceRepairCost(GlobalDefines.EResourceType.METAL);
 
-	public int _pCurrentHelperCost => Game._pInstance._dataControl._dynamicVariables._value_SOS_repairHelpers;
+	public int _pCurrentHelperCost => HELPER_REPAIR_COST;
 
 	/// <summary>
 	/// Appends a coin entry and then a helper entry after the inspector entries, so these two are
@@ -134,24 +144,23 @@ public class SosBeacon : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		Game instance = Game._pInstance;
-		// The tutorial cost must be written before anything reads _pCurrentRepairCost.
-		if (instance._tutorial._pTutorialEnabled)
+		// Each resource costs what the raft asks for it.
+		foreach (RepairRequirement requirement in _repairRequirements)
 		{
-			instance._dataControl._dynamicVariables._value_SOS_repairResources = instance._tutorial._repairResources;
+			requirement._targetValue = GetResourceRepairCost(requirement._resourceRepairType);
 		}
 		List<RepairRequirement> list = new List<RepairRequirement>(_repairRequirements);
 		list.Add(new RepairRequirement
 		{
 			_repairType = RepairRequirement.ERepeairRequirementType.COINS,
 			_currentValue = 0,
-			_targetValue = instance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "coins", GameData.COIN_OPEN_PER_TILE)
+			_targetValue = GameManager.NTestMapping.coin_repair_requirement_for_raft[GameManager._p_CurrentRaftIndex]
 		});
 		list.Add(new RepairRequirement
 		{
 			_repairType = RepairRequirement.ERepeairRequirementType.HELPERS,
 			_currentValue = 0,
-			_targetValue = instance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "helpers", _pCurrentHelperCost)
+			_targetValue = _pCurrentHelperCost
 		});
 		_repairRequirements = list.ToArray();
 		// Breaking at the helper entry is enough because it is appended after the coin entry.
@@ -180,14 +189,11 @@ public class SosBeacon : MonoBehaviour
 
 	private void Update()
 	{
-		// Setup waits until the repaired flag is set, or until the quest UI is enabled and the
-		// tile is inactive. While waiting, this logs every frame.
+		// Setup waits until the beacon's tile is unlocked.
 		if (!_isInitialised)
 		{
-			IUIQuestManager @interface = MonoBehaviourSingleton<UIInventoryManager>._pInstance.GetInterface<UIQuestManager>(UIInventoryManager.EInterfaces.QUEST);
-			if (!Game._pInstance._dataControl._dynamicVariables._flag_SOS_repaired && (!((UIQuestManager)@interface)._pIsEnabled || _tile._pIsActive))
+			if (!_pIsUnlocked)
 			{
-				UnityEngine.Debug.LogFormat("[SosBeacon] {0} has not been fixed yet, waiting...", GetInstanceID());
 				return;
 			}
 			// Only the value 3, written by CompleteRepairRoutine, counts as fixed.
@@ -202,18 +208,71 @@ public class SosBeacon : MonoBehaviour
 				SwitchState(EState.FIXED);
 			}
 		}
-		// Fixing ends on the first frame the visit control is no longer locked.
-		if (_isFixing && !Game._pInstance._visitControl.IsCurrentControlLocked())
+		// The player at the stand point fixes the broken beacon, paying a little at a time; fixing
+		// ends once the player walks away.
+		bool isPlayerNear = GameManager._pPlayer && (GameManager._pPlayer.transform.position - _standPoint.position).sqrMagnitude <= FIX_RANGE_SQRD;
+		if (!_isFixing && isPlayerNear && _state == EState.BROKEN)
+		{
+			BeginFixing();
+		}
+		else if (_isFixing && !isPlayerNear)
 		{
 			StopFixing();
+		}
+		else if (_isFixing && Time.time >= _nextRepairTime)
+		{
+			_nextRepairTime = Time.time + REPAIR_INTERVAL;
+			RepairStep();
+		}
+	}
+
+	/// <summary>
+	/// Pays one unit of the first resource still owed that the player holds, or the coins once
+	/// the player has enough.
+	/// </summary>
+	private void RepairStep()
+	{
+		foreach (RepairRequirement requirement in _repairRequirements)
+		{
+			if (requirement._repairType == RepairRequirement.ERepeairRequirementType.RESOURCE && requirement._currentValue < requirement._targetValue && ResourceManager.CanAfford(requirement._resourceRepairType))
+			{
+				RepairWithResource(requirement._resourceRepairType);
+				return;
+			}
+		}
+		if (_coinRequirement._currentValue < _coinRequirement._targetValue && CurrencyManager._pCoins >= _coinRequirement._targetValue - _coinRequirement._currentValue)
+		{
+			RepairWithCoin();
+		}
+	}
+
+	/// <summary> A helper reaching the beacon lends a hand with the repair. </summary>
+	private void OnTriggerEnter(Collider other)
+	{
+		if (_isFixing && other.GetComponentInParent<Helper>() != null)
+		{
+			RepairWithHelper();
+		}
+	}
+
+	private int GetResourceRepairCost(GlobalDefines.EResourceType resourceType)
+	{
+		int raftIndex = GameManager._p_CurrentRaftIndex;
+		switch (resourceType)
+		{
+		case GlobalDefines.EResourceType.WOOD:
+			return GameManager.NTestMapping.wood_repair_requirement_for_raft[raftIndex];
+		case GlobalDefines.EResourceType.ROPE:
+			return GameManager.NTestMapping.rope_repair_requirement_for_raft[raftIndex];
+		default:
+			return GameManager.NTestMapping.metal_repair_requirement_for_raft[raftIndex];
 		}
 	}
 
 	public void ReturnToSafeArea()
 	{
 		UnityEngine.Debug.LogFormat("[SosBeacon] {0} Returning Safe Area...", GetInstanceID());
-		Game._pInstance._uiControl.ShowImageFadePanel(1f);
-		SafeAreaController._pInstance.Init_RescueIntro();
+		GameManager.SwitchGameState(GameManager.EGameState.HELICOPTER_RESCUE);
 	}
 
 	public void ShowRequirements(bool isVisible)
@@ -232,7 +291,7 @@ public class SosBeacon : MonoBehaviour
 
 	public void OnHelicopterArrive()
 	{
-		SafeAreaController._pInstance.Spawn_StaticSOS(_standPoint.transform.position, SafeAreaController._pInstance._signalPathFixed[1]);
+		_signalPfx.Play();
 	}
 
 	public void DeleteSaveData()
@@ -251,9 +310,9 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _repairRequirements.Length; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			// Entries with resource type NULL bounce for any resource. _requirementsReact is
-			// filled in BeginFixing, so this needs BeginFixing to have run first.
-			if (repairRequirement._resourceRepairType.Equals(resType) || repairRequirement._resourceRepairType.Equals(GlobalDefines.EResourceType.NULL))
+			// _requirementsReact is filled in BeginFixing, so this needs BeginFixing to have run
+			// first.
+			if (repairRequirement._resourceRepairType.Equals(resType))
 			{
 				_requirementsReact[i].enabled = true;
 				_requirementsReact[i].Bounce();
@@ -273,42 +332,22 @@ public class SosBeacon : MonoBehaviour
 		case EState.NULL:
 			break;
 		case EState.INIT:
-			Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResources = _pCurrentRepairCost;
-			Game._pInstance._dataControl._dynamicVariables._value_SOS_repairHelpers = _pCurrentHelperCost;
 			break;
 		case EState.BROKEN:
-			// The broken beacon uses walk point 2 and the fixed beacon uses walk point 3.
-			_standPoint.transform.position = SafeAreaController._pInstance._pointsWalkFTUE[2].transform.position;
+			_beaconFixed.SetActive(false);
 			_beaconBroken.SetActive(true);
 			_brokenAS.Play();
-			// Targets are recomputed, and coin and helper progress are restored from the saved
-			// dynamic variables.
-			_coinRequirement._targetValue = Game._pInstance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "coins", GameData.COIN_OPEN_PER_TILE);
-			_coinRequirement._currentValue = Game._pInstance._dataControl._dynamicVariables._value_SOS_repairCoins;
-			_helperRequirement._targetValue = Game._pInstance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "helpers", _pCurrentHelperCost);
-			_helperRequirement._currentValue = Game._pInstance._dataControl._dynamicVariables._value_SOS_repairHelpers;
-			if (!_pCurrentRepairCost.Equals(Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResources))
+			// The progress paid so far is restored.
+			for (int i = 0; i < _numRequirements; i++)
 			{
-				UnityEngine.Debug.LogFormat("[SosBeacon] {0} fix after game update...", GetInstanceID());
-				for (int i = 0; i < _numRequirements; i++)
-				{
-					if (_repairRequirements[i]._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
-					{
-						_repairRequirements[i]._currentValue = Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResourceProgress;
-						_repairRequirements[i]._targetValue = Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResources;
-					}
-				}
+				_repairRequirements[i]._currentValue = PlayerPrefs.GetInt(_pSaveKey + i, 0);
 			}
 			break;
 		case EState.FIXED:
-			_standPoint.transform.position = SafeAreaController._pInstance._pointsWalkFTUE[3].transform.position;
+			_beaconBroken.SetActive(false);
 			_beaconFixed.SetActive(true);
 			_fixedAS.Play();
-			// During the tutorial the static SOS is spawned later by OnHelicopterArrive instead.
-			if (!Game._pInstance._tutorial._pTutorialEnabled)
-			{
-				SafeAreaController._pInstance.Spawn_StaticSOS(_standPoint.transform.position, SafeAreaController._pInstance._signalPathFixed[1]);
-			}
+			_signalPfx.Play();
 			break;
 		}
 		// The state is assigned after the switch, so the property reads the old state while a case
@@ -323,11 +362,6 @@ public class SosBeacon : MonoBehaviour
 	/// </summary>
 	private void BeginFixing()
 	{
-		IUIQuestManager @interface = MonoBehaviourSingleton<UIInventoryManager>._pInstance.GetInterface<UIQuestManager>(UIInventoryManager.EInterfaces.QUEST);
-		if (((UIQuestManager)@interface)._pIsEnabled && !GameData.TUT_SOS_FINISHED && _tile._pIsActive)
-		{
-			((UIQuestManager)@interface)._pIsEnabled = false;
-		}
 		_isFixing = true;
 		ShowRequirements(isVisible: true);
 		_numRequirements = _repairRequirements.Length;
@@ -337,24 +371,14 @@ public class SosBeacon : MonoBehaviour
 			string textDescription;
 			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
 			{
-				// Crafting resources start from zero. Other resources show the current inventory
-				// count as progress.
-				if (GlobalDefines.IsCraftingResource(repairRequirement._resourceRepairType))
-				{
-					_repairRequirements[i]._currentValue = 0;
-				}
-				else
-				{
-					_repairRequirements[i]._currentValue = Game._pInstance._dataControl.GetResource(repairRequirement._resourceRepairType);
-				}
-				textDescription = UIGlobalFunctions.GetResourceText(repairRequirement._resourceRepairType);
+				textDescription = repairRequirement._resourceRepairType + " x" + repairRequirement._targetValue;
 			}
 			else
 			{
 				textDescription = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? string.Format("x{0}", repairRequirement._targetValue) : string.Format("x{0}", repairRequirement._targetValue));
 			}
 			GlobalDefines.EResourceType resourceRepairType = repairRequirement._resourceRepairType;
-			Sprite sprite = ((resourceRepairType != GlobalDefines.EResourceType.COINS) ? GlobalFunctions.GetResourceIcon(resourceRepairType) : GlobalFunctions.GetResourceIcon(resourceRepairType, "_Coin"));
+			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
 			GameObject gameObject = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
 			_requirementObjs.Add(gameObject);
 			ReactBounce component = gameObject.GetComponent<ReactBounce>();
@@ -363,23 +387,14 @@ public class SosBeacon : MonoBehaviour
 			gameObject.GetComponentInChildren<Image>().sprite = sprite;
 			TMP_Text componentInChildren = gameObject.GetComponentInChildren<TMP_Text>();
 			componentInChildren.text = textDescription;
-			// Only the coin entry keeps its UITutorialCoin component.
-			if (!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
-			{
-				UITutorialCoin component2 = componentInChildren.GetComponent<UITutorialCoin>();
-				if (component2 != null)
-				{
-					UnityEngine.Object.Destroy(component2);
-				}
-			}
 			_requirementTexts.Add(gameObject.GetComponentInChildren<TMP_Text>());
 		}
 		for (int j = 0; j < _requirementsReact.Count; j++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[j];
-			// Coin and Planks entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so
-			// entry j=2 waits 0.4s.
-			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS) || repairRequirement._resourceRepairType.Equals(GlobalDefines.EResourceType.Planks)) ? 1f : (((float)j + 1f) * 0.1f));
+			// Coin entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so entry j=2
+			// waits 0.4s.
+			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? 1f : (((float)j + 1f) * 0.1f));
 			_requirementsReact[j].enabled = false;
 			float delay = 0.1f + num;
 			UnityEngine.Debug.LogFormat("[SosBeacon] {0} _bounceReact[{1}] useCoinDelay {2}", GetInstanceID(), j, true);
@@ -409,14 +424,6 @@ public class SosBeacon : MonoBehaviour
 			break;
 		}
 		_requirementsCanvas.transform.localScale = localScale;
-		if (SafeAreaController.CompletedStoryProgress(1))
-		{
-			IUIQuestManager interface2 = MonoBehaviourSingleton<UIInventoryManager>._pInstance.GetInterface<UIQuestManager>(UIInventoryManager.EInterfaces.QUEST);
-			if (((UIQuestManager)interface2)._pIsEnabled)
-			{
-				((UIQuestManager)interface2)._pIsEnabled = false;
-			}
-		}
 	}
 
 	private int GetTotalRepairSource()
@@ -449,7 +456,7 @@ public class SosBeacon : MonoBehaviour
 	private bool RepairWithResource(GlobalDefines.EResourceType resType)
 	{
 		bool result = false;
-		string resourceText = UIGlobalFunctions.GetResourceText(resType);
+		string resourceText = resType.ToString();
 		TMP_Text tMP_Text = null;
 		for (int i = 0; i < _numRequirements; i++)
 		{
@@ -476,13 +483,13 @@ public class SosBeacon : MonoBehaviour
 				int requestedAmount = 1;
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
-					num = Game._pInstance._dataControl.GetResource(resourceRepairType);
+					num = ResourceManager.GetResourceAmount(resourceRepairType);
 					if (num >= requestedAmount)
 					{
 						_repairRequirements[i]._currentValue++;
 						// The label shows the target amount, not the progress.
 						tMP_Text.text = resourceText + " x" + _repairRequirements[i]._targetValue;
-						Game._pInstance._dataControl.SpendResource(resType, requestedAmount);
+						ResourceManager.SpendResource(resType, requestedAmount);
 						_requirementsReact[i].Bounce();
 						Save();
 						result = true;
@@ -490,7 +497,7 @@ public class SosBeacon : MonoBehaviour
 					}
 				}
 				// On a shortage, bouncing is re-enabled on every entry.
-				MonoBehaviourSingleton<UIManager>._pInstance.PopMessage("Not enough resources.");
+				UnityEngine.Debug.Log(DEBUG_LOG_PREFIX + "Not enough resources.");
 				for (int j = 0; j < _repairRequirements.Length; j++)
 				{
 					_requirementsReact[j].enabled = true;
@@ -503,7 +510,7 @@ public class SosBeacon : MonoBehaviour
 		}
 		if (!result)
 		{
-			MonoBehaviourSingleton<UIManager>._pInstance.PopMessage("Not enough resources.");
+			UnityEngine.Debug.Log(DEBUG_LOG_PREFIX + "Not enough resources.");
 		}
 		return result;
 	}
@@ -520,6 +527,7 @@ public class SosBeacon : MonoBehaviour
 			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
 			{
 				_requirementTexts[i].text = "x" + _coinRequirement._targetValue;
+				CurrencyManager.DeductCoins(_coinRequirement._targetValue - _coinRequirement._currentValue);
 				_coinRequirement._currentValue = _coinRequirement._targetValue;
 				Save();
 				SendCoin();
@@ -544,15 +552,11 @@ public class SosBeacon : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Async void, so the caller can't await this or see its exceptions. The panel hides and
-	/// progress is saved only after the chest reaches the panel.
+	/// The coins are heard going in; the panel then hides and progress is saved.
 	/// </summary>
-	private async void SendCoin()
+	private void SendCoin()
 	{
-		UIFromToMover uIFromToMover = UnityEngine.Object.Instantiate(_sosCoinChest).GetComponent<UIFromToMover>();
-		await uIFromToMover.MoveToObj(_panelRect.transform, this);
-		UnityEngine.Debug.LogFormat("[SosBeacon] {0} _sosCoinChest UIFromToMover UPDATED!", GetInstanceID());
-		UnityEngine.Debug.LogFormat("[SosBeacon] {0} _sosCoinChest UIFromToMover FINISHED!", GetInstanceID());
+		AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_COIN_SPEND, _standPoint.position);
 		ShowRequirements(isVisible: false);
 		Save();
 	}
@@ -562,30 +566,31 @@ public class SosBeacon : MonoBehaviour
 		UnityEngine.Debug.LogFormat("[SosBeacon] {0} StopFixing...", GetInstanceID());
 		_isFixing = false;
 		ShowRequirements(isVisible: false);
+		// The requirement entries are built afresh the next time fixing begins.
+		_requirementObjs.ForEach(obj => Destroy(obj));
+		_requirementObjs.Clear();
+		_requirementTexts.Clear();
+		_requirementsReact.Clear();
 	}
 
-	private async void SendResource(GlobalDefines.EResourceType resourceType)
+	private void SendResource(GlobalDefines.EResourceType resourceType)
 	{
-		UIFromToMover uIFromToMover = GlobalFunctions.PopResourceChest(resourceType).GetComponent<UIFromToMover>();
-		await uIFromToMover.MoveToObj(_panelRect.transform, this);
+		AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_RESOURCE, _standPoint.position);
 		ShowRequirements(isVisible: false);
 		Save();
 	}
 
 	/// <summary>
-	/// Copies coin and helper progress into the last two slots and persists them. Resource progress
-	/// is stored only from slot 0, and only when more than two requirements exist.
+	/// Copies coin and helper progress into the last two slots and persists every slot's progress.
 	/// </summary>
 	private void Save()
 	{
-		if (_numRequirements > 2)
-		{
-			Game._pInstance._dataControl._dynamicVariables._value_SOS_repairResourceProgress = _repairRequirements[0]._currentValue;
-		}
 		_repairRequirements[_numRequirements - 2]._currentValue = _coinRequirement._currentValue;
-		Game._pInstance._dataControl._dynamicVariables._value_SOS_repairCoins = _coinRequirement._currentValue;
 		_repairRequirements[_numRequirements - 1]._currentValue = _helperRequirement._currentValue;
-		Game._pInstance._dataControl._dynamicVariables._value_SOS_repairHelpers = _helperRequirement._currentValue;
+		for (int i = 0; i < _numRequirements; i++)
+		{
+			PlayerPrefs.SetInt(_pSaveKey + i, _repairRequirements[i]._currentValue);
+		}
 		bool flag = false;
 		// A short resource entry ends the check without writing the save key. A short coin or
 		// helper entry writes 2 and returns before completion.
@@ -598,7 +603,6 @@ public class SosBeacon : MonoBehaviour
 			}
 			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
 			{
-				repairRequirement._currentValue = Game._pInstance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "coins", GameData.COIN_OPEN_PER_TILE);
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
 					PlayerPrefs.SetInt(_pSaveKey, 2);
@@ -608,7 +612,6 @@ public class SosBeacon : MonoBehaviour
 			}
 			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.HELPERS))
 			{
-				repairRequirement._currentValue = Game._pInstance._tutorial.SetupTutorialValueI("tut_SOSBeacon", "helpers", _pCurrentHelperCost);
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
 					PlayerPrefs.SetInt(_pSaveKey, 2);
@@ -619,82 +622,49 @@ public class SosBeacon : MonoBehaviour
 			flag = true;
 			break;
 		}
-		// Completion also needs story progress 1. Otherwise a fully met repair stays unsaved as
-		// fixed.
-		if (!flag && SafeAreaController.CompletedStoryProgress(1))
+		// Every requirement met: fixing is over and the repair completes.
+		if (!flag && _state == EState.BROKEN)
 		{
+			StopFixing();
 			StartCoroutine(CompleteRepairRoutine());
-			Illustration.PlayAudioSFX(Illustration.EAudioSFX.CRAFT_COMPLETE_1, 0.75f);
+			AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_RESOURCE_GAIN, _standPoint.position);
 		}
 	}
 
 	/// <summary>
-	/// Timeline: after 1s it saves 3, switches to FIXED and plays effects. After 1.5s more it sets
-	/// the flag and returns to the safe area. One frame later it reveals the zones, then 3s later
-	/// starts the cutscene. The signal effects play at +5.25s and the camera returns at +5.25s
-	/// more, about 16s in all.
+	/// Timeline: after 1s it saves 3, switches to FIXED and plays effects. After 1.5s more the raft
+	/// hears of the repair, the helicopter is called and the signal goes up; then either the rescue
+	/// starts or the beacon's coin chest appears.
 	/// </summary>
 	private IEnumerator CompleteRepairRoutine()
 	{
 		yield return new WaitForSeconds(1f);
 		PlayerPrefs.SetInt(_pSaveKey, 3);
-		AnalyticsManager.LogEvent(AnalyticsManager.EGameEvent.SOS, "Repair", "Repaired");
-		AnalyticsManager.LogCoreLoop(AnalyticsManager.EGameEvent.FTUE, "Repair");
 		SwitchState(EState.FIXED);
-		IUIQuestManager @interface = MonoBehaviourSingleton<UIInventoryManager>._pInstance.GetInterface<UIQuestManager>(UIInventoryManager.EInterfaces.QUEST);
-		((UIQuestManager)@interface)._pIsEnabled = false;
-		UIQuestManager uIQuestManager = (UIQuestManager)@interface;
-		// The static SOS spawns when the quest bar pauses. The handler is removed in the
-		// camera-return callback.
-		uIQuestManager.onPauseQuestProgressBar += OnHelicopterArrive;
 		_confettiPfx.Play();
 		_repairedPfx.Play();
 		yield return new WaitForSeconds(1.5f);
-		Game._pInstance._dataControl._dynamicVariables.AddFlag(GlobalDefines.EGameDynamicVar.SOS_REPAIRED);
-		GameData.TUT_SOS_FINISHED = true;
-		ReturnToSafeArea();
-		// Paused here, and resumed with false in the camera-return callback.
-		Game._pInstance.onTutorialPauser?.Invoke(true);
-		IVegetationObject @interface2 = MonoBehaviourSingleton<VegetationManager>._pInstance.GetInterface<SafeAreaController>(VegetationManager.EZone.SAFE_AREA_1);
-		// Waits one frame after ReturnToSafeArea before looking up the safe area.
-		yield return null;
-		if (@interface2 != null)
+		GameManager._pRaft.OnSOSBeaconRepair(GetTotalRepairCost());
+		GameManager._pInstance.PulseHelicopter();
+		List<ParticleSystem> list = new List<ParticleSystem>(_signalPfx.GetComponentsInChildren<ParticleSystem>());
+		// All child systems are cleared first so they restart together.
+		list.ForEach((ParticleSystem s) => s.Clear());
+		foreach (ParticleSystem item in list)
 		{
-			SafeAreaController._pInstance.RevealAll();
-			SafeAreaController._pInstance._pZones[1].SetActive(value: true);
-			yield return new WaitForSeconds(3f);
-			MonoBehaviourSingleton<UICameraMovement>._pInstance.Init_CutsceneCamera(_signalPfx.transform);
-			@interface2.SetGameObjectActive(true);
-			yield return new WaitForSeconds(5.25f);
-			ParticleSystem component = @interface2.GetGameObject().GetComponent<ParticleSystem>();
-			if (component != null)
+			item.Play();
+		}
+		if (GameManager.NTestMapping.auto_rescue_on_sos_beacon_repair)
+		{
+			ReturnToSafeArea();
+		}
+		else
+		{
+			// The beacon's coin chest pays out instead.
+			Chest chest = Instantiate(_sosCoinChest, _standPoint.position, Quaternion.identity).GetComponent<Chest>();
+			if (chest != null)
 			{
-				component.Clear();
-				component.Play();
+				chest._pIsBeaconChest = true;
 			}
-			List<ParticleSystem> list = new List<ParticleSystem>(_signalPfx.GetComponentsInChildren<ParticleSystem>());
-			// All child systems are cleared first so they restart together.
-			list.ForEach((ParticleSystem s) => s.Clear());
-			foreach (ParticleSystem item in list)
-			{
-				item.Play();
-			}
-			yield return new WaitForSeconds(5.25f);
-			SafeAreaController._pInstance.StationIntroComplete();
-			// Subscribed before Init_ReturnUICamera so the completion event isn't missed.
-			MonoBehaviourSingleton<UICameraMovement>._pInstance.onUIReturnComplete += delegate
-			{
-				Illustration.DelayedCall(delegate
-				{
-					AnalyticsManager.LogCoreLoop(AnalyticsManager.EGameEvent.FTUE, "EndTutorial_Repair");
-				}, 2f);
-				ToggleFtueArrow(isActive: true);
-				SafeAreaController._pInstance._pCrate.SetActive(value: true);
-				UIQuestManager uIQuestManager2 = (UIQuestManager)@interface;
-				uIQuestManager2.onPauseQuestProgressBar -= OnHelicopterArrive;
-				Game._pInstance.onTutorialPauser?.Invoke(false);
-			};
-			MonoBehaviourSingleton<UICameraMovement>._pInstance.Init_ReturnUICamera();
 		}
 	}
 }

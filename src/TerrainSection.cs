@@ -13,12 +13,6 @@ public class TerrainSection : MonoBehaviour, PrefabPool.IPoolCallbacks, IWorldRe
 
 	private void AddVegetation()
 	{
-		if (!MonoBehaviourSingleton<VegetationManager>.InstanceExists())
-		{
-			UnityEngine.Debug.LogError("[TerrainSection] CommonLib's VegetationManager instance not found!");
-			return;
-		}
-		MonoBehaviourSingleton<VegetationManager>._pInstance.AddVegetation(base.gameObject);
 		// Inactive children are included because ResetVegetation deactivates them. The list is
 		// rebuilt on every allocation.
 		_vegetation = new List<Vegetation>(GetComponentsInChildren<Vegetation>(includeInactive: true));
@@ -59,19 +53,20 @@ public class TerrainSection : MonoBehaviour, PrefabPool.IPoolCallbacks, IWorldRe
 
 	public void RegisterWorldResetMember()
 	{
-		MonoBehaviourSingleton<WorldResetManager>._pInstance.AddWorldResetMember(this);
+		WorldResetManager._pInstance.AddWorldResetMember(this);
 	}
 
 	public void UnRegisterWorldResetMember()
 	{
 		// Removal is skipped when the manager no longer exists.
-		if (MonoBehaviourSingleton<WorldResetManager>.InstanceExists())
+		if (WorldResetManager._pInstance)
 		{
-			MonoBehaviourSingleton<WorldResetManager>._pInstance.RemoveWorldResetMember(this);
+			WorldResetManager._pInstance.RemoveWorldResetMember(this);
 		}
 	}
 
 	public void ResetWorldPosition(float offsetPosition)
 	{
+		transform.position += Vector3.back * offsetPosition;
 	}
 }

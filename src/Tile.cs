@@ -45,9 +45,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     [SerializeField] [Header(header: "Ad")] private bool _isAd = false;
     [SerializeField] private Sprite _adIcon = null;
     [SerializeField] [Header(header: "Workbench")] private TileSpawner _tileSpawner = null;
-    [SerializeField] public TileSpawner.SpawnType _spawnedType = TileSpawner.SpawnType.START;
-    [SerializeField] public TileSpawner.SpawnType _bluePrintSpawnType = TileSpawner.SpawnType.START;
-    [SerializeField] public TileSpawner.TileType _tileType = TileSpawner.TileType.WORKBENCH;
+    [SerializeField] public TileSpawner.SpawnType _spawnedType = TileSpawner.SpawnType.None;
+    [SerializeField] public TileSpawner.SpawnType _bluePrintSpawnType = TileSpawner.SpawnType.None;
+    [SerializeField] public TileSpawner.TileType _tileType = TileSpawner.TileType.Blank;
     [SerializeField] [Header(header: "Blueprint")] public BlueprintAttributes _workbenchAttributes = null;
 
     private BoxCollider _collider = null;
@@ -72,6 +72,8 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     private static float _showScreenCooldown = 0.0f;
     private bool _spawnedFromBluePrint = false;
     private static float _lastUnlockSfxTime = 0.0f;
+    private TileSpawner.SpawnType _savedSpawnType = TileSpawner.SpawnType.None;
+    private TileSpawner.TileType _savedTileType = TileSpawner.TileType.Blank;
 
     [Serializable]
     public class ResourceRequirement {
@@ -84,6 +86,14 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         public string _workbenchName = "";
         public int _workbenchCost = 0;
         public Sprite _workbenchIcon = null;
+
+        /// <summary> Whether the workbench offers this blueprint. </summary>
+        public bool _pIsUnlocked { get; private set; }
+
+        /// <summary> A blueprint with a workbench cost is offered at the workbench. </summary>
+        public void ApplyIfUnlocked() {
+            _pIsUnlocked = _workbenchCost > 0;
+        }
     }
 
     public bool _pIsUnlocked { get { return _isUnlocked; } }
@@ -104,6 +114,13 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public bool _pWasVisible { get; set; }
     public ResourceRequirement[] _pRuntimeResourceRequirements { get { return _runtimeResourceRequirements; } }
     public Sprite _pAdIcon { get { return _adIcon; } }
+    public bool _pIsEmpty { get { return _tileType == TileSpawner.TileType.Blank; } }
+    public bool _pIsLocked { get { return GetLevelUpTile() != null && GetLevelUpTile().GetIsUnlocked() == false; } }
+    public bool _pIsRaftWheelTile { get { return _tileType == TileSpawner.TileType.Wheel; } }
+    public GameObject _pSpawnedBuilding { get { return _pIsEmpty ? null : gameObject; } }
+    public bool _pHasSpawnedBuilding { get { return _pSpawnedBuilding != null; } }
+    public bool _pIsActive { get { return gameObject.activeInHierarchy; } }
+    public bool _pIsOccupied { get { RaftWheel wheel = GetComponentInChildren<RaftWheel>(); return wheel != null && wheel._pIsPowered; } }
 
     public event Action<bool> _OnUnlock;
     public event Action _OnInitialised;
@@ -129,6 +146,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             }
         }
         _transform = transform;
+        _raft = GetComponentInParent<Raft>();
         var localPosition = _transform.localPosition;
         // Lifts the tile by half its rendered height; a tile 2 units tall moves up 1.
         localPosition.y += _bounds.size.y * 0.5f;
@@ -151,32 +169,20 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                 var isMasterTileAndNotLocked = _masterTile == null && _tileLocked == null;
                 var isLinkedTileAndIsUnlocked = _masterTile != null && _isUnlocked;
                 // Tiles with no master and no locked visual, and linked tiles flagged unlocked,
-                // take this branch and never purchase. If already unlocked, they fire the unlock
-                // events, fly their cost icons to the UI and destroy themselves.
+                // take this branch and never purchase. If already unlocked, they stay as they are.
                 if (isMasterTileAndNotLocked || isLinkedTileAndIsUnlocked) {
                     _isPurchasingDisabled = true;
                     UpdateTilt();
                     if (_isUnlocked) {
                         _purchaseInterval = float.MaxValue;
-                        _OnAnyTileUnlocked?.Invoke(this);
-                        _OnAnyTileUnlocked_SurvivesLevelLoad?.Invoke(this, false);
-                        for (int i = 0; i < _resourceRequirements.Length; ++i) {
-                            UIFromToMover.RequestUIMover(true, transform.position, _resourceRequirements[i]._resourceType, false, false, null);
-                        }
-                        Destroy(gameObject);
                         return;
                     }
-                    // A linked tile whose master is already unlocked goes the same way. Otherwise
+                    // A linked tile whose master is already unlocked is unlocked with it. Otherwise
                     // it waits on the master's unlock event with purchasing off.
                     if (_masterTile != null) {
                         if (_masterTile._isUnlocked) {
                             _purchaseInterval = float.MaxValue;
-                            _OnAnyTileUnlocked?.Invoke(this);
-                            _OnAnyTileUnlocked_SurvivesLevelLoad?.Invoke(this, false);
-                            for (int i = 0; i < _resourceRequirements.Length; ++i) {
-                                UIFromToMover.RequestUIMover(true, transform.position, _resourceRequirements[i]._resourceType, false, false, null);
-                            }
-                            Destroy(gameObject);
+                            Unlock(false);
                             return;
                         }
                         DisablePurchasing();
@@ -191,10 +197,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                         workbenchSpawner = _masterTile._tileSpawner;
                     }
                     if (workbenchSpawner != null) {
-                        TileSpawner.Workbench workbench = workbenchSpawner.GetWorkbench(_spawnedType);
-                        if (workbench != null) {
-                            workbench._OnUnlockAction(true);
-                        }
+                        workbenchSpawner.ChooseTileTypes();
                     }
                     if (_tileLocked != null) {
                         TryUnlockOrRefreshUI(false);
@@ -241,18 +244,18 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                         // amountCanAfford. A requirement is paid whole when that covers it;
                         // otherwise whatever is held is paid and the loop stops. Example: 10 wood
                         // owed with 4 held pays 4, leaves 6 and sets canPay false.
-                        var canAfford = Player.I.CanAfford(requirement._resourceType, 1, out var amountCanAfford);
+                        var canAfford = ResourceManager.CanAfford(requirement._resourceType, 1, out var amountCanAfford);
                         if (canAfford) {
                             var amountToUse = requirement._amount;
                             if (amountCanAfford >= amountToUse) {
-                                Player.I.PurchaseResource(requirement._resourceType, amountToUse);
+                                ResourceManager.SpendResource(requirement._resourceType, amountToUse);
                                 requirement._amount -= amountToUse;
                                 SendResource(transform.position, requirement._resourceType);
                                 continue;
                             }
                         }
                         if (amountCanAfford > 0) {
-                            Player.I.PurchaseResource(requirement._resourceType, amountCanAfford);
+                            ResourceManager.SpendResource(requirement._resourceType, amountCanAfford);
                             requirement._amount -= amountCanAfford;
                             SendResource(transform.position, requirement._resourceType);
                         }
@@ -315,26 +318,21 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             SnapTileToGridAndSetColliderSize();
         } else {
             SnapTileToGridAndSetColliderSize();
-            if (_tileType != TileSpawner.TileType.ISLAND) {
+            // Tiles that are not on a raft are island tiles.
+            if (_raft != null) {
                 if (setZXPositionValues) {
-                    RaycastHit rayHit = default;
-                    // Precondition: a collider on the abandoned boat layer must lie below the
-                    // tile, with a Raft on its parent; otherwise rayHit.collider is null and the
-                    // next line throws.
-                    PhysicsUtils.RayCast(out _, transform.position, Vector3.down, out rayHit, float.MaxValue, Player.I._pBoatAbandonedLayer, QueryTriggerInteraction.UseGlobal);
-                    var raft = rayHit.collider.transform.parent.GetComponent<Raft>();
-                    _raft = raft;
-                    var halfZWidth = raft._pHalfZWidth;
-                    var halfXWidth = raft._pHalfXWidth;
+                    var raft = _raft;
+                    var halfZWidth = GlobalDefines.TILE_SIZE * 0.5f;
+                    var halfXWidth = GlobalDefines.TILE_SIZE * 0.5f;
                     // Turns the offset from the raft origin into a cell index. Example: half width
-                    // 1 and offset 3 give round(4 / 2) = 2. Results are clamped into the grid.
+                    // 1 and offset 3 give round(4 / 2) = 2.
                     var xIndex = Mathf.RoundToInt(((transform.position - raft.transform.position).x + halfXWidth) / (halfXWidth * 2.0f));
                     var zIndex = Mathf.RoundToInt(((transform.position - raft.transform.position).z + halfZWidth) / (halfZWidth * 2.0f));
-                    _xPos = Mathf.Clamp(xIndex, 0, raft._pMaxTilesX - 1);
-                    _zPos = Mathf.Clamp(zIndex, 0, raft._pMaxTilesZ - 1);
+                    _xPos = xIndex;
+                    _zPos = zIndex;
                 }
-                // Freshly placed non-island tiles of START spawn type begin unlocked.
-                if (_spawnedType == TileSpawner.SpawnType.START) {
+                // Freshly placed raft tiles of no spawn type begin unlocked.
+                if (_spawnedType == TileSpawner.SpawnType.None) {
                     _isUnlocked = true;
                 }
             } else {
@@ -361,25 +359,27 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                     workbenchSpawner = _masterTile._tileSpawner;
                 }
                 if (workbenchSpawner != null) {
-                    TileSpawner.Workbench workbench = workbenchSpawner.GetWorkbench(_spawnedType);
-                    if (workbench != null) {
-                        workbench._OnUnlockAction(true);
-                    }
+                    workbenchSpawner.ChooseTileTypes();
                 }
                 if (unlockEffect) {
-                    if (ResourcesDefines._pPlayAudioPfx) {
                         // The time stamp is static, so across all tiles the unlock sound plays at
                         // most once per 0.15 s and a batch of unlocks doesn't stack it.
                         if ((Time.time - _lastUnlockSfxTime) >= 0.15f) {
                             _lastUnlockSfxTime = Time.time;
-                            PlayerAudio.I.PlayAtPosition(PlayerAudio.I._pTileUnlock, _transform.position, 2.0f);
+                            AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_TILE_UNLOCK, _transform.position);
                         }
+                    if (_unlockedPfx != null) {
+                        _unlockedPfx.Play();
                     }
-                    TileLocked.PlayUnlockEffect(transform.position + new Vector3(0.0f, _bounds.extents.y, 0.0f));
                 }
             }
         }
+        _neighbours = GameManager.GetTileNeighbours(this);
         UpdateTilt();
+        // A building saved on this tile's place is put back.
+        if (load && _savedTileType != _tileType && _tileSpawner != null) {
+            _tileSpawner.SpawnTile(_savedSpawnType, _savedTileType, this, _isUnlocked);
+        }
     }
 
     public void OverrideResourcesForFtue(ResourceRequirement[] resourceRequirements) {
@@ -388,15 +388,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     }
 
     public void Unlock(bool duringGameplay) {
-        UIFromToMover.RequestUIMover(_isInitialised, transform.position, GlobalDefines.EResourceType.COINS, false, false, null);
         // The master is unlocked first, which walks up the whole master chain.
         if (_masterTile != null) {
             _masterTile.Unlock(duringGameplay);
-        }
-        if (DataSaver._pGameSave != null) {
-            // The save entry is keyed by _id, which Load reads back; tiles sharing an id share one
-            // entry.
-            DataSaver._pGameSave._tileSaves[_id] = true;
         }
         _isUnlocked = true;
         _isPurchasingDisabled = true;
@@ -405,7 +399,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         foreach (var ren in renderers) {
             // Moving every child renderer onto the pathfinding layer is what adds the tile to the
             // walkable area.
-            ren.gameObject.layer = Player.I._pPathfindLayer;
+            ren.gameObject.layer = LayerMask.NameToLayer("NavMeshGround");
         }
         if (_linearTilePathUnlocks != null) {
             for (int i = 0; i < _linearTilePathUnlocks.Count; ++i) {
@@ -418,62 +412,30 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                 linearTile.Lock(false);
             }
         }
-        if (_isAd == false) {
-            if (AdManager.I._pHasData) {
-                if (DataSaver._pIsInitialised && DataSaver._pIslandsSave._pIsInitialised) {
-                    // _showScreenCooldown is static and shared by all tiles. It grows by 1.5 after
-                    // each request, so the lifetime count must meet a different divisor next time.
-                    if (duringGameplay && ((DataSaver._pIslandsSave._pLifeTimeTilesUnlocked >= GlobalDefines.FTUE_ISLANDS_LEVEL) && ((DataSaver._pIslandsSave._pLifeTimeTilesUnlocked % _showScreenCooldown) == 0.0f))) {
-                        if (AdManager._pShowIsReady) {
-                            _showScreenCooldown += 1.5f;
-                            AdManager._pOnInitiliased = false;
-                            AdManager.I.GetPrize(() => {
-                            }, AdManager.Ad.SKIP_TILE_UNLOCK);
-                        }
-                    }
-                }
-            }
-        } else {
-            var adPrize = AdManager.I._pPrize;
-            switch (adPrize) {
-                // Prize 0 greys the tile. Visible tiles tween to the final colour over one second;
-                // off-screen ones get it at once. Reading .material gives each renderer its own
-                // material instance.
-                case 0: {
-                    for (int i = 0; i < renderers.Length; ++i) {
-                        var ren = renderers[i];
-                        var baseColor = (ren is MeshRenderer) ? ren.material.GetColor("_BaseColor") : ren.material.color;
-                        var color = ren.material.color;
-                        color.r = color.g = color.b = ren.material.color.grayscale;
-                        ren.material.color = color;
-                        color = baseColor;
-                        color.r = baseColor.grayscale;
-                        if (_pIsVisible) {
-                            ren.material.DOColor(color, "_BaseColor", 1.0f);
-                        } else {
-                            if (ren is MeshRenderer) {
-                                ren.material.SetColor("_BaseColor", color);
-                            } else {
-                                ren.material.color = color;
-                            }
-                        }
-                    }
-                    AdManager.HasSeenAdTile(_id);
-                    break;
-                }
-                case 1: {
-                    // The skip-tile ad is offered only while every requirement still equals its
-                    // start amount, meaning nothing has been paid. Any payment returns early.
-                    for (int i = 0; i < _runtimeResourceRequirements.Length; ++i) {
-                        if (_runtimeResourceRequirements[i]._amount != GlobalDefines.E_RESOURCE_START_AMOUNT[(int)_runtimeResourceRequirements[i]._resourceType]) {
-                            return;
-                        }
-                    }
-                    GetComponentInChildren<TileUnlockAdManager>().CreateSMRAd();
-                    break;
-                }
-            }
+        if (_unlocked != null) {
+            _unlocked.SetActive(true);
         }
+        HideLockedVisual();
+        _OnUnlock?.Invoke(duringGameplay);
+        if (duringGameplay == false) {
+            return;
+        }
+        // Bought in play: the unlock is celebrated and saved, the tiles around may now be bought,
+        // and a blank tile offers its buildings.
+        _OnAnyTileUnlocked?.Invoke(this);
+        _OnAnyTileUnlocked_SurvivesLevelLoad?.Invoke(this, false);
+        if (_unlockedPfx != null) {
+            _unlockedPfx.Play();
+        }
+        AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_TILE_UNLOCK, _transform.position);
+        if (_tileSpawner != null && _tileType == TileSpawner.TileType.Blank && ScreenOverlayTileSpawner._pInstance != null) {
+            _tileSpawner.ChooseTileTypes();
+            ScreenOverlayTileSpawner._pInstance._pTile = this;
+            ScreenOverlayTileSpawner._pInstance._pTileSpawner = _tileSpawner;
+            ScreenOverlayTileSpawner._pInstance.ShowScreen();
+        }
+        GameManager.SetupPurchasingForStageOnTileUnlock(duringGameplay);
+        GameManager.Save();
     }
 
     public void SetSpawnedFromBluePrint(TileSpawner.SpawnType spawnType, ResourceRequirement[] tileResources, bool blueprint = true) {
@@ -524,43 +486,17 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     }
 
     /// <summary>
-    /// This is async void, so callers cannot await it. A null mover means no flight started and no
-    /// sound plays. Coins have no merge sound.
+    /// Each unit paid is heard at the tile.
     /// </summary>
-    private async void SendResource(Vector3 fromPos, GlobalDefines.EResourceType resourceType) {
-        var uiMover = await UIFromToMover.RequestUIMover(true, fromPos, resourceType);
-        if (uiMover == null) {
-            return;
-        }
-        uiMover.PlayExplosion(uiMover._pCachedTransform.position);
-        switch (resourceType) {
-            case GlobalDefines.EResourceType.WOOD: {
-                PlayerAudio.I.PlayAtPosition(PlayerAudio.I._pMergeWoodInto, uiMover._pCachedTransform.position, 4.0f);
-                break;
-            }
-            case GlobalDefines.EResourceType.METAL: {
-                PlayerAudio.I.PlayAtPosition(PlayerAudio.I._pMergeMetalInto, uiMover._pCachedTransform.position, 4.0f);
-                break;
-            }
-            case GlobalDefines.EResourceType.BRICK: {
-                PlayerAudio.I.PlayAtPosition(PlayerAudio.I._pMergeBrickInto, uiMover._pCachedTransform.position, 4.0f);
-                break;
-            }
-            case GlobalDefines.EResourceType.PAINT: {
-                PlayerAudio.I.PlayAtPosition(PlayerAudio.I._pMergePaintInto, uiMover._pCachedTransform.position, 4.0f);
-                break;
-            }
-            case GlobalDefines.EResourceType.COINS: {
-                break;
-            }
-        }
+    private void SendResource(Vector3 fromPos, GlobalDefines.EResourceType resourceType) {
+        AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_RESOURCE, fromPos);
     }
 
     private void SnapTileToGridAndSetColliderSize() {
         var position = _transform.position;
         if (_snapToGrid) {
             // Only x and z snap; the height lifted in Awake is kept.
-            var gridPos = VectorUtils.SnapToGrid(position);
+            var gridPos = new Vector3(Mathf.Round(position.x / GlobalDefines.TILE_SIZE) * GlobalDefines.TILE_SIZE, position.y, Mathf.Round(position.z / GlobalDefines.TILE_SIZE) * GlobalDefines.TILE_SIZE);
             _transform.position = new Vector3(gridPos.x, position.y, gridPos.z);
         }
         var size = _collider.size;
@@ -571,9 +507,54 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     }
 
     public void Load() {
-        // Requires DataSaver._pGameSave. A missing key leaves _isUnlocked as it was.
-        if (DataSaver._pGameSave._tileSaves.ContainsKey(_id)) {
-            _isUnlocked = DataSaver._pGameSave._tileSaves[_id];
+        // Home raft tiles keep their own save list. A missing key leaves the tile as it was.
+        SaveData saveData = GameManager._pSaveData;
+        bool isUnlocked;
+        ResourceRequirement[] resources;
+        _savedTileType = _tileType;
+        if (saveData == null) {
+            return;
+        }
+        if (_raft is HomeRaft) {
+            if (saveData.TryGetSafeAreaTileData(_id, out isUnlocked, out resources)) {
+                _isUnlocked = isUnlocked;
+                _runtimeResourceRequirements = resources ?? _runtimeResourceRequirements;
+            }
+        } else if (saveData.TryGetLevelTileData(_id, out isUnlocked, out resources, out _savedSpawnType, out _savedTileType, out _spawnedFromBluePrint)) {
+            _isUnlocked = isUnlocked;
+            _runtimeResourceRequirements = resources ?? _runtimeResourceRequirements;
+        }
+    }
+
+    /// <summary> The tile's place keeps its save key when a building replaces it. </summary>
+    public void SetSaveKey(string id) {
+        _id = id;
+    }
+
+    /// <summary> Offers a locked tile for sale; home raft tiles are left alone when bypassed. </summary>
+    public void SetupForPurchasing(bool bypassHomeBaseTiles = false) {
+        if (_isUnlocked || (bypassHomeBaseTiles && _raft is HomeRaft)) {
+            return;
+        }
+        EnablePurchasing();
+    }
+
+    /// <summary> Some tile was unlocked, so this one may now border the raft. </summary>
+    public void OnTilePosSpawned(bool unlockedDuringGameplay) {
+        if (_isUnlocked == false && _isPurchasingDisabled == false) {
+            UpdateLockedVisual();
+        }
+    }
+
+    public void UpdateLockedVisuals() {
+        UpdateLockedVisual();
+    }
+
+    public void ToggleLockedVisuals(bool isShown) {
+        if (isShown) {
+            UpdateLockedVisual();
+        } else {
+            HideLockedVisual();
         }
     }
 
@@ -583,6 +564,12 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
 
     public void Purchase() {
         _isPurchasing = true;
+        // An ad tile is bought by watching an ad instead of paying.
+        ScreenOverlayTileAd adScreen = ScreenOverlayTileAd._pInstance;
+        if (_isAd && !_isUnlocked && adScreen != null && !adScreen._pIsShowing) {
+            adScreen._pTile = this;
+            adScreen.ShowScreen();
+        }
     }
 
     public bool GetLockedVisible() {
@@ -590,8 +577,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         if (_masterTile != null) {
             return _masterTile.GetLockedVisible();
         }
-        var isConnectedToMaster = _raft != null && transform.IsChildOf(_raft._pMasterTile.transform);
-        var isTilePlane = _tileType == TileSpawner.TileType.TILE_PLANE;
+        var isConnectedToMaster = _raft != null && _raft._raftMountTile != null && transform.IsChildOf(_raft._raftMountTile.transform);
+        // Tiles off a raft, on islands, may always be bought.
+        var isTilePlane = _raft == null;
         var linearPathUnlocked = _linearPathUnlocked;
         var hasValidPathToMasterTile = HasValidPathToMasterTile();
         // Any one route to visibility is enough, but the tile's level must also be reached.
@@ -603,95 +591,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         if (_raft == null) {
             return false;
         }
-        // Scans the 3x3 block around this tile and skips cells outside the raft grid. Only cells
-        // in the same row or column reach a branch below. This tile's own cell passes neither the
-        // greater nor the lesser test, so diagonals and the tile itself never count.
-        for (int ztt = (_zPos - 1); ztt <= (_zPos + 1); ++ztt) {
-            for (int xtt = (_xPos - 1); xtt <= (_xPos + 1); ++xtt) {
-                if (xtt < 0 || xtt >= _raft._pMaxTilesX || ztt < 0 || ztt >= _raft._pMaxTilesZ) {
-                    continue;
-                }
-                var isConnectedToMaster = transform.IsChildOf(_raft._pMasterTile.transform);
-                if (isConnectedToMaster) {
-                    return true;
-                }
-                // The grid is row-major: with _pMaxTilesX 5, cell x 2, z 3 is index 17.
-                var tileIndex = (ztt * _raft._pMaxTilesX) + xtt;
-                var tileIsBridge = _raft._pTiles[tileIndex]._pIsBridge;
-                var tileLineUnlocked = _raft._pTiles[tileIndex]._linearPathUnlocked;
-                var tileIsUnlocked = _raft._pTiles[tileIndex]._isUnlocked;
-                // A bridge neighbour counts when its own line is unlocked and the cell one step
-                // further out on the same axis is still locked.
-                if (tileIsBridge) {
-                    if (xtt == _xPos) {
-                        if (ztt > _zPos) {
-                            if ((_raft._pTiles[((ztt + 1) * _raft._pMaxTilesX) + xtt]._isUnlocked == false) && tileLineUnlocked) {
-                                return true;
-                            }
-                        }
-                        if (ztt < _zPos) {
-                            if ((_raft._pTiles[((ztt - 1) * _raft._pMaxTilesX) + xtt]._isUnlocked == false) && tileLineUnlocked) {
-                                return true;
-                            }
-                        }
-                    }
-                    if (ztt == _zPos) {
-                        if (xtt > _xPos) {
-                            if ((_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt + 1]._isUnlocked == false) && tileLineUnlocked) {
-                                return true;
-                            }
-                        }
-                        if (xtt < _xPos) {
-                            if ((_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt - 1]._isUnlocked == false) && tileLineUnlocked) {
-                                return true;
-                            }
-                        }
-                    }
-                } else {
-                    // A plain neighbour counts when it is unlocked and on an unlocked line, the
-                    // cell beyond it is locked, and neither cell flanking it across the axis is a
-                    // bridge.
-                    if (tileIsUnlocked) {
-                        if (tileLineUnlocked) {
-                            if (xtt == _xPos) {
-                                if (ztt > _zPos) {
-                                    if ((_raft._pTiles[((ztt + 1) * _raft._pMaxTilesX) + xtt]._isUnlocked == false) && tileLineUnlocked) {
-                                        if (_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt + 1]._isBridge || _raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt - 1]._isBridge) {
-                                        } else {
-                                            return true;
-                                        }
-                                    }
-                                }
-                                if (ztt < _zPos) {
-                                    if ((_raft._pTiles[((ztt - 1) * _raft._pMaxTilesX) + xtt]._isUnlocked == false) && tileLineUnlocked) {
-                                        if (_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt + 1]._isBridge || _raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt - 1]._isBridge) {
-                                        } else {
-                                            return true;
-                                        }
-                                    }
-                                }
-                            }
-                            if (ztt == _zPos) {
-                                if (xtt > _xPos) {
-                                    if ((_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt + 1]._isUnlocked == false) && tileLineUnlocked) {
-                                        if (_raft._pTiles[((ztt + 1) * _raft._pMaxTilesX) + xtt]._isBridge || _raft._pTiles[((ztt - 1) * _raft._pMaxTilesX) + xtt]._isBridge) {
-                                        } else {
-                                            return true;
-                                        }
-                                    }
-                                }
-                                if (xtt < _xPos) {
-                                    if ((_raft._pTiles[(ztt * _raft._pMaxTilesX) + xtt - 1]._isUnlocked == false) && tileLineUnlocked) {
-                                        if (_raft._pTiles[((ztt + 1) * _raft._pMaxTilesX) + xtt]._isBridge || _raft._pTiles[((ztt - 1) * _raft._pMaxTilesX) + xtt]._isBridge) {
-                                        } else {
-                                            return true;
-                                        }
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
+        // A locked tile joins the raft when a tile one step away in its row or column is unlocked.
+        Tile[] neighbours = GameManager.GetTileNeighbours(this);
+        for (int i = 0; neighbours != null && i < neighbours.Length; ++i) {
+            if (neighbours[i]._isUnlocked) {
+                return true;
             }
         }
         return false;
@@ -772,8 +676,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             return;
         }
         var rendererVisible = _renderers.Any((Renderer r) => r.isVisible);
-        _tileLocked.SetLockedVisible(true, rendererVisible);
-        TileLocked.Type showType = TileLocked.Type.None;
+        var wasShowing = IsTileLockShowing();
+        _tileLocked.ToggleVisual(true);
+        _tileLocked.Setup(_runtimeResourceRequirements, _tileSpawner, _isAd);
         bool anyRequirmentsMet = false;
         for (int i = 0; i < _runtimeResourceRequirements.Length; ++i) {
             var requirement = _runtimeResourceRequirements[i];
@@ -783,51 +688,26 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             if (requirement._amount <= 0.0f) {
                 continue;
             }
-            bool result = Player.I.CanAfford(requirement._resourceType);
+            bool result = ResourceManager.CanAfford(requirement._resourceType);
             if (result) {
                 anyRequirmentsMet = true;
-                // Later affordable entries overwrite earlier ones, so the last affordable
-                // requirement in array order picks the icon.
-                showType = TileLocked.GetEResourceTypeAsLockedType(requirement._resourceType);
             }
         }
-        // With nothing affordable, the icon falls back to the first entry, so a shown lock needs
-        // at least one requirement.
-        if (anyRequirmentsMet == false) {
-            _tileLocked.UnPulseAndNotAffordableVisual();
-            showType = TileLocked.GetEResourceTypeAsLockedType(_runtimeResourceRequirements[0]._resourceType);
-        }
-        var masterTile = _masterTile != null ? _masterTile : this;
-        var masterTileLocked = masterTile._tileLocked != null ? masterTile._tileLocked : _tileLocked;
-        var islandLevelCosts = masterTile._pRuntimeResourceRequirements;
-        if (islandLevelCosts == null) {
-            islandLevelCosts = _runtimeResourceRequirements;
-        }
-        var playerIsInDanger = Player.I._pIsInDanger;
-        var tilLevelDescription = TileManager.I._pTileLevelDescription[masterTileLocked._pTileLocked._pTileLevel];
-        var iconTransform = ResourcesDefines._pIconTransform;
-        // Level text appears only past the FTUE island count and below the last level name.
-        // TILE_PLANE tiles show no resource type. When the player is in danger, or there are five
-        // costs, the icon offset becomes the tile's full height.
-        _tileLocked.SetRequirementIcon(Player.I._pGameplayOrFTUEOrST() == false, false, iconTransform._iconPosition, iconTransform._angle, iconTransform._scale, ((DataSaver._pIsInitialised && DataSaver._pIslandsSave._pIsInitialised && (DataSaver._pIslandsSave._pLifeTimeTilesUnlocked > GlobalDefines.FTUE_ISLANDS_LEVEL) && (masterTileLocked._pTileLocked._pTileLevel < (GlobalDefines.E_RESOURCE_TYPE_NAMES.Length - 1))) ? tilLevelDescription : ""), _pTileType == TileSpawner.TileType.TILE_PLANE ? default : showType, playerIsInDanger || islandLevelCosts.Length == 5 ? _pBounds.extents.y * 2.0f : iconTransform._cameraOffset);
-        if (IsTileLockShowing() == false) {
-            _tileLocked.SetShowRequirementTimes(0, 1.5f, 1.0f, Random.Range(0.0f, 1.5f));
+        // A lock coming into view with something the player can pay pops.
+        if (wasShowing == false && rendererVisible && anyRequirmentsMet) {
+            _tileLocked.DoScalePopAnimation();
         }
     }
 
     public void HideLockedVisual() {
         if (_tileLocked != null) {
-            _tileLocked.SetLockedVisible(false, false);
-            // Only alpha is zeroed, so the cost image and text keep their colours for fading back
-            // in.
-            _tileLocked._pTileLockCostImage.color = new Vector4(0.0f, 1.0f, 0.55f, 0.0f);
-            _tileLocked._pTileLockCostText.color = new Vector4(0.0f, 1.0f, 1.0f, 0.0f);
+            _tileLocked.ToggleVisual(false);
         }
     }
 
     public void Shake(float duration, float strength) {
         // Shakes only while the locked canvas is hidden.
-        if (_tileLocked != null && _tileLocked.GetLockedVisible() == false) {
+        if (_tileLocked != null && _tileLocked.IsLockedVisualVisible() == false) {
             transform.DOShakeRotation(duration, strength);
         }
     }
@@ -861,14 +741,14 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         }
         UpdateLockedVisual();
         var shouldVisible = GetLockedVisible();
-        if (_tileLocked == null || _pIsUnlocked || _isPurchasingDisabled || (_isPurchasing) || _tileLocked.GetLockedVisible() == false || shouldVisible == false) {
+        if (_tileLocked == null || _pIsUnlocked || _isPurchasingDisabled || (_isPurchasing) || _tileLocked.IsLockedVisualVisible() == false || shouldVisible == false) {
             HideLockedVisual();
             return;
         }
         if (GetLockedVisible() == false) {
-            _tileLocked.HideShowTimersAndCircles();
+            HideLockedVisual();
         } else {
-            _tileLocked.SetShowRequirementTimes(200, 1.0f, 1.0f, Random.Range(0.0f, 1.0f));
+            _tileLocked.DoScalePopAnimation();
         }
     }
 
@@ -877,13 +757,13 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         if (locked == false) {
             return false;
         }
-        return _tileLocked != null && _tileLocked._pTileLocked._pLockedCanvasPfx.isPlaying;
+        return _tileLocked != null && _tileLocked.IsLockedVisualVisible();
     }
 
     private bool IsLevelUnlocked() {
-        // The tile type value minus one must not exceed the level count; a type with value 3 needs
-        // a count of at least 2.
-        var isLevelReached = DataSaver._pIslandsSave._pTileLevelCount >= (int)_tileType - 1;
+        // A tile gated by the home raft's level opens with that level.
+        var levelUpTile = GetLevelUpTile();
+        var isLevelReached = levelUpTile == null || levelUpTile.GetIsUnlocked();
         var result = isLevelReached;
         return result;
     }
@@ -899,7 +779,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             return;
         }
         var lockedVisible = GetLockedVisible();
-        Vector3 euler = DataSaver._pIslandsSave._pTranformTileLockForward;
+        Vector3 euler = Vector3.right;
 
         // The angle falls at 1 per second while hidden and rises at 1.5 per second while shown,
         // clamped to [0, _tiltMaxAngle]. For example, a max of 6 is reached from zero in 4 s.
@@ -911,8 +791,8 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             _currentAngle += Time.deltaTime * 1.5f;
             _currentAngle = Mathf.Clamp(_currentAngle, 0.0f, _tiltMaxAngle);
         }
-        // Each component of the saved forward vector scales the angle, and the result is applied
-        // on top of the rotation saved in Awake.
+        // Each component of the tilt axis scales the angle, and the result is applied on top of the
+        // rotation saved in Awake.
         var quat = Quaternion.Euler(_currentAngle * euler.x, _currentAngle * euler.y, _currentAngle * euler.z);
         transform.localRotation = quat * _originalRotation;
     }
@@ -927,20 +807,15 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
 
     public void RegisterCullingMember() {
         int registerCullingId = 1;
-        // Ad tiles register in culling group 0, all others in group 1.
+        // Ad tiles count as culling group 0, all others as group 1.
         if (_isAd) {
             registerCullingId = 0;
         }
-        if (CullingGroupManager.I != null) {
-            CullingGroupManager.I.RegisterDynamicMember(this, registerCullingId); 
-        }
+        CullingGroupManager.RegisterDynamicCullingMember(this);
     }
 
     public void UnRegisterCullingMember() {
-        if (CullingGroupManager.I != null)
-        {
-            CullingGroupManager.I.UnRegisterDynamicMember(this);
-        }
+        CullingGroupManager.UnRegisterDynamicCullingMember(this);
     }
 
     public void OnVisible() {
@@ -955,16 +830,15 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             doTimers = false;
         }
         if (doTimers) {
-            _tileLocked.SetShowRequirementTimes(200, 1.0f, 1.0f, Random.Range(0.0f, 1.0f));
+            _tileLocked.DoScalePopAnimation();
         }
     }
 
     public void OnInvisible() {
         if (_pIsUnlocked == false && _tileLocked != null) {
             // Resets timers only once the canvas is already hidden.
-            if (_tileLocked.GetLockedVisible() == false) {
-                _tileLocked.SetLockedVisible(false, false);
-                _tileLocked.SetShowRequirementTimes(0, 1.5f, 1.0f, Random.Range(0.0f, 1.5f));
+            if (_tileLocked.IsLockedVisualVisible() == false) {
+                _tileLocked.ToggleVisual(false);
             }
         }
     }

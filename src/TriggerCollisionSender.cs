@@ -5,6 +5,7 @@ public class TriggerCollisionSender : MonoBehaviour
 {
 	private void OnTriggerEnter(Collider other)
 	{
+		_OnTriggerEnter?.Invoke(other.gameObject);
 	}
 
 	/// <summary>
@@ -13,10 +14,12 @@ public class TriggerCollisionSender : MonoBehaviour
 	/// </summary>
 	private void OnTriggerStay(Collider other)
 	{
+		_OnTriggerStay?.Invoke(other.gameObject);
 	}
 
 	private void OnTriggerExit(Collider other)
 	{
+		_OnTriggerExit?.Invoke(other.gameObject);
 	}
 
 	private const string DEBUG_LOG_PREFIX = "[TriggerCollisionSender] ";

@@ -39,6 +39,19 @@ public class Vegetation : MonoBehaviour
         _originalRotation = transform.rotation;
     }
 
+    /// <summary>
+    /// Shows the plant again, ready for a new impact, while its terrain section is in use. The
+    /// section hides it itself when it goes back to the pool.
+    /// </summary>
+    public void SetKeepVegetationActive(bool isKeepActive)
+    {
+        if (isKeepActive)
+        {
+            gameObject.SetActive(true);
+            _hasImpact = false;
+        }
+    }
+
     public void Reset()
     {
         transform.position = _originalPosition;

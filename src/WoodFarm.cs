@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Each hit uses one unit of _capacity, and the farm reports empty through GameEvents at zero or
-/// below.
+/// Each hit uses one unit of _capacity.
 /// </summary>
 public class WoodFarm : MonoBehaviour
 {
@@ -52,6 +51,12 @@ public class WoodFarm : MonoBehaviour
 		}
 	}
 
+    void Awake()
+    {
+        _resourcePickupsCollected = new List<ResourcePickup>();
+        _canChop = true;
+    }
+
     public void ToggleChopWood()
     {
         _canChop = !_canChop;
@@ -60,9 +65,13 @@ public class WoodFarm : MonoBehaviour
     public void TakeHit(bool spawnWood = false)
     {
         _react.Bounce();
-        EffectsController.Instance.PlayOneShot(EffectsController.GATHER_WOOD, 0.3f);
-        // Not clamped; further hits go below zero and raise the empty event again each time.
+        AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_ENVIRONMENT_HIT, transform.position);
+        // Not clamped; further hits go below zero.
         _capacity--;
+
+        // Each hit loosens a piece of wood, held on the farm until the wood is spawned.
+        if (!_pIsFull)
+            _resourcePickupsCollected.Add(ResourcePickup.Allocate(GlobalDefines.EResourceType.WOOD, _react.transform));
 
         // The int overload excludes the upper bound, so any child can be picked; needs at least
         // one dust child.
@@ -75,12 +84,6 @@ public class WoodFarm : MonoBehaviour
             _leaves.SetActive(false);
             SpawnWood();
 		}
-
-        // Check if the farm is empty
-        if (_capacity <= 0)
-        {
-            GameEvents.OnWoodFarmEmpty(this);
-        }
     }
 
     void SpawnWood()
@@ -96,7 +99,7 @@ public class WoodFarm : MonoBehaviour
                 // Captures the loop-local pickup, so each callback reports its own pickup.
                 UnityEngine.Events.UnityAction callback = () =>
                 {
-                    GameEvents.OnResourcePickupCollected(resourcePickup);
+                    OnResourcePickupCollected(resourcePickup);
                 };
 
                 resourcePickup.StartCoroutine(resourcePickup.OnPickupCollectedMagnetised(callback));
@@ -106,6 +109,6 @@ public class WoodFarm : MonoBehaviour
 
     void OnResourcePickupCollected(ResourcePickup pickup)
 	{
-        GameEvents.OnResourcePickupCollected(pickup);
+        _resourcePickupsCollected.Remove(pickup);
     }
 }

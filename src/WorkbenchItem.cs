@@ -16,6 +16,19 @@ public class WorkbenchItem : MonoBehaviour
     bool _isWatchingAd;
     bool _isAdPurchasable;
     bool _waitForPurchaseAdToBeReady;
+    public string _adPlacementID;
+    Tile.BlueprintAttributes _attributes;
+
+    bool _pIsPurchased => ScreenOverlayWorkbench.IsBluePrintPurchased(_attributes._workbenchName);
+
+    /// <summary> Shows the blueprint on this row. </summary>
+    public void Setup(Tile.BlueprintAttributes attributes)
+    {
+        _attributes = attributes;
+        _titleText.text = attributes._workbenchName;
+        _costText.text = $"{attributes._workbenchCost}";
+        _iconImg.sprite = attributes._workbenchIcon;
+    }
 
 
     void Start()
@@ -23,37 +36,38 @@ public class WorkbenchItem : MonoBehaviour
         _tickObj.SetActive(false);
         _purchaseObj.SetActive(false);
         _watchAdObj.SetActive(false);
-
-        // Subscribed here; any blueprint purchase hides this item's parent.
-        GameEvents.Ins._blueprintPurchased += OnBlueprintPurchased;
     }
 
     void Update()
     {
-        // Re-checked every frame so the buy button follows the resource count.
-        bool canBuy = ResourcesManager.Ins._pCurrentPickupsCollected >= RulesMaker.Ins._pCurrentBlueprintLeft.cost;
+        // Re-checked every frame so the buy button follows the coin count.
+        bool canBuy = !_pIsPurchased && CurrencyManager._pCoins >= _attributes._workbenchCost;
         _purchaseObj.SetActive(canBuy);
+        _tickObj.SetActive(_pIsPurchased);
+        _isAdPurchasable = !_pIsPurchased && !canBuy && ProjectAdFacade.IsRewardVideoAdAvailable(_adPlacementID);
+        _watchAdObj.SetActive(_isAdPurchasable || _isWatchingAd);
     }
     public void TryPurchaseBluePrint()
     {
-        if (ResourcesManager.Ins._pCurrentPickupsCollected >= RulesMaker.Ins._pCurrentBlueprintLeft.cost)
+        if (!_pIsPurchased && CurrencyManager._pCoins >= _attributes._workbenchCost)
         {
-            RulesMaker rulesMaker = RulesMaker.Ins;
-            // Under the check above this adds zero or less, e.g. cost 10 with 14 collected adds
-            // -4.
-            rulesMaker.ProgressInRevolutions += (rulesMaker._pCurrentBlueprintLeft.cost - ResourcesManager.Ins._pCurrentPickupsCollected);
-            ResourcesManager.
-                Ins.
-                TakeResourcesFromPickups(
-                    RulesMaker.Ins._pCurrentBlueprintLeft.cost);
+            CurrencyManager.DeductCoins(_attributes._workbenchCost);
+            OnBlueprintPurchased();
         }
     }
 
     public void TryPurchaseViaRV()
 	{
-        // Only sets the ad flags.
+        // The blueprint is bought only if the ad is watched to its reward.
         _isWatchingAd = true;
         _waitForPurchaseAdToBeReady = true;
+        ProjectAdFacade.ShowRewardVideoAd(_adPlacementID, rewarded =>
+        {
+            _isWatchingAd = false;
+            _waitForPurchaseAdToBeReady = false;
+            if (rewarded)
+                OnBlueprintPurchased();
+        });
 	}
 
     public void ToggleFtueHand(bool isActive)
@@ -63,9 +77,15 @@ public class WorkbenchItem : MonoBehaviour
 
     void OnBlueprintPurchased()
     {
-        this.transform.parent.gameObject.SetActive(false);
-        // Cost is read before ResetBlueprintProgress runs.
-        ResourcesManager.Ins._currentPickupsCollected -= RulesMaker.Ins._pCurrentBlueprintLeft.cost;
-        GameEvents.Ins.ResetBlueprintProgress();
+        PlayerPrefs.SetInt(GlobalDefines.SK_WORKBENCH_PURCHASED_PREFIX + _attributes._workbenchName, 1);
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_COIN_SPEND);
+        ScreenOverlayBlueprintPurchased card = ScreenOverlayBlueprintPurchased._pInstance;
+        if (card != null)
+        {
+            card._cardTitle.text = _attributes._workbenchName;
+            card._cardIcon.sprite = _attributes._workbenchIcon;
+            card.ShowScreen();
+        }
+        ScreenOverlayWorkbench.UpdateBlueprints();
     }
 }
