@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -72,12 +73,77 @@ public abstract class BehaviourBase
 		protected set;
 	}
 
+	public EBehaviour _pBehaviourType
+	{
+		get { return _pBehaviour; }
+	}
+
+	public bool _pRequiresUpdate
+	{
+		get { return _requiresUpdate; }
+		set { _requiresUpdate = value; }
+	}
+
+	/// <summary>
+	/// The character this behaviour runs on, and its name and transform, for logs and movement.
+	/// </summary>
+	protected CharacterBase GetTargetCharacter()
+	{
+		return _character;
+	}
+
+	protected string name
+	{
+		get { return _character.name; }
+	}
+
+	protected Transform transform
+	{
+		get { return _character._pTransform; }
+	}
+
+	protected T GetComponent<T>()
+	{
+		return _character.GetComponent<T>();
+	}
+
+	protected static T FindObjectOfType<T>() where T : Object
+	{
+		return Object.FindObjectOfType<T>();
+	}
+
+	/// <summary>
+	/// Behaviours are plain classes, so their coroutines run on the character.
+	/// </summary>
+	protected Coroutine StartCoroutine(IEnumerator routine)
+	{
+		return _character.StartCoroutine(routine);
+	}
+
+	protected void StopCoroutine(Coroutine routine)
+	{
+		if (routine != null && _character != null)
+			_character.StopCoroutine(routine);
+	}
+
+	/// <summary>
+	/// Ends this behaviour from a callback, unless another one has taken over since.
+	/// </summary>
+	protected void FinishSelf()
+	{
+		if (_character.GetBehaviour() == _pBehaviour)
+			_character.FinishCurrentBehaviour();
+	}
+
 	public virtual void Initialise(CharacterBase character, bool requiresUpdate)
 	{
+		_character = character;
+		_requiresUpdate = requiresUpdate;
 	}
 
 	public virtual void Start(params object[] parameters)
 	{
+		_parameters = parameters;
 	}
 
 	public virtual void OnUpdate(float deltaTime)

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class BehaviourHelperWorkHBDTrap : BehaviourBase
 {
-	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.WORK_IN_HBD_TRAP;
+	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.HELPER_RESET_HBD_TRAP;
 	private const string DEBUG_LOG_PREFIX = "[BehaviourHelperWorkHBDTrap] ";
 	private enum EState
 	{
@@ -31,7 +31,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	private float _takeDamageCooldown;
 	private Vector3 _destination;
 	private Helper _helper;
-	private LeafPile _leafTrapPile;
+	private HBDTrap _leafTrapPile;
 	/// <summary>
 	/// Set only when entering TAKE_DAMAGE, so OnTakeDamage can return to whatever the helper was
 	/// doing.
@@ -42,22 +42,15 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	{
 		_helper = (Helper)parameters[0];
 		Vector3 _HBDTraqPos = (Vector3)parameters[1];
-		_leafTrapPile = FindObjectOfType<LeafPile>();
-		var _tileGrid = _helper._Context._TileGrid;
-		var _tiles = _tileGrid.GetTilesAtWorldPosition(_HBDTraqPos, _leafTrapPile.TRAP_TILE_WIDTH, _leafTrapPile.TRAP_TILE_HEIGHT);
-		// The loop does not stop at the first match, so _workTile and _destination come from the
-		// last free tile. With no free tile they stay null and zero, and CleanUp then leaves the
-		// helper's own tile untouched.
+		_leafTrapPile = _helper._pWorkTile.GetComponentInChildren<HBDTrap>();
+		var _tiles = new[] { _helper._pWorkTile };
+		// The helper works the tile it was assigned; with none, _workTile stays null.
 		foreach (var _tile in _tiles)
 		{
-			if (_tile && !_tile._pTempObstacle)
+			if (_tile)
 			{
-				// While working, the helper no longer blocks its own tile. CleanUp puts it back as
-				// that tile's obstacle.
-				_helper._pTile._pObstacle = null;
 				_workTile = _tile;
-				_tile._pTempObstacle = _helper;
-				_destination = _tile._pPosition + WORK_TILE_OFFSET;
+				_destination = _tile.transform.position + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -89,18 +82,15 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkHBDTrap] " + "Finish()");
+		Debug.Log("[BehaviourHelperWorkHBDTrap] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
-			"[BehaviourHelperWorkHBDTrap] " + "Abort() _pIsDoneTaskCallback: " + _pIsDoneTaskCallback?.Method.ToString());
-		// CleanUp runs first, so the callback sees the helper already released from its task and
-		// tile.
-		_pIsDoneTaskCallback?.Invoke(_helper);
+		Debug.Log(
+			"[BehaviourHelperWorkHBDTrap] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
@@ -113,21 +103,21 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 		}
 		else if (state == EState.WALK_TO_TILE || state == EState.IDLE)
 		{
-			_helper._pAnim.SetFloat("WorkHBDMode", 0);
+			_helper._pAnimator.SetFloat("WorkHBDMode", 0);
 		}
 		else
 		{
-			_helper._pAnim.SetFloat("WorkHBDMode", 1);
+			_helper._pAnimator.SetFloat("WorkHBDMode", 1);
 		}
 		if (state == EState.RESET_TRAP)
 		{
 			// Any pending pickup trigger is cleared first, so each entry into RESET_TRAP queues
 			// exactly one pickup.
-			_helper._pAnim.ResetTrigger("PickupTrigger");
-			_helper._pAnim.SetTrigger("PickupTrigger");
+			_helper._pAnimator.ResetTrigger("PickupTrigger");
+			_helper._pAnimator.SetTrigger("PickupTrigger");
 		}
 		_state = state;
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
+		Debug.Log(
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void OnTakeDamage()
@@ -135,7 +125,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 		// Going back through SwitchState restores the animator float for the earlier state.
 		// HitTrigger is cleared so the hit does not replay.
 		SwitchState(_stateBeforeAttack);
-		_helper._pAnim.ResetTrigger("HitTrigger");
+		_helper._pAnimator.ResetTrigger("HitTrigger");
 	}
 	private void UpdateWalkToTile()
 	{
@@ -161,7 +151,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 			// Clamped at 0 so the timer stays expired. The tile and gather check below is then
 			// retried every frame until it passes.
 			_gatherTimer = 0f;
-			if (_workTile._pTile || _leafTrapPile._pCanGatherAnytime)
+			if (!_leafTrapPile._pPileTrapSet)
 			{
 				SwitchState(EState.RESET_TRAP);
 			}
@@ -169,30 +159,26 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	}
 	private void UpdateResetTrap()
 	{
-		if (_helper._pAnim.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnim.GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if (_helper._pAnimator.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
-			// Switching to IDLE at the end makes the reset and AddResource happen once per job.
-			_leafTrapPile.ResetDamage();
-			_workTile.AddResource(_leafTrapPile);
+			// Switching to IDLE at the end makes the reset happen once per trigger.
+			_leafTrapPile.PrimeTrap();
 			SwitchState(EState.IDLE);
 		}
 	}
 	private void UpdateIdle()
 	{
 		_helper.UpdatePath(_destination, _helper._pMoveSpeed);
+		// A sprung trap is reset again after the wait.
+		if (!_leafTrapPile._pPileTrapSet)
+		{
+			_gatherTimer = GlobalDefines.HELPER_RESET_TRAP_TIME;
+			SwitchState(EState.WAIT_TO_RESET_TRAP);
+		}
 	}
 	private void CleanUp()
 	{
-		_helper._pIsTask = false;
-		_helper._pIsDoneTask = false;
-		if (_workTile)
-		{
-			// Clear the tile only if this helper still holds it, so another helper's claim is not
-			// released.
-			if (_workTile._pTempObstacle == _helper)
-				_workTile._pTempObstacle = null;
-			_helper._pTile._pObstacle = _helper;
-		}
+		_helper.ResetAnimatorParams();
 	}
 	public BehaviourHelperWorkHBDTrap()
 	{
@@ -203,7 +189,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 /// </summary>
 public class BehaviourHelperWorkLeafTrap : BehaviourBase
 {
-	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.WORK_LEAF_TRAP;
+	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.HELPER_RESET_LEAF_PILE;
 	private const string DEBUG_LOG_PREFIX = "[BehaviourHelperWorkLeafTrap] ";
 	private enum EState
 	{
@@ -230,18 +216,14 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 	{
 		_helper = (Helper)parameters[0];
 		Vector3 _leafTrapPos = (Vector3)parameters[1];
-		_leafTrapPile = FindObjectOfType<LeafPile>();
-		var _tileGrid = _helper._Context._TileGrid;
-		var _tiles = _tileGrid.GetTilesAtWorldPosition(_leafTrapPos, _leafTrapPile.TRAP_TILE_WIDTH, _leafTrapPile.TRAP_TILE_HEIGHT);
-		// As in the trap job, the last free tile wins.
+		_leafTrapPile = _helper._pWorkTile.GetComponentInChildren<LeafPile>();
+		var _tiles = new[] { _helper._pWorkTile };
 		foreach (var _tile in _tiles)
 		{
-			if (_tile && !_tile._pTempObstacle)
+			if (_tile)
 			{
-				_helper._pTile._pObstacle = null;
 				_workTile = _tile;
-				_tile._pTempObstacle = _helper;
-				_destination = _tile._pPosition + WORK_TILE_OFFSET;
+				_destination = _tile.transform.position + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -271,16 +253,15 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkLeafTrap] " + "Finish()");
+		Debug.Log("[BehaviourHelperWorkLeafTrap] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
-			"[BehaviourHelperWorkLeafTrap] " + "Abort() _pIsDoneTaskCallback: " + _pIsDoneTaskCallback?.Method.ToString());
-		_pIsDoneTaskCallback?.Invoke(_helper);
+		Debug.Log(
+			"[BehaviourHelperWorkLeafTrap] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
@@ -291,25 +272,25 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 		}
 		else if (state == EState.WALK_TO_TILE || state == EState.IDLE)
 		{
-			_helper._pAnim.SetFloat("WorkHBDMode", 0);
+			_helper._pAnimator.SetFloat("WorkHBDMode", 0);
 		}
 		else
 		{
-			_helper._pAnim.SetFloat("WorkHBDMode", 1);
+			_helper._pAnimator.SetFloat("WorkHBDMode", 1);
 		}
 		if (state == EState.RESET_TRAP)
 		{
-			_helper._pAnim.ResetTrigger("PickupTrigger");
-			_helper._pAnim.SetTrigger("PickupTrigger");
+			_helper._pAnimator.ResetTrigger("PickupTrigger");
+			_helper._pAnimator.SetTrigger("PickupTrigger");
 		}
 		_state = state;
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
+		Debug.Log(
 			"[BehaviourHelperWorkLeafTrap] " + "SwitchState() state: " + state);
 	}
 	private void OnTakeDamage()
 	{
 		SwitchState(_stateBeforeAttack);
-		_helper._pAnim.ResetTrigger("HitTrigger");
+		_helper._pAnimator.ResetTrigger("HitTrigger");
 	}
 	private void UpdateWalkToTile()
 	{
@@ -332,7 +313,7 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 		else
 		{
 			_gatherTimer = 0f;
-			if (_workTile._pTile || _leafTrapPile._pCanGatherAnytime)
+			if (!_leafTrapPile._pPileTrapSet)
 			{
 				SwitchState(EState.RESET_TRAP);
 			}
@@ -340,27 +321,25 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 	}
 	private void UpdateResetTrap()
 	{
-		if (_helper._pAnim.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnim.GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if (_helper._pAnimator.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
-			_leafTrapPile.ResetDamage();
-			_workTile.AddResource(_leafTrapPile);
+			_leafTrapPile.PrimeTrap();
 			SwitchState(EState.IDLE);
 		}
 	}
 	private void UpdateIdle()
 	{
 		_helper.UpdatePath(_destination, _helper._pMoveSpeed);
+		// A sprung trap is reset again after the wait.
+		if (!_leafTrapPile._pPileTrapSet)
+		{
+			_gatherTimer = GlobalDefines.HELPER_RESET_TRAP_TIME;
+			SwitchState(EState.WAIT_TO_RESET_TRAP);
+		}
 	}
 	private void CleanUp()
 	{
-		_helper._pIsTask = false;
-		_helper._pIsDoneTask = false;
-		if (_workTile)
-		{
-			if (_workTile._pTempObstacle == _helper)
-				_workTile._pTempObstacle = null;
-			_helper._pTile._pObstacle = _helper;
-		}
+		_helper.ResetAnimatorParams();
 	}
 	public BehaviourHelperWorkLeafTrap()
 	{
@@ -372,7 +351,7 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 /// </summary>
 public class BehaviourHelperWorkMetalFarm : BehaviourBase
 {
-	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.WORK_METAL_FARM;
+	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.HELPER_WORK_METAL_FARM;
 	private const string DEBUG_LOG_PREFIX = "[BehaviourHelperWorkMetalFarm] ";
 	private enum EState
 	{
@@ -382,6 +361,8 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 		IDLE = 3
 	}
 	private readonly Vector3 WORK_TILE_OFFSET = new Vector3(0f, 0f, -2f);
+	private const float IDLE_WAIT_TIME_MIN = 1f;
+	private const float IDLE_WAIT_TIME_MAX = 3f;
 	private Tile _workTile;
 	private float _chopTimer;
 	private float _chopAnimTime;
@@ -397,17 +378,15 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	{
 		_helper = (Helper)parameters[0];
 		Vector3 _farmPos = (Vector3)parameters[1];
-		_metalFarm = FindObjectOfType<MetalFarm>();
-		var _tileGrid = _helper._Context._TileGrid;
-		var _tiles = _tileGrid.GetTilesAtWorldPosition(_farmPos, _metalFarm.TileWidth, _metalFarm.TileHeight);
+		_metalFarm = _helper._pWorkTile.GetComponentInChildren<MetalFarm>();
+		_chopAnimTime = GlobalDefines.HELPER_WAIT_TO_HAMMER_METAL_TIME;
+		var _tiles = new[] { _helper._pWorkTile };
 		foreach (var _tile in _tiles)
 		{
-			if (_tile && !_tile._pTempObstacle)
+			if (_tile)
 			{
-				_helper._pTile._pObstacle = null;
 				_workTile = _tile;
-				_tile._pTempObstacle = _helper;
-				_destination = _tile._pPosition + WORK_TILE_OFFSET;
+				_destination = _tile.transform.position + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -434,29 +413,28 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkWoodFarm] " + "Finish()");
+		Debug.Log("[BehaviourHelperWorkWoodFarm] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
-			"[BehaviourHelperWorkMetalFarm] " + "Abort() _pIsDoneTaskCallback: " + _pIsDoneTaskCallback?.Method.ToString());
-		_pIsDoneTaskCallback?.Invoke(_helper);
+		Debug.Log(
+			"[BehaviourHelperWorkMetalFarm] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
 	{
 		_state = state;
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
+		Debug.Log(
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void UpdateWalkToTile()
 	{
 		if ((transform.position - _destination).sqrMagnitude < 1f)
 		{
-			// The path is assigned before switching, because the wait state polls _pTargetPath.
+			// The helper is stopped at the stand spot before the wait state starts.
 			HelperPathToFarm();
 			SwitchState(EState.WAIT_FOR_METAL_DROP);
 		}
@@ -468,50 +446,19 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	}
 	private void HelperPathToFarm()
 	{
-		List<Vector3> _points = new List<Vector3>();
-		List<float> _speeds = new List<float>();
-		var _tileGrid = _helper._Context?._TileGrid;
-		Vector3 _farmPos = _metalFarm.transform.position;
-		Vector3 _startPos = _helper.transform.position;
-		// The path is searched toward the farm centre and starts from the helper's current
-		// position.
-		_tileGrid.FindPath(_startPos, _farmPos, ref _points, ref _speeds, _helper._pOccupiedTile);
-		if (_points.Count > 0)
-		{
-			// The final point, at the farm, is replaced with the stand spot, so the helper stops
-			// beside the farm instead of walking into it.
-			Vector3 _lastPoint = _points[_points.Count - 1];
-			_points.Remove(_lastPoint);
-			_points.Add(_destination);
-			// Each point uses one speed, the grid speed divided by the current floor scale, e.g. 4
-			// / 2 gives 2. The speed list is rebuilt so it matches the point count.
-			var _helperMovementBasedOnFloor = _helper._pConfig._pGridMovementSpeed / _helper._Context._TileGrid._pConfig.randomFloorScales[(int)_helper._pCurrentFloorType];
-			_speeds?.Clear();
-			for (var i = 0; i < _points.Count; i++)
-			{
-				_speeds.Add(_helperMovementBasedOnFloor);
-			}
-			CutPathFromCurrentPositionToNewPosition(_points,_speeds,_destination);
-			// A new Path is made only when none exists yet. An empty search result assigns
-			// nothing.
-			if (_pTargetPath == null)
-			{
-				_pTargetPath = new Path("work_metal_path", OnLeafTrapPathCompleted);
-				_pTargetPath._pWalkPoints = _points;
-				_pTargetPath._pSpeeds = _speeds;
-				_helper.AssignPath(_pTargetPath);
-			}
-		}
+		// The helper stops at the stand spot and faces the farm.
+		_helper.UpdatePath(_destination, 0f);
+		_helper.FaceTowards(_metalFarm.transform.position, 5f);
 	}
 	private void UpdateWaitForWoodDrop(float deltaTime)
 	{
-		// Chopping starts only once the path has finished and no metal is waiting, so drops do not
+		// Chopping starts only once the helper is at the stand spot and no metal is waiting, so drops do not
 		// pile up.
-		if (_pTargetPath._pIsCompleted)
+		if ((_helper._pPosition - _destination).sqrMagnitude < 1f)
 		{
-			if (!_metalFarm._pHasMetal)
+			if (!_metalFarm._pIsFull)
 			{
-				_helper._pAnim.SetTrigger("ChopTrigger");
+				_helper._pAnimator.SetTrigger("ChopTrigger");
 				_helper.FaceTowards(_metalFarm.transform.position, 5f);
 				SwitchState(EState.DROP_METAL);
 			}
@@ -519,27 +466,34 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	}
 	private void UpdateWoodDrop()
 	{
-		if (_metalFarm._pHasMetal)
+		if (_metalFarm._pIsFull)
 		{
-			_helper._pAnim.SetTrigger("IdleTrigger");
-			// The idle wait is drawn from the config range, e.g. (1, 3) gives a value from 1 to 3.
-			_waitIdleTimer = UnityEngine.Random.Range(_metalFarm._pConfig._pChopWaitTimeMinMax.x,
-				_metalFarm._pConfig._pChopWaitTimeMinMax.y);
+			_helper._pAnimator.SetTrigger("IdleTrigger");
+			// The idle wait is drawn from 1 to 3 seconds.
+			_waitIdleTimer = UnityEngine.Random.Range(IDLE_WAIT_TIME_MIN,
+				IDLE_WAIT_TIME_MAX);
 			SwitchState(EState.IDLE);
 		}
 		else if ((_chopTimer += Time.deltaTime) >= _chopAnimTime)
 		{
 			// The trigger is re-armed for each chop, and one metal drops per elapsed
 			// _chopAnimTime.
-			_helper._pAnim.ResetTrigger("ChopTrigger");
-			_helper._pAnim.SetTrigger("ChopTrigger");
-			_metalFarm.DropMetal();
+			_helper._pAnimator.ResetTrigger("ChopTrigger");
+			_helper._pAnimator.SetTrigger("ChopTrigger");
+			_metalFarm.TakeHit(true);
 			_chopCount++;
 			_chopTimer = 0f;
 		}
 	}
 	private void UpdateIdle()
 	{
+		// Work goes on once the farm has room again.
+		if (!_metalFarm._pIsFull)
+		{
+			_swingTimer = 0f;
+			SwitchState(EState.WAIT_FOR_METAL_DROP);
+			return;
+		}
 		if (!((_swingTimer += Time.deltaTime) >= 5f))
 		{
 			// Speed 0 holds the helper at the stand spot without moving it.
@@ -548,9 +502,9 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 			// again and the wait restarts from 0.
 			if (!((_waitIdleTimer += Time.deltaTime) >= 5f))
 			{
-				if (_metalFarm._pHasMetal)
+				if (_metalFarm._pIsFull)
 				{
-					_helper._pAnim.SetTrigger("IdleTrigger");
+					_helper._pAnimator.SetTrigger("IdleTrigger");
 					_waitIdleTimer = 0f;
 					return;
 				}
@@ -559,14 +513,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	}
 	private void CleanUp()
 	{
-		_helper._pIsTask = false;
-		_helper._pIsDoneTask = false;
-		if (_workTile)
-		{
-			if (_workTile._pTempObstacle == _helper)
-				_workTile._pTempObstacle = null;
-			_helper._pTile._pObstacle = _helper;
-		}
+		_helper.ResetAnimatorParams();
 	}
 	public BehaviourHelperWorkMetalFarm()
 	{
@@ -577,7 +524,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 /// </summary>
 public class BehaviourHelperWorkRopeFarm : BehaviourBase
 {
-	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.WORK_ROPE_FARM;
+	public override BehaviourBase.EBehaviour _pBehaviour => BehaviourBase.EBehaviour.HELPER_WORK_ROPE_FARM;
 	private const string DEBUG_LOG_PREFIX = "[BehaviourHelperWorkRopeFarm] ";
 	private enum EState
 	{
@@ -587,6 +534,8 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 		IDLE = 3
 	}
 	private readonly Vector3 WORK_TILE_OFFSET = new Vector3(0f, 0f, -2f);
+	private const float IDLE_WAIT_TIME_MIN = 1f;
+	private const float IDLE_WAIT_TIME_MAX = 3f;
 	private Tile _workTile;
 	private float _chopTimer;
 	private float _chopAnimTime;
@@ -596,23 +545,21 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	private BehaviourHelperWorkRopeFarm.EState _state;
 	private Vector3 _destination;
 	private Helper _helper;
-	private RopeFarm _ropeFarm;
+	private WoodFarm _ropeFarm;
 
 	public override void Start(params object[] parameters)
 	{
 		_helper = (Helper)parameters[0];
 		Vector3 _farmPos = (Vector3)parameters[1];
-		_ropeFarm = FindObjectOfType<RopeFarm>();
-		var _tileGrid = _helper._Context._TileGrid;
-		var _tiles = _tileGrid.GetTilesAtWorldPosition(_farmPos, _ropeFarm.TileWidth, _ropeFarm.TileHeight);
+		_ropeFarm = _helper._pWorkTile.GetComponentInChildren<WoodFarm>();
+		_chopAnimTime = GlobalDefines.HELPER_WAIT_TO_CHOP_WOOD_TIME;
+		var _tiles = new[] { _helper._pWorkTile };
 		foreach (var _tile in _tiles)
 		{
-			if (_tile && !_tile._pTempObstacle)
+			if (_tile)
 			{
-				_helper._pTile._pObstacle = null;
 				_workTile = _tile;
-				_tile._pTempObstacle = _helper;
-				_destination = _tile._pPosition + WORK_TILE_OFFSET;
+				_destination = _tile.transform.position + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -639,29 +586,28 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkWoodFarm] " + "Finish()");
+		Debug.Log("[BehaviourHelperWorkWoodFarm] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
-			"[BehaviourHelperWorkRopeFarm] " + "Abort() _pIsDoneTaskCallback: " + _pIsDoneTaskCallback?.Method.ToString());
-		_pIsDoneTaskCallback?.Invoke(_helper);
+		Debug.Log(
+			"[BehaviourHelperWorkRopeFarm] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
 	{
 		_state = state;
-		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
+		Debug.Log(
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void UpdateWalkToTile()
 	{
 		if ((transform.position - _destination).sqrMagnitude < 1f)
 		{
-			// As in the metal farm job, the path must exist before the wait state polls it.
+			// As in the metal farm job, the helper stops before the wait state starts.
 			HelperPathToFarm();
 			SwitchState(EState.WAIT_FOR_ROPE_DROP);
 		}
@@ -673,42 +619,17 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	}
 	private void HelperPathToFarm()
 	{
-		List<Vector3> _points = new List<Vector3>();
-		List<float> _speeds = new List<float>();
-		var _tileGrid = _helper._Context?._TileGrid;
-		Vector3 _farmPos = _ropeFarm.transform.position;
-		Vector3 _startPos = _helper.transform.position;
-		_tileGrid.FindPath(_startPos, _farmPos, ref _points, ref _speeds, _helper._pOccupiedTile);
-		if (_points.Count > 0)
-		{
-			// The farm-centre end point is swapped for the stand spot.
-			Vector3 _lastPoint = _points[_points.Count - 1];
-			_points.Remove(_lastPoint);
-			_points.Add(_destination);
-			// One speed per point, grid speed divided by floor scale, e.g. 4 / 2 gives 2.
-			var _helperMovementBasedOnFloor = _helper._pConfig._pGridMovementSpeed / _helper._Context._TileGrid._pConfig.randomFloorScales[(int)_helper._pCurrentFloorType];
-			_speeds?.Clear();
-			for (var i = 0; i < _points.Count; i++)
-			{
-				_speeds.Add(_helperMovementBasedOnFloor);
-			}
-			CutPathFromCurrentPositionToNewPosition(_points,_speeds,_destination);
-			if (_pTargetPath == null)
-			{
-				_pTargetPath = new Path("work_rope_path", OnLeafTrapPathCompleted);
-				_pTargetPath._pWalkPoints = _points;
-				_pTargetPath._pSpeeds = _speeds;
-				_helper.AssignPath(_pTargetPath);
-			}
-		}
+		// The helper stops at the stand spot and faces the farm.
+		_helper.UpdatePath(_destination, 0f);
+		_helper.FaceTowards(_ropeFarm.transform.position, 5f);
 	}
 	private void UpdateWaitForWoodDrop(float deltaTime)
 	{
-		if (_pTargetPath._pIsCompleted)
+		if ((_helper._pPosition - _destination).sqrMagnitude < 1f)
 		{
-			if (!_ropeFarm._pHasRope)
+			if (!_ropeFarm._pIsFull)
 			{
-				_helper._pAnim.SetTrigger("ChopTrigger");
+				_helper._pAnimator.SetTrigger("ChopTrigger");
 				_helper.FaceTowards(_ropeFarm.transform.position, 5f);
 				SwitchState(EState.DROP_ROPE);
 			}
@@ -716,34 +637,41 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	}
 	private void UpdateWoodDrop()
 	{
-		if (_ropeFarm._pHasRope)
+		if (_ropeFarm._pIsFull)
 		{
-			_helper._pAnim.SetTrigger("IdleTrigger");
-			// The idle wait is drawn from the config range.
-			_waitIdleTimer = UnityEngine.Random.Range(_ropeFarm._pConfig._pChopWaitTimeMinMax.x,
-				_ropeFarm._pConfig._pChopWaitTimeMinMax.y);
+			_helper._pAnimator.SetTrigger("IdleTrigger");
+			// The idle wait is drawn from 1 to 3 seconds.
+			_waitIdleTimer = UnityEngine.Random.Range(IDLE_WAIT_TIME_MIN,
+				IDLE_WAIT_TIME_MAX);
 			SwitchState(EState.IDLE);
 		}
 		else if ((_chopTimer += Time.deltaTime) >= _chopAnimTime)
 		{
-			_helper._pAnim.ResetTrigger("ChopTrigger");
-			_helper._pAnim.SetTrigger("ChopTrigger");
-			_ropeFarm.DropRope();
+			_helper._pAnimator.ResetTrigger("ChopTrigger");
+			_helper._pAnimator.SetTrigger("ChopTrigger");
+			_ropeFarm.TakeHit(true);
 			_chopCount++;
 			_chopTimer = 0f;
 		}
 	}
 	private void UpdateIdle()
 	{
+		// Work goes on once the farm has room again.
+		if (!_ropeFarm._pIsFull)
+		{
+			_swingTimer = 0f;
+			SwitchState(EState.WAIT_FOR_ROPE_DROP);
+			return;
+		}
 		if (!((_swingTimer += Time.deltaTime) >= 5f))
 		{
 			// Speed 0 holds the helper at the stand spot without moving it.
 			_helper.UpdatePath(_destination, 0f);
 			if (!((_waitIdleTimer += Time.deltaTime) >= 5f))
 			{
-				if (_ropeFarm._pHasRope)
+				if (_ropeFarm._pIsFull)
 				{
-					_helper._pAnim.SetTrigger("IdleTrigger");
+					_helper._pAnimator.SetTrigger("IdleTrigger");
 					_waitIdleTimer = 0f;
 					return;
 				}
@@ -752,14 +680,7 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	}
 	private void CleanUp()
 	{
-		_helper._pIsTask = false;
-		_helper._pIsDoneTask = false;
-		if (_workTile)
-		{
-			if (_workTile._pTempObstacle == _helper)
-				_workTile._pTempObstacle = null;
-			_helper._pTile._pObstacle = _helper;
-		}
+		_helper.ResetAnimatorParams();
 	}
 	public BehaviourHelperWorkRopeFarm()
 	{

@@ -4,15 +4,24 @@ public class BehaviourPlayerMoveOnSafeHaven : BehaviourBase
 {
 	public override BehaviourBase.EBehaviour _pBehaviour
 	{
-		get;
+		get { return EBehaviour.MOVE_ON_SAFE_HAVEN; }
 	}
 
 	public override void Start(params object[] parameters)
 	{
+		base.Start(parameters);
+		_character.ToggleNavAgent(true);
+		if (GameManager._pCurrentSafeHaven != null)
+			_character.SetNavAgentAreaMask(GameManager._pCurrentSafeHaven.GetNavMeshLayerMask());
 	}
 
 	public override void OnUpdate(float deltaTime)
 	{
+		// Resource pickups on the haven are collected by their own triggers.
+		_character.UpdateLocomotion(deltaTime);
+		_character.UpdateTileUnderFoot();
+		_character.UpdateTilePurchasing();
+		_character.UpdateCheckForRaft();
 	}
 
 	public BehaviourPlayerMoveOnSafeHaven()

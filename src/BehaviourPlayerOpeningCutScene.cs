@@ -5,11 +5,20 @@ public class BehaviourPlayerOpeningCutScene : BehaviourBase
 {
 	public override BehaviourBase.EBehaviour _pBehaviour
 	{
-		get;
+		get { return EBehaviour.PLAYER_OPENING_CUT_SCENE; }
 	}
 
 	public override void Start(params object[] parameters)
 	{
+		base.Start(parameters);
+		Player player = (Player)_character;
+		Transform start = GameManager._pInstance._pOpenCutScenePlayerStart;
+		player.ToggleOpeningCutSceneTextActive(true);
+		player._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
+		Tile tile = GameManager.GetRandomUnlockedTile(true, true);
+		_destination = (tile != null) ? tile.transform.position : start.position;
+		player.UpdatePath(_destination, player._pMoveSpeed);
+		_footSteps = StartCoroutine(FootSteps());
 	}
 
 	/// <summary>
@@ -17,7 +26,21 @@ public class BehaviourPlayerOpeningCutScene : BehaviourBase
 	/// </summary>
 	private IEnumerator FootSteps()
 	{
-		return null;
+		while ((_character._pPosition - _destination).sqrMagnitude > 1f)
+		{
+			AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_FOOT_STEP, _character._pPosition);
+			yield return new WaitForSeconds(FOOT_STEP_INTERVAL);
+		}
+		// On the raft: the texts go and the player can walk.
+		((Player)_character).ToggleOpeningCutSceneTextActive(false);
+		_character._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 0f);
+		_character.FinishCurrentBehaviour();
+	}
+
+	public override void Abort()
+	{
+		StopCoroutine(_footSteps);
+		((Player)_character).ToggleOpeningCutSceneTextActive(false);
 	}
 
 	public BehaviourPlayerOpeningCutScene()
@@ -25,4 +48,10 @@ public class BehaviourPlayerOpeningCutScene : BehaviourBase
 	}
 
 	private const string DEBUG_LOG_PREFIX = "[BehaviourPlayerOpeningCutScene] ";
+
+	private const float FOOT_STEP_INTERVAL = 0.3f;
+
+	private Vector3 _destination;
+
+	private Coroutine _footSteps;
 }

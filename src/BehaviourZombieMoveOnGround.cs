@@ -10,7 +10,7 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 {
 	public override EBehaviour _pBehaviour
 	{
-		get { return default; }
+		get { return EBehaviour.ZOMBIE_MOVE_ON_GROUND; }
 	}
 
 	public override void Start(params object[] parameters)
@@ -19,19 +19,20 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		Zombie component = base.GetComponent<Zombie>();
 		if (component != null)
 		{
-			component.animator.SetTrigger("d_loop");
+			component._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
 		}
-		OnlineMapsWorldMgr instance = OnlineMapsWorldMgr._instance;
-		// Abort and Finish remove a new delegate for the same method, which Delegate.Remove
-		// matches by target and method.
-		instance.onWorldResetEnd = (Action)Delegate.Combine(instance.onWorldResetEnd, new Action(this.OnWorldResetEnd));
+		// The zombie walks by its transform, so the agent stays off.
+		component.ToggleNavAgent(false);
+		this._moveSpeed = component._pMoveSpeed;
+		this._destination = component._pPosition;
+		this.SetDestination();
 		UnityEngine.Debug.Log(DEBUG_LOG_PREFIX + "Start - " + base.name);
 	}
 
 	public override void OnUpdate(float deltaTime)
 	{
 		base.OnUpdate(deltaTime);
-		CharacterBase characterBase = CharacterMgr._instance.FindCharacterByID(this._TargetCharacterID);
+		CharacterBase characterBase = base.GetTargetCharacter();
 		if (characterBase != null)
 		{
 			// Turns at most 360 degrees per second; at 0.02 s per frame that is 7.2 degrees.
@@ -45,6 +46,13 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 			{
 				this.SetDestination();
 			}
+			// A player in reach is bitten.
+			CharacterBase player = GameManager._pPlayer;
+			if (player != null && !player._pIsDead && (player._pPosition - characterBase._pPosition).sqrMagnitude <= ATTACK_RANGE * ATTACK_RANGE)
+			{
+				characterBase.SetEnemy(player);
+				characterBase.FinishCurrentBehaviour();
+			}
 		}
 	}
 
@@ -55,8 +63,6 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			base.StopCoroutine(this._worldresetCorountine);
 		}
-		OnlineMapsWorldMgr instance = OnlineMapsWorldMgr._instance;
-		instance.onWorldResetEnd = (Action)Delegate.Remove(instance.onWorldResetEnd, new Action(this.OnWorldResetEnd));
 		base.Abort();
 	}
 
@@ -67,8 +73,6 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			base.StopCoroutine(this._worldresetCorountine);
 		}
-		OnlineMapsWorldMgr instance = OnlineMapsWorldMgr._instance;
-		instance.onWorldResetEnd = (Action)Delegate.Remove(instance.onWorldResetEnd, new Action(this.OnWorldResetEnd));
 		base.Finish();
 	}
 
@@ -76,30 +80,31 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 	{
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "SetDestination - " + base.name);
 		Vector3 destination = this._destination;
-		// On ground or paper, one new tile is taken. Otherwise tiles are drawn until one is at
-		// least 1 unit from the previous destination.
-		if (CharacterBase.GetTileType(ECharacterTileType.GROUND, this._destination) || CharacterBase.GetTileType(ECharacterTileType.PAPER, this._destination))
+		// The player on the same safe haven is chased. Otherwise points are drawn around the zombie
+		// until one is at least 1 unit from the previous destination.
+		CharacterBase player = GameManager._pPlayer;
+		if (player != null && player._pSafeHaven != null && player._pSafeHaven == GameManager._pCurrentSafeHaven)
 		{
-			this._destination = OnlineMapsWorldMgr._instance.FindRandomWalkableTile(this._destination).position;
+			this._destination = player._pPosition;
 		}
 		else
 		{
 			while ((destination - this._destination).sqrMagnitude < 1.0)
 			{
-				this._destination = OnlineMapsWorldMgr._instance.FindRandomWalkableTile(this._destination).position;
+				this._destination = destination + new Vector3(UnityEngine.Random.Range(-ROAM_DISTANCE, ROAM_DISTANCE), 0f, UnityEngine.Random.Range(-ROAM_DISTANCE, ROAM_DISTANCE));
 			}
 		}
-		if (this._worldresetCorountine != null)
+		Vector3 direction = this._destination - base.GetTargetCharacter()._pPosition;
+		direction.y = 0f;
+		if (direction.sqrMagnitude > 0.0001f)
 		{
-			base.StopCoroutine(this._worldresetCorountine);
+			this._targetRotation = Quaternion.LookRotation(direction);
 		}
-		// Any earlier wait is stopped first, so only one tile-generation wait runs at a time.
-		this._worldresetCorountine = base.StartCoroutine(this.WaitForTileGeneration());
 	}
 
 	private bool HasReachedDestination()
 	{
-		return (this._destination - CharacterMgr._instance.FindCharacterByID(this._TargetCharacterID).transform.position).sqrMagnitude <= 1.0;
+		return (this._destination - base.GetTargetCharacter().transform.position).sqrMagnitude <= 1.0;
 	}
 
 	private void OnWorldResetEnd()
@@ -107,16 +112,16 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		Zombie component = base.GetComponent<Zombie>();
 		if (component != null)
 		{
-			component.animator.SetTrigger("d_loop");
+			component._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
 		}
 		if (this._worldresetCorountine != null)
 		{
 			base.StopCoroutine(this._worldresetCorountine);
 		}
-		// Retargets only while the manager exists and still knows the character.
-		if (CharacterMgr._instance != null && CharacterMgr._instance.FindCharacterByID(this._TargetCharacterID) != null)
+		// Retargets a frame after the shift, once the world has settled.
+		if (base.GetTargetCharacter() != null)
 		{
-			this.SetDestination();
+			this._worldresetCorountine = base.StartCoroutine(this.WaitForTileGeneration());
 		}
 	}
 
@@ -125,18 +130,19 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 	}
 
 	/// <summary>
-	/// When tile generation completes, this stops listening for world resets and picks a new
-	/// destination. That pick starts this wait again.
+	/// Waits one frame after a world reset, then picks a new destination.
 	/// </summary>
 	private IEnumerator WaitForTileGeneration()
 	{
-		yield return new WaitUntil(new Func<bool>(OnlineMapsWorldMgr._instance.IsTileGenerationComplete));
-		OnlineMapsWorldMgr instance = OnlineMapsWorldMgr._instance;
-		instance.onWorldResetEnd = (Action)Delegate.Remove(instance.onWorldResetEnd, new Action(this.OnWorldResetEnd));
+		yield return null;
 		this.SetDestination();
 	}
 
 	private const string DEBUG_LOG_PREFIX = "[BehaviourZombieMoveOnGround] ";
+
+	private const float ATTACK_RANGE = 1.5f;
+
+	private const float ROAM_DISTANCE = 5f;
 
 	private Vector3 _destination;
 

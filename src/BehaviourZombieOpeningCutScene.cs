@@ -5,7 +5,7 @@ public class BehaviourZombieOpeningCutScene : BehaviourBase
 {
 	public override EBehaviour _pBehaviour
 	{
-		get { return default; }
+		get { return EBehaviour.ZOMBIE_OPENING_CUTSCENE; }
 	}
 
 	public override void Start(params object[] parameters)
@@ -13,15 +13,12 @@ public class BehaviourZombieOpeningCutScene : BehaviourBase
 		base.Start(parameters);
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "Start - " + base.name);
 		CharacterBase targetCharacter = base.GetTargetCharacter();
-		// The lookup is logged by name, so the finger part must exist when this behaviour starts.
-		var zombieFinger = CutSceneManager._instance.FindCharacterPart(ECutSceneCharacterPart.ZOMBIE_FINGER, false);
-		MonoBehaviour.print(zombieFinger._Name);
 		Zombie component = targetCharacter.GetComponent<Zombie>();
 		if (component != null)
 		{
-			component.animator.SetTrigger("e_loop");
+			component._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
 		}
-		// The coroutine runs on this behaviour and stops if its object is disabled or destroyed.
+		// The coroutine runs on the zombie and stops if its object is disabled or destroyed.
 		base.StartCoroutine(this.PushFingerWhenCaseEnds());
 	}
 
@@ -30,16 +27,31 @@ public class BehaviourZombieOpeningCutScene : BehaviourBase
 	}
 
 	/// <summary>
-	/// Waits until the cut-scene leaves CASE_2_1, then looks the finger up again and applies a
-	/// fixed force.
+	/// The zombie chases the player, a little behind and at the player's speed, so it never
+	/// catches them.
+	/// </summary>
+	public override void OnUpdate(float deltaTime)
+	{
+		CharacterBase player = GameManager._pPlayer;
+		if (player == null)
+			return;
+
+		Vector3 behind = player._pPosition - player._pTransform.forward * CHASE_DISTANCE;
+		_character.UpdatePath(behind, player._pMoveSpeed);
+	}
+
+	/// <summary>
+	/// Waits until the opening cut scene ends, then goes back to the pool.
 	/// </summary>
 	private IEnumerator PushFingerWhenCaseEnds()
 	{
-		yield return new WaitUntil(() => CutSceneManager._instance.GetCurrentCaseType() != ECaseType.CASE_2_1);
-		var zombieFinger = CutSceneManager._instance.FindCharacterPart(ECutSceneCharacterPart.ZOMBIE_FINGER, false);
-		zombieFinger.ApplyForce(new Vector2(400f, 500f));
+		yield return new WaitUntil(() => GameManager._pGameState != GameManager.EGameState.OPENING_CUTSCENE);
+		_character.AbortCurrentBehaviour();
+		ObjectPool.ReturnZombieToPool(_character.gameObject);
 		yield break;
 	}
 
 	private const string DEBUG_LOG_PREFIX = "[BehaviourZombieOpeningCutScene] ";
+
+	private const float CHASE_DISTANCE = 3f;
 }

@@ -3,42 +3,39 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// State machine that takes the zombie from a building edge toward a raft tile near the nearest
-/// zombie tile. It hangs on the edge when no raft tile is reachable.
+/// State machine that takes the zombie from the water onto the safe haven left behind, toward the
+/// helper left on it (parameter 0). It hangs on the edge when no haven tile is reachable.
 /// </summary>
 public class BehaviourZombieRushSafeHaven : BehaviourBase
 {
 	public override EBehaviour _pBehaviour
 	{
-		get { return default; }
+		get { return EBehaviour.ZOMBIE_RUSH_HAVEN; }
 	}
 
 	public override void Start(params object[] parameters)
 	{
 		base.Start(parameters);
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "Start - " + base.name);
-		// Refreshes the zombie tiles before the nearest lookup so the result reflects the current
-		// layout.
-		OnlineMapsBuildingMgr._instance.UpdateZombieTile();
-		this._nearestTile = OnlineMapsBuildingMgr._instance.FindNearestZombieTile();
+		this._safeHaven = GameManager._pCurrentSafeHaven;
+		this._prey = (parameters.Length > 0) ? (CharacterBase)parameters[0] : null;
 		this._hangTimer = 0f;
-		// With no building nearby, _edgePoint keeps its previous value (Vector3.zero on first
-		// start).
-		OnlineMapsBuildingBase closestBuilding = CharacterMgr._instance.GetClosestBuilding(base.transform.position);
+		// With no safe haven, nothing is rushed and OnUpdate moves nothing.
+		SafeHaven closestBuilding = this._safeHaven;
 		if (closestBuilding != null)
 		{
-			var obj = ACData._instance;
-			CharacterBase targetCharacter = base.GetTargetCharacter();
-			// Without a target character, the GRUNT entry is used.
-			ACData._200A candidate = obj.Method2009((targetCharacter != null) ? ((Zombie)targetCharacter).zombieType : ZombieType.GRUNT);
-			// Returning here skips SwitchState, so _state keeps its default MOVE_TO_RAFT and
-			// OnUpdate moves nothing.
-			if (candidate == null)
+			this._nearestTile = closestBuilding.GetNearestTile(base.transform.position);
+			if (this._nearestTile == null)
 			{
 				return;
 			}
-			this._edgePoint = closestBuilding.GetEdgePoint(base.transform.position, candidate.raftSpacing);
+			this._edgePoint = this._nearestTile.transform.position;
 		}
+		else
+		{
+			return;
+		}
+		base.GetTargetCharacter().ToggleNavAgent(false);
 		this.SwitchState(BehaviourZombieRushSafeHaven.EState.MOVE_TO_RAFT);
 	}
 
@@ -46,10 +43,23 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 	{
 		base.OnUpdate(deltaTime);
 		CharacterBase targetCharacter = base.GetTargetCharacter();
-		// MOVE_TO_RAFT and BOARDED have no per-frame work. The chain runs FIND_EDGE, then
+		// BOARDED has no per-frame work. The chain runs MOVE_TO_RAFT, FIND_EDGE, then
 		// JUMP_TO_EDGE, then BOARD_RAFT, then BOARDED.
 		BehaviourZombieRushSafeHaven.EState state = this._state;
-		if (state == BehaviourZombieRushSafeHaven.EState.JUMP_TO_EDGE)
+		if (this._nearestTile == null)
+		{
+			return;
+		}
+		if (state == BehaviourZombieRushSafeHaven.EState.MOVE_TO_RAFT)
+		{
+			targetCharacter.transform.rotation = Quaternion.RotateTowards(targetCharacter.transform.rotation, this._targetRotation, Time.deltaTime * 360f);
+			targetCharacter.transform.position += (this._destination - targetCharacter.transform.position).normalized * Time.deltaTime * 10f;
+			if ((this._destination - base.transform.position).sqrMagnitude <= 1f)
+			{
+				this.SwitchState(BehaviourZombieRushSafeHaven.EState.FIND_EDGE);
+			}
+		}
+		else if (state == BehaviourZombieRushSafeHaven.EState.JUMP_TO_EDGE)
 		{
 			targetCharacter.transform.rotation = Quaternion.RotateTowards(targetCharacter.transform.rotation, this._targetRotation, Time.deltaTime * 360f);
 			Vector3 vector = this._destination - targetCharacter.transform.position;
@@ -99,10 +109,6 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 	public override void Abort()
 	{
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "Abort - " + base.name);
-		// Delegate.Remove leaves an event unchanged when the handler is not subscribed.
-		Events.OnPowerSurgeCompleted = (Action)Delegate.Remove(Events.OnPowerSurgeCompleted, new Action(this.HandlePowerSurgeCompleted));
-		Events.OnRestorePower = (Action)Delegate.Remove(Events.OnRestorePower, new Action(this.HandlePowerChanged));
-		Events.OnPowerOutage = (Action)Delegate.Remove(Events.OnPowerOutage, new Action(this.HandlePowerChanged));
 		base.Abort();
 	}
 
@@ -113,23 +119,23 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 		case BehaviourZombieRushSafeHaven.EState.MOVE_TO_RAFT:
 		{
 			Vector3 position = this._edgePoint;
-			Tile tile = OnlineMapsWorldMgr._instance.FindTile(position);
+			Tile tile = this._safeHaven.GetNearestTile(position);
 			// Under 90 degrees, the zombie and the edge point lie on the same side of the nearest
 			// tile.
-			if (Mathf.Abs(Vector3.Angle(base.transform.position - this._nearestTile.position, position - this._nearestTile.position)) < 90f)
+			if (Mathf.Abs(Vector3.Angle(base.transform.position - this._nearestTile.transform.position, position - this._nearestTile.transform.position)) < 90f)
 			{
 				// Candidates are added only when the nearest tile and the edge tile are both ahead
 				// of the zombie.
-				if (Mathf.Abs(Vector3.Angle(this._nearestTile.position - base.transform.position, tile.position - base.transform.position)) < 90f)
+				if (Mathf.Abs(Vector3.Angle(this._nearestTile.transform.position - base.transform.position, tile.transform.position - base.transform.position)) < 90f)
 				{
-					this.TryAddReachableRaftPosition(this._nearestTile, tile, base.transform.position - this._nearestTile.position);
+					this.TryAddReachableRaftPosition(this._nearestTile, tile, base.transform.position - this._nearestTile.transform.position);
 				}
 			}
 			else
 			{
 				// Both candidates come from the same tile, so one position can be added twice and
 				// doubles its chance in the random pick.
-				this.TryAddReachableRaftPosition(tile, tile, position - this._nearestTile.position);
+				this.TryAddReachableRaftPosition(tile, tile, position - this._nearestTile.transform.position);
 			}
 			// Returning keeps HANG_ON_EDGE from being overwritten by MOVE_TO_RAFT below.
 			if (this._reachableRaftPositions.Count == 0)
@@ -138,26 +144,22 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 				return;
 			}
 			this._state = BehaviourZombieRushSafeHaven.EState.MOVE_TO_RAFT;
-			this._destination = this._reachableRaftPositions.Random<Vector3>();
-			this._targetRotation = (this._nearestTile.transform.position - base.transform.position).XZ().WithY(0f).ToQ();
+			this._destination = this._reachableRaftPositions[UnityEngine.Random.Range(0, this._reachableRaftPositions.Count)];
+			this._targetRotation = LookRotationXZ(this._nearestTile.transform.position - base.transform.position);
 			// Cleared after the pick so the next search starts empty.
 			this._reachableRaftPositions.Clear();
 			return;
 		}
 		case BehaviourZombieRushSafeHaven.EState.FIND_EDGE:
 			this._state = state;
-			// The cached object is spawned only to carry the converted edge position. Only that
-			// position is kept before the object is destroyed.
-			GameObject gameObject = OnlineMapsWorldMgr._instance.GetCachedObject(OnlineMapsWorldMgr._instance.mMinimapPrefab, OnlineMapsWorldMgr._instance.tileSetControl.transform, default(Vector3), default(Quaternion), default(Vector3));
-			gameObject.transform.position = OnlineMapsWorldMgr._instance.Woehugr(this._edgePoint);
-			this._destination = gameObject.transform.position;
-			UnityEngine.Object.Destroy(gameObject);
-			this._targetRotation = (this._destination - base.transform.position).XZ().WithY(0f).ToQ();
+			// The edge point is the spot just off the haven's nearest tile.
+			this._destination = this._edgePoint - LookRotationXZ(this._edgePoint - base.transform.position) * Vector3.forward * TILE_POSITION_OFFSET;
+			this._targetRotation = LookRotationXZ(this._destination - base.transform.position);
 			return;
 		case BehaviourZombieRushSafeHaven.EState.JUMP_TO_EDGE:
 			this._state = state;
 			this._destination = this._edgePoint;
-			this._targetRotation = (this._destination - base.transform.position).XZ().WithY(0f).ToQ();
+			this._targetRotation = LookRotationXZ(this._destination - base.transform.position);
 			return;
 		case BehaviourZombieRushSafeHaven.EState.HANG_ON_EDGE:
 			this._state = state;
@@ -166,15 +168,14 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 			return;
 		case BehaviourZombieRushSafeHaven.EState.BOARD_RAFT:
 			this._state = state;
-			this._destination = this._nearestTile.transform.position;
-			this._targetRotation = (this._destination - base.transform.position).XZ().WithY(0f).ToQ();
+			this._destination = (this._prey != null) ? this._prey._pPosition : this._nearestTile.transform.position;
+			this._targetRotation = LookRotationXZ(this._destination - base.transform.position);
 			return;
 		case BehaviourZombieRushSafeHaven.EState.BOARDED:
 			this._state = state;
-			// Once boarded, power events no longer restart the raft search.
-			Events.OnPowerSurgeCompleted = (Action)Delegate.Remove(Events.OnPowerSurgeCompleted, new Action(this.HandlePowerSurgeCompleted));
-			Events.OnRestorePower = (Action)Delegate.Remove(Events.OnRestorePower, new Action(this.HandlePowerChanged));
-			Events.OnPowerOutage = (Action)Delegate.Remove(Events.OnPowerOutage, new Action(this.HandlePowerChanged));
+			// Once on the haven, the zombie bites the helper left there.
+			base.GetTargetCharacter().SetEnemy(this._prey);
+			base.GetTargetCharacter().FinishCurrentBehaviour();
 			return;
 		default:
 			return;
@@ -187,18 +188,18 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 	/// </summary>
 	private void TryAddReachableRaftPosition(Tile tile, Tile neighbour, Vector3 direction)
 	{
-		Vector3 position = tile.position;
-		Vector3 position2 = neighbour.position;
+		Vector3 position = tile.transform.position;
+		Vector3 position2 = neighbour.transform.position;
 		// A position with no tile adds nothing.
-		Tile tile2 = OnlineMapsWorldMgr._instance.FindTile(position + direction.normalized.XZ() * -2f);
+		Tile tile2 = this._safeHaven.GetNearestTile(position + LookRotationXZ(direction) * Vector3.forward * -2f);
 		if (tile2 != null)
 		{
-			this._reachableRaftPositions.Add(tile2.position);
+			this._reachableRaftPositions.Add(tile2.transform.position);
 		}
-		Tile tile3 = OnlineMapsWorldMgr._instance.FindTile(position2 + direction.normalized.XZ() * -2f);
+		Tile tile3 = this._safeHaven.GetNearestTile(position2 + LookRotationXZ(direction) * Vector3.forward * -2f);
 		if (tile3 != null)
 		{
-			this._reachableRaftPositions.Add(tile3.position);
+			this._reachableRaftPositions.Add(tile3.transform.position);
 		}
 	}
 
@@ -219,7 +220,20 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 		this.SwitchState(BehaviourZombieRushSafeHaven.EState.MOVE_TO_RAFT);
 	}
 
+	/// <summary>
+	/// The flat heading towards a direction, ignoring its height.
+	/// </summary>
+	private static Quaternion LookRotationXZ(Vector3 direction)
+	{
+		direction.y = 0f;
+		return (direction.sqrMagnitude > 0.0001f) ? Quaternion.LookRotation(direction) : Quaternion.identity;
+	}
+
 	private const string DEBUG_LOG_PREFIX = "[BehaviourZombieRushSafeHaven] ";
+
+	private SafeHaven _safeHaven;
+
+	private CharacterBase _prey;
 
 	private const float TILE_POSITION_OFFSET = 2f;
 

@@ -4,7 +4,7 @@ public class BehaviourZombieSpawn : BehaviourBase
 {
 	public override EBehaviour _pBehaviour
 	{
-		get { return default; }
+		get { return EBehaviour.ZOMBIE_SPAWN; }
 	}
 
 	public override void Start(params object[] parameters)
@@ -14,24 +14,18 @@ public class BehaviourZombieSpawn : BehaviourBase
 		CharacterBase targetCharacter = base.GetTargetCharacter();
 		// Direct cast, so a non-Zombie target throws InvalidCastException.
 		Zombie zombie = (Zombie)targetCharacter;
-		// Only land spawns play an animation, named by the per-type entry. No entry means no
-		// trigger.
-		if (!zombie._IsInWater)
+		// Only land spawns rise from the ground, standing still until they are up.
+		if (!zombie._pIsInWater)
 		{
 			Zombie component = targetCharacter.GetComponent<Zombie>();
-			var obj = ACData._instance;
-			CharacterBase targetCharacter2 = base.GetTargetCharacter();
-			ACData._200B candidate = obj.Method200B((targetCharacter2 != null) ? ((Zombie)targetCharacter2).zombieType : ZombieType.GRUNT);
-			if (candidate != null)
-			{
-				component.animator.SetTrigger(candidate.animation);
-			}
+			component.ToggleNavAgent(false);
+			component.ResetAnimatorParams();
 		}
-		MonoBehaviour component2 = NarrativeManager._instance.GetComponent<MonoBehaviour>();
-		// Zombies in or under water use the water spawn. The method name must exist on the first
-		// MonoBehaviour of the NarrativeManager object and is invoked after _param01 seconds.
-		string methodName = (zombie._IsInWater || zombie._IsUnderWater) ? "SpawnZombieInWater" : "SpawnZombieOnGround";
-		component2.Invoke(methodName, DataManager._instance.GetCurrentNarrativeData(false)._param01);
+		MonoBehaviour component2 = zombie;
+		// Zombies in water use the water spawn. The method is invoked on the zombie after
+		// SPAWN_TIME seconds.
+		string methodName = (zombie._pIsInWater) ? "SpawnZombieInWater" : "SpawnZombieOnGround";
+		component2.Invoke(methodName, SPAWN_TIME);
 	}
 
 	public BehaviourZombieSpawn()
@@ -39,4 +33,6 @@ public class BehaviourZombieSpawn : BehaviourBase
 	}
 
 	private const string DEBUG_LOG_PREFIX = "[BehaviourZombieSpawn] ";
+
+	private const float SPAWN_TIME = 1f;
 }

@@ -18,6 +18,7 @@ public class CharacterBase : MonoBehaviour, IDamageable
 	
 	[SerializeField] protected GameObject _progressDial;
 	[SerializeField] protected Image _progressDialFill;
+	[SerializeField] protected int _maxHealth = 100;
 
     protected Animator _animator;
 	protected SkinnedMeshRenderer _render;
@@ -113,10 +114,68 @@ public class CharacterBase : MonoBehaviour, IDamageable
 	
 	public virtual bool _pIsDead { get; } = false;
 
+	/// <summary>
+	/// A helper is free when it roams the raft with no work tile.
+	/// </summary>
+	public virtual bool _pIsFree
+	{
+		get { return _workTile == null && GetBehaviour() == BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT; }
+	}
+
+	public bool _pIsWorking
+	{
+		get { return _workTile != null; }
+	}
+
+	public GameObject _pHelpersBody
+	{
+		get { return _visual.gameObject; }
+	}
+
 	public event System.Action _OnTakeDamage;
 
 	protected virtual void Awake()
 	{
+		_transform = transform;
+		_animator = GetComponentInChildren<Animator>();
+		_navMeshAgent = GetComponent<NavMeshAgent>();
+		_render = GetComponentInChildren<SkinnedMeshRenderer>();
+		_behaviours = new List<BehaviourBase>();
+		_currentHealth = _maxHealth;
+
+		if (_progressDial != null)
+			_progressDial.SetActive(false);
+	}
+
+	protected virtual void Update()
+	{
+		if (_currentBehaviour != null && _currentBehaviour._pRequiresUpdate)
+			_currentBehaviour.OnUpdate(Time.deltaTime);
+	}
+
+	/// <summary>
+	/// Starts the character's first behaviour; the base has none.
+	/// </summary>
+	public virtual void Initialise(object[] parameters)
+	{
+	}
+
+	public virtual void InitialisePosition(Vector3 position, Transform parent = null, Transform raftTransform = null)
+	{
+		if (parent != null)
+			_transform.SetParent(parent);
+
+		ToggleNavAgent(false);
+		_transform.position = position;
+		ToggleNavAgent(true);
+	}
+
+	/// <summary>
+	/// Camera-relative XZ move vector from the joystick; only the player has one.
+	/// </summary>
+	public virtual Vector3 GetPlayerInputVector()
+	{
+		return Vector3.zero;
 	}
 	
 	public virtual bool TryStartBehaviour(BehaviourBase.EBehaviour behaviour, object[] parameters = null)
@@ -135,7 +194,7 @@ public class CharacterBase : MonoBehaviour, IDamageable
 				continue;
 			}
 
-			behav.Start(this, parameters);
+			behav.Start(parameters ?? new object[0]);
 			_currentBehaviour = behav;
 			// The start hook runs only after the behaviour is stored as current, so overrides see
 			// it through GetBehaviour.
@@ -148,12 +207,25 @@ public class CharacterBase : MonoBehaviour, IDamageable
 
 	public virtual void FinishCurrentBehaviour()
 	{
+		// Cleared first, so the behaviour's Finish and the finish hook may start the next one.
+		BehaviourBase behaviour = _currentBehaviour;
 		_currentBehaviour = null;
+		if (behaviour == null)
+			return;
+
+		behaviour.Finish();
+		OnBehaviourFinish(behaviour._pBehaviourType);
 	}
 
 	public virtual void AbortCurrentBehaviour()
 	{
+		BehaviourBase behaviour = _currentBehaviour;
 		_currentBehaviour = null;
+		if (behaviour == null)
+			return;
+
+		behaviour.Abort();
+		OnAbortBehaviour(behaviour._pBehaviourType);
 	}
 
 	public virtual void OnBehaviourStart(BehaviourBase.EBehaviour behaviour)
@@ -170,8 +242,8 @@ public class CharacterBase : MonoBehaviour, IDamageable
 
 	public BehaviourBase.EBehaviour GetBehaviour()
 	{
-		// No running behaviour is reported as Idle.
-		return (_currentBehaviour == null) ? BehaviourBase.EBehaviour.Idle : _currentBehaviour._pBehaviourType;
+		// No running behaviour is reported as NONE.
+		return (_currentBehaviour == null) ? BehaviourBase.EBehaviour.NONE : _currentBehaviour._pBehaviourType;
 	}
 
 	public virtual void SetNavMeshAgentAreaMask(LayerMask mask)
@@ -241,6 +313,9 @@ public class CharacterBase : MonoBehaviour, IDamageable
 
 	public virtual void OnExitRaftWheel()
 	{
+		if (_raftWheel != null)
+			_raftWheel._RemovePlayer();
+		_raftWheel = null;
 		ToggleNavAgent(true);
 		ToggleFeetDust(false);
 		
@@ -258,6 +333,31 @@ public class CharacterBase : MonoBehaviour, IDamageable
 	public void SetNavAgentSpeed(float speed)
 	{
 		_pNavMeshAgent.speed = speed;
+	}
+
+	/// <summary>
+	/// Walks the agent to the destination at the given speed; a new destination restarts the path.
+	/// </summary>
+	public void UpdatePath(Vector3 destination, float speed)
+	{
+		SetNavAgentSpeed(speed);
+		if (_pNavMeshAgent.isActiveAndEnabled && _pNavMeshAgent.destination == destination)
+			return;
+
+		SetNavAgentDestination(destination);
+	}
+
+	/// <summary>
+	/// Turns on the spot towards the position, at speed turns of 90 degrees per second.
+	/// </summary>
+	public void FaceTowards(Vector3 position, float speed)
+	{
+		Vector3 direction = position - _transform.position;
+		direction.y = 0f;
+		if (direction.sqrMagnitude < 0.0001f)
+			return;
+
+		_transform.rotation = Quaternion.RotateTowards(_transform.rotation, Quaternion.LookRotation(direction), speed * 90f * Time.deltaTime);
 	}
 
 	public virtual bool IsInWheel()
@@ -283,12 +383,19 @@ public class CharacterBase : MonoBehaviour, IDamageable
 
 	public virtual void ToggleProgressDial(bool isActive)
 	{
-		
+		if (_progressDial != null)
+			_progressDial.SetActive(isActive);
 	}
 
 	public virtual void UpdateProgressDial(float amount)
 	{
+		if (_progressDialFill != null)
+			_progressDialFill.fillAmount = amount;
+	}
 
+	public void SetSafeHaven(SafeHaven safeHaven)
+	{
+		_safeHaven = safeHaven;
 	}
 
 	public void SetEnemy(CharacterBase enemy)
@@ -302,9 +409,34 @@ public class CharacterBase : MonoBehaviour, IDamageable
 	
 	public virtual void ResetAnimatorParams()
 	{
-		
+		if (_animator == null)
+			return;
+
+		_animator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 0f);
+		_animator.SetFloat(GlobalDefines.ANIM_INPUT_MAGNITUDE, 0f);
+		_animator.SetBool(GlobalDefines.ANIM_IS_ATTACKING, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_ATTACKING_WITH_BAT, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_ATTACKING_WITH_BAT_MOVE, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_IDLE_WITH_BAT, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_WORKING_NET, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_GATHERING_RESOURCES, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_HAMMERING_ANVIL, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_JUMPING, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_CRYING, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_WAVING_ARM, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_CHEERING, false);
+		_animator.SetBool(GlobalDefines.ANIM_IS_EATING, false);
+		_animator.applyRootMotion = false;
 	}
 	
+	public void PlayTakeDamagePfx()
+	{
+		if (_takeDamagePfx == null)
+			return;
+
+		_takeDamagePfx.Play();
+	}
+
 	public void PlayLandingDustPfx()
 	{
 		if (_landingDustPfx == null)
@@ -338,7 +470,7 @@ public class CharacterBase : MonoBehaviour, IDamageable
 	protected void InitialiseAndAddBehaviour<T>(bool requiresUpdate) where T : BehaviourBase, new()
 	{
 		T newObj = new T();
-		newObj.Initialise();
+		newObj.Initialise(this, requiresUpdate);
 		// Passing true forces updating on; passing false keeps whatever Initialise set.
 		newObj._pRequiresUpdate = !requiresUpdate ? newObj._pRequiresUpdate : true;
 		_behaviours.Add(newObj);
@@ -346,8 +478,9 @@ public class CharacterBase : MonoBehaviour, IDamageable
 
 	public virtual void TakeDamage(int damage, CharacterBase attacker) 
 	{
-		// This only raises the event. Health is not changed here, and nothing is raised when there
-		// are no subscribers.
+		// Health falls by the damage, down to 0, then subscribers hear of the hit.
+		_currentHealth = Mathf.Max(0, _currentHealth - damage);
+
 		if (_OnTakeDamage != null)
 			_OnTakeDamage();
 	}

@@ -35,6 +35,33 @@ public class ZombieManager : MonoBehaviour
 		{
 			_pInstance = this;
 		}
+		_zombies = new List<Zombie>();
+	}
+
+	/// <summary>
+	/// Every _spawnRate seconds a zombie rises at a random point of the spawn area, in the water,
+	/// while fewer than _maxZombies are about.
+	/// </summary>
+	private void Update()
+	{
+		_zombies.RemoveAll(zombie => zombie == null || zombie._pIsDead || !zombie.gameObject.activeInHierarchy);
+		_timer += Time.deltaTime;
+		if (_timer < _spawnRate || _zombies.Count >= _maxZombies || _spawnArea == null)
+		{
+			return;
+		}
+		_timer = 0f;
+
+		Bounds bounds = _spawnArea.bounds;
+		Vector3 position = new Vector3(Random.Range(bounds.min.x, bounds.max.x), bounds.center.y, Random.Range(bounds.min.z, bounds.max.z));
+		GameObject obj = ObjectPool.AllocateZombieFromPool(position);
+		Zombie zombie = (obj != null) ? obj.GetComponent<Zombie>() : null;
+		if (zombie == null)
+		{
+			return;
+		}
+		zombie.Initialise(BehaviourBase.EBehaviour.ZOMBIE_SPAWN, true);
+		_zombies.Add(zombie);
 	}
 
 	private void OnDestroy()
