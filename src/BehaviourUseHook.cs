@@ -32,7 +32,7 @@ public class BehaviourUseHook : BehaviourBase
 		_edgePosition = (parameters.Length > 0) ? (Vector3)parameters[0] : _character._pPosition;
 		_character.SetNavAgentSpeed(0f);
 		_character._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 0f);
-		ScreenFacade._pInstance.ShowScreen(ScreenOverlayStopHooking._pInstance);
+		ScreenOverlayStopHooking.Instance.ShowScreen();
 		_coroutine = StartCoroutine(HookRoutine());
 	}
 
@@ -56,7 +56,7 @@ public class BehaviourUseHook : BehaviourBase
 	{
 		StopCoroutine(_coroutine);
 		_coroutine = null;
-		ScreenOverlayStopHooking._pInstance.HideScreen();
+		ScreenOverlayStopHooking.Instance.HideScreen();
 	}
 
 	/// <summary>

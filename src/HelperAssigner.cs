@@ -53,10 +53,10 @@ public class HelperAssigner : MonoBehaviour
 			return;
 
 		_triggerCooldown = TRIGGER_COOLDOWN;
-		ScreenOverlayAssignHelper overlay = ScreenOverlayAssignHelper._pInstance;
+		ScreenOverlayAssignHelper overlay = ScreenOverlayAssignHelper.Instance;
 		overlay.SetIcon(_helperBehaviour);
 		overlay._pOnExitScreen += OnScreenOverlayAssignHelperExit;
-		ScreenFacade._pInstance.ShowScreen(overlay);
+		overlay.ShowScreen();
 	}
 
 	// Token: 0x0600067D RID: 1661 RVA: 0x0126DF88 File Offset: 0x0126DF88
@@ -65,8 +65,8 @@ public class HelperAssigner : MonoBehaviour
 		if (!other.CompareTag(GlobalDefines.TAG_PLAYER))
 			return;
 		// Walking away closes the offer.
-		ScreenOverlayAssignHelper overlay = ScreenOverlayAssignHelper._pInstance;
-		if (overlay != null && overlay.gameObject.activeInHierarchy)
+		ScreenOverlayAssignHelper overlay = ScreenOverlayAssignHelper.Instance;
+		if (overlay != null && overlay._pIsShowing)
 			overlay.HideScreen();
 	}
 
@@ -98,7 +98,7 @@ public class HelperAssigner : MonoBehaviour
 	// Token: 0x0600067F RID: 1663 RVA: 0x0126E1E0 File Offset: 0x0126E1E0
 	private void OnScreenOverlayAssignHelperExit()
 	{
-		ScreenOverlayAssignHelper._pInstance._pOnExitScreen -= OnScreenOverlayAssignHelperExit;
+		ScreenOverlayAssignHelper.Instance._pOnExitScreen -= OnScreenOverlayAssignHelperExit;
 		if (ScreenOverlayAssignHelper._pDecision == ScreenOverlayAssignHelper.EDecision.YES)
 			AssignHelper();
 	}

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using static GlobalDefines;
 using TMPro;
 using DG.Tweening;
-using IxsaLinGameplayTools.StatTracking;
 
 /// <summary>
 /// HUD screen with resource slots keyed by type, coin and helper counters, and arrows for enemies.
@@ -33,7 +32,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     private ResourceSlot _tmpSlot;
     private GameObject _tmpObj;
-    private Dictionary<GlobalDefines.EResourceType, ResourceSlot> _slotRefs;
+    private Dictionary<GlobalDefines.EResourceType, ResourceSlot> _slotRefs = new Dictionary<GlobalDefines.EResourceType, ResourceSlot>();
+    private readonly List<CharacterBase> _indicatorTargets = new List<CharacterBase>();
 
     public Vector3 _pCoinPosition => _coinsRect.position;
     public bool _pContentVisible => _content.activeInHierarchy;
@@ -41,7 +41,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
     protected override void Update()
     {
         base.Update();
-        // Indicators and the helper counter are only refreshed while the content is active.
+        // Indicators are only refreshed while the content is active.
         if (_content.activeSelf == false) return;
 
         UpdateHelperIndicators();
@@ -49,17 +49,25 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public override void OnNewScreensRegistered()
     {
-        var gm = PlayerStatsManager.Instance;
-        gm.OnHelpersChanged.AddListener(OnHelpersChanged);
-        gm.OnResourceAmountChanged.AddListener(OnResourceChanged);
+        GameManager._OnHelpersChanged += OnHelpersChanged;
+        ResourceManager._OnResourceChanged += OnResourceChanged;
+        CurrencyManager._OnCoinValueChanged += OnCoinValueChanged;
+        GameManager._OnGameStateChanged += OnGameStateChanged;
         ScreenLayerEffects.Instance.RegisterScreen(this);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        GameManager._OnHelpersChanged -= OnHelpersChanged;
+        ResourceManager._OnResourceChanged -= OnResourceChanged;
+        CurrencyManager._OnCoinValueChanged -= OnCoinValueChanged;
+        GameManager._OnGameStateChanged -= OnGameStateChanged;
     }
 
     public void UpdateResourceSlots()
     {
-        var player = PlayerStatsManager.Instance;
-
-        var rates = player.GetRates();
+        var rates = GetResourceAmounts();
 
         foreach (var rate in rates)
         {
@@ -72,13 +80,13 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public ResourceSlot CreateNewSlot(GlobalDefines.EResourceType resourceType, int initialAmount)
     {
-        var go = _resourceSlotPool.TakeFromPool();
+        var go = _resourceSlotPool.AllocateObject();
         go.transform.SetParent(_resourceSlotRoot);
         go.transform.localScale = Vector3.one;
 
         var slot = go.GetComponent<ResourceSlot>();
-        var rData = AssetManager.Instance.GetDataForResource(resourceType);
-        slot.Setup(rData.Icon, initialAmount);
+        var rData = GameManager._pInstance.GetResourceIcon(resourceType);
+        slot.Setup(rData, initialAmount);
         // Dictionary.Add throws on a duplicate key, so callers check HasResourceSlot first.
         _slotRefs.Add(resourceType, slot);
         return slot;
@@ -105,14 +113,14 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public void PulseInventorySlot(GlobalDefines.EResourceType resourceType)
     {
-        // ToggleContent also drops the Wood, Metal and Rope slots, so every pulse clears them
-        // until OnResourceChanged recreates them.
+        // ToggleContent rebuilds the WOOD, METAL and ROPE slots from the store, so the slot found
+        // below is the fresh one.
         ToggleContent(true);
         var has = _slotRefs.TryGetValue(resourceType, out var slot);
         if (has)
         {
-            var pfx = slot.GetComponent<SFXPlayer>();
-            pfx.DoPlay();
+            var pfx = slot.GetComponent<ReactBounce>();
+            pfx.Bounce();
         }
         else
         {
@@ -129,8 +137,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         ToggleContent(true);
         OnCoinValueChanged(0);
 
-        var pfx = _coinsRect.GetComponent<SFXPlayer>();
-        pfx.DoPlay();
+        var pfx = _coinsRect.GetComponent<ReactBounce>();
+        pfx.Bounce();
 
         _currencyIcon.sprite = GetCurrencySprite();
         _currencyIcon.SetNativeSize();
@@ -141,8 +149,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         ToggleContent(true);
         OnHelpersChanged();
 
-        var pfx = _helpersRect.GetComponent<SFXPlayer>();
-        pfx.DoPlay();
+        var pfx = _helpersRect.GetComponent<ReactBounce>();
+        pfx.Bounce();
 
         _currencyIcon.sprite = GetHelperSprite();
         _currencyIcon.SetNativeSize();
@@ -151,15 +159,17 @@ public class ScreenGame : ScreenBase<ScreenGame>
     public void ToggleContent(bool isActive)
     {
         _content.SetActive(isActive);
-        // These removals run on both show and hide.
-        RemoveSlot(EResourceType.Wood);
-        RemoveSlot(EResourceType.Metal);
-        RemoveSlot(EResourceType.Rope);
+        // These removals run on both show and hide; on show the slots are rebuilt from the store,
+        // since changes made while hidden were dropped.
+        RemoveSlot(EResourceType.WOOD);
+        RemoveSlot(EResourceType.METAL);
+        RemoveSlot(EResourceType.ROPE);
+        if (isActive) UpdateResourceSlots();
     }
 
     public Sprite GetCurrencySprite()
     {
-        return AssetManager.Instance.GetDataForResource(EResourceType.Coin).Icon;
+        return GameManager._pInstance.GetCurrencyIcon(ECurrencyType.COIN);
     }
 
     public Sprite GetHelperSprite()
@@ -173,7 +183,21 @@ public class ScreenGame : ScreenBase<ScreenGame>
         OnCoinValueChanged(0);
         OnHelpersChanged();
         // The content is visible only during gameplay.
-        ToggleContent(GameManager.Instance._pGameState == EGameState.Gameplay);
+        ToggleContent(IsGameplay(GameManager._pGameState));
+    }
+
+    private void OnGameStateChanged(GameManager.EGameState state)
+    {
+        ToggleContent(IsGameplay(state));
+    }
+
+    /// <summary>
+    /// The states in which the player plays on the raft or a safe area.
+    /// </summary>
+    private static bool IsGameplay(GameManager.EGameState state)
+    {
+        return state == GameManager.EGameState.MOVE_RAFT || state == GameManager.EGameState.SAFE_HAVEN || state == GameManager.EGameState.RESUME_LEVEL
+            || state == GameManager.EGameState.RESUME_SAFE_AREA || state == GameManager.EGameState.HOME_SAFE_AREA;
     }
 
     /// <summary>
@@ -181,15 +205,13 @@ public class ScreenGame : ScreenBase<ScreenGame>
     /// </summary>
     private void OnCoinValueChanged(int delta)
     {
-        var data = PlayerStatsManager.Instance;
-        var coins = data.GetCurrentResourceValue(EResourceType.Coin);
+        var coins = CurrencyManager._pCoins;
         _coinAmount.text = $"x{coins}";
     }
 
     private void OnHelpersChanged()
     {
-        var data = PlayerStatsManager.Instance;
-        var helpers = data.GetCurrentNumHelpers();
+        var helpers = GameManager._pHelpersOnRaft != null ? GameManager._pHelpersOnRaft.Count : 0;
         _helpersAmount.text = $"x{helpers}";
     }
 
@@ -201,7 +223,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
         if (slot == null) return;
 
         _slotRefs.Remove(resourceType);
-        _resourceSlotPool.ReturnToPool(slot);
+        _resourceSlotPool.FreeObject(slot.gameObject);
     }
 
     private void UpdateHelperIndicators()
@@ -210,7 +232,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
         // Hidden first, and re-enabled only when at least one indicator maps to an enemy.
         _helperCountObj.SetActive(false);
 
-        var enemies = GameManager.Instance._enemies;
+        var enemies = GetIndicatorTargets();
         int afflicted = 0;
 
         for (int i = 0; i < _helperIndicators.Length; i++)
@@ -233,9 +255,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
             afflicted++;
             _helperCountObj.SetActive(true);
 
-            // compute a world-space point along the board's forward direction
-            const float maxDistance = 2f; // how far along the board we stretch
-            Vector3 projectedWorld = Camera.main.transform.position + DEFINES.BOARD_LOGIC_FORWARD * maxDistance;
+            // the target's world-space position
+            Vector3 projectedWorld = e.transform.position;
 
             // convert into viewport coordinates (0..1)
             Vector3 viewportPos3 = Camera.main.WorldToViewportPoint(projectedWorld);
@@ -263,8 +284,9 @@ public class ScreenGame : ScreenBase<ScreenGame>
             // apply in local space of your indicator panel
             r.localPosition = screenPosPx;
 
-            Vector3 myFace = new Vector3(DEFINES.BOARD_LOGIC_BACKWARD.x, 0.0f, DEFINES.BOARD_LOGIC_BACKWARD.z);
-            Quaternion look = Quaternion.LookRotation(myFace, Vector3.up);
+            // The arrow's up axis points from the screen centre towards the target.
+            Vector3 myFace = new Vector3(viewportPos3.x - 0.5f, viewportPos3.y - 0.5f, 0.0f);
+            Quaternion look = Quaternion.LookRotation(Vector3.forward, myFace);
             r.localRotation = look;
 
             bool onScreen = viewportPos3.z >= 0.0f;
@@ -276,10 +298,29 @@ public class ScreenGame : ScreenBase<ScreenGame>
             // past an edge.
             rImage.enabled = isOffscreen;
         }
+    }
 
-        // Every frame while the content is active, this replaces the count written by
-        // OnHelpersChanged with the number of tracked enemies.
-        _helpersAmount.text = $"x{afflicted}";
+    /// <summary>
+    /// The characters the indicators follow: the helpers on the raft, then the zombies.
+    /// </summary>
+    private List<CharacterBase> GetIndicatorTargets()
+    {
+        _indicatorTargets.Clear();
+        if (GameManager._pHelpersOnRaft != null) _indicatorTargets.AddRange(GameManager._pHelpersOnRaft);
+        if (ZombieManager._pInstance != null) _indicatorTargets.AddRange(ZombieManager._pInstance._pZombies);
+        return _indicatorTargets;
+    }
+
+    /// <summary>
+    /// Each resource type of which the store holds some, with the amount held.
+    /// </summary>
+    private static IEnumerable<(GlobalDefines.EResourceType ResourceType, int Amount)> GetResourceAmounts()
+    {
+        for (var type = GlobalDefines.EResourceType.WOOD; type < GlobalDefines.EResourceType.NUM_RESOURCES; type++)
+        {
+            var amount = ResourceManager.GetResourceAmount(type);
+            if (amount > 0) yield return (type, amount);
+        }
     }
 
     private void OnResourceChanged(GlobalDefines.EResourceType resourceType, int delta)
@@ -288,24 +329,20 @@ public class ScreenGame : ScreenBase<ScreenGame>
         // UpdateResourceSlots.
         if (_content.activeSelf == false) return;
 
-        // The delta is unused; the slot shows the matching rate's Amount.
-        GlobalDefines.ResourcePerSecond rate = default;
+        // The delta is unused; the slot shows the amount held in the store.
+        (GlobalDefines.EResourceType ResourceType, int Amount) rate = default;
 
-        if (PlayerStatsManager.Instance != null)
+        var rates = GetResourceAmounts();
+        foreach (var r in rates)
         {
-            var rates = PlayerStatsManager.Instance.GetRates();
-            foreach (var r in rates)
-            {
-                if (r.ResourceType != resourceType) continue;
-                rate = r;
-                break;
-            }
-
+            if (r.ResourceType != resourceType) continue;
+            rate = r;
+            break;
         }
 
         if (HasResourceSlot(resourceType) == false)
         {
-            // Slots appear only for a positive rate and are removed once it drops to zero or
+            // Slots appear only for a positive amount and are removed once it drops to zero or
             // below.
             if (rate.Amount > 0)
             {

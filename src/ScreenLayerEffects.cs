@@ -17,7 +17,7 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
     public enum EMoverAction { WORLD_TO_UI, UI_TO_WORLD, UI_TO_UI }
     /// <summary>
     /// The icon lookup casts these to EResourceType by value, so each must keep the same underlying
-    /// value as its resource.
+    /// value as its resource; COIN takes the coin's icon.
     /// </summary>
     public enum EMoverType { WOOD, METAL, ROPE, COIN }
 
@@ -33,10 +33,10 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
         GameObject go = null;
         switch (moveType)
         {
-            case EMoverType.WOOD: go = _woodPool.TakeFromPool(); break;
-            case EMoverType.METAL: go = _metalPool.TakeFromPool(); break;
-            case EMoverType.ROPE: go = _ropePool.TakeFromPool(); break;
-            case EMoverType.COIN: go = _coinPool.TakeFromPool(); break;
+            case EMoverType.WOOD: go = _woodPool.AllocateObject(); break;
+            case EMoverType.METAL: go = _metalPool.AllocateObject(); break;
+            case EMoverType.ROPE: go = _ropePool.AllocateObject(); break;
+            case EMoverType.COIN: go = _coinPool.AllocateObject(); break;
         }
 
         var cam = Camera.main;
@@ -56,7 +56,7 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
         RectTransformUtility.ScreenPointToWorldPointInRectangle(canvas.GetComponent<RectTransform>(), posWorldToScreen, compensateForRenderMode, out var screenPos);
 
         var itemMover = go.GetComponent<UIFromToMover>();
-        var icon = AssetManager.Instance.GetDataForResource((GlobalDefines.EResourceType)moveType).Icon;
+        var icon = moveType == EMoverType.COIN ? GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN) : GameManager._pInstance.GetResourceIcon((GlobalDefines.EResourceType)moveType);
         itemMover.SetImage(icon);
 
         var rect = itemMover.GetComponent<RectTransform>();
@@ -92,10 +92,10 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
         // type must name the pool the mover came from; otherwise the mover joins another pool.
         switch (type)
         {
-            case EMoverType.WOOD: _woodPool.ReturnToPool(mover); break;
-            case EMoverType.METAL: _metalPool.ReturnToPool(mover); break;
-            case EMoverType.ROPE: _ropePool.ReturnToPool(mover); break;
-            case EMoverType.COIN: _coinPool.ReturnToPool(mover); break;
+            case EMoverType.WOOD: _woodPool.FreeObject(go); break;
+            case EMoverType.METAL: _metalPool.FreeObject(go); break;
+            case EMoverType.ROPE: _ropePool.FreeObject(go); break;
+            case EMoverType.COIN: _coinPool.FreeObject(go); break;
         }
     }
 
@@ -107,9 +107,9 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
 
     protected override void OnExitScreen()
     {
-        _woodPool.ForceReleaseAllSpawned();
-        _metalPool.ForceReleaseAllSpawned();
-        _ropePool.ForceReleaseAllSpawned();
-        _coinPool.ForceReleaseAllSpawned();
+        _woodPool.FreeAllObjects();
+        _metalPool.FreeAllObjects();
+        _ropePool.FreeAllObjects();
+        _coinPool.FreeAllObjects();
     }
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using RatKingAssets.Sound;
 using RatKingAssets.MobileInputManager;
 using RatKingAssets;
-using NavMeshBaker;
 
 public class ScreenLayerPlayerControl : ScreenBase<ScreenLayerPlayerControl> {
   private const string DEBUG_LOG_PREFIX = "[ScreenLayerPlayerControl] ";

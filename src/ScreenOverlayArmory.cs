@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
 using RatKingAssets;
-using RatKingAssets.Sound;
-using RatKingAssets.SDK;
 
 public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
   private const string DEBUG_LOG_PREFIX = "[ScreenOverlayArmory] ";
@@ -39,7 +37,7 @@ public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
   }
 
   public void OnBtnClose() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     HideScreen();
   }
 
@@ -47,40 +45,30 @@ public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
     bool upgraded = UpgradeWeapon();
 
     if (upgraded) {
-      SaveLoadManager._pInstance.SaveGame();
-      BatData weaponData = WeaponManager._pInstance._pBatData;
-      FirebaseAnalyticsV2._pInstance.BatUpgrade(weaponData._name, weaponData._pLevel);
-
-      if (SomajiKun._pInstance != null) SomajiKun._pInstance._pSomajiTalk.TriggerMilestoneRat(5);
-
-    } else {
-      // not enough resource, trigger shop
-      ShopManager._pInstance._pQueueShopItem = ShopManager.EShop.NIP;
-      ShopManager._pInstance.TriggerShop();
+      GameManager._pSaveData.Save();
     }
   }
 
   protected override void OnShowScreen() {
     base.OnShowScreen();
+    Load();
 
     bool isMaxLvl = _batUpgradeLvl >= 48;
     int lvl = isMaxLvl ? 47 : _batUpgradeLvl + 1;
 
-    BatData batData = WeaponManager._pInstance._pBatData;
-    _batImg.sprite = batIcons[batData._elementType.GetHashCode()];
+    // The icons follow the player's bat: plain, spiked, then wired.
+    _batImg.sprite = batIcons[Mathf.Min(_batUpgradeLvl, batIcons.Length - 1)];
 
     int cost = _costForLevel[lvl];
-    _costText.text = isMaxLvl ? "NO COST!" : ApiHelper.FormatNumber(cost, 0);
+    _costText.text = isMaxLvl ? "NO COST!" : cost.ToString("N0");
 
-    int damage = batData._currBatDamage;
-    float oldElementalAttack = batData._currElementalAttack;
+    // The player's bat hits for its base damage times (1 + level).
+    int damage = 1 + _batUpgradeLvl;
 
     if (isMaxLvl) {
-      _damageText.text = ApiHelper.FormatNumber(damage, 0) + "\n" + (int)(oldElementalAttack * 100f) + "%";
+      _damageText.text = "x" + damage;
     } else {
-      float newElementalAttack = UtilityMath.Round(oldElementalAttack * 1.01f, 2);
-      _damageText.text = ApiHelper.FormatNumber(damage, 0) + " <color=green>" + ApiHelper.FormatNumber((float)damage * 0.01f, 1) + "</color>"
-        + "\n" + (int)(oldElementalAttack * 100f) + "% <color=green>" + (int)((newElementalAttack - oldElementalAttack) * 100f) + "%</color>";
+      _damageText.text = "x" + damage + " <color=green>+1</color>";
     }
 
     _levelText.text = "LVL " + _batUpgradeLvl;
@@ -88,11 +76,6 @@ public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
 
   protected override void OnExitScreen() {
     base.OnExitScreen();
-
-    User user = UserManager._pInstance._pUser;
-    BatData weaponData = WeaponManager._pInstance._pBatData;
-    float damage = weaponData._currBatDamage + ((float)weaponData._currBatDamage * 0.03f);
-    LootLockerManager._pInstance.SubmitPower(user._id, true, true, false, damage);
   }
 
   private void RefreshUI(bool updateText = true) {
@@ -103,59 +86,68 @@ public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
     }
 
     // upgrade bat and refresh
-    BatData batData = WeaponManager._pInstance._pBatData;
-    _batImg.sprite = batIcons[batData._elementType.GetHashCode()];
+    _batImg.sprite = batIcons[Mathf.Min(_batUpgradeLvl, batIcons.Length - 1)];
 
-    int batUpgradeCost = _costForLevel[batData._pUpgradeLevel];
+    int batUpgradeCost = _costForLevel[_batUpgradeLvl];
 
-    int damage = batData._currBatDamage;
-    float oldElementalAttack = batData._currElementalAttack;
+    int damage = 1 + _batUpgradeLvl;
 
     if (_batUpgradeLvl < 48) {
-      _damageText.text = ApiHelper.FormatNumber(damage, 0) + " <color=green>" + ApiHelper.FormatNumber((float)damage * 0.01f, 1) +"</color>"
-        + "\n" + (int)(oldElementalAttack * 100f) + "% <color=green>" + (int)(oldElementalAttack * 0.01f * 100f) + "%</color>";
+      _damageText.text = "x" + damage + " <color=green>+1</color>";
     } else {
-      _damageText.text = ApiHelper.FormatNumber(damage, 0) + "\n" + (int)(oldElementalAttack * 100f) + "%";
+      _damageText.text = "x" + damage;
     }
 
     _levelText.text = "LVL " + _batUpgradeLvl;
   }
 
   private void Save() {
-    string prefsName = "RatKing_ArmoryUpgrade_Lvl";
-    PlayerPrefsWrapper.SetInt(prefsName, _batUpgradeLvl);
+    GameManager._pSaveData._data._armoryBatLevel = _batUpgradeLvl;
+    GameManager._pSaveData.Save();
   }
 
   private void Load() {
-    string prefsName = "RatKing_ArmoryUpgrade_Lvl";
-    _batUpgradeLvl = PlayerPrefsWrapper.GetInt(prefsName, 0);
+    _batUpgradeLvl = GameManager._pSaveData != null ? GameManager._pSaveData._data._armoryBatLevel : 0;
   }
 
   private bool UpgradeWeapon() {
-    if (ShopManager._pInstance == null) {
+    if (GameManager._pSaveData == null) {
       return false;
     }
 
     if (_batUpgradeLvl < 48) {
-      bool upgraded = ShopManager._pInstance.UpgradeWeapon();
+      bool upgraded = PayForUpgrade();
       if (upgraded) {
-        ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.COIN_LARGE_JINGLE);
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_COIN_SPEND);
         StartCoroutine(UpgradeBatAnim());
       }
       return upgraded;
 
     } else {
       // maxed
-      ShopManager._pInstance.UpgradeWeapon();
-      ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.COIN_LARGE_JINGLE);
+      AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_COIN_SPEND);
       StartCoroutine(UpgradeBatAnim());
       return true;
     }
   }
 
+  /// <summary>
+  /// Takes the next level's cost in coins, when the player holds that many.
+  /// </summary>
+  private bool PayForUpgrade() {
+    int cost = _costForLevel[_batUpgradeLvl + 1];
+    if (CurrencyManager._pCoins < cost) {
+      return false;
+    }
+
+    CurrencyManager.DeductCoins(cost);
+    return true;
+  }
+
   private IEnumerator UpgradeBatAnim() {
     yield return new WaitForSeconds(0.5f);
     _batUpgradeLvl += 1;
+    Save();
     RefreshUI();
 
     if (_upgradeFX != null) {
@@ -167,7 +159,7 @@ public class ScreenOverlayArmory : ScreenBase<ScreenOverlayArmory> {
       GameObject obj = _upgradeButtonObj.gameObject;
       obj.transform.localScale = Vector3.one;
       obj.transform.DOScale(1.1f, 0.1f).SetLoops(8, LoopType.Yoyo).
-        OnStepComplete(() => ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.COIN_JINGLE)).
+        OnStepComplete(() => AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_COIN_GAIN)).
         OnComplete(() => _fx.SetActive(false));
     }
   }

@@ -1,7 +1,4 @@
 using UnityEngine;
-using RatKingAssets.Sound;
-using RatKingAssets.GSheet;
-using RatKingAssets.SDK;
 using RatKingAssets;
 
 /// <summary>
@@ -33,34 +30,23 @@ public class ScreenOverlayAssignHelper : ScreenBase<ScreenOverlayAssignHelper> {
   }
 
   public void OnBtnClose() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     // Closing without assigning counts as declining.
     _decision = EDecision.NO;
     HideScreen();
   }
 
   public void OnBtnAssign() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     _decision = EDecision.YES;
-
-    // analytics
-    string task;
-    // Only NET and WHEEL send a task event; ARMORY assigns without one.
-    if (BehaviourManager._pInstance._pQueueAssignBehaviour == BehaviourBase.EBehaviour.NET) {
-      task = FirebaseAnalyticsV2.KEY_TASK_FORK_NET_ASSIGNED_VALUE;
-      FirebaseAnalyticsV2._pInstance.Task(task);
-    } else if (BehaviourManager._pInstance._pQueueAssignBehaviour == BehaviourBase.EBehaviour.WHEEL) {
-      task = FirebaseAnalyticsV2.KEY_TASK_LUNCH_NET_ASSIGNED_VALUE;
-      FirebaseAnalyticsV2._pInstance.Task(task);
-    }
 
     HideScreen();
   }
 
   public void SetIcon(BehaviourBase.EBehaviour behaviour) {
-    _netIcon.SetActive(behaviour == BehaviourBase.EBehaviour.NET);
-    _wheelIcon.SetActive(behaviour == BehaviourBase.EBehaviour.WHEEL);
-    _armoryIcon.SetActive(behaviour == BehaviourBase.EBehaviour.ARMORY);
+    _netIcon.SetActive(behaviour == BehaviourBase.EBehaviour.HELPER_WORK_CLAW);
+    _wheelIcon.SetActive(behaviour == BehaviourBase.EBehaviour.HELPER_WORK_WHEEL);
+    _armoryIcon.SetActive(behaviour == BehaviourBase.EBehaviour.HELPER_WORK_ARMORY);
   }
 
   protected override void OnShowScreen() {
@@ -71,24 +57,8 @@ public class ScreenOverlayAssignHelper : ScreenBase<ScreenOverlayAssignHelper> {
   protected override void OnExitScreen() {
     base.OnExitScreen();
 
-    // Runs on both the yes and the no path, so the hand, tab and objective refresh happen either
-    // way.
-    FtueCanvas._pInstance.ToggleHand(false);
-    FtueCanvas._pInstance.ToggleTab(false);
-
-    // update behaviour
-    BehaviourManager._pInstance.AssignBehaviour(null);
-
-    // update objective UI
-    UIObjective._pInstance.Refresh();
-
-    // refresh behaviour display
-    if (BehaviourManager._pInstance._pQueueAssignBehaviour == BehaviourBase.EBehaviour.NET) {
-      // Only the queued behaviour's map display is refreshed; ARMORY has none here.
-      NetController._pInstance.RefreshMapNetDisplay();
-
-    } else if (BehaviourManager._pInstance._pQueueAssignBehaviour == BehaviourBase.EBehaviour.WHEEL) {
-      WheelController._pInstance.RefreshMapNetDisplay();
-    }
+    // Runs on both the yes and the no path, so the hand is hidden either way; the helper assigner
+    // reads the decision when it hears the screen exit.
+    ToggleFtueHand(false);
   }
 }

@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine.UI;
 using DG.Tweening;
 using RatKingAssets;
-using RatKingAssets.Sound;
 
 public class ScreenOverlayBlueprintPurchased : ScreenBase<ScreenOverlayBlueprintPurchased> {
   private const string DEBUG_LOG_PREFIX = "[ScreenOverlayBlueprintPurchased] ";
@@ -21,7 +20,7 @@ public class ScreenOverlayBlueprintPurchased : ScreenBase<ScreenOverlayBlueprint
   }
 
   public void OnBtnOK() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     HideScreen();
   }
 
@@ -44,7 +43,7 @@ public class ScreenOverlayBlueprintPurchased : ScreenBase<ScreenOverlayBlueprint
     // Rays and sound wait until the panel fade and the pop have both finished.
     seq.AppendCallback(() => {
       _rays.SetActive(true);
-      ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.FT_BIGCOIN);
+      AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_TILE_UNLOCK);
     });
   }
 

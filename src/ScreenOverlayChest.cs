@@ -1,8 +1,7 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using RatKingAssets.Sound;
-using RatKingAssets.SDK;
+using DG.Tweening;
 using RatKingAssets;
 
 public class ScreenOverlayChest : ScreenBase<ScreenOverlayChest> {
@@ -14,30 +13,31 @@ public class ScreenOverlayChest : ScreenBase<ScreenOverlayChest> {
   [SerializeField] private GameObject _adNotReady;
   private bool _isWatchingAd;
   public Chest _pChest { get; set; }
-  private string _pAdPlacementID { get { return null; } }
+  private string _pAdPlacementID { get { return _pChest._pAdPlacementID; } }
 
   protected override void Update() {
     base.Update();
   }
 
   public void OnBtnClose(bool playSound = true) {
-    if (playSound) ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    if (playSound) AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     HideScreen();
 
-    // While an ad is pending, the ad callback decides whether to save.
+    // While an ad is pending, the ad callback decides whether to save. Closed without an ad,
+    // the chest waits a while before it offers itself again.
     if (!_isWatchingAd) {
-      SaveLoadManager._pInstance.SaveGame();
+      GameManager._pSaveData.Save();
+      _pChest.BeginCooldown();
     }
   }
 
   public void OnBtnWatchAd() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     _isWatchingAd = true;
 
-    MaxManager._pInstance.ShowRewardedAd(_pAdPlacementID, (bool rewarded) => {
+    ProjectAdFacade.ShowRewardVideoAd(_pAdPlacementID, (bool rewarded) => {
       if (rewarded) {
-        FirebaseAnalyticsV2._pInstance.WatchAd(ADRevenue.AdFormat.CHEST);
-        ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.COIN_LARGE_JINGLE);
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_CHEST_OPEN);
         GiveReward();
 
       } else {
@@ -47,7 +47,7 @@ public class ScreenOverlayChest : ScreenBase<ScreenOverlayChest> {
 
       // Only the failed path clears _isWatchingAd, so only that path saves here.
       if (!_isWatchingAd) {
-        SaveLoadManager._pInstance.SaveGame();
+        GameManager._pSaveData.Save();
       }
 
       // false avoids a second click sound after the ad.
@@ -57,12 +57,16 @@ public class ScreenOverlayChest : ScreenBase<ScreenOverlayChest> {
 
   protected override void OnShowScreen() {
     base.OnShowScreen();
+    _isWatchingAd = false;
 
-    // Locked chests show "1"; others show the current multiplier, e.g. 3 gives "3X Chest Reward!".
-    _rewardAmountText.text = (_pChest._pForLocked ? "1" : Settings._chestRewardX2 + "X") + " Chest Reward!";
+    // Shows the amount the chest gives, e.g. 10 gives "10 Chest Reward!".
+    bool isResource = _pChest._pRewardType == GlobalDefines.ERewardType.RESOURCE;
+    _rewardAmountText.text = (isResource ? _pChest._pResourceAmount : _pChest._pCurrencyAmount) + " Chest Reward!";
 
-    _resourceImg.sprite = ResourceManager._pInstance.GetIcon(_pChest._pResourceType);
+    _resourceImg.sprite = isResource ? GameManager._pInstance.GetResourceIcon(_pChest._pRewardResource) : GameManager._pInstance.GetCurrencyIcon(_pChest._pRewardCurrency);
     _panelCanvas.alpha = 0f;
+    _panelCanvas.DOFade(1f, 0.25f);
+    _adNotReady.SetActive(!ProjectAdFacade.IsRewardVideoAdAvailable(_pAdPlacementID));
   }
 
   protected override void OnExitScreen() {
@@ -70,8 +74,6 @@ public class ScreenOverlayChest : ScreenBase<ScreenOverlayChest> {
   }
 
   private void GiveReward() {
-    UIDepositResources._pInstance.Setup(_pChest._pResourceType, _pChest._pResourceAmount).Play();
-    // Each rewarded unlocked chest raises the multiplier by one for the next offer.
-    if (!_pChest._pForLocked) Settings._chestRewardX2 += 1;
+    _pChest.OnGiveRewardBegin();
   }
 }

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using RatKingAssets;
-using RatKingAssets.Sound;
-using RatKingAssets.SDK;
 
 public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersRV> {
   private const string DEBUG_LOG_PREFIX = "[ScreenOverlayExtraHelpersRV] ";
@@ -21,7 +19,7 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   [SerializeField] private ReactBounce _centerPanelReact;
   [SerializeField] private float _showAdPopupTime;
   [SerializeField] private Color _pulseTint;
-  [SerializeField] private string _adPlacementID;
+  [SerializeField] private string _adPlacementID = "REWARD_VIDEO";
   [SerializeField] private bool _bypassCountdown;
   private bool _isWatchingAd;
   private bool _showCenterPopup;
@@ -30,9 +28,26 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   private float _prevFracCountdown;
   private bool _skipUpdate;
 
-  public string _pAdPlacementID { get { return null; } }
+  public string _pAdPlacementID { get { return _adPlacementID; } }
 
-  private void Awake() {
+  protected override void Awake() {
+    base.Awake();
+    _centerCanvas.alpha = 0f;
+    _sideCanvas.alpha = 0f;
+  }
+
+  /// <summary>
+  /// The screen stays active while hidden, so that its Update keeps watching the countdown.
+  /// </summary>
+  public override void OnNewScreensRegistered() {
+    base.OnNewScreensRegistered();
+    _panel.alpha = 0f;
+    gameObject.SetActive(true);
+  }
+
+  protected override void OnScreenExitComplete() {
+    base.OnScreenExitComplete();
+    gameObject.SetActive(true);
   }
 
   protected override void Update() {
@@ -41,14 +56,13 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
     // Stops all per-frame logic, including the pause check below.
     if (_skipUpdate) return;
 
-    // Checked every frame, so the offer hides whenever the world is paused.
-    if (GameController._pInstance._pIsWorldPaused) {
-      HideScreen();
+    // Checked every frame, so the offer hides whenever the raft is not under way.
+    if (GameManager._pGameState != GameManager.EGameState.MOVE_RAFT) {
+      if (_screen._pIsShowing) HideScreen();
       return;
     }
 
-    float maxCountdown = 0f;
-    float fracCountdown = 0f;
+    float fracCountdown = GameManager._pExtraHelpersCountdownFrac;
     _countdownBarImg.fillAmount = fracCountdown;
 
     // Re-parenting makes the bar the last child so it draws on top. This only happens when the
@@ -98,7 +112,7 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   }
 
   public void OnBtnClose() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     HideCenterPopup();
     HideScreen();
   }
@@ -111,18 +125,17 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   }
 
   public void OnBtnWatchAd() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.UI_CLICK);
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
     _isWatchingAd = true;
-    MaxManager._pInstance.ShowRewardedAd(_adPlacementID, (bool rewarded) => {
+    ProjectAdFacade.ShowRewardVideoAd(_adPlacementID, (bool rewarded) => {
       // Cleared on every outcome, so saving and hiding happen whether or not the ad rewarded.
       _isWatchingAd = false;
 
       if (rewarded) {
-        FirebaseAnalyticsV2._pInstance.WatchAd(ADRevenue.AdFormat.EXTRA_HELPER);
         GiveReward();
       }
 
-      SaveLoadManager._pInstance.SaveGame();
+      GameManager._pSaveData.Save();
       HideCenterPopup();
       HideScreen();
     });
@@ -141,10 +154,10 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   }
 
   private void GiveReward() {
-    ResourceManager._pInstance.PlaySFX(SFXPlayer.ERATSFX.COIN_LARGE_JINGLE);
-    // The amount comes from the label, so it must stay a plain number double.Parse accepts, or
+    AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_HELPER_EXCITED);
+    // The amount comes from the label, so it must stay a plain number int.Parse accepts, or
     // this throws.
-    UIDepositResources._pInstance.Setup(User.EResourceType.WAD, double.Parse(_resourceAmountText.text)).Play();
+    GameManager.AddExtraHelpers(int.Parse(_resourceAmountText.text));
   }
 
   private void HideCenterPopup() {

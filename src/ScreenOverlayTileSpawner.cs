@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 public class ScreenOverlayTileSpawner : ScreenBase<ScreenOverlayTileSpawner> {
     public Tile _pTile { get; set; }
@@ -6,30 +8,67 @@ public class ScreenOverlayTileSpawner : ScreenBase<ScreenOverlayTileSpawner> {
     public TileSpawner _pTileSpawner { get; set; }
 
     protected override void Update() {
+        base.Update();
     }
 
     public void OnEndSpawn() {
+        HideScreen();
     }
 
     public void OnBtnSpawn() {
     }
 
     public void SpawnMovementTile() {
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Movement, _pTileSpawner._movementTileType, _pTile);
+        OnEndSpawn();
     }
 
     public void SpawnDefenceTile() {
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Defence, _pTileSpawner._defenceTileType, _pTile);
+        OnEndSpawn();
     }
 
     public void SpawnCollectionTile() {
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Collection, _pTileSpawner._collectionTileType, _pTile);
+        OnEndSpawn();
     }
 
     public void ClearSpawnOptions() {
+        if (_movementPanel != null) Destroy(_movementPanel);
+        if (_defencePanel != null) Destroy(_defencePanel);
+        if (_collectionPanel != null) Destroy(_collectionPanel);
+        _movementPanel = _defencePanel = _collectionPanel = null;
     }
 
     protected override void OnShowScreen() {
+        base.OnShowScreen();
+        ClearSpawnOptions();
+        _movementPanel = CreateSpawnOption(TileSpawner.SpawnType.Movement, SpawnMovementTile);
+        _defencePanel = CreateSpawnOption(TileSpawner.SpawnType.Defence, SpawnDefenceTile);
+        _collectionPanel = CreateSpawnOption(TileSpawner.SpawnType.Collection, SpawnCollectionTile);
     }
 
     protected override void OnExitScreen() {
+        base.OnExitScreen();
+        ClearSpawnOptions();
+    }
+
+    /// <summary>
+    /// An option, copied from the option template beside it, for the building of the kind that the
+    /// spawner offers; none when it offers none.
+    /// </summary>
+    private GameObject CreateSpawnOption(TileSpawner.SpawnType spawnType, UnityAction onSpawn) {
+        GameManager.BlueprintParams blueprint = _pTileSpawner.BlueprintFromSpawnType(spawnType);
+        if (blueprint == null) return null;
+
+        GameObject optionObj = Instantiate(_tileSpawnerOption, _tileSpawnerOption.transform.parent);
+        optionObj.SetActive(true);
+        TileSpawnerOption option = optionObj.GetComponent<TileSpawnerOption>();
+        option._spawnerIconImg.sprite = blueprint._icon;
+        // A new event, so that the option's button calls only its own spawn.
+        option._spawnerButton.onClick = new Button.ButtonClickedEvent();
+        option._spawnerButton.onClick.AddListener(onSpawn);
+        return optionObj;
     }
 
     private const string DEBUG_LOG_PREFIX = "[ScreenOverlayTileSpawner] ";

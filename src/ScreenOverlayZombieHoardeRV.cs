@@ -2,6 +2,7 @@ using System.Collections;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using DG.Tweening;
 
 public class ScreenOverlayZombieHoardeRV : ScreenBase<ScreenOverlayZombieHoardeRV> {
     /// <summary>
@@ -9,60 +10,163 @@ public class ScreenOverlayZombieHoardeRV : ScreenBase<ScreenOverlayZombieHoardeR
     /// </summary>
     public string _pAdPlacementID {
         get {
-            return null;
+            return _adPlacementID;
         }
     }
 
     public bool _pBypassCountdown {
         get {
-            return default(bool);
+            return _bypassCountdown;
         }
     }
 
     /// <summary>
     /// Unity calls Awake once when the object loads, before its first Update.
     /// </summary>
-    private void Awake() {
+    protected override void Awake() {
+        base.Awake();
+        _centerCanvas.alpha = 0f;
+        _sideCanvas.alpha = 0f;
+    }
+
+    /// <summary>
+    /// The screen stays active while hidden, so that its Update keeps watching the countdown.
+    /// </summary>
+    public override void OnNewScreensRegistered() {
+        base.OnNewScreensRegistered();
+        _panel.alpha = 0f;
+        gameObject.SetActive(true);
+    }
+
+    protected override void OnScreenExitComplete() {
+        base.OnScreenExitComplete();
+        gameObject.SetActive(true);
     }
 
     protected override void Update() {
+        base.Update();
+
+        if (_skipUpdate) return;
+
+        // The offer is made only while the raft is under way.
+        if (GameManager._pGameState != GameManager.EGameState.MOVE_RAFT) {
+            if (_screen._pIsShowing) HideScreen();
+            return;
+        }
+
+        float fracCountdown = GameManager._pZombieHoardeCountdownFrac;
+        _countdownBarImg.fillAmount = fracCountdown;
+
+        if (_prevFracCountdown != 0f && _prevFracCountdown != fracCountdown && !_bypassCountdown) {
+            _bar.transform.SetParent(null);
+            _bar.transform.SetParent(transform);
+        }
+
+        _prevFracCountdown = fracCountdown;
+
+        // The hoarde is due: the screen shows with the centre popup.
+        if (fracCountdown <= 0.0001f) {
+            if (!_screen._pIsShowing) {
+                ShowScreen();
+                _showCenterPopup = true;
+            }
+
+        } else {
+            if (_screen._pIsShowing) {
+                HideScreen();
+            }
+        }
+
+        if (_showCenterPopup && _centerCanvas.alpha == 0f) {
+            _centerCanvas.alpha = 1f;
+            _centerPanelReact.Plop(1.25f, 0.2f, 0.1f, 0.05f);
+        }
+
+        if (_showSidePopup && _sideCanvas.alpha == 0f) {
+            _sideCanvas.alpha = 1f;
+            _sidePanelReact.Plop(1.25f, 0.2f, 0.1f, 0.05f);
+        }
+
+        if (_showSidePopup) {
+            _hideSidePopupCountdown += Time.deltaTime;
+            if (_hideSidePopupCountdown >= _showAdPopupTime) {
+                _showSidePopup = false;
+                _hideSidePopupCountdown = 0f;
+                _sideCanvas.alpha = 0f;
+            }
+        }
     }
 
     public void OnBtnClose() {
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
+        HideCenterPopup();
+        HideScreen();
     }
 
     public void OnBtnShowPopup() {
+        OnBtnClose();
+        ShowScreen();
     }
 
     public void OnBtnWatchAd() {
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
+        _isWatchingAd = true;
+        ProjectAdFacade.ShowRewardVideoAd(_adPlacementID, (bool rewarded) => {
+            _isWatchingAd = false;
+
+            if (rewarded) {
+                GiveReward();
+            }
+
+            GameManager._pSaveData.Save();
+            HideCenterPopup();
+            HideScreen();
+        });
     }
 
     protected override void OnShowScreen() {
+        base.OnShowScreen();
+        _centerCanvas.alpha = 0f;
+        // Pauses gameplay while shown.
+        Time.timeScale = 0f;
     }
 
     protected override void OnExitScreen() {
+        base.OnExitScreen();
+        Time.timeScale = 1f;
     }
 
+    /// <summary>
+    /// The hoarde is put off: the countdown to it starts again, on the alternate countdown.
+    /// </summary>
     private void GiveReward() {
+        AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_HELPER_EXCITED);
+        GameManager.ResetZombieHoardeRVCountdown(true);
     }
 
     private void HideCenterPopup() {
+        _showCenterPopup = false;
+        _centerCanvas.alpha = 0f;
     }
 
     private void Pulse() {
+        _iconImg.DOColor(_pulseTint, 0.1f).SetLoops(4, LoopType.Yoyo).SetEase(Ease.OutSine);
     }
 
     /// <summary>
     /// Returns IEnumerator so it can be passed to StartCoroutine.
     /// </summary>
     public IEnumerator HideSidePopup() {
-        return null;
+        yield return new WaitForSecondsRealtime(0.5f);
+        _sideCanvas.DOFade(0f, 0.1f).OnComplete(() => _bar.SetActive(false));
     }
 
     /// <summary>
     /// With no argument, visible defaults to true.
     /// </summary>
     public void SetSidePopupVisible(bool visible = true) {
+        _showSidePopup = visible;
+        _bar.SetActive(visible);
     }
 
     private const string DEBUG_LOG_PREFIX = "[ScreenOverlayZombieHoardeRV] ";
@@ -98,7 +202,7 @@ public class ScreenOverlayZombieHoardeRV : ScreenBase<ScreenOverlayZombieHoardeR
     private Color _pulseTint;
 
     [SerializeField]
-    private string _adPlacementID;
+    private string _adPlacementID = "REWARD_VIDEO";
 
     [SerializeField]
     private bool _bypassCountdown;

@@ -1,12 +1,14 @@
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 
 public class UIFromToMover : MonoBehaviour, PrefabPool.IPoolCallbacks
 {
     private const string DEBUG_LOG_PREFIX = "[UIFromToMover] ";
+    private const float MOVE_TO_OBJ_TIME = 0.5f;
 
     [SerializeField] Image _image;
     [SerializeField] ParticleSystem _pfx;
@@ -52,6 +54,22 @@ public class UIFromToMover : MonoBehaviour, PrefabPool.IPoolCallbacks
         }
 
         StartCoroutine(Delay());
+    }
+
+    /// <summary>
+    /// Moves the icon to the target's position; the task completes when it gets there. The
+    /// requester is the object that sent the icon.
+    /// </summary>
+    public Task MoveToObj(Transform target, MonoBehaviour requester)
+    {
+        var arrived = new TaskCompletionSource<bool>();
+        _sequence?.Kill();
+        _sequence = DOTween.Sequence();
+        _sequence
+            .OnComplete(() => arrived.TrySetResult(true))
+            .Append(transform.DOMove(target.position, MOVE_TO_OBJ_TIME))
+            .Play();
+        return arrived.Task;
     }
 
     public void SetImage(Sprite sprite)
