@@ -127,6 +127,14 @@ public class CharacterBase : MonoBehaviour, IDamageable
 		get { return _workTile != null; }
 	}
 
+	/// <summary>
+	/// A helper is being saved while it crosses from its haven to the raft.
+	/// </summary>
+	public bool _pIsSaving
+	{
+		get { return GetBehaviour() == BehaviourBase.EBehaviour.HELPER_SAVE; }
+	}
+
 	public GameObject _pHelpersBody
 	{
 		get { return _visual.gameObject; }

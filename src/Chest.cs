@@ -105,7 +105,7 @@ public class Chest : MonoBehaviour
 
 	private void OnTriggerStay(Collider other)
 	{
-		bool isScreenShowing = ScreenOverlayChest._pInstance != null && ScreenOverlayChest._pInstance._pIsShowing;
+		bool isScreenShowing = ScreenOverlayChest.Instance != null && ScreenOverlayChest.Instance._pIsShowing;
 		if (other.CompareTag(GlobalDefines.TAG_PLAYER) && !_isGivingRewards && !isScreenShowing && Time.time - _closedScreenTime > REOPEN_COOLDOWN)
 			Open();
 	}
@@ -118,22 +118,22 @@ public class Chest : MonoBehaviour
 
 	private void CloseScreen()
 	{
-		if (ScreenOverlayChest._pInstance != null && ScreenOverlayChest._pInstance._pIsShowing && ScreenOverlayChest._pInstance._pChest == this)
-			ScreenOverlayChest._pInstance.HideScreen();
+		if (ScreenOverlayChest.Instance != null && ScreenOverlayChest.Instance._pIsShowing && ScreenOverlayChest.Instance._pChest == this)
+			ScreenOverlayChest.Instance.HideScreen();
 		_closedScreenTime = Time.time;
 	}
 
 	public void Open()
 	{
 		// A chest with an ad placement is offered on the chest screen; any other gives its reward now.
-		if (string.IsNullOrEmpty(_adPlacementID) || ScreenOverlayChest._pInstance == null)
+		if (string.IsNullOrEmpty(_adPlacementID) || ScreenOverlayChest.Instance == null)
 		{
 			OnGiveRewardBegin();
 			return;
 		}
 
-		ScreenOverlayChest._pInstance._pChest = this;
-		ScreenOverlayChest._pInstance.ShowScreen();
+		ScreenOverlayChest.Instance._pChest = this;
+		ScreenOverlayChest.Instance.ShowScreen();
 	}
 
 	public void SetAdvertChest_WorkbenchSA()

@@ -500,7 +500,7 @@ public partial class GameManager : InitialisationObject
     if(_isInitialised && !_currentSafeHaven && !_pBlockHavenSpawning && (_gameState == EGameState.MOVE_RAFT || _gameState == EGameState.RESUME_LEVEL))
       SpawnSafeHaven();
     
-    if(_isInitialised && (ScreenOverlayWorkbench._pInstance == null || ScreenOverlayWorkbench._pInstance._pIsShowing == false))
+    if(_isInitialised && (ScreenOverlayWorkbench.Instance == null || ScreenOverlayWorkbench.Instance._pIsShowing == false))
     {
       UpdateRewardChest();
       UpdateZombieHoardeCountdown();
@@ -1064,7 +1064,7 @@ public partial class GameManager : InitialisationObject
     {
       for(int i = 0; i < _helpersWithPlayer.Count; ++i)
       {
-        if(_helpersWithPlayer[i]._pIsWorking == false && _helpersWithPlayer[i] != freeHelper && _helpersWithPlayer[i]._pIsInHiding == false && _helpersWithPlayer[i]._pIsSaving == false && _helpersWithPlayer[i]._pPlacedTile == null)
+        if(_helpersWithPlayer[i]._pIsWorking == false && _helpersWithPlayer[i] != freeHelper && _helpersWithPlayer[i]._pIsSaving == false && _helpersWithPlayer[i]._pWorkTile == null)
         {
           return false;
         }
@@ -1364,7 +1364,7 @@ public partial class GameManager : InitialisationObject
       {
         if(_helpersWithPlayer[i])
         {
-          if(_helpersWithPlayer[i]._pPlacedTile == null)
+          if(_helpersWithPlayer[i]._pWorkTile == null)
           {
             return _helpersWithPlayer[i];
           }
@@ -1383,7 +1383,7 @@ public partial class GameManager : InitialisationObject
       {
         if(_helpersWithPlayer[i])
         {
-          if(_helpersWithPlayer[i]._pPlacedTile != null)
+          if(_helpersWithPlayer[i]._pWorkTile != null)
           {
             return _helpersWithPlayer[i];
           }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.AI;
-using Unity.AI.Navigation;
 
 public class Raft : MonoBehaviour, IWorldResetMember {
   [System.Serializable] public class Goal {

@@ -55,15 +55,15 @@ public static class ResourceManager
 	/// </summary>
 	public static async void FlyToHud(Vector3 fromPosition, Func<ScreenGame, Vector3> hudPoint, ScreenLayerEffects.EMoverType moverType, Action onLanded)
 	{
-		ScreenLayerEffects effects = ScreenLayerEffects._pInstance;
-		if (effects == null || ScreenGame._pInstance == null)
+		ScreenLayerEffects effects = ScreenLayerEffects.Instance;
+		if (effects == null || ScreenGame.Instance == null)
 		{
 			onLanded();
 			return;
 		}
 
 		UIFromToMover mover = null;
-		mover = await effects.StartMover(fromPosition, hudPoint(ScreenGame._pInstance), 0f, 0f, MOVER_SPEED, 0f, moverType, ScreenLayerEffects.EMoverAction.WORLD_TO_UI, () =>
+		mover = await effects.StartMover(fromPosition, hudPoint(ScreenGame.Instance), 0f, 0f, MOVER_SPEED, 0f, moverType, ScreenLayerEffects.EMoverAction.WORLD_TO_UI, () =>
 		{
 			onLanded();
 			effects.ReturnToPool(mover.gameObject, moverType);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.AI;
-using Unity.AI.Navigation;
 
 /// <summary>
 /// A stop the player can enter; its current mode is held in _state as one of the EState values.

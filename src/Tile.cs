@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using DG.Tweening;
 using TMPro;
-using Unity.AI.Navigation;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
@@ -428,11 +427,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             _unlockedPfx.Play();
         }
         AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_TILE_UNLOCK, _transform.position);
-        if (_tileSpawner != null && _tileType == TileSpawner.TileType.Blank && ScreenOverlayTileSpawner._pInstance != null) {
+        if (_tileSpawner != null && _tileType == TileSpawner.TileType.Blank && ScreenOverlayTileSpawner.Instance != null) {
             _tileSpawner.ChooseTileTypes();
-            ScreenOverlayTileSpawner._pInstance._pTile = this;
-            ScreenOverlayTileSpawner._pInstance._pTileSpawner = _tileSpawner;
-            ScreenOverlayTileSpawner._pInstance.ShowScreen();
+            ScreenOverlayTileSpawner.Instance._pTile = this;
+            ScreenOverlayTileSpawner.Instance._pTileSpawner = _tileSpawner;
+            ScreenOverlayTileSpawner.Instance.ShowScreen();
         }
         GameManager.SetupPurchasingForStageOnTileUnlock(duringGameplay);
         GameManager.Save();
@@ -565,7 +564,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public void Purchase() {
         _isPurchasing = true;
         // An ad tile is bought by watching an ad instead of paying.
-        ScreenOverlayTileAd adScreen = ScreenOverlayTileAd._pInstance;
+        ScreenOverlayTileAd adScreen = ScreenOverlayTileAd.Instance;
         if (_isAd && !_isUnlocked && adScreen != null && !adScreen._pIsShowing) {
             adScreen._pTile = this;
             adScreen.ShowScreen();

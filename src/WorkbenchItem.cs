@@ -79,7 +79,7 @@ public class WorkbenchItem : MonoBehaviour
     {
         PlayerPrefs.SetInt(GlobalDefines.SK_WORKBENCH_PURCHASED_PREFIX + _attributes._workbenchName, 1);
         AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_COIN_SPEND);
-        ScreenOverlayBlueprintPurchased card = ScreenOverlayBlueprintPurchased._pInstance;
+        ScreenOverlayBlueprintPurchased card = ScreenOverlayBlueprintPurchased.Instance;
         if (card != null)
         {
             card._cardTitle.text = _attributes._workbenchName;

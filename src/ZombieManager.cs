@@ -51,7 +51,22 @@ public class ZombieManager : MonoBehaviour
 			return;
 		}
 		_timer = 0f;
+		SpawnZombie(BehaviourBase.EBehaviour.ZOMBIE_SPAWN);
+	}
 
+	/// <summary>
+	/// A zombie rises from the water of the spawn area and makes for the raft.
+	/// </summary>
+	public void BoardZombie()
+	{
+		if (_spawnArea != null)
+		{
+			SpawnZombie(BehaviourBase.EBehaviour.ZOMBIE_BOARD_RAFT);
+		}
+	}
+
+	private void SpawnZombie(BehaviourBase.EBehaviour behaviour)
+	{
 		Bounds bounds = _spawnArea.bounds;
 		Vector3 position = new Vector3(Random.Range(bounds.min.x, bounds.max.x), bounds.center.y, Random.Range(bounds.min.z, bounds.max.z));
 		GameObject obj = ObjectPool.AllocateZombieFromPool(position);
@@ -60,7 +75,7 @@ public class ZombieManager : MonoBehaviour
 		{
 			return;
 		}
-		zombie.Initialise(BehaviourBase.EBehaviour.ZOMBIE_SPAWN, true);
+		zombie.Initialise(behaviour, true);
 		_zombies.Add(zombie);
 	}
 
