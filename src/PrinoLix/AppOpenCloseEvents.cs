@@ -47,8 +47,8 @@ namespace PrinoLix
             set { _savedAppOpenLength._pValue = value; }
         }
         private static float _pAppOpenLength { get { return _pSavedAppOpenLength + _appOpenLengthSinceSave; } }
-        private static bool _pIsShowingFullScreenAd { get { return FullScreenAd._pState != FullScreenAd.State_NotShowing; } }
-        private static bool _pIsMakingPurchase { get { return StoreManager.IsMakingPurchase(); } }
+        private static bool _pIsShowingFullScreenAd { get { return Ads.AdFacade._pInstance != null && Ads.AdFacade._pInstance._pIsShowingFullScreenAd; } }
+        private static bool _pIsMakingPurchase { get { return BooleanStateRequests.GetCurrentState(Purchaser.purchaseStateRequests); } }
 
         private static bool _isClosedForPopup = false;
 
@@ -86,7 +86,7 @@ namespace PrinoLix
                 {
                     // While close handlers exist, each save folds the running open time into the
                     // stored value.
-                    Globals.OnSaveEvent += OnSave;
+                    SaveData.SaveDataFacade._pOnSave += OnSave;
 
                     EnsureInstance();
                 }
@@ -97,7 +97,7 @@ namespace PrinoLix
 
                 if (_onAppClose == null)
                 {
-                    Globals.OnSaveEvent -= OnSave;
+                    SaveData.SaveDataFacade._pOnSave -= OnSave;
                 }
             }
         }
@@ -117,7 +117,7 @@ namespace PrinoLix
 
         private void Start()
         {
-            Loader._pOnLoaded += delegate ()
+            SaveData.SaveDataFacade._pOnLoaded += delegate ()
             {
                 // On load, open time restarts at zero before the first open event fires.
                 _pSavedAppOpenLength = 0.0f;
@@ -128,20 +128,10 @@ namespace PrinoLix
                 OnAppOpened(true);
                 _ignoreFocusInEditor = false;
             };
-            new Loader(gameObject, SAVE_DATA_GROUP_ID)
-                .Add(_savedAppOpenLength, statusCallback: (bool success) =>
-                {
-                    // After a failed load both stored values are reset. _pHasAppClosedTime then
-                    // reads false and open time starts at zero.
-                    if (!success)
-                    {
-                        _appClosedTime._pValue = INVALID_APP_CLOSED_TIME;
-                        _savedAppOpenLength._pValue = 0.0f;
-                    }
-                })
-                .Begin();
+            SaveData.SaveDataFacade.FindOrCreateSaveDataGroup(SAVE_DATA_GROUP_ID);
+            SaveData.SaveDataFacade.Load();
 
-            DataLogger.MarkDataRestored(SAVE_DATA_GROUP_ID);
+            Loggers._pSaveDataLogger.Log(LOG_TAG + "Data restored: " + SAVE_DATA_GROUP_ID);
         }
 
         private void Update()
@@ -152,7 +142,7 @@ namespace PrinoLix
             // open time.
             if (_wasJustResumed)
             {
-                if (RuntimePlatformUtils._pIsEditor)
+                if (Application.isEditor)
                 {
                     if (!_ignoreFocusInEditor)
                     {
@@ -178,7 +168,7 @@ namespace PrinoLix
             {
                 if (_onAppClose != null)
                 {
-                    if (RuntimePlatformUtils._pIsEditor)
+                    if (Application.isEditor)
                     {
                         // In the editor, only the registered instance reports a close when
                         // destroyed.
@@ -216,7 +206,7 @@ namespace PrinoLix
         {
             if (Application.isPlaying)
             {
-                if (RuntimePlatformUtils._pIsEditor && _ignoreFocusInEditor)
+                if (Application.isEditor && _ignoreFocusInEditor)
                 {
                 }
                 else
@@ -260,7 +250,7 @@ namespace PrinoLix
 
                 // In the editor with no open handler, a warning is logged instead. The flags still
                 // flip.
-                if (RuntimePlatformUtils._pIsEditor && _onAppOpen == null)
+                if (Application.isEditor && _onAppOpen == null)
                 {
                     Debug.LogWarning(
                         LOG_TAG + "Missing handler for <_pOnAppOpen>, were you in the middle of editing code?"
@@ -310,7 +300,7 @@ namespace PrinoLix
             bool is_closing_for_popup = _pIsShowingFullScreenAd || _pIsMakingPurchase;
             is_closing_for_popup = (
                 is_closing_for_popup
-                || (ExternalApplication._pCurrAppId != ClientUtils._pAppId)
+                || (ExternalApplication._pCurrAppId != Application.identifier)
             );
 
             _isClosedForPopup = is_closing_for_popup;

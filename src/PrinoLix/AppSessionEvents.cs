@@ -29,7 +29,7 @@ namespace PrinoLix
         /// Reads the persisted flag through the singleton, so the instance must exist first. The
         /// add accessors call EnsureInstance before any read.
         /// </summary>
-        public static bool _pHasAlreadyBegunNewSession { get { return _pInstance._isNewSession.IsNewSessionNow(); } }
+        public static bool _pHasAlreadyBegunNewSession { get { return _pInstance._isNewSession._pValue; } }
         public static event Action _pOnBeginSession
         {
             add
@@ -40,9 +40,9 @@ namespace PrinoLix
                 // Augment the event with a wrapper event that the instance can watch
                 _onBeginSession += value;
 
-                // Check for late subscribers: subscribing after the new session has begun... (skip, if the app is closed)
+                // Check for late subscribers: subscribing after the new session has begun... (skip, before Start has begun it)
                 if (_pHasAlreadyBegunNewSession
-                    && !_pInstance._currSessionLength._pIsValueSet)
+                    && _pInstance._currSessionLength._pIsValueSet)
                 {
                     // ... then call the event immediately, because presumably the new session has been called when the program first started...
                     UnityEngine.Debug.Log($"{LOG_TAG} A late subscriber was found to _onBeginSession(). The subscriber will be considered a new session.");
@@ -64,7 +64,7 @@ namespace PrinoLix
         /// This is the negation of the same flag, so at any moment exactly one of the two
         /// properties is true.
         /// </summary>
-        public static bool _pHasAlreadyResumedOldSession { get { return !_pInstance._isNewSession.IsNewSessionNow(); } }
+        public static bool _pHasAlreadyResumedOldSession { get { return !_pInstance._isNewSession._pValue; } }
         public static event Action _pOnResumeSession
         {
             // No late-subscriber replay here, so a handler added after Start has run misses the
@@ -104,6 +104,10 @@ namespace PrinoLix
             // guarantee singleton lifecycle
             if (_IsSingletonHandled(this))
                 return;
+
+            // A new session, unless the app was closed for no longer than _appClosedLengthMaxSecs
+            _isNewSession._pValue = !AppOpenCloseEvents._pHasAppClosedTime
+                || AppOpenCloseEvents._pAppClosedTimeSpan.TotalSeconds > _appClosedLengthMaxSecs;
         }
         [SerializeField] private float _appClosedLengthMaxSecs = 60 * 5f;
 
@@ -117,10 +121,10 @@ namespace PrinoLix
             print($"{LOG_TAG} Initialize on Awake() and Start(), try to invoke the {nameof(_onBeginSession)} event...");
 
             // We need to find out whether this is the first time the app is being opened
-            bool isNewSession = _isNewSession.IsNewSessionNow() || _forceNewSessionInEditor && Application.isEditor;
+            bool isNewSession = _isNewSession._pValue || _forceNewSessionInEditor && Application.isEditor;
 
             // current session: time spent counting when the app is both opened and not paused
-            _currSessionLength.Value = isNewSession ? Time.unscaledTime
+            _currSessionLength._pValue = isNewSession ? Time.unscaledTime
                 : PlayerPrefs.GetFloat("LastAppCloseTime");
 
             print($"{LOG_TAG} The value of the current session after before accounting for past sessions:  \n" + _pSessionLength);
@@ -132,7 +136,7 @@ namespace PrinoLix
             OnAppClosed();
 
             // all sessions: time spent counting when the app is both opened or paused
-            _prevSessionsLength.Value = isNewSession
+            _prevSessionsLength._pValue = isNewSession
                    ? 0
                    : PlayerPrefs.GetFloat("AppSessionLength", 0f);
 
@@ -141,7 +145,7 @@ namespace PrinoLix
             Debug.Log(LOG_TAG + "The value of the all p sessions:  \n" + _pAllSessionsLength);
 
             // Debug only && Unity Editor only
-            if (isNewSession && LevelTest.yesDebug && LevelTest.yesUnityEditor)
+            if (isNewSession && Debug.isDebugBuild && Application.isEditor)
                 Debug.LogFormat("{0} New App Session within Unity Editor. \nIf the app OnAppResume() does not fire on shutdown then the runtime session is new. (only available within Unity Editor, because on a build, you're required to always close the app first.):  {1} \n\n" +
                                 " Try to invoke the {2} event...",
                                 LOG_TAG, (isNewSession ? "Session is NEW" : "Continoue the same previous session"), nameof(_onBeginSession));
@@ -162,9 +166,22 @@ namespace PrinoLix
             // Note that the event is not RESET when OnDestroy(), it must continue to exist after the scene is loaded in the next scene, in anticipation of back navigation back to its start scene.
 
             // Initialize instance towards a potential new ApplicationSession
-            _pInstance._isNewSession.Value = false;
+            _pInstance._isNewSession._pValue = false;
 
             Debug.Log("This is the first time the app is initializing the plugin, execute any op...");
+        }
+
+        void OnApplicationPause(bool pause)
+        {
+            // The length of all sessions so far, for a session resumed after this close
+            if (pause)
+                PlayerPrefs.SetFloat("AppSessionLength", _pAllSessionsLength);
+        }
+
+        void OnApplicationQuit()
+        {
+            OnApplicationPause(true);
+            EndSession();
         }
 
         // _SUBLOGIC
@@ -183,7 +200,7 @@ namespace PrinoLix
 
                 // else, load from resources (FALLBACK)
                 if (_pInstance == null)
-                    _pInstance = Resources.Load<AppSessionEvents>(RESOURCE_NAME);
+                    _pInstance = Instantiate(Resources.Load<AppSessionEvents>(RESOURCE_NAME));
 
             }
 
@@ -199,10 +216,10 @@ namespace PrinoLix
         /// </summary>
         private void OnAppOpened()
         {
-            print($"{LOG_TAG} Invoke the {nameof(AppSessionEvents)}.OnApplicationResume() event, IsExitingApp:" + _isNewSession.Value);
+            print($"{LOG_TAG} Invoke the {nameof(AppSessionEvents)}.OnApplicationResume() event, IsExitingApp:" + _isNewSession._pValue);
 
             // 'CURRENT session' length
-            _currSessionLength.Value = Time.unscaledTime;
+            _currSessionLength._pValue = Time.unscaledTime;
 
         }
 
@@ -211,10 +228,10 @@ namespace PrinoLix
         /// </summary>
         private void OnAppClosed()
         {
-            print($"{LOG_TAG} Invoke the {nameof(AppSessionEvents)}.OnApplicationPause() event, IsExitingApp:" + _isNewSession.Value);
+            print($"{LOG_TAG} Invoke the {nameof(AppSessionEvents)}.OnApplicationPause() event, IsExitingApp:" + _isNewSession._pValue);
 
             // 'CURRENT session' length
-            _currSessionLength.Value = Time.unscaledTime - _currSessionLength;
+            _currSessionLength._pValue = Time.unscaledTime - _currSessionLength;
 
         }
 
@@ -224,8 +241,6 @@ namespace PrinoLix
         private void BeginSession()
         {
             Debug.Log(LOG_TAG + "Started a new session");
-            // Cleared before the handlers run, so the flag already reads as cleared inside them.
-            _pInstance._isNewSession.Value = false;
 
             // The null-conditional call makes this a no-op when nobody has subscribed.
             _onBeginSession?.Invoke();

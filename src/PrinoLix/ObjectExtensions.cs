@@ -7,5 +7,18 @@ namespace PrinoLix
         {
             return obj == null || (obj is UnityEngine.Object unityObj && unityObj == null);
         }
+
+        /// <summary> Calls the action on the node and on each node before it; a null node calls nothing. </summary>
+        public static void _PrevUntilNull<T>(this System.Collections.Generic.LinkedListNode<T> node, System.Action<System.Collections.Generic.LinkedListNode<T>> action)
+        {
+            for (; node != null; node = node.Previous)
+                action(node);
+        }
+
+        /// <summary> Asserts that the value is above zero, where assertions are on (development builds). </summary>
+        public static void _DebugAssertGtZero(this float value)
+        {
+            UnityEngine.Debug.Assert(value > 0f, "Expected a value above zero: " + value);
+        }
     }
 }

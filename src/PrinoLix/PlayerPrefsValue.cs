@@ -78,6 +78,11 @@ namespace PrinoLix
             set { _saveOnSet = !value; }
         }
 
+        /// <summary> True once this copy has read its value from the store or been set. </summary>
+        public bool _pIsValueSet => _hasValue;
+
+        public static implicit operator ValueT(PlayerPrefsValue<ValueT> value) => value._pValue;
+
         public PlayerPrefsValue(string key) : this(key, default(ValueT))
         {
         }

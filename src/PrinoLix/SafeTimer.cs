@@ -94,6 +94,18 @@ namespace PrinoLix
         public float _pTimeSecs { get { return _pSavedTime; } }
         public TimeSpan _pTimeSpan { get { return TimeSpan.FromSeconds( _pSavedTime ); } }
 
+        /// <summary>
+        /// A timer kept under its id in the save data: it goes on from its saved time and state.
+        /// Timers are made after the first scene has loaded.
+        /// </summary>
+        public SafeTimer( string timerID )
+        {
+            _timerID = timerID;
+            _savedTime = new SaveData.SaveDataValue<float>( SAVE_DATA_GROUP_ID, timerID + "_savedTime", 0f );
+            _isPaused = new SaveData.SaveDataValue<bool>( SAVE_DATA_GROUP_ID, timerID + "_isPaused", false );
+            _timersListNode = _timers.AddLast( this );
+        }
+
         public void Reset( bool andPause )
         {
             ResetTime();
@@ -145,18 +157,11 @@ namespace PrinoLix
         {
             _timers = new LinkedList<SafeTimer>();
 
-            PauseManager._SubscribeToOnPause(
-                OnAppClose
-            );
-            PauseManager._SubscribeToOnResume(
-                OnAppOpen
-            );
-            PauseManager._SubscribeToOnQuit(
-                OnAppClose
-            );
-            PauseManager._SubscribeToOnSave(
-                OnSave
-            );
+            // A quit reaches the close handlers too
+            AppOpenCloseEvents._pOnAppClose += OnAppClose;
+            AppOpenCloseEvents._pOnAppOpen += OnAppOpen;
+            SaveData.SaveDataFacade._pOnSave += OnSave;
+            new GameObject( typeof( Updater ).ToString() ).AddComponent<Updater>();
 
             _windowsLastOpened = DateTime.Now;
             _windowsLastClosed = new SaveData.SaveDataValue<DateTime>( SAVE_DATA_GROUP_ID, "windowsLastClosed", DateTime.MinValue );
@@ -170,7 +175,7 @@ namespace PrinoLix
 #if SAFE_TIMER_LOGS
             Loggers._pTimeOutLogger.Log( LOG_TAG + ResultsScreenController._pWasAppResumed );
 #endif
-            _appLastClosed = DateTime.Now;
+            _appLastClosed = _windowsLastClosed.value;
             _windowsLastClosed.value = _appLastClosed;
 
             _windowsLastOpened = DateTime.Now;
@@ -221,7 +226,7 @@ namespace PrinoLix
         private static void CheckAddClosedForPopupTime( float closedForPopupTime )
         {
             float timePassed = (float) ( DateTime.Now - _appLastClosed ).TotalSeconds + closedForPopupTime;
-            if( timePassed > 8f * 60f )
+            if( timePassed > 8f * 60f && _appLastClosed != INVALID_APP_CLOSED_TIME && _timers.Last != null )
             {
 #if SAFE_TIMER_LOGS
                 Loggers._pTimeOutLogger.Log(
