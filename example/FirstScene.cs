@@ -1,3 +1,4 @@
+using PrinoLix;
 using PrinoLix.Ads;
 using UnityEngine;
 
@@ -44,6 +45,17 @@ public static class FirstScene
 
         new GameObject("CullingGroupManager").AddComponent<CullingGroupManager>();
         BuildAds();
+        BuildAppEvents();
+    }
+
+    /// <summary>
+    /// The app's open and close events, and the session events' object as the project's Resources
+    /// hold it: it makes itself from there when first subscribed to.
+    /// </summary>
+    public static void BuildAppEvents()
+    {
+        new GameObject("AppOpenCloseEvents").AddComponent<AppOpenCloseEvents>();
+        Resources.Register("AppSessionEvents", EngineHost.CreatePrefab("AppSessionEvents").AddComponent<AppSessionEvents>());
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using PrinoLix;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,11 @@ public static class Program
         ScreenFacade._pOnCurrentScreenChanged += () =>
             Console.WriteLine("Screen: " + (ScreenFacade._pInstance._pCurrentScreen != null ? ScreenFacade._pInstance._pCurrentScreen._pScreenName : "none"));
         FirstScene.Load();
+        AppOpenCloseEvents._pOnAppOpen += () => Console.WriteLine("App opened" + (AppOpenCloseEvents._pHasAppClosedTime
+            ? ", closed for " + AppOpenCloseEvents._pAppClosedTimeSpan.TotalSeconds.ToString("0") + " s" : " for the first time"));
+        AppSessionEvents._pOnBeginSession += () => Console.WriteLine("Session began");
+        AppSessionEvents._pOnResumeSession += () => Console.WriteLine("Session resumed: " + AppSessionEvents._pAllSessionsLength.ToString("0.0") + " s so far");
+        AppSessionEvents._pOnEndSession += () => Console.WriteLine("Session ended: " + AppSessionEvents._pAllSessionsLength.ToString("0.0") + " s in all");
 
         int frame = 0;
         while (frame < maxFrames && !InitialisationManager._pInstance._pIsFinished)
