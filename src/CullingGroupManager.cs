@@ -12,8 +12,6 @@ public class CullingGroupManager : InitialisationObject
 	private Plane[] _planes;
 	private Camera _camera;
 
-	public static CullingGroupManager I { get; private set; }
-
 	/// <summary>
 	/// The static collections are recreated on every Awake, and register calls made before this
 	/// point are ignored by their null checks.
@@ -21,7 +19,6 @@ public class CullingGroupManager : InitialisationObject
 	protected override void Awake()
 	{
 		base.Awake();
-		I = this;
 		_staticMembers = new List<IStaticMember>();
 		_dynamicMembers = new HashSet<IDynamicMember>();
 	}
@@ -89,16 +86,6 @@ public class CullingGroupManager : InitialisationObject
 	{
 		if (member == null || _staticMembers == null) return;
 		_staticMembers.Add(member);
-	}
-
-	public void RegisterDynamicMember(IDynamicMember member, int cullingGroupId)
-	{
-		RegisterDynamicCullingMember(member);
-	}
-
-	public void UnRegisterDynamicMember(IDynamicMember member)
-	{
-		UnRegisterDynamicCullingMember(member);
 	}
 
 	public static void RegisterDynamicCullingMember(IDynamicMember member)

@@ -3,19 +3,6 @@ using Xunit;
 
 public class CullingTests : EngineTest
 {
-    /// <summary> A moving prop, as Tile is: its box is tested against the view each frame. </summary>
-    private class Mover : MonoBehaviour, CullingGroupManager.IDynamicMember
-    {
-        public int Shown, Hidden;
-        public Bounds _pBounds { get { return new Bounds(transform.position, Vector3.one); } }
-        public bool _pIsVisible { get; set; }
-        public bool _pWasVisible { get; set; }
-        public void RegisterCullingMember() { CullingGroupManager.I.RegisterDynamicMember(this, 1); }
-        public void UnRegisterCullingMember() { CullingGroupManager.I.UnRegisterDynamicMember(this); }
-        public void OnVisible() { Shown++; }
-        public void OnInvisible() { Hidden++; }
-    }
-
     private static Renderer Prop(string name, float z)
     {
         CullingGroupMember member = Make<CullingGroupMember>(name);
@@ -63,23 +50,61 @@ public class CullingTests : EngineTest
     }
 
     [Fact]
-    public void MovingMembersAreTestedEachFrameUntilTheyLeave()
+    public void ALockedTileShowsItsLockAndPopsWhenItComesIntoView()
     {
-        Scene(true, 10f);
-        Mover mover = Make<Mover>("Mover");
-        mover.transform.position = new Vector3(0f, 0f, 5f);
-        mover.RegisterCullingMember();
-        EngineHost.Step();
-        Assert.Equal((1, 0), (mover.Shown, mover.Hidden));
+        Camera camera = null;
+        Tile tile = null;
+        TileLocked lockCanvas = null;
+        Load(() =>
+        {
+            new GameObject("InitialisationManager").AddComponent<InitialisationManager>();
+            camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            new GameObject("CullingGroupManager").AddComponent<CullingGroupManager>();
+            var t = new GameObject("Tile");
+            t.transform.position = new Vector3(0f, 0f, 10f);
+            t.AddComponent<BoxCollider>();
+            var art = new GameObject("Tile art");
+            art.transform.SetParent(t.transform, false);
+            art.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { -Vector3.one, Vector3.one } };
+            art.AddComponent<MeshRenderer>();
+            var canvas = new GameObject("Lock");
+            canvas.transform.SetParent(t.transform, false);
+            lockCanvas = canvas.AddComponent<TileLocked>();
+            foreach (var (f, v) in new (string, object)[] { ("_canvasGroup", canvas.AddComponent<CanvasGroup>()), ("_canvasTrans", canvas.transform),
+                ("_resourcesPanel", new GameObject("R")), ("_adPanel", new GameObject("A")), ("_elements", new TileLocked.ResourceElement[0]) })
+                EngineHost.SetField(lockCanvas, f, v);
+            tile = t.AddComponent<Tile>();
+            EngineHost.SetField(tile, "_tileLocked", lockCanvas);
+            EngineHost.SetField(tile, "_resourceRequirements", new[] { new Tile.ResourceRequirement { _amount = 5 } });
+        });
+        tile.Initialise(false);
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 1);
+        Assert.True(EngineHost.StepUntil(() => InitialisationManager._pInstance._pIsFinished, 10));
+        EngineHost.StepSeconds(0.5f);
+        // Hidden off-screen (as the game hides every lock), it stays hidden while unseen.
+        tile.ToggleLockedVisuals(false);
+        EngineHost.Step(5);
+        Assert.False(lockCanvas.IsLockedVisualVisible());
 
-        mover.transform.position = new Vector3(0f, 0f, -5f);
-        EngineHost.Step();
-        Assert.Equal((1, 1), (mover.Shown, mover.Hidden));
+        // Seen: the lock of a tile the player can start paying for shows and pops, each time it comes into view.
+        camera.transform.rotation = Quaternion.identity;
+        EngineHost.Step(3);
+        Assert.True(lockCanvas.IsLockedVisualVisible());
+        Assert.True(lockCanvas.transform.localScale.x > 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(1f, lockCanvas.transform.localScale.x, 3);
+        camera.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        EngineHost.Step(3);
+        camera.transform.rotation = Quaternion.identity;
+        EngineHost.Step(3);
+        Assert.True(lockCanvas.IsLockedVisualVisible());
+        Assert.True(lockCanvas.transform.localScale.x > 1f);
 
-        mover.UnRegisterCullingMember();
-        mover.transform.position = new Vector3(0f, 0f, 5f);
+        // A destroyed tile leaves the manager's list.
+        Object.Destroy(tile.gameObject);
         EngineHost.Step(2);
-        Assert.Equal((1, 1), (mover.Shown, mover.Hidden));
+        Assert.Empty(Debug.Errors);
     }
 
     [Fact]
