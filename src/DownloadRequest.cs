@@ -38,14 +38,18 @@ public class DownloadRequest
 		_assetType = assetType;
 	}
 
-	/// <summary> Starts fetching; a local file is read from its folder, by _url as a relative path. </summary>
+	/// <summary>
+	/// Starts fetching; a local file is read from its folder, by _url as a relative path. A remote
+	/// file:// URL is read from disk, as the engine's web request does.
+	/// </summary>
 	public async void Begin()
 	{
 		_pStatus = DownloadStatus.DOWNLOADING;
 		try
 		{
 			string localFolder = _location == DownloadLocation.LOCAL_PERSISTANT ? Application.persistentDataPath : Application.streamingAssetsPath;
-			_pBytes = _location == DownloadLocation.REMOTE ? await _httpClient.GetByteArrayAsync(_url) : await File.ReadAllBytesAsync(Path.Combine(localFolder, _url));
+			bool isRemoteFile = _location == DownloadLocation.REMOTE && new Uri(_url).IsFile;
+			_pBytes = _location == DownloadLocation.REMOTE && !isRemoteFile ? await _httpClient.GetByteArrayAsync(_url) : await File.ReadAllBytesAsync(isRemoteFile ? new Uri(_url).LocalPath : Path.Combine(localFolder, _url));
 			_pStatus = DownloadStatus.SUCCEEDED;
 		}
 		catch (Exception e)

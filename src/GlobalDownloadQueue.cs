@@ -64,7 +64,7 @@ public class GlobalDownloadQueue : MirevexMonoSingleton<GlobalDownloadQueue>
 
 	public void CancelDownloads([Optional] object groupId)
 	{
-		foreach (WebRequestQueue.Entry entry in _downloadQueue.RemoveAll(e => groupId == null || Equals(e._groupId, groupId)))
+		foreach (WebRequestQueue.Entry entry in _downloadQueue.RemoveAll(e => WebRequestQueue.IsEveryGroup(groupId) || Equals(e._groupId, groupId)))
 			EndDownload(entry);
 	}
 

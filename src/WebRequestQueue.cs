@@ -53,10 +53,15 @@ public class WebRequestQueue
 		return removed;
 	}
 
-	/// <summary> Null matches every group. </summary>
+	/// <summary> Null, or an omitted [Optional] group (which comes as Type.Missing), means every group. </summary>
+	public static bool IsEveryGroup(object groupId)
+	{
+		return groupId == null || groupId == Type.Missing;
+	}
+
 	public bool IsAnyInGroup(object groupId)
 	{
-		Predicate<Entry> inGroup = entry => groupId == null || Equals(entry._groupId, groupId);
+		Predicate<Entry> inGroup = entry => IsEveryGroup(groupId) || Equals(entry._groupId, groupId);
 		return _waiting.Exists(inGroup) || _running.Exists(inGroup);
 	}
 }
