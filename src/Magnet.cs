@@ -140,7 +140,7 @@ public class Magnet : MonoBehaviour
 
 	private void Load()
 	{
-		for (int i = _resourcePickupsCollected.Count; i < PlayerPrefs.GetInt(_pSaveKey, 0); ++i)
+		for (int i = _resourcePickupsCollected.Count, saved = PlayerPrefs.GetInt(_pSaveKey, 0); i < saved; ++i)
 			AttractMetal(false);
 	}
 

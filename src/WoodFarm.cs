@@ -66,12 +66,13 @@ public class WoodFarm : MonoBehaviour
     {
         _react.Bounce();
         AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_ENVIRONMENT_HIT, transform.position);
-        // Not clamped; further hits go below zero.
-        _capacity--;
-
-        // Each hit loosens a piece of wood, held on the farm until the wood is spawned.
+        // Each hit loosens a piece of wood, held on the farm until the wood is spawned, while
+        // capacity is left.
         if (!_pIsFull)
             _resourcePickupsCollected.Add(ResourcePickup.Allocate(GlobalDefines.EResourceType.WOOD, _react.transform));
+
+        // Not clamped; further hits go below zero.
+        _capacity--;
 
         // The int overload excludes the upper bound, so any child can be picked; needs at least
         // one dust child.

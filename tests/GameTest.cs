@@ -24,6 +24,7 @@ public abstract class GameTest : EngineTest
         Player.gameObject.AddComponent<BoxCollider>();
         SetGameStatic("_player", Player);
         SetGameStatic("_helpersWithPlayer", new List<CharacterBase>());
+        SetGameStatic("_tiles", new Tile[0]);
         if (!withPools) return;
         var pools = new GameManager.ResourceParams[3];
         for (int i = 0; i < 3; i++)
