@@ -169,9 +169,13 @@ public class BuildingTests : GameTest
     {
         HBDTrap spikes = null;
         LeafPile pile = null;
+        Helper helper = null;
         Load(() =>
         {
             BuildGame(false);
+            helper = Make<Helper>("Helper", ("_moveSpeed", 4f));
+            helper.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            Child(helper, "Body").AddComponent<Animator>();
             spikes = OnTile<HBDTrap>("t1", 10f);
             EngineHost.SetField(spikes, "_spikes", Child(spikes, "Spikes"));
             pile = OnTile<LeafPile>("t2", 20f);
@@ -191,7 +195,15 @@ public class BuildingTests : GameTest
         }
 
         Assert.False(Walk(10f)._pIsDead);
-        spikes.PrimeTrap();
+
+        // A helper set to work the spikes walks up beside them and primes them, as assigned.
+        helper.OnAssignedWorkTile(spikes.GetComponentInParent<Tile>());
+        Assert.True(helper.TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_RESET_HBD_TRAP, new object[] { helper, spikes.transform.position }));
+        EngineHost.StepSeconds(4f);
+        Assert.False(spikes._pPileTrapSet);
+        EngineHost.StepSeconds(5f);
+        Assert.True(spikes._pPileTrapSet);
+        Assert.Equal(1, PlayerPrefs.GetInt("t1_hbd"));
         pile.PrimeTrap();
         Assert.True(pile.transform.Find("Leaves").gameObject.activeSelf);
         Assert.True(Walk(10f)._pIsDead);
@@ -202,7 +214,8 @@ public class BuildingTests : GameTest
         Assert.False(Walk(20f)._pIsDead);
         Assert.Equal(0, PlayerPrefs.GetInt("t2_leafpile", -1));
 
-        spikes.PrimeTrap();
+        // The helper primes the sprung spikes again after a while.
+        EngineHost.StepSeconds(2.5f);
         Assert.True(Walk(10f)._pIsDead);
         Assert.Empty(Debug.Errors);
     }

@@ -89,4 +89,41 @@ public class UIDecorationTests : EngineTest
         Assert.Same(group, SceneObjectReference.FindComponent<CanvasGroup>("Raft"));
         Assert.Null(SceneObjectReference.FindGameObject("Nothing"));
     }
+
+    [Fact]
+    public void TextRisesInAndOutBillboardsFaceTheCameraAndScalersAndSpinnersCycle()
+    {
+        Camera camera = null;
+        FadeInUpandOut fade = null;
+        LookAtCamera look = null;
+        RotateUIElement spin = null;
+        Scaler scaler = null;
+        Load(() =>
+        {
+            camera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            fade = Make<FadeInUpandOut>("Fade", ("_fadeInLength", 1f), ("_textHoldLength", 1f), ("_fadeOutLength", 1f), ("_fadeInDistance", 2f), ("_fadeOutDistance", 1f));
+            fade._textWorldSpace = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
+            look = Make<LookAtCamera>("Look");
+            spin = Make<RotateUIElement>("Spin");
+            spin.speed = 3f;
+            scaler = Make<Scaler>("Scaler");
+            scaler._scales = new[] { Vector3.one, Vector3.one * 2f, Vector3.one * 3f };
+            scaler._time = 0.5f;
+            scaler._power = 5f;
+        });
+        camera.transform.rotation = Quaternion.Euler(30f, 45f, 0f);
+        EngineHost.StepSeconds(0.9f);
+        Assert.Equal(2f, scaler.transform.localScale.x, 2);
+        Assert.InRange(fade._textWorldSpace.alpha, 0.6f, 0.99f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(3f, scaler.transform.localScale.x, 2);
+        Assert.Equal((2f, 1f), (fade.transform.localPosition.y, fade._textWorldSpace.alpha));
+        EngineHost.StepSeconds(2f);
+        Assert.Equal(0f, fade._textWorldSpace.alpha);
+        Assert.Equal(3f, fade.transform.localPosition.y, 3);
+        Assert.False(fade.gameObject.activeSelf);
+        Assert.Equal(camera.transform.rotation, look.transform.rotation);
+        Assert.Equal(0f, spin.transform.eulerAngles.x, 3);
+        Assert.NotEqual(0f, spin.transform.eulerAngles.y);
+    }
 }
