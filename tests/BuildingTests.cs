@@ -26,6 +26,22 @@ public class BuildingTests : GameTest
         return component;
     }
 
+    /// <summary> A helper on the raft; inside a scene's build. </summary>
+    private static Helper MakeHelper()
+    {
+        Helper helper = Make<Helper>("Helper", ("_moveSpeed", 4f));
+        helper.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
+        Child(helper, "Body").AddComponent<Animator>();
+        return helper;
+    }
+
+    /// <summary> Sets the helper to work the tile under the building, as HelperAssigner does. </summary>
+    private static void Assign(Helper helper, Component building, BehaviourBase.EBehaviour job)
+    {
+        helper.OnAssignedWorkTile(building.GetComponentInParent<Tile>());
+        Assert.True(helper.TryStartBehaviour(job, new object[] { helper, building.transform.position }));
+    }
+
     private static List<ResourcePickup> Waiting() { return Object.FindObjectsOfType<ResourcePickup>().Where(p => p._pIsSpawned).ToList(); }
 
     [Fact]
@@ -33,10 +49,12 @@ public class BuildingTests : GameTest
     {
         WoodFarm wood = null;
         MetalFarm metal = null;
+        Helper helper = null;
         Load(() =>
         {
             BuildGame(true);
-            wood = Make<WoodFarm>("Wood farm", ("_capacity", 3));
+            helper = MakeHelper();
+            wood = OnTile<WoodFarm>("w1", 6f, ("_capacity", 3));
             metal = Make<MetalFarm>("Metal farm", ("_capacity", 2));
             foreach (Component farm in new Component[] { wood, metal })
             {
@@ -50,11 +68,8 @@ public class BuildingTests : GameTest
         });
 
         // A helper's chops: each loosens a piece of wood that flies to the player, while the farm lasts.
-        for (int i = 0; i < 4; i++)
-        {
-            wood.TakeHit(true);
-            EngineHost.StepSeconds(1f);
-        }
+        Assign(helper, wood, BehaviourBase.EBehaviour.HELPER_WORK_WOOD_FARM);
+        EngineHost.StepSeconds(25f);
         Assert.Equal(3, Held(R.WOOD));
         Assert.True(wood._pIsFull);
 
@@ -173,9 +188,7 @@ public class BuildingTests : GameTest
         Load(() =>
         {
             BuildGame(false);
-            helper = Make<Helper>("Helper", ("_moveSpeed", 4f));
-            helper.gameObject.AddComponent<UnityEngine.AI.NavMeshAgent>();
-            Child(helper, "Body").AddComponent<Animator>();
+            helper = MakeHelper();
             spikes = OnTile<HBDTrap>("t1", 10f);
             EngineHost.SetField(spikes, "_spikes", Child(spikes, "Spikes"));
             pile = OnTile<LeafPile>("t2", 20f);
@@ -197,8 +210,7 @@ public class BuildingTests : GameTest
         Assert.False(Walk(10f)._pIsDead);
 
         // A helper set to work the spikes walks up beside them and primes them, as assigned.
-        helper.OnAssignedWorkTile(spikes.GetComponentInParent<Tile>());
-        Assert.True(helper.TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_RESET_HBD_TRAP, new object[] { helper, spikes.transform.position }));
+        Assign(helper, spikes, BehaviourBase.EBehaviour.HELPER_RESET_HBD_TRAP);
         EngineHost.StepSeconds(4f);
         Assert.False(spikes._pPileTrapSet);
         EngineHost.StepSeconds(5f);
