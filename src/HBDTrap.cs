@@ -114,9 +114,9 @@ public class HBDTrap : MonoBehaviour
 
 	void Load()
 	{
-		if (PlayerPrefs.HasKey(_pSaveKey))
+		if (PlayerPrefs.GetInt(_pSaveKey, 0) == 1)
 		{
-			// Rearms without effects when a saved key exists; PrimeTrap also saves again.
+			// Rearms without effects when it was saved primed; PrimeTrap also saves again.
 			PrimeTrap(false);
 		}
 	}

@@ -226,6 +226,11 @@ public class BuildingTests : GameTest
         Assert.False(Walk(20f)._pIsDead);
         Assert.Equal(0, PlayerPrefs.GetInt("t2_leafpile", -1));
 
+        // Spikes of a later run come back sprung, as saved.
+        HBDTrap next = OnTile<HBDTrap>("t1", 30f, ("_spikes", new GameObject("S")));
+        next.Initialise();
+        Assert.False(next._pPileTrapSet);
+
         // The helper primes the sprung spikes again after a while.
         EngineHost.StepSeconds(2.5f);
         Assert.True(Walk(10f)._pIsDead);
