@@ -10,9 +10,21 @@ public abstract class GameTest : EngineTest
 {
     protected static Player Player;
 
+    private static readonly Dictionary<FieldInfo, object> _before = new Dictionary<FieldInfo, object>();
+
     protected static void SetGameStatic(string field, object value)
     {
-        typeof(GameManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        FieldInfo f = typeof(GameManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static);
+        if (!_before.ContainsKey(f)) _before[f] = f.GetValue(null);
+        f.SetValue(null, value);
+    }
+
+    /// <summary> GameManager's statics go back as they were, for the tests that follow. </summary>
+    public override void Dispose()
+    {
+        base.Dispose();
+        foreach (var pair in _before) pair.Key.SetValue(null, pair.Value);
+        _before.Clear();
     }
 
     /// <summary> Call inside a scene's build; withPools adds a GameManager with a pickup pool per resource. </summary>
