@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using R = GlobalDefines.EResourceType;
 
-public class BuildingTests : GameTest
+public class BuildingTests : SmallGameTest
 {
     private static GameObject Child(Component parent, string name)
     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class CoinShopTests : GameTest
+public class CoinShopTests : SmallGameTest
 {
     private static GameObject CoinPrefab()
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// The least of the running game that coins, shops and buildings read: a camera, the player, and
 /// GameManager's statics (player, raft, helpers) and resource pools, set as its start-up sets them.
 /// </summary>
-public abstract class GameTest : EngineTest
+public abstract class SmallGameTest : EngineTest
 {
     protected static Player Player;
 
