@@ -9,10 +9,13 @@ using UnityEngine;
 /// </summary>
 public static class FirstScene
 {
-    public const string NAME = "Main";
+    public const string NAME = GlobalDefines.GAME_SCENE_NAME;
 
+    /// <summary> Registers the build's scenes, as its build settings list them, and loads the first. </summary>
     public static void Load()
     {
+        EngineHost.RegisterScene(NAME, Build);
+        EngineHost.RegisterScene(GlobalDefines.EMPTY_SCENE_NAME, () => { });
         EngineHost.LoadScene(NAME, Build);
     }
 
@@ -53,6 +56,7 @@ public static class FirstScene
         new GameObject("CullingGroupManager").AddComponent<CullingGroupManager>();
         BuildAds();
         BuildAppEvents();
+        GameScene.Build(mainCamera.GetComponent<Camera>(), mainCanvas);
     }
 
     /// <summary>

@@ -26,11 +26,13 @@ public class BehaviourPlayerOpeningCutScene : BehaviourBase
 	/// </summary>
 	private IEnumerator FootSteps()
 	{
-		while ((_character._pPosition - _destination).sqrMagnitude > 1f)
+		// At least one step, so a run that starts at its destination still ends after the behaviour has begun.
+		do
 		{
 			AudioHelper.PlaySfxAtPosition(GlobalDefines.AUDIO_SFX_FOOT_STEP, _character._pPosition);
 			yield return new WaitForSeconds(FOOT_STEP_INTERVAL);
 		}
+		while ((_character._pPosition - _destination).sqrMagnitude > 1f);
 		// On the raft: the texts go and the player can walk.
 		((Player)_character).ToggleOpeningCutSceneTextActive(false);
 		_character._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 0f);

@@ -32,6 +32,7 @@ public partial class GameManager : InitialisationObject
     // Cut scenes.
     private const float CUT_SCENE_SHOT_TIME = 2f;
     private const float CUT_SCENE_FADE_TIME = 0.5f;
+    private const int OPENING_CUT_SCENE_ZOMBIES = 3;
 
   #endregion
   
@@ -425,8 +426,8 @@ public partial class GameManager : InitialisationObject
   private string _msgPrefix;
   public CameraParams _pCameraParams_Follow { get { return GetCameraParams(ECamera.FOLLOW); } }
 
-  /// <summary> How much of the extra helpers countdown is left, from 1 down to 0. </summary>
-  public static float _pExtraHelpersCountdownFrac { get { return _instance == null || _instance._extraHelpersCountdown <= 0f ? 0f : Mathf.Clamp01(_currentExtraHelpersCountdown / (_instance._extraHelpersCountdown * GetGoalRewardMultiplierForRaft())); } }
+  /// <summary> How much of the extra helpers countdown is left, from 1 down to 0; held full while it waits for the next arrival. </summary>
+  public static float _pExtraHelpersCountdownFrac { get { return _instance == null || _instance._extraHelpersCountdown <= 0f ? 0f : _extraHelpersCountdownLockedUntilNextArrival ? 1f : Mathf.Clamp01(_currentExtraHelpersCountdown / (_instance._extraHelpersCountdown * GetGoalRewardMultiplierForRaft())); } }
 
   /// <summary> How much of the wait for the next zombie hoarde is left, from 1 down to 0. </summary>
   public static float _pZombieHoardeCountdownFrac { get { return _instance == null || _instance._timeBetweenZombieHoardes <= 0f ? 0f : Mathf.Clamp01(_currentZombieHoardeCountdown / _instance._timeBetweenZombieHoardes); } }
@@ -2245,6 +2246,13 @@ public partial class GameManager : InitialisationObject
     FadeJoystick(0f, 0f, false);
     SwitchCamera(ECamera.OPENING_CUT_SCENE_1);
     _player.TryStartBehaviour(BehaviourBase.EBehaviour.PLAYER_OPENING_CUT_SCENE);
+    // Zombies give chase from behind; they go back to the pool once the cut scene ends.
+    for(int i = 0; i < OPENING_CUT_SCENE_ZOMBIES && _openCutSceneZombieSpawnPoint; ++i)
+    {
+      GameObject zombie = ObjectPool.AllocateZombieFromPool(_openCutSceneZombieSpawnPoint.position + Vector3.right * (2f * i - OPENING_CUT_SCENE_ZOMBIES + 1));
+      if(zombie)
+        zombie.GetComponent<Zombie>().Initialise(BehaviourBase.EBehaviour.ZOMBIE_OPENING_CUTSCENE, false);
+    }
     yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
     SwitchCamera(ECamera.OPENING_CUT_SCENE_2);
     yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);

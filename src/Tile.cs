@@ -511,6 +511,8 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         bool isUnlocked;
         ResourceRequirement[] resources;
         _savedTileType = _tileType;
+        // Nothing saved yet: a raft tile of no spawn type starts unlocked, as a freshly placed one does.
+        _isUnlocked = _raft != null && _spawnedType == TileSpawner.SpawnType.None;
         if (saveData == null) {
             return;
         }
