@@ -20,6 +20,12 @@ public static class GameScene
     public static void Build(Camera mainCamera, Canvas canvas)
     {
         Resources.Register("Prefabs/MainSceneLighting", Prefab("MainSceneLighting").AddComponent<Light>());
+        // A silent half-second clip for each sound effect group, as the project's Resources hold them.
+        foreach (FieldInfo sfx in typeof(GlobalDefines).GetFields())
+        {
+            if (sfx.Name.StartsWith("AUDIO_SFX_"))
+                Resources.Register(sfx.GetValue(null) + "/1", AudioClip.Create(sfx.Name, 22050, 1, 44100, false));
+        }
 
         Make<CurrencyManager>("CurrencyManager", ("_playerStartCoins", 0));
         new GameObject("WorldResetManager").AddComponent<WorldResetManager>();
@@ -190,9 +196,10 @@ public static class GameScene
         HavenPrefab.tag = GlobalDefines.TAG_SAFE_HAVEN;
         HavenPrefab.AddComponent<NavMeshSurface>();
         MakeTile(HavenPrefab, "S_Dock", Vector3.zero, TileSpawner.TileType.Blank, 0);
-        GameObject dock = Child(HavenPrefab, "Dock", new Vector3(-7f, 0f, 0f));
-        dock.layer = 2;
-        BoxCollider dockTrigger = dock.AddComponent<BoxCollider>();
+        // The raft docks where it meets the haven's side, which rays pass through.
+        HavenPrefab.layer = 2;
+        BoxCollider dockTrigger = HavenPrefab.AddComponent<BoxCollider>();
+        dockTrigger.center = new Vector3(-7f, 0f, 0f);
         dockTrigger.size = new Vector3(8f, 20f, 14f);
         dockTrigger.isTrigger = true;
         var loot = new SafeHaven.SafeHavenResourceParam { _resource = new[] { new SafeHaven.SafeHavenResource { _resourceType = GlobalDefines.EResourceType.WOOD, _minAmount = 2, _maxAmount = 4 } } };
@@ -275,7 +282,9 @@ public static class GameScene
         GameObject go = Prefab(name);
         go.tag = tag;
         go.AddComponent<NavMeshAgent>().speed = speed;
-        go.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        BoxCollider body = go.AddComponent<BoxCollider>();
+        body.center = new Vector3(0f, 0.5f, 0f);
+        body.size = new Vector3(1f, 2f, 1f);
         GameObject visual = Child(go, "Visual", new Vector3(0f, -0.65f, 0f));
         visual.AddComponent<Animator>();
         visual.AddComponent<SkinnedMeshRenderer>();

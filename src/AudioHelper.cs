@@ -97,7 +97,9 @@ public static class AudioHelper
 
 	public static void StopLoopingSfxByAudioSource(AudioSource audioSource)
 	{
-		_loopingSources.Remove(audioSource);
+		// A group with no clips gave its caller no source to stop.
+		if (audioSource != null)
+			_loopingSources.Remove(audioSource);
 		Release(audioSource);
 	}
 

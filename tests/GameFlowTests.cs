@@ -33,4 +33,34 @@ public class GameFlowTests : GameTest
         Assert.True(ScreenGame.Instance._pContentVisible);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void TheGameMovesFromStateToStateAndTellsItsListeners()
+    {
+        WatchStates();
+        SkipOpening();
+        EngineHost.Step();
+
+        // The next level loads with a raft that moves.
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
+
+        // The player steps into the wheel: the raft sets off, towards the safe haven ahead.
+        ThePlayer.InitialisePosition(TileOf("R_0_-1").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 60));
+        Assert.True(GameManager.IsRaftMoving());
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        Assert.NotNull(haven);
+        Assert.True(haven.transform.position.z > GameManager._pRaft.transform.position.z);
+
+        // It docks there and stops.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 900));
+        Assert.False(GameManager.IsRaftMoving());
+        Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
+            GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN }, States);
+        Assert.Empty(Debug.Errors);
+    }
 }

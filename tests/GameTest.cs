@@ -30,4 +30,44 @@ public abstract class GameTest : EngineTest
     }
 
     protected static Player ThePlayer => (Player)GameManager._pPlayer;
+
+    /// <summary> The game's states in the order they were entered since the test began. </summary>
+    protected readonly System.Collections.Generic.List<GameManager.EGameState> States = new System.Collections.Generic.List<GameManager.EGameState>();
+
+    public override void Dispose()
+    {
+        GameManager._OnGameStateChanged -= States.Add;
+        Raft._pIsZombieBoardingBlocked = false;
+        base.Dispose();
+    }
+
+    /// <summary> Records the states entered from now on, and keeps zombies away so nothing else happens. </summary>
+    protected void WatchStates()
+    {
+        GameManager._OnGameStateChanged += States.Add;
+        CalmZombies();
+    }
+
+    /// <summary> No zombie rises or boards (after a scene load too: the manager's rate is scene data). </summary>
+    protected static void CalmZombies()
+    {
+        Raft._pIsZombieBoardingBlocked = true;
+        EngineHost.SetField(ZombieManager._pInstance, "_maxZombies", 0);
+    }
+
+    /// <summary> Lets the opening cut scene play out, to the raft moving state. </summary>
+    protected static void SkipOpening()
+    {
+        Xunit.Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
+    }
+
+    /// <summary> Steps until the reloaded scene's start-up has finished. </summary>
+    protected static void StepUntilLoaded()
+    {
+        EngineHost.Step();
+        Xunit.Assert.True(EngineHost.StepUntil(() => InitialisationManager._pInstance != null && InitialisationManager._pInstance._pIsFinished && GameManager._pIsInitialised, 300));
+    }
+
+    /// <summary> The raft's tile of the id. </summary>
+    protected static Tile TileOf(string id) => System.Array.Find(GameManager._pTiles, t => t && t._pId == id);
 }
