@@ -225,7 +225,12 @@ public static class GameScene
             }
         }
         Tile beaconTile = raft.GetComponentsInChildren<Tile>()[5];
-        Fill(Child(beaconTile.gameObject, "SosBeacon", Vector3.zero).AddComponent<SosBeacon>(), ("_repairRequirements", new[]
+        // Helpers lend a hand at the beacon from the tiles beside it.
+        GameObject beacon = Child(beaconTile.gameObject, "SosBeacon", Vector3.zero);
+        BoxCollider reach = beacon.AddComponent<BoxCollider>();
+        reach.size = new Vector3(3f * GlobalDefines.TILE_SIZE, 6f, 2f * GlobalDefines.TILE_SIZE);
+        reach.isTrigger = true;
+        Fill(beacon.AddComponent<SosBeacon>(), ("_repairRequirements", new[]
         {
             new SosBeacon.RepairRequirement { _repairType = SosBeacon.RepairRequirement.ERepeairRequirementType.RESOURCE, _resourceRepairType = GlobalDefines.EResourceType.WOOD },
         }), ("_requirementPrefab", RequirementPrefab()));

@@ -2288,8 +2288,12 @@ public partial class GameManager : InitialisationObject
     _player.TryStartBehaviour(BehaviourBase.EBehaviour.BOARD_HELICOPTER);
     foreach(CharacterBase helper in _helpersWithPlayer)
     {
+      // Whatever a helper was doing, it leaves it to board.
       if(helper)
+      {
+        helper.AbortCurrentBehaviour();
         helper.TryStartBehaviour(BehaviourBase.EBehaviour.BOARD_HELICOPTER);
+      }
     }
     yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
     SwitchCamera(ECamera.RESCUE_CUT_SCENE_3);

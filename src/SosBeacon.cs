@@ -622,8 +622,8 @@ public class SosBeacon : MonoBehaviour
 			flag = true;
 			break;
 		}
-		// Every requirement met: fixing is over and the repair completes.
-		if (!flag && _state == EState.BROKEN)
+		// Every requirement met: fixing is over and the repair completes, once.
+		if (!flag && _state == EState.BROKEN && _isFixing)
 		{
 			StopFixing();
 			StartCoroutine(CompleteRepairRoutine());

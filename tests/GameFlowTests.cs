@@ -63,4 +63,78 @@ public class GameFlowTests : GameTest
             GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN }, States);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void RepairingTheBeaconCallsTheHelicopterThatRescuesEveryoneToTheNextLevel()
+    {
+        WatchStates();
+        SkipOpening();
+        GameManager.AddExtraHelpers(1);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pHelpersOnRaft.Count == 1, 10));
+        CharacterBase helper = GameManager._pHelpersOnRaft[0];
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 100);
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+
+        // The player at the beacon pays its wood and coins; a helper coming by lends a hand.
+        SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        helper.InitialisePosition(TileOf("R_-1_-1").transform.position);
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 100, 300));
+        Assert.Equal(100 - 10, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal(GameManager.EGameState.MOVE_RAFT, GameManager._pGameState);
+        helper.InitialisePosition(beacon.transform.position);
+
+        // Repaired, the beacon calls the helicopter; everyone boards it and the next level loads.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HELICOPTER_RESCUE, 150));
+        Assert.True(beacon._pIsFixed);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED && helper.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED, 150));
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.LOAD_NEXT_LEVEL, 300));
+        StepUntilLoaded();
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Single(GameManager._pHelpersOnRaft);
+        Assert.Equal(80, CurrencyManager._pCoins);
+        Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.HELICOPTER_RESCUE, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL }, States);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ProgressIsSavedAndRestoredAfterARestart()
+    {
+        WatchStates();
+        SkipOpening();
+        EngineHost.Step();
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        int biome = GameManager.GetBiomeIndex(), raft = GameManager._p_CurrentRaftIndex;
+
+        // A tile bought with wood, coins earned, the beacon partly repaired.
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 7);
+        ThePlayer.InitialisePosition(TileOf("L_2_0").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => TileOf("L_2_0")._pIsUnlocked, 120));
+        CurrencyManager.AddCoinUI(Vector3.zero, 25);
+        SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 0, 120));
+        EngineHost.Step(30);
+
+        Restart();
+        WatchStates();
+        Assert.False(GameManager._pIsFtue);
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
+        Assert.Equal((biome, raft), (GameManager.GetBiomeIndex(), GameManager._p_CurrentRaftIndex));
+        Assert.True(TileOf("L_2_0")._pIsUnlocked);
+        Assert.False(TileOf("L_-2_0")._pIsUnlocked);
+        Assert.Equal(25, CurrencyManager._pCoins);
+
+        // The beacon takes up its repair where it was left: the two units of wood already paid.
+        beacon = Object.FindObjectOfType<SosBeacon>();
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 100);
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 125, 300));
+        Assert.Equal(100 - 13, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Empty(Debug.Errors);
+    }
 }
