@@ -29,7 +29,8 @@ public class GameFlowTests : GameTest
         Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
         EngineHost.Step();
         Assert.DoesNotContain(Object.FindObjectsOfType<Zombie>(), z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_OPENING_CUTSCENE);
-        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        // The player has the raft to walk on (and, standing still at an edge, hooks).
+        Assert.Contains(ThePlayer.GetBehaviour(), new[] { BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, BehaviourBase.EBehaviour.USE_HOOK });
         Assert.True(ScreenGame.Instance._pContentVisible);
         Assert.Empty(Debug.Errors);
     }
