@@ -125,9 +125,15 @@ public class HomeRaft : Raft, IWorldResetMember
 				group._unlockTile.LockedByLevel();
 			else if (updateVisuals && !wasUnlocked)
 			{
-				// Opened by this level up: shown once the camera gets there.
+				// Opened by this level up: shown once the camera gets there. Its tiles, asleep until
+				// now, take their saved state and join the game's tiles.
 				_unlockLevelGroup = group;
 				_unlockTileAnimGroup.Add(group._unlockTile);
+				foreach (Tile tile in group._group.GetComponentsInChildren<Tile>())
+				{
+					tile.Initialise();
+					GameManager.UpdateTileRef(tile, tile, tile._pSpawnType, tile._pTileType);
+				}
 			}
 			else
 				group._unlockTile.UnlockedByLevel();

@@ -17,8 +17,8 @@ public class TownHall : MonoBehaviour
 		if (helper == null || helper._pVisitedTownHall || homeRaft == null)
 			return;
 
+		// The visit tells the home raft, which pays for it.
 		helper.VisitTownHall();
-		homeRaft.OnHelperVisitTownHall();
 	}
 
 	/// <summary>

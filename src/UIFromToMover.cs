@@ -42,14 +42,15 @@ public class UIFromToMover : MonoBehaviour, PrefabPool.IPoolCallbacks
             }
 
             // Give it a moment to actually stick in the slot
-            // Move at `speed` to destination
+            // Move at `speed` to destination: a tween in a sequence is never speed based, so the
+            // time is worked out from the distance.
             _sequence?.Kill();
             _sequence = DOTween.Sequence();
             _sequence
                 .OnComplete(() => onComplete?.Invoke())
                 .SetSpeedBased()
                 .AppendInterval(delay)
-                .Append(_rect.DOMove(destination, speed))
+                .Append(_rect.DOMove(destination, Vector3.Distance(_rect.position, destination) / speed))
                 .Play();
         }
 

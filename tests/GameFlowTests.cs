@@ -138,4 +138,44 @@ public class GameFlowTests : GameTest
         Assert.Equal(100 - 13, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void RescuedSurvivorsLevelUpTheHomeRaftWhoseTownHallPaysItsVisitors()
+    {
+        WatchStates();
+        SkipOpening();
+        HomeRaft home = (HomeRaft)GameManager._pRaft;
+        Tile levelTile = Object.FindObjectsOfType<Tile>(true).Single(t => t._pId == "H_Level1");
+        Assert.False(levelTile.gameObject.activeInHierarchy);
+
+        // Survivors wait at the raft's edge; the player comes by each and saves it.
+        for (int i = 0; i < 3; ++i)
+        {
+            Helper survivor = GameManager._pInstance.SpawnHelperAt(TileOf("R_1_-1").transform.position);
+            survivor.Initialise(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED);
+            ThePlayer.InitialisePosition(survivor.transform.position + Vector3.left);
+            Assert.True(EngineHost.StepUntil(() => survivor.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT, 60));
+            Assert.Equal(i == 2 ? 1 : 0, home._level);
+        }
+
+        // The third makes level 1: the town hall grows, then the tiles of level 1 open for sale.
+        Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL));
+        Assert.True(home._pTownHall.transform.Find("Level1").gameObject.activeSelf);
+        Assert.False(home._pTownHall.transform.Find("Level0").gameObject.activeSelf);
+        Assert.True(levelTile.gameObject.activeInHierarchy);
+        Assert.True(EngineHost.StepUntil(() => levelTile.GetLevelUpTile().GetIsUnlocked(), 150));
+        Assert.False(levelTile._pIsPurchasingDisabled);
+        Assert.False(Object.FindObjectsOfType<Tile>(true).Single(t => t._pId == "H_Level2").GetLevelUpTile().GetIsUnlocked());
+
+        // A helper visiting the town hall is paid for the visit; the level's reward and the raft's
+        // goal (two survivors saved) paid too, once their coins have flown to the HUD.
+        Helper visitor = GameManager._pHelpersOnRaft.Cast<Helper>().First(h => !h._pVisitedTownHall);
+        int visits = home._helpersVisitedTownHallCount;
+        visitor.InitialisePosition(home._pTownHall.transform.position);
+        Assert.True(EngineHost.StepUntil(() => visitor._pVisitedTownHall, 10));
+        Assert.Equal(visits + 1, home._helpersVisitedTownHallCount);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10 + 10 + 5 * home._helpersVisitedTownHallCount, 150));
+        Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
+        Assert.Empty(Debug.Errors);
+    }
 }

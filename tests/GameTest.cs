@@ -38,6 +38,7 @@ public abstract class GameTest : EngineTest
     {
         GameManager._OnGameStateChanged -= States.Add;
         Raft._pIsZombieBoardingBlocked = false;
+        Raft._pIsMovementBlocked = false;
         base.Dispose();
     }
 
