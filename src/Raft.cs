@@ -53,6 +53,14 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
     //-------------------------------------------------------------------------
 
+    /// <summary> Stops listening, as when its raft goes with the level. </summary>
+    public void Release() {
+      Tile._OnAnyTileUnlocked -= OnAnyTileUnlocked;
+      ResourceManager._OnResourceChanged -= OnResourceChanged;
+    }
+
+    //-------------------------------------------------------------------------
+
     /// <summary> Asks the raft to run the completion sequence once the target is reached. </summary>
     void CheckGoalComplete() {
       if (_isCompleted || _currentValue < _targetValue) {
@@ -281,6 +289,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   protected void OnDestroy() {
     UnRegisterWorldResetMember();
+    _currentRaftGoal?.Release();
     _raftGoals = null;
     _initialResources = null;
 

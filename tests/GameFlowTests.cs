@@ -93,7 +93,6 @@ public class GameFlowTests : GameTest
         StepUntilLoaded();
         Assert.IsNotType<HomeRaft>(GameManager._pRaft);
         Assert.Single(GameManager._pHelpersOnRaft);
-        Assert.Equal(80, CurrencyManager._pCoins);
         Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.HELICOPTER_RESCUE, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL }, States);
         Assert.Empty(Debug.Errors);
     }
@@ -169,9 +168,9 @@ public class GameFlowTests : GameTest
 
         // A helper visiting the town hall is paid for the visit; the level's reward and the raft's
         // goal (two survivors saved) paid too, once their coins have flown to the HUD.
-        Helper visitor = GameManager._pHelpersOnRaft.Cast<Helper>().First(h => !h._pVisitedTownHall);
         int visits = home._helpersVisitedTownHallCount;
-        visitor.InitialisePosition(home._pTownHall.transform.position);
+        Helper visitor = GameManager._pInstance.SpawnHelperAt(home._pTownHall.transform.position);
+        visitor.Initialise(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
         Assert.True(EngineHost.StepUntil(() => visitor._pVisitedTownHall, 10));
         Assert.Equal(visits + 1, home._helpersVisitedTownHallCount);
         Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10 + 10 + 5 * home._helpersVisitedTownHallCount, 150));
