@@ -582,7 +582,10 @@ public partial class GameManager : InitialisationObject
 
   public static void OnRaftMove()
   {
-    // Setting off from a haven or a resumed run puts the raft back on its way.
+    // Setting off from a haven or a resumed run puts the raft back on its way; survivors still
+    // waiting on the haven are left for dead.
+    if(_gameState == EGameState.SAFE_HAVEN && _currentSafeHaven)
+      _currentSafeHaven.SwitchState(SafeHaven.EState.ABANDON);
     if(_gameState == EGameState.SAFE_HAVEN || _gameState == EGameState.RESUME_LEVEL || _gameState == EGameState.RESUME_SAFE_AREA)
       SwitchGameState(EGameState.MOVE_RAFT);
 

@@ -279,7 +279,11 @@ public class SafeHaven : MonoBehaviour
 		foreach (Helper helper in _helpers)
 		{
 			if (helper && helper.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED)
+			{
+				// The wait ends before the new behaviour can start.
+				helper.AbortCurrentBehaviour();
 				helper.TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN);
+			}
 		}
 	}
 

@@ -60,8 +60,16 @@ public class GameFlowTests : GameTest
         // It docks there and stops.
         Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 900));
         Assert.False(GameManager.IsRaftMoving());
+        Helper survivor = haven._pHelper;
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED, survivor.GetBehaviour());
+
+        // Setting off again, the raft leaves the survivor still waiting there for dead.
+        GameManager.OnRaftMove();
+        Assert.Equal(SafeHaven.EState.ABANDON, haven._pState);
+        EngineHost.Step();
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN, survivor.GetBehaviour());
         Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
-            GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN }, States);
+            GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN, GameManager.EGameState.MOVE_RAFT }, States);
         Assert.Empty(Debug.Errors);
     }
 
@@ -175,6 +183,25 @@ public class GameFlowTests : GameTest
         Assert.Equal(visits + 1, home._helpersVisitedTownHallCount);
         Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10 + 10 + 5 * home._helpersVisitedTownHallCount, 150));
         Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheHelicopterArrivingHomePlaysItsCutSceneThenTheHomeSafeAreaBegins()
+    {
+        WatchStates();
+        SkipOpening();
+        GameManager.SwitchGameState(GameManager.EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
+        Assert.True(GameManager._pInstance._pHelicopter.gameObject.activeSelf);
+        Assert.Equal(1000, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HOME_SAFE_AREA, 90));
+        Assert.Equal(0, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
+        Assert.True(ScreenGame.Instance._pContentVisible);
+
+        // Seen once, it is remembered.
+        Restart();
+        Assert.True(GameManager._phasShownArriveAtSaveAreaCutScene);
+        Assert.True(GameManager._pHasShownOpeningCutScene);
         Assert.Empty(Debug.Errors);
     }
 }
