@@ -1,0 +1,207 @@
+using System.Linq;
+using Cinemachine;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's scene and its flow: a run starts, moves between its states, plays its cut scenes,
+/// saves and restores progress, is rescued to the next level, and grows the home raft.
+/// </summary>
+public class GameFlowTests : GameTest
+{
+    [Fact]
+    public void ARunStartsOnTheHomeRaftWithTheOpeningChaseAndTheHud()
+    {
+        Assert.True(GameManager._pIsInitialised);
+        Assert.IsType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.OPENING_CUTSCENE, GameManager._pGameState);
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_OPENING_CUT_SCENE, ThePlayer.GetBehaviour());
+        Assert.Equal("ScreenGame", ScreenFacade._pInstance._pCurrentScreen._pScreenName);
+
+        // Start tiles are unlocked, the tiles for sale are locked, and the follow camera holds the raft.
+        Tile[] tiles = GameManager._pTiles;
+        Assert.True(tiles.Single(t => t._pId == "R_0_0")._pIsUnlocked);
+        Assert.False(tiles.Single(t => t._pId == "L_2_0")._pIsUnlocked);
+        Assert.Equal(GameManager._pRaft.transform, GameManager._pInstance._pCameraParams_Follow._virtualCamera.Follow);
+
+        // Zombies chase the player onto the raft, and go once the cut scene is over.
+        Assert.Equal(3, Object.FindObjectsOfType<Zombie>().Count(z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_OPENING_CUTSCENE));
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
+        EngineHost.Step();
+        Assert.DoesNotContain(Object.FindObjectsOfType<Zombie>(), z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_OPENING_CUTSCENE);
+        // The player has the raft to walk on (and, standing still at an edge, hooks).
+        Assert.Contains(ThePlayer.GetBehaviour(), new[] { BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, BehaviourBase.EBehaviour.USE_HOOK });
+        Assert.True(ScreenGame.Instance._pContentVisible);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheGameMovesFromStateToStateAndTellsItsListeners()
+    {
+        WatchStates();
+        SkipOpening();
+        EngineHost.Step();
+
+        // The next level loads with a raft that moves.
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
+
+        // The player steps into the wheel: the raft sets off, towards the safe haven ahead.
+        ThePlayer.InitialisePosition(TileOf("R_0_-1").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 60));
+        Assert.True(GameManager.IsRaftMoving());
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        Assert.NotNull(haven);
+        Assert.True(haven.transform.position.z > GameManager._pRaft.transform.position.z);
+
+        // It docks there and stops.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 900));
+        Assert.False(GameManager.IsRaftMoving());
+        Helper survivor = haven._pHelper;
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED, survivor.GetBehaviour());
+
+        // Setting off again, the raft leaves the survivor still waiting there for dead.
+        GameManager.OnRaftMove();
+        Assert.Equal(SafeHaven.EState.ABANDON, haven._pState);
+        EngineHost.Step();
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN, survivor.GetBehaviour());
+        Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
+            GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN, GameManager.EGameState.MOVE_RAFT }, States);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void RepairingTheBeaconCallsTheHelicopterThatRescuesEveryoneToTheNextLevel()
+    {
+        WatchStates();
+        SkipOpening();
+        GameManager.AddExtraHelpers(1);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pHelpersOnRaft.Count == 1, 10));
+        CharacterBase helper = GameManager._pHelpersOnRaft[0];
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 100);
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+
+        // The player at the beacon pays its wood and coins; a helper coming by lends a hand.
+        SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        helper.InitialisePosition(TileOf("R_-1_-1").transform.position);
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 100, 300));
+        Assert.Equal(100 - 10, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal(GameManager.EGameState.MOVE_RAFT, GameManager._pGameState);
+        helper.InitialisePosition(beacon.transform.position);
+
+        // Repaired, the beacon calls the helicopter; everyone boards it and the next level loads.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HELICOPTER_RESCUE, 150));
+        Assert.True(beacon._pIsFixed);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED && helper.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED, 150));
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.LOAD_NEXT_LEVEL, 300));
+        StepUntilLoaded();
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Single(GameManager._pHelpersOnRaft);
+        Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.HELICOPTER_RESCUE, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL }, States);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ProgressIsSavedAndRestoredAfterARestart()
+    {
+        WatchStates();
+        SkipOpening();
+        EngineHost.Step();
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        int biome = GameManager.GetBiomeIndex(), raft = GameManager._p_CurrentRaftIndex;
+
+        // A tile bought with wood, coins earned, the beacon partly repaired.
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 7);
+        ThePlayer.InitialisePosition(TileOf("L_2_0").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => TileOf("L_2_0")._pIsUnlocked, 120));
+        CurrencyManager.AddCoinUI(Vector3.zero, 25);
+        SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 0, 120));
+        EngineHost.Step(30);
+
+        Restart();
+        WatchStates();
+        Assert.False(GameManager._pIsFtue);
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
+        Assert.Equal((biome, raft), (GameManager.GetBiomeIndex(), GameManager._p_CurrentRaftIndex));
+        Assert.True(TileOf("L_2_0")._pIsUnlocked);
+        Assert.False(TileOf("L_-2_0")._pIsUnlocked);
+        Assert.Equal(25, CurrencyManager._pCoins);
+
+        // The beacon takes up its repair where it was left: the two units of wood already paid.
+        beacon = Object.FindObjectOfType<SosBeacon>();
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 100);
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 125, 300));
+        Assert.Equal(100 - 13, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void RescuedSurvivorsLevelUpTheHomeRaftWhoseTownHallPaysItsVisitors()
+    {
+        WatchStates();
+        SkipOpening();
+        HomeRaft home = (HomeRaft)GameManager._pRaft;
+        Tile levelTile = Object.FindObjectsOfType<Tile>(true).Single(t => t._pId == "H_Level1");
+        Assert.False(levelTile.gameObject.activeInHierarchy);
+
+        // Survivors wait at the raft's edge; the player comes by each and saves it.
+        for (int i = 0; i < 3; ++i)
+        {
+            Helper survivor = GameManager._pInstance.SpawnHelperAt(TileOf("R_1_-1").transform.position);
+            survivor.Initialise(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED);
+            ThePlayer.InitialisePosition(survivor.transform.position + Vector3.left);
+            Assert.True(EngineHost.StepUntil(() => survivor.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT, 60));
+            Assert.Equal(i == 2 ? 1 : 0, home._level);
+        }
+
+        // The third makes level 1: the town hall grows, then the tiles of level 1 open for sale.
+        Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL));
+        Assert.True(home._pTownHall.transform.Find("Level1").gameObject.activeSelf);
+        Assert.False(home._pTownHall.transform.Find("Level0").gameObject.activeSelf);
+        Assert.True(levelTile.gameObject.activeInHierarchy);
+        Assert.True(EngineHost.StepUntil(() => levelTile.GetLevelUpTile().GetIsUnlocked(), 150));
+        Assert.False(levelTile._pIsPurchasingDisabled);
+        Assert.False(Object.FindObjectsOfType<Tile>(true).Single(t => t._pId == "H_Level2").GetLevelUpTile().GetIsUnlocked());
+
+        // A helper visiting the town hall is paid for the visit; the level's reward and the raft's
+        // goal (two survivors saved) paid too, once their coins have flown to the HUD.
+        int visits = home._helpersVisitedTownHallCount;
+        Helper visitor = GameManager._pInstance.SpawnHelperAt(home._pTownHall.transform.position);
+        visitor.Initialise(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
+        Assert.True(EngineHost.StepUntil(() => visitor._pVisitedTownHall, 10));
+        Assert.Equal(visits + 1, home._helpersVisitedTownHallCount);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10 + 10 + 5 * home._helpersVisitedTownHallCount, 150));
+        Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheHelicopterArrivingHomePlaysItsCutSceneThenTheHomeSafeAreaBegins()
+    {
+        WatchStates();
+        SkipOpening();
+        GameManager.SwitchGameState(GameManager.EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
+        Assert.True(GameManager._pInstance._pHelicopter.gameObject.activeSelf);
+        Assert.Equal(1000, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HOME_SAFE_AREA, 90));
+        Assert.Equal(0, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
+        Assert.True(ScreenGame.Instance._pContentVisible);
+
+        // Seen once, it is remembered.
+        Restart();
+        Assert.True(GameManager._phasShownArriveAtSaveAreaCutScene);
+        Assert.True(GameManager._pHasShownOpeningCutScene);
+        Assert.Empty(Debug.Errors);
+    }
+}
