@@ -134,14 +134,17 @@ public static class GameScene
         Screen<ScreenLayerPlayerControl>(canvas, true);
         Fill(Child(canvas.gameObject, "Joystick", Vector3.zero, typeof(RectTransform)).AddComponent<JoystickFader>());
 
-        Fill(Screen<ScreenOverlayTileSpawner>(canvas, false));
+        ScreenOverlayTileSpawner tileSpawner = Screen<ScreenOverlayTileSpawner>(canvas, false);
+        Fill(tileSpawner, ("_tileSpawnerOption", Template<TileSpawnerOption>(tileSpawner.gameObject)));
         Fill(Screen<ScreenOverlayTileAd>(canvas, false));
         Fill(Screen<ScreenOverlayChest>(canvas, false));
         Fill(Screen<ScreenOverlayStopHooking>(canvas, false));
         Fill(Screen<ScreenOverlayAssignHelper>(canvas, false));
         Fill(Screen<ScreenOverlayBlueprintPurchased>(canvas, false));
         Fill(Screen<ScreenOverlayArmory>(canvas, false), ("batIcons", new[] { Icon("Bat"), Icon("BatSpiked"), Icon("BatWire") }), ("_costForLevel", new[] { 50, 100, 200 }));
-        Fill(Screen<ScreenOverlayWorkbench>(canvas, false), ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()));
+        ScreenOverlayWorkbench workbench = Screen<ScreenOverlayWorkbench>(canvas, false);
+        Fill(workbench, ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()),
+            ("_blueprintItemBaseObj", Template<WorkbenchItem>(workbench.gameObject, ("_adPlacementID", "REWARD_VIDEO"))));
         Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
     }
@@ -306,6 +309,15 @@ public static class GameScene
         Child(row, "Icon", Vector3.zero, typeof(RectTransform), typeof(Image));
         Child(row, "Amount", Vector3.zero, typeof(RectTransform), typeof(TextMeshProUGUI));
         return row;
+    }
+
+    /// <summary> An inactive row of the screen, which it copies for each entry it lists. </summary>
+    private static GameObject Template<T>(GameObject screen, params (string field, object value)[] fields) where T : Component
+    {
+        GameObject go = Child(screen, typeof(T).Name, Vector3.zero, typeof(RectTransform));
+        Fill(go.AddComponent<T>(), fields);
+        go.SetActive(false);
+        return go;
     }
 
     private static T Screen<T>(Canvas canvas, bool isLayer) where T : ScreenBase

@@ -100,11 +100,10 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public Vector3 GetSlotPosition(GlobalDefines.EResourceType resourceType)
     {
-        // Without a slot the caller gets Vector3.zero, which is a world position rather than a HUD
-        // point.
+        // Without a slot the caller gets the slot root, where the type's slot will appear.
         if (HasResourceSlot(resourceType) == false)
         {
-            return Vector3.zero;
+            return _resourceSlotRoot.position;
         }
 
         var slot = _slotRefs[resourceType];

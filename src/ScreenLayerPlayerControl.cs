@@ -39,6 +39,11 @@ public class ScreenLayerPlayerControl : ScreenBase<ScreenLayerPlayerControl> {
     _pointerVector = new Vector2(_pointerVector.x, _pointerVector.y);
   }
 
+  protected override void OnRegisterScreen() {
+    // A layer of the HUD, shown with it.
+    ScreenGame.Instance.RegisterScreen(this);
+  }
+
   protected override void OnExitScreen() {
     base.OnExitScreen();
     MobileInputManager.DisableInputManager();

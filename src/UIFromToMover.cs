@@ -49,7 +49,7 @@ public class UIFromToMover : MonoBehaviour, PrefabPool.IPoolCallbacks
                 .OnComplete(() => onComplete?.Invoke())
                 .SetSpeedBased()
                 .AppendInterval(delay)
-                .Append(_rect.DOMove(destination, speed))
+                .Append(_rect.DOMove(destination, Vector3.Distance(_rect.position, destination) / speed))
                 .Play();
         }
 

@@ -294,7 +294,7 @@ namespace UnityEngine
                     if (!RayBox(origin, d, box, out t, out normal)) continue;
                 }
                 if (t > maxDistance) continue;
-                if (t < 0f)
+                if (t <= 0f)
                 {
                     if (radius <= 0f) continue;
                     hits.Add(new RaycastHit { collider = c, distance = 0f, normal = -d, point = Vector3.zero });

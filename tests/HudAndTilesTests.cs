@@ -1,0 +1,145 @@
+using System.Linq;
+using RatKingAssets.MobileInputManager;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// The HUD, tiles and rewards: counters, slots and arrows, icons that fly to the HUD, the joystick,
+/// buying tiles and buildings, the workbench, chests and the rewarded offers.
+/// </summary>
+public class HudAndTilesTests : GameTest
+{
+    /// <summary> Steps past the opening chase to the run on the raft. </summary>
+    private static void Play()
+    {
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
+        EngineHost.Step();
+    }
+
+    private static string Text(Component screen, string name) { return screen.transform.Find(name).GetComponent<TMP_Text>().text; }
+
+    /// <summary> Presses on the player control layer and drags by the offset (none: lets go). </summary>
+    private static void Steer(Vector2? drag)
+    {
+        var pointer = new PointerEventData(null) { position = new Vector2(540f, 600f), pressPosition = new Vector2(540f, 600f) };
+        if (drag == null)
+        {
+            ScreenLayerPlayerControl.Instance.OnPointerUp(pointer);
+            return;
+        }
+        ScreenLayerPlayerControl.Instance.OnPointerDown(pointer);
+        pointer.position += drag.Value;
+        Input.mousePosition = pointer.position;
+        ScreenLayerPlayerControl.Instance.OnPointerDrag(pointer);
+    }
+
+    private static Tile TileOf(string id) { return GameManager._pTiles.Single(t => t && t._pId == id); }
+
+    [Fact]
+    public void TheHudCountsCoinsHelpersAndResourcesWhenTheirIconsLand()
+    {
+        Play();
+        ScreenGame hud = ScreenGame.Instance;
+        Assert.Equal("x0", Text(hud, "_coinAmount"));
+        Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(hud, "_helpersAmount"));
+
+        // A chest's wood and a coin fly from the raft; each is counted when its icon lands.
+        ResourceManager.AddResource(GameManager._pRaft.transform.position, GlobalDefines.EResourceType.WOOD, 3);
+        CurrencyManager.AddCoin(GameManager._pRaft.transform.position, 2);
+        EngineHost.Step();
+        Assert.Equal(0, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal(0, CurrencyManager._pCoins);
+        UIFromToMover coin = ScreenLayerEffects.Instance.GetComponentsInChildren<UIFromToMover>().Single(m => m.transform.Find("_image").GetComponent<UnityEngine.UI.Image>().sprite.name == "Coin");
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 2, 120));
+        Assert.Equal(hud._pCoinPosition, coin.transform.position);
+        Assert.Equal("x2", Text(hud, "_coinAmount"));
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 3, 120));
+        Assert.True(hud.HasResourceSlot(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal("3", hud.GetComponentsInChildren<ResourceSlot>().Single().transform.Find("_amountText").GetComponent<TMP_Text>().text);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HudArrowsPointAtOffScreenZombiesAndTheHudPulses()
+    {
+        Play();
+        ScreenGame hud = ScreenGame.Instance;
+        ZombieManager._pInstance.BoardZombie();
+        Zombie zombie = ZombieManager._pInstance._pZombies.Last();
+        zombie.transform.position = GameManager._pRaft.transform.position + new Vector3(-300f, 0f, 0f);
+        EngineHost.Step();
+        int i = GameManager._pHelpersOnRaft.Count + ZombieManager._pInstance._pZombies.Count - 1;
+        RectTransform arrow = hud.transform.Find("Indicator" + i).GetComponent<RectTransform>();
+        Assert.True(arrow.gameObject.activeSelf && arrow.GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.Equal(0f, arrow.localPosition.x);
+        Assert.True(Vector3.Angle(arrow.localRotation * Vector3.up, Vector3.left) < 1f);
+
+        // In view: no arrow shows.
+        zombie.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 20f;
+        EngineHost.Step();
+        Assert.False(arrow.GetComponent<UnityEngine.UI.Image>().enabled);
+
+        // A pulse swells the counter and settles back.
+        Transform coins = hud.transform.Find("_coinsRect");
+        hud.PulseCoins();
+        EngineHost.Step(2);
+        Assert.True(coins.localScale.x > 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(Vector3.one, coins.localScale);
+    }
+
+    [Fact]
+    public void DraggingSteersThePlayerAndTheJoystickFadesInForPlay()
+    {
+        CanvasGroup joystick = JoystickFader._pInstance.transform.Find("_canvasGroup").GetComponent<CanvasGroup>();
+        EngineHost.Step();
+        Assert.Equal(0f, joystick.alpha);
+        Play();
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(1f, joystick.alpha);
+        Assert.True(joystick.interactable);
+        Assert.True(ScreenLayerPlayerControl.Instance.isActiveAndEnabled);
+
+        Vector3 start = ThePlayer.transform.position;
+        var press = new PointerEventData(null) { position = new Vector2(540f, 600f), pressPosition = new Vector2(540f, 600f) };
+        ScreenLayerPlayerControl.Instance.OnPointerDown(press);
+        Input.mousePosition = new Vector3(640f, 600f, 0f);
+        press.position = Input.mousePosition;
+        ScreenLayerPlayerControl.Instance.OnPointerDrag(press);
+        EngineHost.StepSeconds(0.5f);
+        Vector3 moved = ThePlayer.transform.position - start;
+        Assert.True(moved.x > 1f && Mathf.Abs(moved.z) < 0.5f, moved.ToString());
+        ScreenLayerPlayerControl.Instance.OnPointerUp(press);
+        EngineHost.Step();
+        start = ThePlayer.transform.position;
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(start, ThePlayer.transform.position);
+    }
+
+    [Fact]
+    public void ALockedTileIsBoughtWithWoodThenABuildingIsChosenForIt()
+    {
+        Play();
+        Tile tile = TileOf("L_2_0");
+        Assert.False(tile._pIsUnlocked);
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 7);
+        ThePlayer.transform.position = TileOf("R_1_0").transform.position;
+        Steer(new Vector2(100f, 0f));
+        Assert.True(EngineHost.StepUntil(() => tile._pIsUnlocked, 150));
+        Steer(null);
+        Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        ScreenOverlayTileSpawner spawner = ScreenOverlayTileSpawner.Instance;
+        Assert.True(spawner._pIsShowing);
+        Assert.Equal(new[] { "Wheel", "Claw" }, spawner.GetComponentsInChildren<TileSpawnerOption>().Select(o => o._spawnerIconImg.sprite.name));
+        spawner.SpawnMovementTile();
+        EngineHost.Step(30);
+        Assert.False(spawner._pIsShowing);
+        Tile wheel = TileOf("L_2_0");
+        Assert.Equal(TileSpawner.TileType.Wheel, wheel._pTileType);
+        Assert.True(wheel._pIsUnlocked);
+        Assert.NotNull(wheel.GetComponentInChildren<RaftWheel>());
+        Assert.Empty(Debug.Errors);
+    }
+}
