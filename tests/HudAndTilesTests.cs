@@ -35,6 +35,26 @@ public class HudAndTilesTests : GameTest
         ScreenLayerPlayerControl.Instance.OnPointerDrag(pointer);
     }
 
+    /// <summary> Watches the fake rewarded video: clicks its panel, and its reward panel when to the end. </summary>
+    private static void WatchAd(bool toTheEnd)
+    {
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Click("Show Reward Video Ad (OK)");
+        if (toTheEnd)
+            Click("Rewarded! (OK)");
+        Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 200));
+    }
+
+    private static void Click(string panel)
+    {
+        Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 60));
+        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
+        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Step();
+        Input.SetMouseButton(0, false);
+    }
+
     private static Tile TileOf(string id) { return GameManager._pTiles.Single(t => t && t._pId == id); }
 
     [Fact]
@@ -140,6 +160,46 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(TileSpawner.TileType.Wheel, wheel._pTileType);
         Assert.True(wheel._pIsUnlocked);
         Assert.NotNull(wheel.GetComponentInChildren<RaftWheel>());
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void AChestOpensWhenThePlayerStandsByItAndGivesItsRewardForAnAdWatchedToTheEnd()
+    {
+        Play();
+        typeof(GameManager).GetField("_currentSafeHavenIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1);
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<Chest>() != null, 10));
+        Chest chest = Object.FindObjectOfType<Chest>();
+        ThePlayer.transform.position = chest.transform.position;
+        ScreenOverlayChest overlay = ScreenOverlayChest.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 10));
+        Assert.Same(chest, overlay._pChest);
+        bool isCoins = chest._pRewardType != GlobalDefines.ERewardType.RESOURCE;
+        int amount = isCoins ? chest._pCurrencyAmount : chest._pResourceAmount;
+        System.Func<int> held = () => isCoins ? CurrencyManager._pCoins : ResourceManager.GetResourceAmount(chest._pRewardResource);
+        Assert.True(amount > 0);
+        Assert.Equal(amount + " Chest Reward!", Text(overlay, "_rewardAmountText"));
+
+        // Closed: no reward, and it opens again only after a while.
+        overlay.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        EngineHost.StepSeconds(2f);
+        Assert.False(overlay._pIsShowing);
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 60));
+
+        // An ad closed before its end gives nothing; one watched to the end gives the reward.
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        overlay.OnBtnWatchAd();
+        WatchAd(false);
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(0, held());
+        Assert.True(chest);
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        overlay.OnBtnWatchAd();
+        WatchAd(true);
+        Assert.True(EngineHost.StepUntil(() => held() == amount, 300));
+        Assert.True(EngineHost.StepUntil(() => !chest, 60));
         Assert.Empty(Debug.Errors);
     }
 }
