@@ -17,6 +17,9 @@ public abstract class GameTest : EngineTest
     {
         // A new process starts with no save record read yet.
         SaveData._saveData = null;
+        // Nor the ads' settings and placements.
+        foreach (string field in new[] { "_sSettings", "_sRuntimePlacementDataList", "_sRuntimePlacementDataLookup", "_sMainSystems", "_sActiveSystems" })
+            typeof(PrinoLix.Ads.AdFacade).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         FirstScene.Load();
         Xunit.Assert.True(EngineHost.StepUntil(() => InitialisationManager._pInstance._pIsFinished, 300));
     }

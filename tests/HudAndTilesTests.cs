@@ -11,6 +11,17 @@ using Xunit;
 /// </summary>
 public class HudAndTilesTests : GameTest
 {
+    public HudAndTilesTests()
+    {
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        Application.internetReachability = NetworkReachability.NotReachable;
+    }
+
     /// <summary> Steps past the opening chase to the run on the raft. </summary>
     private static void Play()
     {
@@ -35,19 +46,25 @@ public class HudAndTilesTests : GameTest
         ScreenLayerPlayerControl.Instance.OnPointerDrag(pointer);
     }
 
-    /// <summary> Watches the fake rewarded video: clicks its panel, and its reward panel when to the end. </summary>
-    private static void WatchAd(bool toTheEnd)
+    /// <summary> Watches the fake rewarded video to its end: its panel, then its reward panel. </summary>
+    private static void WatchAd()
     {
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Click("Show Reward Video Ad (OK)");
-        if (toTheEnd)
-            Click("Rewarded! (OK)");
-        Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 200));
+        Click("Rewarded! (OK)");
+        Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 60));
+    }
+
+    /// <summary> The button pressed with no internet: the ad fails. </summary>
+    private static void FailAd(System.Action onButton)
+    {
+        Application.internetReachability = NetworkReachability.NotReachable;
+        onButton();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
     private static void Click(string panel)
     {
-        Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 60));
+        Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 150));
         Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
         Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
         Input.SetMouseButton(0, true);
@@ -187,19 +204,52 @@ public class HudAndTilesTests : GameTest
         Assert.False(overlay._pIsShowing);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 60));
 
-        // An ad closed before its end gives nothing; one watched to the end gives the reward.
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        overlay.OnBtnWatchAd();
-        WatchAd(false);
+        // An ad that fails gives nothing; one watched to the end gives the reward.
+        FailAd(overlay.OnBtnWatchAd);
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         EngineHost.StepSeconds(1f);
         Assert.Equal(0, held());
         Assert.True(chest);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
         overlay.OnBtnWatchAd();
-        WatchAd(true);
+        WatchAd();
         Assert.True(EngineHost.StepUntil(() => held() == amount, 300));
         Assert.True(EngineHost.StepUntil(() => !chest, 60));
         Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void AnAdTileIsBoughtByAnAdWatchedToTheEnd()
+    {
+        Play();
+        Tile tile = TileOf("L_-2_0");
+        EngineHost.SetField(tile, "_isAd", true);
+        ThePlayer.transform.position = TileOf("R_-1_0").transform.position;
+        Steer(new Vector2(-100f, 0f));
+        ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        Steer(null);
+        Assert.Same(tile, overlay._pTile);
+
+        FailAd(overlay.OnBtnWatchAd);
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        Assert.False(tile._pIsUnlocked);
+        overlay.ShowScreen();
+        EngineHost.Step(2);
+        overlay.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(tile._pIsUnlocked);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayTileSpawner.Instance._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HomeTilesAreForSaleFromTheirHomeLevel()
+    {
+        Tile[] LevelTiles() => GameManager._pRaft.GetComponentsInChildren<Tile>(true).Where(t => t._pId.StartsWith("H_Level")).ToArray();
+        Assert.All(LevelTiles(), t => Assert.False(t.GetLockedVisible()));
+        PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, 1);
+        Restart();
+        Assert.Equal(new[] { true, false }, LevelTiles().Select(t => t.GetLockedVisible()));
     }
 }
