@@ -44,7 +44,7 @@ public class WorkbenchItem : MonoBehaviour
         bool canBuy = !_pIsPurchased && CurrencyManager._pCoins >= _attributes._workbenchCost;
         _purchaseObj.SetActive(canBuy);
         _tickObj.SetActive(_pIsPurchased);
-        _isAdPurchasable = !_pIsPurchased && !canBuy && ProjectAdFacade.IsRewardVideoAdAvailable(_adPlacementID);
+        _isAdPurchasable = !_pIsPurchased && !canBuy && !_isWatchingAd && ProjectAdFacade.IsRewardVideoAdAvailable(_adPlacementID);
         _watchAdObj.SetActive(_isAdPurchasable || _isWatchingAd);
     }
     public void TryPurchaseBluePrint()

@@ -252,4 +252,47 @@ public class HudAndTilesTests : GameTest
         Restart();
         Assert.Equal(new[] { true, false }, LevelTiles().Select(t => t.GetLockedVisible()));
     }
+
+    [Fact]
+    public void AWorkbenchBlueprintIsBoughtForCoinsOrAnAdAndItsBuildingIsThenOffered()
+    {
+        Play();
+        CurrencyManager.AddCoinUI(Vector3.zero, 50);
+        TileSpawner spawner = TileOf("L_2_0").GetComponent<TileSpawner>();
+        Assert.Null(spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence));
+        ScreenOverlayWorkbench.Instance.ShowScreen();
+        EngineHost.Step(2);
+        WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        Assert.Equal("HBDTrap", item._titleText.text);
+        Assert.Equal("75", item._costText.text);
+
+        // Too few coins: only the ad buys it, and only when watched to the end.
+        Assert.False(item._purchaseObj.activeSelf);
+        Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
+        item.TryPurchaseBluePrint();
+        FailAd(item.TryPurchaseViaRV);
+        EngineHost.Step();
+        Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        item.TryPurchaseViaRV();
+        WatchAd();
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        Assert.Equal(50, CurrencyManager._pCoins);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayBlueprintPurchased.Instance._pIsShowing, 10));
+        Assert.Equal("HBDTrap", ScreenOverlayBlueprintPurchased.Instance._cardTitle.text);
+        spawner.ChooseTileTypes();
+        Assert.Equal(TileSpawner.TileType.HPDTrap, spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence)._pTileType);
+
+        // With coins enough it is bought for them.
+        PlayerPrefs.DeleteKey(GlobalDefines.SK_WORKBENCH_PURCHASED_PREFIX + "HBDTrap");
+        CurrencyManager.AddCoinUI(Vector3.zero, 50);
+        item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        EngineHost.Step();
+        Assert.True(item._purchaseObj.activeSelf);
+        item.TryPurchaseBluePrint();
+        Assert.Equal(25, CurrencyManager._pCoins);
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        EngineHost.Step();
+        Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
+        Assert.Empty(Debug.Errors);
+    }
 }
