@@ -67,6 +67,12 @@ public class ScreenOverlayWorkbench : ScreenBase<ScreenOverlayWorkbench> {
         ClearBlueprintItems();
     }
 
+    protected override void OnDestroy() {
+        base.OnDestroy();
+        // Unloaded while showing: the player's static event lets go of it too.
+        Player._OnTileChanged -= OnPlayerTileChanged;
+    }
+
     public void OnBtnClose() {
         AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_BUTTON_CLICK);
         HideScreen();

@@ -105,7 +105,8 @@ public class HudAndTilesTests : GameTest
         ScreenGame hud = ScreenGame.Instance;
         ZombieManager._pInstance.BoardZombie();
         Zombie zombie = ZombieManager._pInstance._pZombies.Last();
-        zombie.transform.position = GameManager._pRaft.transform.position + new Vector3(-300f, 0f, 0f);
+        Transform view = Camera.main.transform;
+        zombie.transform.position = view.position + view.forward * 30f - view.right * 300f;
         EngineHost.Step();
         int i = GameManager._pHelpersOnRaft.Count + ZombieManager._pInstance._pZombies.Count - 1;
         RectTransform arrow = hud.transform.Find("Indicator" + i).GetComponent<RectTransform>();
@@ -213,7 +214,7 @@ public class HudAndTilesTests : GameTest
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
         overlay.OnBtnWatchAd();
         WatchAd();
-        Assert.True(EngineHost.StepUntil(() => held() == amount, 300));
+        Assert.True(EngineHost.StepUntil(() => held() == amount, 300), held() + " " + amount + " " + isCoins + (bool)chest);
         Assert.True(EngineHost.StepUntil(() => !chest, 60));
         Assert.Empty(Debug.Errors);
     }
