@@ -145,7 +145,8 @@ public static class GameScene
         ScreenOverlayWorkbench workbench = Screen<ScreenOverlayWorkbench>(canvas, false);
         Fill(workbench, ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()),
             ("_blueprintItemBaseObj", Template<WorkbenchItem>(workbench.gameObject, ("_adPlacementID", "REWARD_VIDEO"))));
-        Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
+        ScreenOverlayExtraHelpersRV extraHelpers = Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
+        extraHelpers.transform.Find("_resourceAmountText").GetComponent<TMP_Text>().text = "3";
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
     }
 

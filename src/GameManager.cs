@@ -1913,7 +1913,8 @@ public partial class GameManager : InitialisationObject
       return true;
     _currentExtraHelpersCountdown -= Time.deltaTime;
 
-    if(_currentExtraHelpersCountdown <= 0)
+    // With the HUD's offer there, the offer ends the countdown.
+    if(_currentExtraHelpersCountdown <= 0 && ScreenOverlayExtraHelpersRV.Instance == null)
     {
       ResetExtraHelpersRVCountdown();
 
@@ -2007,7 +2008,8 @@ public partial class GameManager : InitialisationObject
     if(_zombieHoardInProgress == false)
       _currentZombieHoardeCountdown -= Time.deltaTime;
 
-    if(_zombieHoardInProgress == false && _currentZombieHoardeCountdown <= 0)
+    // With the HUD's offer there, the offer ends the countdown.
+    if(_zombieHoardInProgress == false && _currentZombieHoardeCountdown <= 0 && ScreenOverlayZombieHoardeRV.Instance == null)
     {
       // Hordes last 30 s. Returns false only on the frame a horde starts.
       int duration = 30;

@@ -151,6 +151,8 @@ public class ScreenOverlayExtraHelpersRV : ScreenBase<ScreenOverlayExtraHelpersR
   protected override void OnExitScreen() {
     base.OnExitScreen();
     Time.timeScale = 1f;
+    // Declined, or the ad gave nothing: the countdown starts again.
+    if (GameManager._pExtraHelpersCountdownFrac <= 0.0001f) GameManager.ResetExtraHelpersRVCountdown();
   }
 
   private void GiveReward() {

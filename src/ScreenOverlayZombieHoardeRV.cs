@@ -134,6 +134,11 @@ public class ScreenOverlayZombieHoardeRV : ScreenBase<ScreenOverlayZombieHoardeR
     protected override void OnExitScreen() {
         base.OnExitScreen();
         Time.timeScale = 1f;
+        // Not put off: the hoarde comes, and the countdown to the next starts.
+        if (GameManager._pZombieHoardeCountdownFrac <= 0.0001f) {
+            GameManager.StartZombieHoarde(HOARDE_DURATION);
+            GameManager.ResetZombieHoardeRVCountdown();
+        }
     }
 
     /// <summary>
@@ -170,6 +175,8 @@ public class ScreenOverlayZombieHoardeRV : ScreenBase<ScreenOverlayZombieHoardeR
     }
 
     private const string DEBUG_LOG_PREFIX = "[ScreenOverlayZombieHoardeRV] ";
+
+    private const int HOARDE_DURATION = 30;
 
     [SerializeField]
     private TMP_Text _resourceAmountText;

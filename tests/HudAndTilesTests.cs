@@ -296,4 +296,59 @@ public class HudAndTilesTests : GameTest
         Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void TheExtraHelpersOfferComesWhenItsCountdownEndsAndGivesHelpersForAnAd()
+    {
+        Play();
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 2f);
+        GameManager.ResetExtraHelpersRVCountdown();
+        ScreenOverlayExtraHelpersRV offer = ScreenOverlayExtraHelpersRV.Instance;
+        EngineHost.StepSeconds(1f);
+        Assert.False(offer._pIsShowing);
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 60));
+        Assert.Equal(0f, Time.timeScale);
+
+        // Closed, or an ad that fails: no helpers, and the countdown starts again.
+        int helpers = Object.FindObjectsOfType<Helper>().Length;
+        offer.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(GameManager._pExtraHelpersCountdownFrac > 0.9f);
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        FailAd(offer.OnBtnWatchAd);
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        EngineHost.Step(30);
+        Assert.Equal(helpers, Object.FindObjectsOfType<Helper>().Length);
+
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        offer.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Helper>().Length == helpers + 3, 150));
+        Assert.False(offer._pIsShowing);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheZombieHoardeOfferPutsTheHoardeOffForAnAdOrLetsItCome()
+    {
+        Play();
+        EngineHost.SetField(GameManager._pInstance, "_timeBetweenZombieHoardes", 2f);
+        GameManager.ResetZombieHoardeRVCountdown();
+        ScreenOverlayZombieHoardeRV offer = ScreenOverlayZombieHoardeRV.Instance;
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        Assert.Equal(0f, Time.timeScale);
+        offer.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.False(GameManager._p_ZombieHoardInProgress);
+        Assert.True(GameManager._pZombieHoardeCountdownFrac > 0.9f);
+
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        offer.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => GameManager._p_ZombieHoardInProgress, 30));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Debug.Errors);
+    }
 }
