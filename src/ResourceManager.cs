@@ -51,7 +51,7 @@ public static class ResourceManager
 
 	/// <summary>
 	/// Flies an icon of the mover type from the world position to the HUD point, then calls
-	/// onLanded and gives the icon back. Without the HUD onLanded is called at once.
+	/// onLanded, pulses the HUD and gives the icon back. Without the HUD onLanded is called at once.
 	/// </summary>
 	public static async void FlyToHud(Vector3 fromPosition, Func<ScreenGame, Vector3> hudPoint, ScreenLayerEffects.EMoverType moverType, Action onLanded)
 	{
@@ -66,6 +66,8 @@ public static class ResourceManager
 		mover = await effects.StartMover(fromPosition, hudPoint(ScreenGame.Instance), 0f, 0f, MOVER_SPEED, 0f, moverType, ScreenLayerEffects.EMoverAction.WORLD_TO_UI, () =>
 		{
 			onLanded();
+			// The slot that took it pulses.
+			if (moverType == ScreenLayerEffects.EMoverType.COIN) ScreenGame.Instance.PulseCoins(); else ScreenGame.Instance.PulseInventorySlot((GlobalDefines.EResourceType)moverType);
 			effects.ReturnToPool(mover.gameObject, moverType);
 		});
 	}

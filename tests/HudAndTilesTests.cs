@@ -75,7 +75,7 @@ public class HudAndTilesTests : GameTest
     private static Tile TileOf(string id) { return GameManager._pTiles.Single(t => t && t._pId == id); }
 
     [Fact]
-    public void TheHudCountsCoinsHelpersAndResourcesWhenTheirIconsLand()
+    public void TheHudCountsAndPulsesCoinsAndResourcesWhenTheirIconsLand()
     {
         Play();
         ScreenGame hud = ScreenGame.Instance;
@@ -92,6 +92,11 @@ public class HudAndTilesTests : GameTest
         Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 2, 120));
         Assert.Equal(hud._pCoinPosition, coin.transform.position);
         Assert.Equal("x2", Text(hud, "_coinAmount"));
+        Transform coins = hud.transform.Find("_coinsRect");
+        EngineHost.Step();
+        Assert.True(coins.localScale.x > 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(Vector3.one, coins.localScale);
         Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 3, 120));
         Assert.True(hud.HasResourceSlot(GlobalDefines.EResourceType.WOOD));
         Assert.Equal("3", hud.GetComponentsInChildren<ResourceSlot>().Single().transform.Find("_amountText").GetComponent<TMP_Text>().text);
@@ -99,7 +104,7 @@ public class HudAndTilesTests : GameTest
     }
 
     [Fact]
-    public void HudArrowsPointAtOffScreenZombiesAndTheHudPulses()
+    public void HudArrowsPointAtOffScreenZombies()
     {
         Play();
         ScreenGame hud = ScreenGame.Instance;
@@ -118,14 +123,6 @@ public class HudAndTilesTests : GameTest
         zombie.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 20f;
         EngineHost.Step();
         Assert.False(arrow.GetComponent<UnityEngine.UI.Image>().enabled);
-
-        // A pulse swells the counter and settles back.
-        Transform coins = hud.transform.Find("_coinsRect");
-        hud.PulseCoins();
-        EngineHost.Step(2);
-        Assert.True(coins.localScale.x > 1f);
-        EngineHost.StepSeconds(0.5f);
-        Assert.Equal(Vector3.one, coins.localScale);
     }
 
     [Fact]
@@ -325,6 +322,7 @@ public class HudAndTilesTests : GameTest
         offer.OnBtnWatchAd();
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Helper>().Length == helpers + 3, 150));
+        Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(ScreenGame.Instance, "_helpersAmount"));
         Assert.False(offer._pIsShowing);
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Debug.Errors);
