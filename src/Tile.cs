@@ -294,6 +294,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                         _isPurchasing = false;
                         UpdateLockedVisual();
                         Lock();
+                    } else {
+                        // Part paid: the lock shows what is still owed.
+                        UpdateLockedVisual();
                     }
                 }
                 StartCoroutine(PurchaseCoroutine());

@@ -159,9 +159,17 @@ public class HudAndTilesTests : GameTest
         Play();
         Tile tile = TileOf("L_2_0");
         Assert.False(tile._pIsUnlocked);
-        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 7);
+        Assert.Equal("5", Text(tile, "LockCanvas/_amountText"));
+
+        // Walking into it pays what is held, step by step, until all is paid.
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 3);
         ThePlayer.transform.position = TileOf("R_1_0").transform.position;
         Steer(new Vector2(100f, 0f));
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 0, 150));
+        EngineHost.Step(15);
+        Assert.False(tile._pIsUnlocked);
+        Assert.Equal("2", Text(tile, "LockCanvas/_amountText"));
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 4);
         Assert.True(EngineHost.StepUntil(() => tile._pIsUnlocked, 150));
         Steer(null);
         Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
