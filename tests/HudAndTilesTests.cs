@@ -169,6 +169,7 @@ public class HudAndTilesTests : GameTest
         EngineHost.Step(15);
         Assert.False(tile._pIsUnlocked);
         Assert.Equal("2", Text(tile, "LockCanvas/_amountText"));
+        Assert.False(ScreenGame.Instance.HasResourceSlot(GlobalDefines.EResourceType.WOOD));
         ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 4);
         Assert.True(EngineHost.StepUntil(() => tile._pIsUnlocked, 150));
         Steer(null);
