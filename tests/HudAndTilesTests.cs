@@ -1,0 +1,361 @@
+using System.Linq;
+using RatKingAssets.MobileInputManager;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// The HUD, tiles and rewards: counters, slots and arrows, icons that fly to the HUD, the joystick,
+/// buying tiles and buildings, the workbench, chests and the rewarded offers.
+/// </summary>
+public class HudAndTilesTests : GameTest
+{
+    public HudAndTilesTests()
+    {
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        Application.internetReachability = NetworkReachability.NotReachable;
+    }
+
+    /// <summary> Steps past the opening chase to the run on the raft. </summary>
+    private static void Play()
+    {
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
+        EngineHost.Step();
+    }
+
+    private static string Text(Component screen, string name) { return screen.transform.Find(name).GetComponent<TMP_Text>().text; }
+
+    /// <summary> Presses on the player control layer and drags by the offset (none: lets go). </summary>
+    private static void Steer(Vector2? drag)
+    {
+        var pointer = new PointerEventData(null) { position = new Vector2(540f, 600f), pressPosition = new Vector2(540f, 600f) };
+        if (drag == null)
+        {
+            ScreenLayerPlayerControl.Instance.OnPointerUp(pointer);
+            return;
+        }
+        ScreenLayerPlayerControl.Instance.OnPointerDown(pointer);
+        pointer.position += drag.Value;
+        Input.mousePosition = pointer.position;
+        ScreenLayerPlayerControl.Instance.OnPointerDrag(pointer);
+    }
+
+    /// <summary> Watches the fake rewarded video to its end: its panel, then its reward panel. </summary>
+    private static void WatchAd()
+    {
+        Click("Show Reward Video Ad (OK)");
+        Click("Rewarded! (OK)");
+        Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 60));
+    }
+
+    /// <summary> The button pressed with no internet: the ad fails. </summary>
+    private static void FailAd(System.Action onButton)
+    {
+        Application.internetReachability = NetworkReachability.NotReachable;
+        onButton();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    private static void Click(string panel)
+    {
+        Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 150));
+        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
+        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Step();
+        Input.SetMouseButton(0, false);
+    }
+
+    private static Tile TileOf(string id) { return GameManager._pTiles.Single(t => t && t._pId == id); }
+
+    [Fact]
+    public void TheHudCountsAndPulsesCoinsAndResourcesWhenTheirIconsLand()
+    {
+        Play();
+        ScreenGame hud = ScreenGame.Instance;
+        Assert.Equal("x0", Text(hud, "_coinAmount"));
+        Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(hud, "_helpersAmount"));
+
+        // A chest's wood and a coin fly from the raft; each is counted when its icon lands.
+        ResourceManager.AddResource(GameManager._pRaft.transform.position, GlobalDefines.EResourceType.WOOD, 3);
+        CurrencyManager.AddCoin(GameManager._pRaft.transform.position, 2);
+        EngineHost.Step();
+        Assert.Equal(0, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal(0, CurrencyManager._pCoins);
+        UIFromToMover coin = ScreenLayerEffects.Instance.GetComponentsInChildren<UIFromToMover>().Single(m => m.transform.Find("_image").GetComponent<UnityEngine.UI.Image>().sprite.name == "Coin");
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 2, 120));
+        Assert.Equal(hud._pCoinPosition, coin.transform.position);
+        Assert.Equal("x2", Text(hud, "_coinAmount"));
+        Transform coins = hud.transform.Find("_coinsRect");
+        EngineHost.Step();
+        Assert.True(coins.localScale.x > 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(Vector3.one, coins.localScale);
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 3, 120));
+        Assert.True(hud.HasResourceSlot(GlobalDefines.EResourceType.WOOD));
+        Assert.Equal("3", hud.GetComponentsInChildren<ResourceSlot>().Single().transform.Find("_amountText").GetComponent<TMP_Text>().text);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HudArrowsPointAtOffScreenZombies()
+    {
+        Play();
+        ScreenGame hud = ScreenGame.Instance;
+        ZombieManager._pInstance.BoardZombie();
+        Zombie zombie = ZombieManager._pInstance._pZombies.Last();
+        Transform view = Camera.main.transform;
+        zombie.transform.position = view.position + view.forward * 30f - view.right * 300f;
+        EngineHost.Step();
+        int i = GameManager._pHelpersOnRaft.Count + ZombieManager._pInstance._pZombies.Count - 1;
+        RectTransform arrow = hud.transform.Find("Indicator" + i).GetComponent<RectTransform>();
+        Assert.True(arrow.gameObject.activeSelf && arrow.GetComponent<UnityEngine.UI.Image>().enabled);
+        Assert.Equal(0f, arrow.localPosition.x);
+        Assert.True(Vector3.Angle(arrow.localRotation * Vector3.up, Vector3.left) < 1f);
+
+        // In view: no arrow shows.
+        zombie.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 20f;
+        EngineHost.Step();
+        Assert.False(arrow.GetComponent<UnityEngine.UI.Image>().enabled);
+    }
+
+    [Fact]
+    public void DraggingSteersThePlayerAndTheJoystickFadesInForPlay()
+    {
+        CanvasGroup joystick = JoystickFader._pInstance.transform.Find("_canvasGroup").GetComponent<CanvasGroup>();
+        EngineHost.Step();
+        Assert.Equal(0f, joystick.alpha);
+        Play();
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(1f, joystick.alpha);
+        Assert.True(joystick.interactable);
+        Assert.True(ScreenLayerPlayerControl.Instance.isActiveAndEnabled);
+
+        Vector3 start = ThePlayer.transform.position;
+        var press = new PointerEventData(null) { position = new Vector2(540f, 600f), pressPosition = new Vector2(540f, 600f) };
+        ScreenLayerPlayerControl.Instance.OnPointerDown(press);
+        Input.mousePosition = new Vector3(640f, 600f, 0f);
+        press.position = Input.mousePosition;
+        ScreenLayerPlayerControl.Instance.OnPointerDrag(press);
+        EngineHost.StepSeconds(0.5f);
+        Vector3 moved = ThePlayer.transform.position - start;
+        Assert.True(moved.x > 1f && Mathf.Abs(moved.z) < 0.5f, moved.ToString());
+        ScreenLayerPlayerControl.Instance.OnPointerUp(press);
+        EngineHost.Step();
+        start = ThePlayer.transform.position;
+        EngineHost.StepSeconds(0.5f);
+        Assert.Equal(start, ThePlayer.transform.position);
+    }
+
+    [Fact]
+    public void ALockedTileIsBoughtWithWoodThenABuildingIsChosenForIt()
+    {
+        Play();
+        Tile tile = TileOf("L_2_0");
+        Assert.False(tile._pIsUnlocked);
+        Assert.Equal("5", Text(tile, "LockCanvas/_amountText"));
+
+        // Walking into it pays what is held, step by step, until all is paid.
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 3);
+        ThePlayer.transform.position = TileOf("R_1_0").transform.position;
+        Steer(new Vector2(100f, 0f));
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == 0, 150));
+        EngineHost.Step(15);
+        Assert.False(tile._pIsUnlocked);
+        Assert.Equal("2", Text(tile, "LockCanvas/_amountText"));
+        Assert.False(ScreenGame.Instance.HasResourceSlot(GlobalDefines.EResourceType.WOOD));
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 4);
+        Assert.True(EngineHost.StepUntil(() => tile._pIsUnlocked, 150));
+        Steer(null);
+        Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        ScreenOverlayTileSpawner spawner = ScreenOverlayTileSpawner.Instance;
+        Assert.True(spawner._pIsShowing);
+        Assert.Equal(new[] { "Wheel", "Claw" }, spawner.GetComponentsInChildren<TileSpawnerOption>().Select(o => o._spawnerIconImg.sprite.name));
+        spawner.SpawnMovementTile();
+        EngineHost.Step(30);
+        Assert.False(spawner._pIsShowing);
+        Tile wheel = TileOf("L_2_0");
+        Assert.Equal(TileSpawner.TileType.Wheel, wheel._pTileType);
+        Assert.True(wheel._pIsUnlocked);
+        Assert.NotNull(wheel.GetComponentInChildren<RaftWheel>());
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void AChestOpensWhenThePlayerStandsByItAndGivesItsRewardForAnAdWatchedToTheEnd()
+    {
+        Play();
+        typeof(GameManager).GetField("_currentSafeHavenIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1);
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<Chest>() != null, 10));
+        Chest chest = Object.FindObjectOfType<Chest>();
+        ThePlayer.transform.position = chest.transform.position;
+        ScreenOverlayChest overlay = ScreenOverlayChest.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 10));
+        Assert.Same(chest, overlay._pChest);
+        bool isCoins = chest._pRewardType != GlobalDefines.ERewardType.RESOURCE;
+        int amount = isCoins ? chest._pCurrencyAmount : chest._pResourceAmount;
+        System.Func<int> held = () => isCoins ? CurrencyManager._pCoins : ResourceManager.GetResourceAmount(chest._pRewardResource);
+        Assert.True(amount > 0);
+        Assert.Equal(amount + " Chest Reward!", Text(overlay, "_rewardAmountText"));
+
+        // Closed: no reward, and it opens again only after a while.
+        overlay.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        EngineHost.StepSeconds(2f);
+        Assert.False(overlay._pIsShowing);
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 60));
+
+        // An ad that fails gives nothing; one watched to the end gives the reward.
+        FailAd(overlay.OnBtnWatchAd);
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(0, held());
+        Assert.True(chest);
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        overlay.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => held() == amount, 300), held() + " " + amount + " " + isCoins + (bool)chest);
+        Assert.True(EngineHost.StepUntil(() => !chest, 60));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void AnAdTileIsBoughtByAnAdWatchedToTheEnd()
+    {
+        Play();
+        Tile tile = TileOf("L_-2_0");
+        EngineHost.SetField(tile, "_isAd", true);
+        ThePlayer.transform.position = TileOf("R_-1_0").transform.position;
+        Steer(new Vector2(-100f, 0f));
+        ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        Steer(null);
+        Assert.Same(tile, overlay._pTile);
+
+        FailAd(overlay.OnBtnWatchAd);
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        Assert.False(tile._pIsUnlocked);
+        overlay.ShowScreen();
+        EngineHost.Step(2);
+        overlay.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(tile._pIsUnlocked);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayTileSpawner.Instance._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HomeTilesAreForSaleFromTheirHomeLevel()
+    {
+        Tile[] LevelTiles() => GameManager._pRaft.GetComponentsInChildren<Tile>(true).Where(t => t._pId.StartsWith("H_Level")).ToArray();
+        Assert.All(LevelTiles(), t => Assert.False(t.GetLockedVisible()));
+        PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, 1);
+        Restart();
+        Assert.Equal(new[] { true, false }, LevelTiles().Select(t => t.GetLockedVisible()));
+    }
+
+    [Fact]
+    public void AWorkbenchBlueprintIsBoughtForCoinsOrAnAdAndItsBuildingIsThenOffered()
+    {
+        Play();
+        CurrencyManager.AddCoinUI(Vector3.zero, 50);
+        TileSpawner spawner = TileOf("L_2_0").GetComponent<TileSpawner>();
+        Assert.Null(spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence));
+        ScreenOverlayWorkbench.Instance.ShowScreen();
+        EngineHost.Step(2);
+        WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        Assert.Equal("HBDTrap", item._titleText.text);
+        Assert.Equal("75", item._costText.text);
+
+        // Too few coins: only the ad buys it, and only when watched to the end.
+        Assert.False(item._purchaseObj.activeSelf);
+        Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
+        item.TryPurchaseBluePrint();
+        FailAd(item.TryPurchaseViaRV);
+        EngineHost.Step();
+        Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        item.TryPurchaseViaRV();
+        WatchAd();
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        Assert.Equal(50, CurrencyManager._pCoins);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayBlueprintPurchased.Instance._pIsShowing, 10));
+        Assert.Equal("HBDTrap", ScreenOverlayBlueprintPurchased.Instance._cardTitle.text);
+        spawner.ChooseTileTypes();
+        Assert.Equal(TileSpawner.TileType.HPDTrap, spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence)._pTileType);
+
+        // With coins enough it is bought for them.
+        PlayerPrefs.DeleteKey(GlobalDefines.SK_WORKBENCH_PURCHASED_PREFIX + "HBDTrap");
+        CurrencyManager.AddCoinUI(Vector3.zero, 50);
+        item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        EngineHost.Step();
+        Assert.True(item._purchaseObj.activeSelf);
+        item.TryPurchaseBluePrint();
+        Assert.Equal(25, CurrencyManager._pCoins);
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        EngineHost.Step();
+        Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheExtraHelpersOfferComesWhenItsCountdownEndsAndGivesHelpersForAnAd()
+    {
+        Play();
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 2f);
+        GameManager.ResetExtraHelpersRVCountdown();
+        ScreenOverlayExtraHelpersRV offer = ScreenOverlayExtraHelpersRV.Instance;
+        EngineHost.StepSeconds(1f);
+        Assert.False(offer._pIsShowing);
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 60));
+        Assert.Equal(0f, Time.timeScale);
+
+        // Closed, or an ad that fails: no helpers, and the countdown starts again.
+        int helpers = Object.FindObjectsOfType<Helper>().Length;
+        offer.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(GameManager._pExtraHelpersCountdownFrac > 0.9f);
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        FailAd(offer.OnBtnWatchAd);
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        EngineHost.Step(30);
+        Assert.Equal(helpers, Object.FindObjectsOfType<Helper>().Length);
+
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        offer.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Helper>().Length == helpers + 3, 150));
+        Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(ScreenGame.Instance, "_helpersAmount"));
+        Assert.False(offer._pIsShowing);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheZombieHoardeOfferPutsTheHoardeOffForAnAdOrLetsItCome()
+    {
+        Play();
+        EngineHost.SetField(GameManager._pInstance, "_timeBetweenZombieHoardes", 2f);
+        GameManager.ResetZombieHoardeRVCountdown();
+        ScreenOverlayZombieHoardeRV offer = ScreenOverlayZombieHoardeRV.Instance;
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        Assert.Equal(0f, Time.timeScale);
+        offer.OnBtnWatchAd();
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.False(GameManager._p_ZombieHoardInProgress);
+        Assert.True(GameManager._pZombieHoardeCountdownFrac > 0.9f);
+
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        offer.OnBtnClose();
+        Assert.True(EngineHost.StepUntil(() => GameManager._p_ZombieHoardInProgress, 30));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Debug.Errors);
+    }
+}
