@@ -4,6 +4,7 @@ using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -62,6 +63,7 @@ public static class GameScene
         leftForDead.Priority = 0;
 
         BuildScreens(canvas);
+        BuildPlayerControl(canvas);
         BuildPrefabs();
 
         GameObject helicopter = new GameObject("Helicopter");
@@ -144,6 +146,21 @@ public static class GameScene
         Fill(Screen<ScreenOverlayWorkbench>(canvas, false), ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()));
         Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
+    }
+
+    /// <summary> The event system, and the player control layer's trigger that feeds the joystick. </summary>
+    private static void BuildPlayerControl(Canvas canvas)
+    {
+        new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+        ScreenLayerPlayerControl control = canvas.GetComponentInChildren<ScreenLayerPlayerControl>(true);
+        EventTrigger trigger = control.gameObject.AddComponent<EventTrigger>();
+        foreach (var (id, call) in new (EventTriggerType, UnityEngine.Events.UnityAction<BaseEventData>)[] {
+            (EventTriggerType.PointerDown, control.OnPointerDown), (EventTriggerType.Drag, control.OnPointerDrag), (EventTriggerType.PointerUp, control.OnPointerUp) })
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
+        }
     }
 
     /// <summary> The prefab assets: characters, rafts, the haven. </summary>

@@ -39,6 +39,10 @@ public class ScreenLayerPlayerControl : ScreenBase<ScreenLayerPlayerControl> {
     _pointerVector = new Vector2(_pointerVector.x, _pointerVector.y);
   }
 
+  protected override void OnRegisterScreen() {
+    ScreenGame.Instance.RegisterScreen(this);
+  }
+
   protected override void OnExitScreen() {
     base.OnExitScreen();
     MobileInputManager.DisableInputManager();

@@ -18,7 +18,7 @@ namespace RatKingAssets.MobileInputManager
 			{
 				Vector2 v = Vector2.zero;
 				if (_isActive)
-					v = ((Vector2)Input.mousePosition - _start) / JOYSTICK_RADIUS;
+					v = ((Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition) - _start) / JOYSTICK_RADIUS;
 				if (v.sqrMagnitude > 1f)
 					v = v.normalized;
 				return new Vector3(v.x, 0f, v.y);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems: the event system that routes UI input (EventSystem.current
-// is the last one enabled), its input modules, the event data and the pointer handler interfaces.
+// is the last one enabled), its input modules, EventTrigger, the event data and the pointer handler interfaces.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -43,7 +43,41 @@ namespace UnityEngine.EventSystems
         public BaseInput input { get { return inputOverride ?? GetComponent<BaseInput>(); } }
     }
 
-    public class StandaloneInputModule : BaseInputModule { }
+    /// <summary>Sends the first touch (else the left mouse button) to the active EventTriggers as pointer down, drag and up.</summary>
+    public class StandaloneInputModule : BaseInputModule
+    {
+        private bool _isPressed;
+        private Vector2 _pressPosition, _lastPosition;
+
+        protected virtual void Update()
+        {
+            bool pressed = Input.touchCount > 0 || Input.GetMouseButton(0);
+            Vector2 position = Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition;
+            if (!pressed && !_isPressed) return;
+            if (!_isPressed) _pressPosition = position;
+            EventTriggerType id = !_isPressed ? EventTriggerType.PointerDown : pressed ? EventTriggerType.Drag : EventTriggerType.PointerUp;
+            var data = new PointerEventData(EventSystem.current) { position = position, pressPosition = _pressPosition, delta = position - _lastPosition };
+            _isPressed = pressed;
+            _lastPosition = position;
+            if (id != EventTriggerType.Drag || data.delta != Vector2.zero)
+                foreach (EventTrigger trigger in FindObjectsOfType<EventTrigger>()) trigger.Send(id, data);
+        }
+    }
+
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3, Drag = 5 }
+
+    /// <summary>Calls its entries' callbacks for the pointer events that the input module sends it.</summary>
+    public class EventTrigger : MonoBehaviour
+    {
+        public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+
+        internal void Send(EventTriggerType id, BaseEventData data)
+        {
+            foreach (Entry entry in triggers) if (entry.eventID == id) entry.callback.Invoke(data);
+        }
+    }
 
     public class BaseEventData
     {
