@@ -97,7 +97,7 @@ public static class AudioHelper
 
 	public static void StopLoopingSfxByAudioSource(AudioSource audioSource)
 	{
-		_loopingSources.Remove(audioSource);
+		if (audioSource != null) _loopingSources.Remove(audioSource);
 		Release(audioSource);
 	}
 

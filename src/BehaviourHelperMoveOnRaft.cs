@@ -21,6 +21,8 @@ public class BehaviourHelperMoveOnRaft : BehaviourBase
         _helper.WalkNormalSpeed();
         if (GameManager._pRaft != null)
             _helper.SetNavAgentAreaMask(GameManager._pRaft.GetNavMeshLayerMask());
+        if (GameManager._pRaft != null)
+            GameManager._pRaft.AddAgent(_helper._pNavMeshAgent, false);
         PickDestination();
     }
 

@@ -15,6 +15,9 @@ public class BehaviourPlayerMoveOnRaft : BehaviourBase
 		_character.ToggleNavAgent(true);
 		if (GameManager._pRaft != null)
 			_character.SetNavAgentAreaMask(GameManager._pRaft.GetNavMeshLayerMask());
+		// On the raft, the raft carries the player along.
+		if (GameManager._pRaft != null)
+			GameManager._pRaft.AddAgent(_character._pNavMeshAgent, false);
 		((Player)_character).EquipBat(true);
 		StartCheckingForHookingSpot();
 	}
@@ -46,7 +49,7 @@ public class BehaviourPlayerMoveOnRaft : BehaviourBase
 		RaftWheel wheel = (tile != null) ? tile.GetComponentInChildren<RaftWheel>() : null;
 		if (wheel != null && !_character.IsInWheel() && !GameManager.IsAnyOtherCharacterPoweringRaft(_character))
 		{
-			_character.AbortCurrentBehaviour();
+				_character.AbortCurrentBehaviour();
 			_character.TryStartBehaviour(EBehaviour.PLAYER_ENTER_WHEEL, new object[] { wheel });
 		}
 	}

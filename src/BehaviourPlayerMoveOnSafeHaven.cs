@@ -11,6 +11,8 @@ public class BehaviourPlayerMoveOnSafeHaven : BehaviourBase
 	{
 		base.Start(parameters);
 		_character.ToggleNavAgent(true);
+		if (GameManager._pRaft != null)
+			GameManager._pRaft.RemoveAgent(_character._pNavMeshAgent);
 		if (GameManager._pCurrentSafeHaven != null)
 			_character.SetNavAgentAreaMask(GameManager._pCurrentSafeHaven.GetNavMeshLayerMask());
 	}

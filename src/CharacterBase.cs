@@ -202,8 +202,9 @@ public class CharacterBase : MonoBehaviour, IDamageable
 				continue;
 			}
 
-			behav.Start(parameters ?? new object[0]);
+			// Current before it starts, so a state change that its start sets off sees it running.
 			_currentBehaviour = behav;
+			behav.Start(parameters ?? new object[0]);
 			// The start hook runs only after the behaviour is stored as current, so overrides see
 			// it through GetBehaviour.
 			OnBehaviourStart(_currentBehaviour._pBehaviourType);

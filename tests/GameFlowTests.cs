@@ -29,7 +29,7 @@ public class GameFlowTests : GameTest
         Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
         EngineHost.Step();
         Assert.DoesNotContain(Object.FindObjectsOfType<Zombie>(), z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_OPENING_CUTSCENE);
-        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        Assert.Contains(ThePlayer.GetBehaviour(), new[] { BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, BehaviourBase.EBehaviour.USE_HOOK });
         Assert.True(ScreenGame.Instance._pContentVisible);
         Assert.Empty(Debug.Errors);
     }

@@ -15,6 +15,21 @@ public class RaftPlayTests : GameTest
         EngineHost.Step();
     }
 
+    /// <summary> Starts again past the opening level, on a raft that sails (the home raft stays put). </summary>
+    private static void StartOnARaft()
+    {
+        Play();
+        EngineHost.Quit();
+        SaveData save = SaveData.Load();
+        save._level = 1;
+        save._safeHavenIndex = 1;
+        save.Save();
+        PlayerPrefs.Save();
+        EngineHost.Reset();
+        Start();
+        EngineHost.Step();
+    }
+
     /// <summary> A finger goes down at from, drags to to, and stays there for the frames given. </summary>
     private static void Drag(Vector2 from, Vector2 to, int frames)
     {
@@ -40,6 +55,39 @@ public class RaftPlayTests : GameTest
         Vector3 stopped = ThePlayer.transform.position;
         EngineHost.Step(10);
         Assert.Equal(stopped, ThePlayer.transform.position);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ThePlayerRunsInTheWheelAndTheRaftSailsCarryingThePlayer()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        Assert.IsNotType<HomeRaft>(raft);
+        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
+        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
+        Input.SetTouches(new Touch { position = new Vector2(300f, 300f) });
+        EngineHost.Step();
+        Input.SetTouches(new Touch { position = new Vector2(300f + toWheel.x, 300f + toWheel.z) });
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
+        Input.SetTouches();
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
+
+        // Base speed and one powered wheel's share; the player stays in the wheel as the raft goes.
+        float playerZ = ThePlayer.transform.position.z, raftZ = raft.transform.position.z;
+        EngineHost.StepSeconds(3f);
+        Assert.True(raft._pIsMoving && wheel._pIsPowered);
+        Assert.Equal(5f, raft._pCurrentSpeed, 3);
+        Assert.Equal(BehaviourBase.EBehaviour.POWERING_WHEEL, ThePlayer.GetBehaviour());
+        Assert.True(raft.transform.position.z - raftZ > 10f);
+        Assert.Equal(raft.transform.position.z - raftZ, ThePlayer.transform.position.z - playerZ, 3);
+
+        // Pushing the joystick takes the player out, and the raft stops.
+        Drag(new Vector2(300f, 300f), new Vector2(300f, 400f), 30);
+        Input.SetTouches();
+        EngineHost.Step(30);
+        Assert.False(raft._pIsMoving || wheel._pIsPowered);
+        Assert.Equal(0f, raft._pCurrentSpeed);
         Assert.Empty(Debug.Errors);
     }
 }

@@ -269,7 +269,7 @@ namespace UnityEngine
         }
 
         // Sweeps a sphere of the radius (0: a ray) and returns what it meets, nearest first. A shape that
-        // holds the start is left out of a ray, and met at distance 0 by a sphere.
+        // holds the start (or has it on its face) is left out of a ray, and met at distance 0 by a sphere.
         private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q)
         {
             Vector3 d = direction.normalized;
@@ -294,7 +294,7 @@ namespace UnityEngine
                     if (!RayBox(origin, d, box, out t, out normal)) continue;
                 }
                 if (t > maxDistance) continue;
-                if (t < 0f)
+                if (t < 0f || (t == 0f && radius <= 0f))
                 {
                     if (radius <= 0f) continue;
                     hits.Add(new RaycastHit { collider = c, distance = 0f, normal = -d, point = Vector3.zero });
