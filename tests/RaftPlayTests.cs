@@ -90,4 +90,19 @@ public class RaftPlayTests : GameTest
         Assert.Equal(0f, raft._pCurrentSpeed);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void ZombiesRiseBoardTheRaftChaseAndBiteThePlayer()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        Assert.Empty(Object.FindObjectsOfType<Zombie>());
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Zombie>().Any(z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_SPAWN), 60 * 30));
+        Assert.True(EngineHost.StepUntil(() => raft._pNumZombiesOnRaft > 0, 60 * 10));
+        Zombie zombie = (Zombie)raft._pZombiesOnRaft[0];
+        Assert.True(EngineHost.StepUntil(() => zombie.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_ATTACK, 60 * 10));
+        Assert.True(EngineHost.StepUntil(() => ThePlayer._pHealth < 100, 60 * 5));
+        Assert.True((zombie.transform.position - ThePlayer.transform.position).magnitude < 3f);
+        Assert.Empty(Debug.Errors);
+    }
 }
