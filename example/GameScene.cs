@@ -65,6 +65,7 @@ public static class GameScene
         BuildScreens(canvas);
         BuildPlayerControl(canvas);
         BuildPrefabs();
+        BuildPlayerAttackRange();
 
         GameObject helicopter = new GameObject("Helicopter");
         GameObject heliVisual = Child(helicopter, "Visual", new Vector3(0f, 30f, 0f));
@@ -161,6 +162,25 @@ public static class GameScene
             entry.callback.AddListener(call);
             trigger.triggers.Add(entry);
         }
+    }
+
+    /// <summary>
+    /// The player's swing: the visual's animation events, and a trigger around the player that tells
+    /// it which zombies are in reach.
+    /// </summary>
+    private static void BuildPlayerAttackRange()
+    {
+        Player player = PlayerPrefab.GetComponent<Player>();
+        player.transform.Find("Visual").gameObject.AddComponent<AnimationEvents>();
+        GameObject range = Child(PlayerPrefab, "AttackRange", Vector3.zero);
+        SphereCollider sphere = range.AddComponent<SphereCollider>();
+        sphere.radius = 2f;
+        sphere.isTrigger = true;
+        var stay = new UnityEngine.Events.UnityEvent<GameObject>();
+        stay.AddListener(player.OnZombieAttackRangeStay);
+        var exit = new UnityEngine.Events.UnityEvent<GameObject>();
+        exit.AddListener(player.OnZombieAttackRangeExit);
+        Set(range.AddComponent<TriggerCollisionSender>(), ("_OnTriggerStay", stay), ("_OnTriggerExit", exit));
     }
 
     /// <summary> The prefab assets: characters, rafts, the haven. </summary>

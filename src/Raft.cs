@@ -784,8 +784,10 @@ public class Raft : MonoBehaviour, IWorldResetMember {
   private void UpdateAgents() {
     float amount = _currentSpeed * _deltaTime;
 
+    // A boarded zombie rides as the raft's child, so only the others are moved here.
     foreach (NavMeshAgent agent in _agentsOnRaft) {
-      agent.transform.position += Vector3.forward * amount;
+      if (agent.transform.parent != _transform)
+        agent.transform.position += Vector3.forward * amount;
     }
   }
 

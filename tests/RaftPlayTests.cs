@@ -30,6 +30,18 @@ public class RaftPlayTests : GameTest
         EngineHost.Step();
     }
 
+    /// <summary> The player walks with the joystick into the raft's wheel and runs in it. </summary>
+    private static RaftWheel EnterTheWheel(Raft raft)
+    {
+        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
+        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
+        Drag(new Vector2(300f, 300f), new Vector2(300f + toWheel.x, 300f + toWheel.z), 0);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
+        Input.SetTouches();
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
+        return wheel;
+    }
+
     /// <summary> A finger goes down at from, drags to to, and stays there for the frames given. </summary>
     private static void Drag(Vector2 from, Vector2 to, int frames)
     {
@@ -64,14 +76,7 @@ public class RaftPlayTests : GameTest
         StartOnARaft();
         Raft raft = GameManager._pRaft;
         Assert.IsNotType<HomeRaft>(raft);
-        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
-        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
-        Input.SetTouches(new Touch { position = new Vector2(300f, 300f) });
-        EngineHost.Step();
-        Input.SetTouches(new Touch { position = new Vector2(300f + toWheel.x, 300f + toWheel.z) });
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
-        Input.SetTouches();
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
+        RaftWheel wheel = EnterTheWheel(raft);
 
         // Base speed and one powered wheel's share; the player stays in the wheel as the raft goes.
         float playerZ = ThePlayer.transform.position.z, raftZ = raft.transform.position.z;
@@ -92,17 +97,36 @@ public class RaftPlayTests : GameTest
     }
 
     [Fact]
-    public void ZombiesRiseBoardTheRaftChaseAndBiteThePlayer()
+    public void ZombiesRiseBoardTheRaftChaseAndBiteThePlayerWhoIsThrownOutOfTheWheel()
     {
         StartOnARaft();
         Raft raft = GameManager._pRaft;
+        EnterTheWheel(raft);
         Assert.Empty(Object.FindObjectsOfType<Zombie>());
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Zombie>().Any(z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_SPAWN), 60 * 30));
         Assert.True(EngineHost.StepUntil(() => raft._pNumZombiesOnRaft > 0, 60 * 10));
         Zombie zombie = (Zombie)raft._pZombiesOnRaft[0];
         Assert.True(EngineHost.StepUntil(() => zombie.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_ATTACK, 60 * 10));
-        Assert.True(EngineHost.StepUntil(() => ThePlayer._pHealth < 100, 60 * 5));
         Assert.True((zombie.transform.position - ThePlayer.transform.position).magnitude < 3f);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.EJECT_FROM_WHEEL, 60 * 5));
+        Assert.True(ThePlayer._pHealth < 100);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ThePlayerSwingsAtAZombieInReachUntilItDiesAndDropsCoins()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        Assert.True(EngineHost.StepUntil(() => raft._pNumZombiesOnRaft > 0, 60 * 40));
+        Zombie zombie = (Zombie)raft._pZombiesOnRaft[0];
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.ATTACK, 60 * 10));
+        Assert.Equal(zombie, ThePlayer._pEnemy);
+        Assert.True(EngineHost.StepUntil(() => zombie._pHealth < 100, 60));
+        Assert.True(EngineHost.StepUntil(() => zombie._pIsDead, 60 * 3));
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Coin>().Length > 0, 60 * 3));
+        Assert.DoesNotContain(zombie, raft._pZombiesOnRaft);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, 60 * 2));
         Assert.Empty(Debug.Errors);
     }
 }

@@ -125,6 +125,7 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
             Type t = value.GetType();
+            if (value is Delegate d && d.Target is Object from && map.TryGetValue(from, out Object to)) return Delegate.CreateDelegate(t, to, d.Method);
             if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType || value is Delegate || depth > 10) return value;
             if (value is Array array)
             {

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Events: UnityEvent and UnityAction, listeners added in code and called on Invoke.
+// An event's listeners are serialized: a prefab's (those its Inspector wires) go with its copies.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -10,7 +11,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent
     {
-        private readonly List<UnityAction> _calls = new List<UnityAction>();
+        [SerializeField] private List<UnityAction> _calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { _calls.Add(call); }
         public void RemoveListener(UnityAction call) { _calls.Remove(call); }
         public void RemoveAllListeners() { _calls.Clear(); }
@@ -20,7 +21,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent<T0>
     {
-        private readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
+        [SerializeField] private List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { _calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { _calls.Remove(call); }
         public void RemoveAllListeners() { _calls.Clear(); }
@@ -30,7 +31,7 @@ namespace UnityEngine.Events
     [System.Serializable]
     public class UnityEvent<T0, T1>
     {
-        private readonly List<UnityAction<T0, T1>> _calls = new List<UnityAction<T0, T1>>();
+        [SerializeField] private List<UnityAction<T0, T1>> _calls = new List<UnityAction<T0, T1>>();
         public void AddListener(UnityAction<T0, T1> call) { _calls.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { _calls.Remove(call); }
         public void RemoveAllListeners() { _calls.Clear(); }
