@@ -36,6 +36,7 @@ public static class GameScene
             EngineHost.SetField(pool, field, Pool(pools, Prefab(field.Trim('_')), 4));
         EngineHost.SetField(pool, "_zombiePool", Pool(pools, ZombiePrefab, 10));
         EngineHost.SetField(pool, "_coinPool", Pool(pools, CoinPrefab, 10));
+        LowFidelityEffects(pool);
 
         // Zombies rise in the water beside the raft's way.
         GameObject zombies = new GameObject("ZombieManager");
@@ -147,6 +148,13 @@ public static class GameScene
         Fill(Screen<ScreenOverlayWorkbench>(canvas, false), ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()));
         Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
+    }
+
+    /// <summary> The plain effects that a weak device gets in place of the pooled ones. </summary>
+    private static void LowFidelityEffects(ObjectPool pool)
+    {
+        EngineHost.SetField(pool, "_lowFidelityPickupPreFab", Prefab("LowFidelityPickup"));
+        EngineHost.SetField(pool, "_lowFidelityZombieHitPreFab", Prefab("LowFidelityZombieHit"));
     }
 
     /// <summary> The event system, and the player control layer's trigger that feeds the joystick. </summary>

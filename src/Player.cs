@@ -297,7 +297,7 @@ public class Player : CharacterBase {
             if (zombie == null || zombie._pIsDead) {
                 continue;
             }
-            ObjectPool.AllocateZombieHitPfxFromPool(zombie._pPosition + Vector3.up);
+            ObjectPool.ReturnZombieHitPfxToPool(ObjectPool.AllocateZombieHitPfxFromPool(zombie._pPosition + Vector3.up), ZOMBIE_HIT_PFX_TIME);
             zombie.TakeDamage(damage, this);
         }
         AudioHelper.PlaySfx(GlobalDefines.AUDIO_SFX_PUNCH);
@@ -414,6 +414,8 @@ public class Player : CharacterBase {
     private const float MOVE_LOOK_AHEAD_TIME = 0.25f;
 
     private const int BAT_DAMAGE = 50;
+
+    private const float ZOMBIE_HIT_PFX_TIME = 1f;
 
     [SerializeField]
     private GameObject _runText;

@@ -123,10 +123,42 @@ public class RaftPlayTests : GameTest
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.ATTACK, 60 * 10));
         Assert.Equal(zombie, ThePlayer._pEnemy);
         Assert.True(EngineHost.StepUntil(() => zombie._pHealth < 100, 60));
+        int zombies = ObjectPool._pInstance._pNumZombies;
         Assert.True(EngineHost.StepUntil(() => zombie._pIsDead, 60 * 3));
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Coin>().Length > 0, 60 * 3));
         Assert.DoesNotContain(zombie, raft._pZombiesOnRaft);
+
+        // The dead zombie goes back to its pool, and the next one to rise is taken from it again.
+        Assert.False(zombie.gameObject.activeSelf);
+        Assert.Equal(zombies - 1, ObjectPool._pInstance._pNumZombies);
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, 60 * 2));
+        Assert.True(EngineHost.StepUntil(() => zombie.gameObject.activeSelf, 60 * 40));
+        Assert.False(zombie._pIsDead);
+        Assert.Equal(100, zombie._pHealth);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HitEffectsComeFromThePoolAndGoBackToItOrOnAWeakPhoneAreLowFidelityCopies()
+    {
+        Play();
+        GameObject hit = ObjectPool.AllocateZombieHitPfxFromPool(Vector3.up);
+        Assert.Equal("zombieHitPool", hit.name.Replace("(Clone)", ""));
+        ObjectPool.ReturnZombieHitPfxToPool(hit, 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.True(hit.activeSelf);
+        EngineHost.StepSeconds(1f);
+        Assert.True(hit != null && !hit.activeSelf);
+        Assert.Same(hit, ObjectPool.AllocateZombieHitPfxFromPool());
+
+        // On a weak phone: a fresh low-fidelity copy, destroyed when given back; effects with no such variant still pool.
+        EngineHost.SetField(FidelityFacade._pInstance, "_isForceLowFidelity", true);
+        GameObject lowFi = ObjectPool.AllocateZombieHitPfxFromPool(Vector3.up);
+        Assert.Equal("LowFidelityZombieHit(Clone)", lowFi.name);
+        ObjectPool.ReturnZombieHitPfxToPool(lowFi);
+        EngineHost.Step();
+        Assert.True(lowFi == null);
+        Assert.Equal("impactPfxPool(Clone)", ObjectPool.AllocateImpactPfxFromPool().name);
         Assert.Empty(Debug.Errors);
     }
 }
