@@ -67,6 +67,8 @@ public static class GameScene
         BuildPlayerControl(canvas);
         BuildPrefabs();
         BuildPlayerAttackRange();
+        // The haven's body gathers its dock trigger's messages for the haven's script.
+        HavenPrefab.AddComponent<Rigidbody>().isKinematic = true;
 
         GameObject helicopter = new GameObject("Helicopter");
         GameObject heliVisual = Child(helicopter, "Visual", new Vector3(0f, 30f, 0f));

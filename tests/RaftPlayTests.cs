@@ -161,4 +161,31 @@ public class RaftPlayTests : GameTest
         Assert.Equal("impactPfxPool(Clone)", ObjectPool.AllocateImpactPfxFromPool().name);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void TheRaftDocksAtAHavenAndAHavenLeftBehindGoesWithItsSurvivor()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        Assert.NotNull(haven);
+        Helper survivor = haven._pHelper;
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED, survivor.GetBehaviour());
+
+        // Sailing, the raft reaches the haven's dock and stops there.
+        GameManager.OnRaftMove();
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40));
+        EngineHost.Step();
+        Assert.False(raft._pIsMoving);
+        Assert.True(haven.transform.position.z - raft.transform.position.z < 20f);
+
+        // Sailing on without the survivor: once far behind, the haven is removed, survivor and all, and the next lies ahead.
+        GameManager.OnRaftMove();
+        Assert.Equal(GameManager.EGameState.MOVE_RAFT, GameManager._pGameState);
+        Assert.True(EngineHost.StepUntil(() => haven == null, 60 * 80));
+        EngineHost.Step();
+        Assert.True(survivor == null);
+        Assert.True(GameManager._pCurrentSafeHaven.transform.position.z > raft.transform.position.z + 20f);
+        Assert.Empty(Debug.Errors);
+    }
 }
