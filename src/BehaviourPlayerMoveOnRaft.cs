@@ -49,7 +49,7 @@ public class BehaviourPlayerMoveOnRaft : BehaviourBase
 		RaftWheel wheel = (tile != null) ? tile.GetComponentInChildren<RaftWheel>() : null;
 		if (wheel != null && !_character.IsInWheel() && !GameManager.IsAnyOtherCharacterPoweringRaft(_character))
 		{
-				_character.AbortCurrentBehaviour();
+			_character.AbortCurrentBehaviour();
 			_character.TryStartBehaviour(EBehaviour.PLAYER_ENTER_WHEEL, new object[] { wheel });
 		}
 	}
