@@ -4,6 +4,7 @@ using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -41,6 +42,7 @@ public static class GameScene
             EngineHost.SetField(pool, field, Pool(pools, Prefab(field.Trim('_')), 4));
         EngineHost.SetField(pool, "_zombiePool", Pool(pools, ZombiePrefab, 10));
         EngineHost.SetField(pool, "_coinPool", Pool(pools, CoinPrefab, 10));
+        LowFidelityEffects(pool);
 
         // Zombies rise in the water beside the raft's way.
         GameObject zombies = new GameObject("ZombieManager");
@@ -68,7 +70,11 @@ public static class GameScene
         leftForDead.Priority = 0;
 
         BuildScreens(canvas);
+        BuildPlayerControl(canvas);
         BuildPrefabs();
+        BuildPlayerAttackRange();
+        // The haven's body gathers its dock trigger's messages for the haven's script.
+        HavenPrefab.AddComponent<Rigidbody>().isKinematic = true;
 
         GameObject helicopter = new GameObject("Helicopter");
         GameObject heliVisual = Child(helicopter, "Visual", new Vector3(0f, 30f, 0f));
@@ -154,6 +160,47 @@ public static class GameScene
         ScreenOverlayExtraHelpersRV extraHelpers = Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
         extraHelpers.transform.Find("_resourceAmountText").GetComponent<TMP_Text>().text = "3";
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
+    }
+
+    /// <summary> The plain effects that a weak device gets in place of the pooled ones. </summary>
+    private static void LowFidelityEffects(ObjectPool pool)
+    {
+        EngineHost.SetField(pool, "_lowFidelityPickupPreFab", Prefab("LowFidelityPickup"));
+        EngineHost.SetField(pool, "_lowFidelityZombieHitPreFab", Prefab("LowFidelityZombieHit"));
+    }
+
+    /// <summary> The event system, and the player control layer's trigger that feeds the joystick. </summary>
+    private static void BuildPlayerControl(Canvas canvas)
+    {
+        new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+        ScreenLayerPlayerControl control = canvas.GetComponentInChildren<ScreenLayerPlayerControl>(true);
+        EventTrigger trigger = control.gameObject.AddComponent<EventTrigger>();
+        foreach (var (id, call) in new (EventTriggerType, UnityEngine.Events.UnityAction<BaseEventData>)[] {
+            (EventTriggerType.PointerDown, control.OnPointerDown), (EventTriggerType.Drag, control.OnPointerDrag), (EventTriggerType.PointerUp, control.OnPointerUp) })
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
+        }
+    }
+
+    /// <summary>
+    /// The player's swing: the visual's animation events, and a trigger around the player that tells
+    /// it which zombies are in reach.
+    /// </summary>
+    private static void BuildPlayerAttackRange()
+    {
+        Player player = PlayerPrefab.GetComponent<Player>();
+        player.transform.Find("Visual").gameObject.AddComponent<AnimationEvents>();
+        GameObject range = Child(PlayerPrefab, "AttackRange", Vector3.zero);
+        SphereCollider sphere = range.AddComponent<SphereCollider>();
+        sphere.radius = 2f;
+        sphere.isTrigger = true;
+        var stay = new UnityEngine.Events.UnityEvent<GameObject>();
+        stay.AddListener(player.OnZombieAttackRangeStay);
+        var exit = new UnityEngine.Events.UnityEvent<GameObject>();
+        exit.AddListener(player.OnZombieAttackRangeExit);
+        Set(range.AddComponent<TriggerCollisionSender>(), ("_OnTriggerStay", stay), ("_OnTriggerExit", exit));
     }
 
     /// <summary> The prefab assets: characters, rafts, the haven. </summary>

@@ -15,6 +15,9 @@ public class BehaviourPlayerMoveOnRaft : BehaviourBase
 		_character.ToggleNavAgent(true);
 		if (GameManager._pRaft != null)
 			_character.SetNavAgentAreaMask(GameManager._pRaft.GetNavMeshLayerMask());
+		// On the raft, the raft carries the player along.
+		if (GameManager._pRaft != null)
+			GameManager._pRaft.AddAgent(_character._pNavMeshAgent, false);
 		((Player)_character).EquipBat(true);
 		StartCheckingForHookingSpot();
 	}

@@ -1,0 +1,191 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Playing on the raft: walking with the joystick, the wheel and the raft's way, hooking, havens,
+/// helpers at work, zombies and combat, and the pools.
+/// </summary>
+public class RaftPlayTests : GameTest
+{
+    /// <summary> Plays on until the opening chase is over and the raft is the player's. </summary>
+    private static void Play()
+    {
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.MOVE_RAFT, 300));
+        EngineHost.Step();
+    }
+
+    /// <summary> Starts again past the opening level, on a raft that sails (the home raft stays put). </summary>
+    private static void StartOnARaft()
+    {
+        Play();
+        EngineHost.Quit();
+        SaveData save = SaveData.Load();
+        save._level = 1;
+        save._safeHavenIndex = 1;
+        save.Save();
+        PlayerPrefs.Save();
+        EngineHost.Reset();
+        Start();
+        EngineHost.Step();
+    }
+
+    /// <summary> The player walks with the joystick into the raft's wheel and runs in it. </summary>
+    private static RaftWheel EnterTheWheel(Raft raft)
+    {
+        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
+        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
+        Drag(new Vector2(300f, 300f), new Vector2(300f + toWheel.x, 300f + toWheel.z), 0);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
+        Input.SetTouches();
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
+        return wheel;
+    }
+
+    /// <summary> A finger goes down at from, drags to to, and stays there for the frames given. </summary>
+    private static void Drag(Vector2 from, Vector2 to, int frames)
+    {
+        Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+        EngineHost.Step();
+        Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+        EngineHost.Step(frames);
+    }
+
+    [Fact]
+    public void ThePlayerWalksTheRaftWithTheJoystick()
+    {
+        Play();
+        Vector3 start = ThePlayer.transform.position;
+        Drag(new Vector2(300f, 300f), new Vector2(400f, 300f), 20);
+        Vector3 moved = ThePlayer.transform.position - start;
+        Assert.True(moved.x > 1f && Mathf.Abs(moved.z) < 0.5f, moved.ToString());
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+
+        // Let go, and the player stands still.
+        Input.SetTouches();
+        EngineHost.Step(2);
+        Vector3 stopped = ThePlayer.transform.position;
+        EngineHost.Step(10);
+        Assert.Equal(stopped, ThePlayer.transform.position);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ThePlayerRunsInTheWheelAndTheRaftSailsCarryingThePlayer()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        Assert.IsNotType<HomeRaft>(raft);
+        RaftWheel wheel = EnterTheWheel(raft);
+
+        // Base speed and one powered wheel's share; the player stays in the wheel as the raft goes.
+        float playerZ = ThePlayer.transform.position.z, raftZ = raft.transform.position.z;
+        EngineHost.StepSeconds(3f);
+        Assert.True(raft._pIsMoving && wheel._pIsPowered);
+        Assert.Equal(5f, raft._pCurrentSpeed, 3);
+        Assert.Equal(BehaviourBase.EBehaviour.POWERING_WHEEL, ThePlayer.GetBehaviour());
+        Assert.True(raft.transform.position.z - raftZ > 10f);
+        Assert.Equal(raft.transform.position.z - raftZ, ThePlayer.transform.position.z - playerZ, 3);
+
+        // Pushing the joystick takes the player out, and the raft stops.
+        Drag(new Vector2(300f, 300f), new Vector2(300f, 400f), 30);
+        Input.SetTouches();
+        EngineHost.Step(30);
+        Assert.False(raft._pIsMoving || wheel._pIsPowered);
+        Assert.Equal(0f, raft._pCurrentSpeed);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ZombiesRiseBoardTheRaftChaseAndBiteThePlayerWhoIsThrownOutOfTheWheel()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        EnterTheWheel(raft);
+        Assert.Empty(Object.FindObjectsOfType<Zombie>());
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Zombie>().Any(z => z.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_SPAWN), 60 * 30));
+        Assert.True(EngineHost.StepUntil(() => raft._pNumZombiesOnRaft > 0, 60 * 10));
+        Zombie zombie = (Zombie)raft._pZombiesOnRaft[0];
+        Assert.True(EngineHost.StepUntil(() => zombie.GetBehaviour() == BehaviourBase.EBehaviour.ZOMBIE_ATTACK, 60 * 10));
+        Assert.True((zombie.transform.position - ThePlayer.transform.position).magnitude < 3f);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.EJECT_FROM_WHEEL, 60 * 5));
+        Assert.True(ThePlayer._pHealth < 100);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ThePlayerSwingsAtAZombieInReachUntilItDiesAndDropsCoins()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        Assert.True(EngineHost.StepUntil(() => raft._pNumZombiesOnRaft > 0, 60 * 40));
+        Zombie zombie = (Zombie)raft._pZombiesOnRaft[0];
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.ATTACK, 60 * 10));
+        Assert.Equal(zombie, ThePlayer._pEnemy);
+        Assert.True(EngineHost.StepUntil(() => zombie._pHealth < 100, 60));
+        int zombies = ObjectPool._pInstance._pNumZombies;
+        Assert.True(EngineHost.StepUntil(() => zombie._pIsDead, 60 * 3));
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Coin>().Length > 0, 60 * 3));
+        Assert.DoesNotContain(zombie, raft._pZombiesOnRaft);
+
+        // The dead zombie goes back to its pool, and the next one to rise is taken from it again.
+        Assert.False(zombie.gameObject.activeSelf);
+        Assert.Equal(zombies - 1, ObjectPool._pInstance._pNumZombies);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, 60 * 2));
+        Assert.True(EngineHost.StepUntil(() => zombie.gameObject.activeSelf, 60 * 40));
+        Assert.False(zombie._pIsDead);
+        Assert.Equal(100, zombie._pHealth);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HitEffectsComeFromThePoolAndGoBackToItOrOnAWeakPhoneAreLowFidelityCopies()
+    {
+        Play();
+        GameObject hit = ObjectPool.AllocateZombieHitPfxFromPool(Vector3.up);
+        Assert.Equal("zombieHitPool", hit.name.Replace("(Clone)", ""));
+        ObjectPool.ReturnZombieHitPfxToPool(hit, 1f);
+        EngineHost.StepSeconds(0.5f);
+        Assert.True(hit.activeSelf);
+        EngineHost.StepSeconds(1f);
+        Assert.True(hit != null && !hit.activeSelf);
+        Assert.Same(hit, ObjectPool.AllocateZombieHitPfxFromPool());
+
+        // On a weak phone: a fresh low-fidelity copy, destroyed when given back; effects with no such variant still pool.
+        EngineHost.SetField(FidelityFacade._pInstance, "_isForceLowFidelity", true);
+        GameObject lowFi = ObjectPool.AllocateZombieHitPfxFromPool(Vector3.up);
+        Assert.Equal("LowFidelityZombieHit(Clone)", lowFi.name);
+        ObjectPool.ReturnZombieHitPfxToPool(lowFi);
+        EngineHost.Step();
+        Assert.True(lowFi == null);
+        Assert.Equal("impactPfxPool(Clone)", ObjectPool.AllocateImpactPfxFromPool().name);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheRaftDocksAtAHavenAndAHavenLeftBehindGoesWithItsSurvivor()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        Assert.NotNull(haven);
+        Helper survivor = haven._pHelper;
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED, survivor.GetBehaviour());
+
+        // Sailing, the raft reaches the haven's dock and stops there.
+        GameManager.OnRaftMove();
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40));
+        EngineHost.Step();
+        Assert.False(raft._pIsMoving);
+        Assert.True(haven.transform.position.z - raft.transform.position.z < 25f);
+
+        // Sailing on without the survivor: once far behind, the haven is removed, survivor and all, and the next lies ahead.
+        GameManager.OnRaftMove();
+        Assert.Equal(GameManager.EGameState.MOVE_RAFT, GameManager._pGameState);
+        Assert.True(EngineHost.StepUntil(() => haven == null, 60 * 80));
+        EngineHost.Step();
+        Assert.True(survivor == null);
+        Assert.True(GameManager._pCurrentSafeHaven.transform.position.z > raft.transform.position.z + 20f);
+        Assert.Empty(Debug.Errors);
+    }
+}
