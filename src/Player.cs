@@ -217,7 +217,7 @@ public class Player : CharacterBase {
         if (!Physics.Raycast(_transform.position + Vector3.up, _transform.forward, out _hit, TILE_RAY_FORWARD_RAFT_TO_HAVEN_DIST) || _hit.collider.GetComponentInParent<SafeHaven>() != safeHaven) {
             return false;
         }
-        Vector3 landingPosition = _hit.point;
+        Vector3 landingPosition = safeHaven.GetNearestTile(_hit.point).transform.position;
         AbortCurrentBehaviour();
         return TryStartBehaviour(BehaviourBase.EBehaviour.JUMP_TO_SAFE_HAVEN, new object[] { landingPosition });
     }

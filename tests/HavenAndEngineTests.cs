@@ -1,0 +1,81 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary> The safe havens (crossing over, pickups, the survivor) and the jet engine and terrain. </summary>
+public class HavenAndEngineTests : GameTest
+{
+    /// <summary> Starts again past the opening level, on a raft that sails. </summary>
+    private static void StartOnARaft()
+    {
+        SkipOpening();
+        EngineHost.Quit();
+        SaveData save = SaveData.Load();
+        save._level = 1;
+        save._safeHavenIndex = 1;
+        save.Save();
+        PlayerPrefs.Save();
+        EngineHost.Reset();
+        Start();
+        CalmZombies();
+        EngineHost.Step();
+    }
+
+    /// <summary> Holds the joystick pushed toward the point until the condition holds. </summary>
+    private static bool WalkToward(System.Func<Vector3> to, System.Func<bool> until, int frames)
+    {
+        Input.SetTouches(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
+        EngineHost.Step();
+        bool done = EngineHost.StepUntil(() =>
+        {
+            Vector3 d = (to() - ThePlayer.transform.position).normalized * 100f;
+            Input.SetTouches(new Touch { position = new Vector2(300f + d.x, 300f + d.z), phase = TouchPhase.Moved });
+            return until();
+        }, frames);
+        Input.SetTouches();
+        EngineHost.Step();
+        return done;
+    }
+
+    [Fact]
+    public void AtADockedHavenThePlayerCrossesOverGathersItsResourcesSavesTheSurvivorAndJumpsBack()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        Helper survivor = haven._pHelper;
+        int helpers = GameManager._pHelpersOnRaft.Count;
+        GameManager.OnRaftMove();
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40));
+        EngineHost.Step();
+        Assert.NotEmpty(haven._pPickups);
+        int pickups = haven._pPickups.Count;
+        int wood = ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD);
+
+        // Across to the haven.
+        Assert.True(WalkToward(() => haven.transform.position, () => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.JUMP_TO_SAFE_HAVEN, 60 * 10));
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.MOVE_ON_SAFE_HAVEN, 60 * 2));
+        Assert.Same(haven.transform, ThePlayer.transform.parent);
+
+        // The survivor, met where the player lands, jumps across to the raft; then the pickups (those not
+        // under foot already), one by one.
+        Assert.True(EngineHost.StepUntil(() => survivor.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_SAVE, 60));
+        Assert.True(EngineHost.StepUntil(() => survivor.GetBehaviour() != BehaviourBase.EBehaviour.HELPER_SAVE, 60 * 2));
+        Assert.Same(raft.transform, survivor.transform.parent);
+        Assert.Equal(helpers + 1, GameManager._pHelpersOnRaft.Count);
+        Assert.Null(haven._pHelper);
+        while (haven._pPickups.Count > 0)
+        {
+            ResourcePickup pickup = haven._pPickups[0];
+            Assert.True(WalkToward(() => pickup.transform.position, () => !haven._pPickups.Contains(pickup), 60 * 10));
+        }
+        EngineHost.StepSeconds(2f);
+        Assert.Equal(wood + pickups, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+
+        // Back onto the raft.
+        Assert.True(WalkToward(() => raft.transform.position, () => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.JUMP_TO_RAFT, 60 * 10));
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, 60 * 2));
+        Assert.Same(raft.transform, ThePlayer.transform.parent);
+        Assert.Empty(Debug.Errors);
+    }
+}
