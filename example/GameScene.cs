@@ -356,6 +356,19 @@ public static class GameScene
         return new GameManager.BlueprintParams { _prefab = tile.gameObject, _icon = Icon(name), _resources = new[] { new Tile.ResourceRequirement { _amount = 5 } } };
     }
 
+    /// <summary>
+    /// The jet engine building, which a raft's movement list may hold (the first raft's does not): it
+    /// speeds the raft up by half again, its exhaust animated while the raft moves.
+    /// </summary>
+    public static GameManager.BlueprintParams JetEngineBlueprint()
+    {
+        GameManager.BlueprintParams jet = Blueprint("JetEngine", TileSpawner.TileType.JetEngine, typeof(JetEngine));
+        Set(jet._prefab.GetComponent<JetEngine>(), ("_raftSpeedMultiplier", 1.5f));
+        jet._prefab.AddComponent<Animator>();
+        jet._prefab.AddComponent<JetEngine_Controller>();
+        return jet;
+    }
+
     private static Chest ChestPrefab()
     {
         GameObject chest = Prefab("Chest");

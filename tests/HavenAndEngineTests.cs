@@ -78,4 +78,43 @@ public class HavenAndEngineTests : GameTest
         Assert.Same(raft.transform, ThePlayer.transform.parent);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void AJetEngineSpeedsTheRaftTerrainStreamsPastAndTheWorldReCentres()
+    {
+        StartOnARaft();
+        Raft raft = GameManager._pRaft;
+        GameManager.BlueprintParams jetEngine = GameScene.JetEngineBlueprint();
+        jetEngine.Initialise();
+        GameManager._pMovementTiles.Add(jetEngine);
+        Tile tile = TileOf("L_2_0");
+        tile.GetComponent<TileSpawner>().SpawnTile(TileSpawner.SpawnType.Movement, TileSpawner.TileType.JetEngine, tile, true);
+        EngineHost.Step();
+        JetEngine_Controller exhaust = raft.GetComponentInChildren<JetEngine_Controller>();
+        Assert.NotNull(exhaust);
+
+        // Docked, then setting off: the raft goes at its base speed and half again.
+        GameManager.OnRaftMove();
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40));
+        GameManager.OnRaftMove();
+        EngineHost.StepSeconds(2f);
+        Assert.Equal(3f, raft._pCurrentSpeed, 3);
+        Assert.True(exhaust.GetComponent<Animator>().GetBool("isMoving"));
+
+        // Terrain lies ahead of the raft; what it has left far behind goes back to its pool.
+        TerrainSection[] Sections() => Object.FindObjectsOfType<TerrainSection>();
+        TerrainSection first = Sections().OrderBy(t => t.transform.position.z).First();
+        Assert.Contains(Sections(), t => t.transform.position.z > raft.transform.position.z + 200f);
+        Assert.True(EngineHost.StepUntil(() => !first.gameObject.activeSelf, 60 * 80));
+
+        // Past the reset distance, the world moves back by the raft's way: raft, player, terrain and haven alike.
+        SafeHaven haven = GameManager._pCurrentSafeHaven;
+        float[] Ahead() => new[] { ThePlayer.transform.position.z, haven.transform.position.z, Sections().Max(t => t.transform.position.z) }.Select(z => z - raft.transform.position.z).ToArray();
+        float[] ahead = Ahead();
+        EngineHost.SetField(WorldResetManager._pInstance, "_resetDistance", raft.transform.position.z);
+        EngineHost.Step();
+        Assert.True(raft.transform.position.z < 1f);
+        Assert.True(ahead.Zip(Ahead(), (was, now) => Mathf.Abs(was - now) < 0.5f).All(same => same));
+        Assert.Empty(Debug.Errors);
+    }
 }
