@@ -16,6 +16,9 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         EngineHost.Reset();
+        // A new process has read no progress record yet; chance plays out the same way in every run.
+        SaveData._saveData = null;
+        UnityEngine.Random.InitState(1);
         Application.persistentDataPath = DataPath;
         Application.platform = RuntimePlatform.Android;
     }
