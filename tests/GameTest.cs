@@ -32,6 +32,19 @@ public abstract class GameTest : EngineTest
         Start();
     }
 
+    /// <summary> Quits and starts again on level 1 at its first haven, on a raft that sails (the home raft stays put). </summary>
+    protected static void RestartOnLevelOne()
+    {
+        EngineHost.Quit();
+        SaveData save = SaveData.Load();
+        save._level = 1;
+        save._safeHavenIndex = 1;
+        save.Save();
+        PlayerPrefs.Save();
+        EngineHost.Reset();
+        Start();
+    }
+
     protected static Player ThePlayer => (Player)GameManager._pPlayer;
 
     /// <summary> The game's states in the order they were entered since the test began. </summary>

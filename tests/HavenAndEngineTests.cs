@@ -9,14 +9,7 @@ public class HavenAndEngineTests : GameTest
     private static void StartOnARaft()
     {
         SkipOpening();
-        EngineHost.Quit();
-        SaveData save = SaveData.Load();
-        save._level = 1;
-        save._safeHavenIndex = 1;
-        save.Save();
-        PlayerPrefs.Save();
-        EngineHost.Reset();
-        Start();
+        RestartOnLevelOne();
         CalmZombies();
         EngineHost.Step();
     }

@@ -19,14 +19,7 @@ public class RaftPlayTests : GameTest
     private static void StartOnARaft()
     {
         Play();
-        EngineHost.Quit();
-        SaveData save = SaveData.Load();
-        save._level = 1;
-        save._safeHavenIndex = 1;
-        save.Save();
-        PlayerPrefs.Save();
-        EngineHost.Reset();
-        Start();
+        RestartOnLevelOne();
         EngineHost.Step();
     }
 
