@@ -12,6 +12,8 @@ public class MirevexDebugMenu
 
 	private const string LOG_TAG = "[MirevexDebugMenu] ";
 
+	private const string BACK_BUTTON_LABEL = "<";
+
 	#endregion
 
 	#region Fields
@@ -41,7 +43,7 @@ public class MirevexDebugMenu
 	/// <summary> The menu that the buttons made for this page's content name as their parent. </summary>
 	protected MirevexDebugMenu _pMenuForButtons { get { return _menuForButtons ?? this; } }
 
-	/// <summary> The page's own object, made on first use. </summary>
+	/// <summary> The page's own object, made on first use, active while the page is on show. </summary>
 	public Transform transform
 	{
 		get
@@ -49,6 +51,7 @@ public class MirevexDebugMenu
 			if( _gameObject == null )
 			{
 				_gameObject = new GameObject( GetType().Name, typeof( RectTransform ) );
+				_gameObject.SetActive( _pShown == this );
 			}
 			return _gameObject.transform;
 		}
@@ -60,15 +63,24 @@ public class MirevexDebugMenu
 
 	/// <summary>
 	/// Sets the menu up under its parent. A sub menu is a page that opens at once; any other is an
-	/// entry, whose button Construct( onClick, parent ) makes.
+	/// entry, whose button Construct( onClick, parent ) makes. A page under the main page gets a button
+	/// there that shows it, and a back button that shows the main page again.
 	/// </summary>
 	public void Construct( MirevexDebugMenu parent, string menuName, string labelTwo, Sprite icon, bool isSubMenu, MirevexDebugMenu childMenuForButtonConstructor )
 	{
+		bool isNewMainMenuPage = parent is MirevexDebugMenu_MainMenu && _pParent != parent;
 		_pParent = parent;
 		_menuName = menuName;
 		_labelTwo = labelTwo;
 		_icon = icon;
 		_menuForButtons = childMenuForButtonConstructor;
+		if( isNewMainMenuPage )
+		{
+			Construct( Show, parent.transform );
+			MirevexDebugMenu backButton = new MirevexDebugMenu();
+			backButton.Construct( this, BACK_BUTTON_LABEL, "", null, false, null );
+			backButton.Construct( parent.Show, transform );
+		}
 		if( isSubMenu )
 		{
 			Show();

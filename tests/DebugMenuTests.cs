@@ -37,7 +37,6 @@ public class DebugMenuTests : EngineTest
     private static MirevexDebugMenu ShowHierarchy(out Crate crate)
     {
         Crate made = null;
-        Resources.Register(MirevexDebugMenuButton.FrameName_ViewArrow, EngineHost.CreatePrefab("Frame_ViewArrow").AddComponent<Image>().gameObject);
         Load(() =>
         {
             var raft = new GameObject("Raft");
@@ -48,8 +47,11 @@ public class DebugMenuTests : EngineTest
         crate = made;
         var main = new MirevexDebugMenu_MainMenu();
         main.Construct(null, "Debug", "", null, true, null);
-        new MirevexDebugMenu_SceneHierarchy().Construct(main, "Hierarchy", ">", null, true, null);
+        new MirevexDebugMenu_SceneHierarchy().Construct(main, "Hierarchy", ">", null, false, null);
+        new MirevexDebugMenu_SystemInfo().Construct(main, "System", "", null, false, null);
         EngineHost.Step();
+        Assert.Equal(new[] { "Hierarchy", "System" }, Buttons());
+        Click("Hierarchy");
         return main;
     }
 
@@ -60,7 +62,7 @@ public class DebugMenuTests : EngineTest
         Assert.Contains("Raft", Buttons());
         Click("Raft");
         Assert.Equal("Raft", MirevexDebugMenu._pShown._pMenuName);
-        Assert.Equal(new[] { "^", "UE.Transform", "Crate", "Barrel" }, Buttons());
+        Assert.Equal(new[] { "<", "^", "UE.Transform", "Crate", "Barrel" }, Buttons());
         Click("Crate");
         Click("DebugMenuTests+Crate");
 
@@ -70,8 +72,10 @@ public class DebugMenuTests : EngineTest
         Click("Smash");
         Assert.Equal(0, crate._planks);
 
-        var systemInfo = new MirevexDebugMenu_SystemInfo();
-        systemInfo.Construct(main, "System", "", null, true, null);
+        Click("^");
+        Click("<");
+        Assert.Same(main, MirevexDebugMenu._pShown);
+        Click("System");
         Assert.Contains("RAM: " + SystemInfo.systemMemorySize + " MB", Text("left"));
         Assert.Contains("Score: 1000", Text("right"));
         Assert.Empty(Debug.Errors);
@@ -84,7 +88,7 @@ public class DebugMenuTests : EngineTest
         crate._next = new GameObject("Other").AddComponent<Crate>();
         Click("Raft");
         Click("Crate");
-        Assert.Equal(new[] { "^", "UE.Transform", "DebugMenuTests+Crate" }, Buttons());
+        Assert.Equal(new[] { "<", "^", "UE.Transform", "DebugMenuTests+Crate" }, Buttons());
         Click("^");
         Assert.Equal("Raft", MirevexDebugMenu._pShown._pMenuName);
         Click("^");

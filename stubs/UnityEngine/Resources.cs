@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Resources: text assets from the Resources folder beside the build,
-// and objects that the host registers under a path (the assets a scene or prefab would reference).
+// Stand-in for UnityEngine.Resources: assets from the Resources folder beside the build (text files;
+// a .prefab file is a blank prefab holding the components named on its lines; a .png is a blank
+// sprite), and objects that the host registers under a path (the assets a scene or prefab would reference).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,11 +39,26 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (_registered.TryGetValue(path, out Object o) && Object.IsAlive(o) && type.IsInstanceOfType(o)) return o;
-            if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
             string dir = Path.Combine(Folder, Path.GetDirectoryName(path) ?? "");
             if (!Directory.Exists(dir)) return null;
             string file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
-            return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            if (file == null) return null;
+            string ext = Path.GetExtension(file);
+            if (ext == ".prefab")
+            {
+                if (!type.IsAssignableFrom(typeof(GameObject))) return null;
+                GameObject prefab = EngineHost.CreatePrefab(Path.GetFileName(path));
+                foreach (string line in File.ReadAllLines(file).Where(l => l.Trim() != "")) prefab.AddComponent(typeof(Resources).Assembly.GetType(line.Trim(), true));
+                _registered[path] = prefab;
+                return prefab;
+            }
+            if (ext == ".png")
+            {
+                if (!type.IsAssignableFrom(typeof(Sprite))) return null;
+                return _registered[path] = new Sprite { name = Path.GetFileName(path) };
+            }
+            if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
+            return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
