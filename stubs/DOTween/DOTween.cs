@@ -235,7 +235,6 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t._ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t._loops = loops == 0 ? 1 : loops; t._loopType = loopType; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t._delay = delay; return t; }
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween { t._speedBased = isSpeedBased; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t._target = target; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t._onComplete = action; return t; }
@@ -244,7 +243,6 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { t._playing = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { t._playing = false; return t; }
         public static bool IsActive(this Tween t) { return !t._killed && !t._completed; }
-        public static bool IsPlaying(this Tween t) { return t.IsActive() && t._playing; }
 
         /// <summary>Runs the tween to its end, with its callbacks (loops forever: to the end of this loop).</summary>
         public static void Complete(this Tween t)

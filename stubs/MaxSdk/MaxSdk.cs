@@ -1,5 +1,4 @@
-// Stand-in for the AppLovin MAX SDK that AdFacade starts: it initialises at once and keeps the
-// user's consent; it serves no ads.
+// Stand-in for the AppLovin MAX SDK that AdFacade starts: it initialises at once; it serves no ads.
 using System;
 
 public static class MaxSdk
@@ -9,7 +8,6 @@ public static class MaxSdk
     }
 
     private static bool _isInitialized;
-    private static bool _hasUserConsent;
 
     public static void SetTestDeviceAdvertisingIdentifiers(string[] advertisingIdentifiers)
     {
@@ -23,7 +21,7 @@ public static class MaxSdk
 
     public static bool IsInitialized() { return _isInitialized; }
 
-    public static void SetHasUserConsent(bool hasUserConsent) { _hasUserConsent = hasUserConsent; }
+    public static void SetHasUserConsent(bool hasUserConsent) { }
 }
 
 public static class MaxSdkCallbacks

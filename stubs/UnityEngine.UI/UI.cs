@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
 
         /// <summary>Sizes the rectangle to the sprite's size.</summary>
         public void SetNativeSize()
@@ -38,7 +37,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
 
@@ -63,8 +61,6 @@ namespace UnityEngine.UI
 
         private float _value;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float value
@@ -72,7 +68,7 @@ namespace UnityEngine.UI
             get { return _value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == _value) return;
                 _value = v;
                 onValueChanged.Invoke(v);
@@ -84,12 +80,9 @@ namespace UnityEngine.UI
     {
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public Vector2 velocity { get; set; }
-        public Vector2 normalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
+        public float verticalNormalizedPosition { get; set; }
     }
 
     public class Mask : MonoBehaviour

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public float length { get; internal set; }
         public float normalizedTime { get { return length > 0f ? (Time.time - _start) / length : 1f; } }
-        public int shortNameHash { get { return _hash; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == _hash; }
     }
 
@@ -53,8 +52,6 @@ namespace UnityEngine
         public bool GetBool(int id) { return _bools.TryGetValue(id, out bool v) && v; }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { _ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return _ints.TryGetValue(id, out int v) ? v : 0; }
 
         /// <summary>A trigger is a bool that the state it leads to consumes; here it is kept until reset.</summary>
         public void SetTrigger(string name) { SetBool(name, true); }

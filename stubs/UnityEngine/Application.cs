@@ -8,8 +8,6 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum SystemLanguage { English = 10, Unknown = 43 }
-
     public static class Application
     {
         private static string _persistentDataPath;
@@ -31,7 +29,6 @@ namespace UnityEngine
 
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get; set; }
 
@@ -39,7 +36,6 @@ namespace UnityEngine
         public static bool CanStreamedLevelBeLoaded(string levelName) { return EngineHost.SceneBuild(levelName) != null; }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isFocused { get; set; } = true;
         public static string version { get; set; } = "1.0";
         public static string unityVersion { get { return "2021.3.0f1"; } }
         public static string identifier { get; set; } = "com.game.raft";
@@ -47,14 +43,8 @@ namespace UnityEngine
         public static string companyName { get; set; } = "DefaultCompany";
         public static string absoluteURL { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 
-        public static event Action quitting;
-
-        public static void Quit() { quitting?.Invoke(); EngineHost.Quit(); }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        public static void Quit() { EngineHost.Quit(); }
     }
 }

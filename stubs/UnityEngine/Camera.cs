@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public Vector3 WorldToScreenPoint(Vector3 position) { return Vector3.Scale(WorldToViewportPoint(position), new Vector3(pixelWidth, pixelHeight, 1f)); }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
         public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
 
         public Ray ViewportPointToRay(Vector3 position)
@@ -48,8 +46,6 @@ namespace UnityEngine
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             return new Ray(near, near - transform.position);
         }
-
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
 
     public static class GeometryUtility
@@ -108,10 +104,6 @@ namespace UnityEngine
         public int index { get; internal set; }
         public bool isVisible { get; internal set; }
         public bool wasVisible { get; internal set; }
-        public int currentDistance { get; internal set; }
-        public int previousDistance { get; internal set; }
-        public bool hasBecomeVisible { get { return isVisible && !wasVisible; } }
-        public bool hasBecomeInvisible { get { return !isVisible && wasVisible; } }
     }
 
     public class CullingGroup
@@ -165,7 +157,7 @@ namespace UnityEngine
                 float distance = Vector3.Distance(reference, s.position) - s.radius;
                 int band = _distances.Count(d => distance >= d);
                 if (visible == _visible[i] && band == _bands[i]) continue;
-                var evt = new CullingGroupEvent { index = i, isVisible = visible, wasVisible = _visible[i], currentDistance = band, previousDistance = _bands[i] };
+                var evt = new CullingGroupEvent { index = i, isVisible = visible, wasVisible = _visible[i] };
                 _visible[i] = visible;
                 _bands[i] = band;
                 onStateChanged?.Invoke(evt);

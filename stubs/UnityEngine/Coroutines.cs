@@ -95,7 +95,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float At;
-            public float Repeat;
         }
 
         internal static void Reset()
@@ -190,19 +189,14 @@ namespace UnityEngine
             _running.RemoveAll(c => c._done);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + delay, Repeat = repeat });
+            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             _invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Exists(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
         }
 
         internal static void RunInvokes()
@@ -211,8 +205,7 @@ namespace UnityEngine
             {
                 if (!Object.IsAlive(i.Owner)) { _invokes.Remove(i); continue; }
                 if (Time.time < i.At || !_invokes.Contains(i)) continue;
-                if (i.Repeat >= 0f) i.At += Mathf.Max(i.Repeat, 0.0001f);
-                else _invokes.Remove(i);
+                _invokes.Remove(i);
                 EngineHost.Send(i.Owner, i.Method, new object[0]);
             }
         }

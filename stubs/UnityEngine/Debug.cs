@@ -11,9 +11,6 @@ namespace UnityEngine
         /// <summary>Errors and exceptions logged since the last reset, for the host and tests to read.</summary>
         public static readonly List<string> Errors = new List<string>();
 
-        /// <summary>When false, plain logs and warnings are not printed.</summary>
-        public static bool PrintLogs = true;
-
         public static bool isDebugBuild { get { return true; } }
 
         public static event Action<string, string, LogType> LogMessageReceived;
@@ -28,7 +25,7 @@ namespace UnityEngine
                 Errors.Add(text);
                 Console.Error.WriteLine(type + ": " + text);
             }
-            else if (PrintLogs)
+            else
             {
                 Console.WriteLine(type == LogType.Warning ? "Warning: " + text : text);
             }
@@ -53,8 +50,6 @@ namespace UnityEngine
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
         public static void Break() { }
     }
 }

@@ -59,8 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(EngineHost.ActiveSceneName); } }
 
         public void SetActive(bool value)
@@ -188,8 +186,6 @@ namespace UnityEngine
             return EngineHost.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
@@ -203,11 +199,6 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb) EngineHost.Send(mb, methodName, value == null ? new object[0] : new[] { value });
             }
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject g in Walk(false).ToArray()) g.SendMessage(methodName, value, options);
         }
     }
 

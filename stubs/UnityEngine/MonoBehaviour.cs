@@ -9,8 +9,6 @@ namespace UnityEngine
         internal bool _started;
         internal bool _enableCalled;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -39,17 +37,11 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
-        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
 
         public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return Coroutines.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         private static int _nextId = 1;
@@ -21,8 +19,6 @@ namespace UnityEngine
             get { return _name ?? ""; }
             set { _name = value; }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return _id; }
 
@@ -58,8 +54,6 @@ namespace UnityEngine
             if (t > 0f) EngineHost.DelayDestroy(obj, t);
             else EngineHost.QueueDestroy(obj);
         }
-
-        public static void DestroyImmediate(Object obj) { if (IsAlive(obj)) EngineHost.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

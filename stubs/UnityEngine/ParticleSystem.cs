@@ -1,16 +1,13 @@
 // Stand-in for UnityEngine.ParticleSystem: shows nothing, keeps whether it plays. It plays for its duration
-// (or until stopped when it loops) and starts by itself when its object becomes active, if it plays on awake.
+// (or until stopped when it loops) and starts by itself when its object becomes active (it plays on awake).
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-
     public class ParticleSystem : Component
     {
         private float _duration = 5f;
         private bool _loop = true;
-        private bool _playOnAwake = true;
         private bool _playing;
         private float _startTime;
         private bool _wasActive;
@@ -29,14 +26,11 @@ namespace UnityEngine
 
             public float duration { get { return _system._duration; } set { _system._duration = value; } }
             public bool loop { get { return _system._loop; } set { _system._loop = value; } }
-            public bool playOnAwake { get { return _system._playOnAwake; } set { _system._playOnAwake = value; } }
         }
 
         public MainModule main { get { return new MainModule(this); } }
 
         public bool isPlaying { get { return _playing && gameObject.activeInHierarchy && (_loop || Time.time - _startTime < _duration); } }
-
-        public bool isStopped { get { return !isPlaying; } }
 
         private ParticleSystem[] Family(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 
@@ -51,7 +45,7 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        public void Stop(bool withChildren = true)
         {
             foreach (ParticleSystem ps in Family(withChildren)) ps._playing = false;
         }
@@ -64,7 +58,7 @@ namespace UnityEngine
             foreach (ParticleSystem ps in Object.FindObjectsOfType<ParticleSystem>(true))
             {
                 bool active = ps.gameObject.activeInHierarchy;
-                if (active && !ps._wasActive && ps._playOnAwake) ps.Play(false);
+                if (active && !ps._wasActive) ps.Play(false);
                 ps._wasActive = active;
             }
         }

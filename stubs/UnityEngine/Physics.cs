@@ -52,7 +52,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collision
@@ -61,7 +60,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public class Rigidbody : Component
@@ -74,13 +72,9 @@ namespace UnityEngine
         public float maxAngularVelocity { get; set; } = 7f;
         public RigidbodyConstraints constraints { get; set; }
 
-        private bool _sleeping;
+        public void WakeUp() { }
 
-        public void WakeUp() { _sleeping = false; }
-
-        public void Sleep() { _sleeping = true; }
-
-        public bool IsSleeping() { return _sleeping; }
+        public void Sleep() { }
     }
 
     [System.Flags]
@@ -195,11 +189,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
-
-        public static bool queriesHitTriggers { get; set; } = true;
 
         private static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
 
@@ -265,7 +256,7 @@ namespace UnityEngine
         private static bool Hits(Collider c, int layerMask, QueryTriggerInteraction q)
         {
             if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
-            return !c.isTrigger || q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            return !c.isTrigger || q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal;
         }
 
         // Sweeps a sphere of the radius (0: a ray) and returns what it meets, nearest first. A shape that

@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
-        public bool HasProperty(string name) { return _properties.Any(p => p.Key == name); }
-
         private object Get(string name) { return _properties.FirstOrDefault(p => p.Key == name).Value; }
 
         private void Set(string name, object value)
@@ -76,7 +74,6 @@ namespace UnityEngine
         public Color32[] colors32 { get { return colors.Select(c => (Color32)c).ToArray(); } set { colors = value.Select(c => (Color)c).ToArray(); } }
         public Bounds bounds { get; set; }
         public int vertexCount { get { return _vertices.Length; } }
-        public int subMeshCount { get { return _indices.Count; } }
         public int[] triangles { get { return _indices.SelectMany(i => i).ToArray(); } set { _indices.Clear(); _indices.Add((int[])value.Clone()); } }
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh)
@@ -184,21 +181,10 @@ namespace UnityEngine
         }
     }
 
-    public class LineRenderer : Renderer
-    {
-        private Vector3[] _positions = new Vector3[0];
-
-        public int positionCount { get { return _positions.Length; } set { System.Array.Resize(ref _positions, value); } }
-
-        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-
-        public void SetPositions(Vector3[] positions) { _positions = (Vector3[])positions.Clone(); }
-    }
+    public class LineRenderer : Renderer { }
 
     public class TrailRenderer : Renderer
     {
-        public bool emitting { get; set; } = true;
-
         public void Clear() { }
     }
 

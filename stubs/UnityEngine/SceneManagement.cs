@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return _name; } }
         public bool isLoaded { get { return _name != null && EngineHost.LoadedScenes.Contains(_name); } }
-        public int buildIndex { get { string n = _name; return EngineHost.Scenes.FindIndex(s => s.Key == n); } }
         public bool IsValid() { return _name != null; }
         public GameObject[] GetRootGameObjects() { return EngineHost.AllGameObjects().Where(g => g.transform.parent == null).ToArray(); }
     }

@@ -5,7 +5,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceModel { get; set; } = "Host Phone";
-        public static string deviceName { get; set; } = "Host Phone";
         public static string operatingSystem { get; set; } = "Android OS 12 / API-31";
         public static string processorType { get; set; } = "ARM64 FP ASIMD AES";
         public static int processorCount { get; set; } = 8;
