@@ -20,11 +20,9 @@ public class DomainChecker : InitialisationObject
 		return _isTrusted ? InitialisationState.FINISHED : InitialisationState.INITIALISING;
 	}
 
-	/// <summary> Only a web build has a page to check; there the page's host must be, or be under, a trusted domain. </summary>
+	/// <summary> On every platform the page's host must be, or be under, a trusted domain; an empty page is not. </summary>
 	private bool CheckTrustedDomains()
 	{
-		if (_allowAllDomains || Application.platform != RuntimePlatform.WebGLPlayer)
-			return true;
 		Uri url;
 		if (!Uri.TryCreate(Application.absoluteURL, UriKind.Absolute, out url))
 			return false;

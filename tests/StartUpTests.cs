@@ -125,9 +125,9 @@ public class StartUpTests : EngineTest
     [Theory]
     [InlineData("https://games.example.com/raft/", true)]
     [InlineData("https://example.com.evil.net/raft/", false)]
+    [InlineData("", false)]
     public void DomainCheckerLetsStartUpGoOnOnlyOnATrustedPage(string page, bool goesOn)
     {
-        Application.platform = RuntimePlatform.WebGLPlayer;
         Application.absoluteURL = page;
         Load(() =>
         {
