@@ -50,7 +50,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 			if (_tile)
 			{
 				_workTile = _tile;
-				_destination = _tile.transform.position + WORK_TILE_OFFSET;
+				_destination = _tile._pPosition + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -82,14 +82,14 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log("[BehaviourHelperWorkHBDTrap] " + "Finish()");
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkHBDTrap] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkHBDTrap] " + "Abort()");
 		base.Abort();
 	}
@@ -103,21 +103,21 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 		}
 		else if (state == EState.WALK_TO_TILE || state == EState.IDLE)
 		{
-			_helper._pAnimator.SetFloat("WorkHBDMode", 0);
+			_helper._pAnim.SetFloat("WorkHBDMode", 0);
 		}
 		else
 		{
-			_helper._pAnimator.SetFloat("WorkHBDMode", 1);
+			_helper._pAnim.SetFloat("WorkHBDMode", 1);
 		}
 		if (state == EState.RESET_TRAP)
 		{
 			// Any pending pickup trigger is cleared first, so each entry into RESET_TRAP queues
 			// exactly one pickup.
-			_helper._pAnimator.ResetTrigger("PickupTrigger");
-			_helper._pAnimator.SetTrigger("PickupTrigger");
+			_helper._pAnim.ResetTrigger("PickupTrigger");
+			_helper._pAnim.SetTrigger("PickupTrigger");
 		}
 		_state = state;
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void OnTakeDamage()
@@ -125,7 +125,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 		// Going back through SwitchState restores the animator float for the earlier state.
 		// HitTrigger is cleared so the hit does not replay.
 		SwitchState(_stateBeforeAttack);
-		_helper._pAnimator.ResetTrigger("HitTrigger");
+		_helper._pAnim.ResetTrigger("HitTrigger");
 	}
 	private void UpdateWalkToTile()
 	{
@@ -159,7 +159,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	}
 	private void UpdateResetTrap()
 	{
-		if (_helper._pAnimator.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if (_helper._pAnim.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnim.GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			// Switching to IDLE at the end makes the reset happen once per trigger.
 			_leafTrapPile.PrimeTrap();
@@ -223,7 +223,7 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 			if (_tile)
 			{
 				_workTile = _tile;
-				_destination = _tile.transform.position + WORK_TILE_OFFSET;
+				_destination = _tile._pPosition + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -253,14 +253,14 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log("[BehaviourHelperWorkLeafTrap] " + "Finish()");
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkLeafTrap] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkLeafTrap] " + "Abort()");
 		base.Abort();
 	}
@@ -272,25 +272,25 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 		}
 		else if (state == EState.WALK_TO_TILE || state == EState.IDLE)
 		{
-			_helper._pAnimator.SetFloat("WorkHBDMode", 0);
+			_helper._pAnim.SetFloat("WorkHBDMode", 0);
 		}
 		else
 		{
-			_helper._pAnimator.SetFloat("WorkHBDMode", 1);
+			_helper._pAnim.SetFloat("WorkHBDMode", 1);
 		}
 		if (state == EState.RESET_TRAP)
 		{
-			_helper._pAnimator.ResetTrigger("PickupTrigger");
-			_helper._pAnimator.SetTrigger("PickupTrigger");
+			_helper._pAnim.ResetTrigger("PickupTrigger");
+			_helper._pAnim.SetTrigger("PickupTrigger");
 		}
 		_state = state;
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkLeafTrap] " + "SwitchState() state: " + state);
 	}
 	private void OnTakeDamage()
 	{
 		SwitchState(_stateBeforeAttack);
-		_helper._pAnimator.ResetTrigger("HitTrigger");
+		_helper._pAnim.ResetTrigger("HitTrigger");
 	}
 	private void UpdateWalkToTile()
 	{
@@ -321,7 +321,7 @@ public class BehaviourHelperWorkLeafTrap : BehaviourBase
 	}
 	private void UpdateResetTrap()
 	{
-		if (_helper._pAnimator.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if (_helper._pAnim.GetCurrentAnimatorStateInfo(0).length <= _helper._pAnim.GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			_leafTrapPile.PrimeTrap();
 			SwitchState(EState.IDLE);
@@ -386,7 +386,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 			if (_tile)
 			{
 				_workTile = _tile;
-				_destination = _tile.transform.position + WORK_TILE_OFFSET;
+				_destination = _tile._pPosition + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -413,21 +413,21 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log("[BehaviourHelperWorkWoodFarm] " + "Finish()");
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkWoodFarm] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkMetalFarm] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
 	{
 		_state = state;
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void UpdateWalkToTile()
@@ -458,7 +458,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 		{
 			if (!_metalFarm._pIsFull)
 			{
-				_helper._pAnimator.SetTrigger("ChopTrigger");
+				_helper._pAnim.SetTrigger("ChopTrigger");
 				_helper.FaceTowards(_metalFarm.transform.position, 5f);
 				SwitchState(EState.DROP_METAL);
 			}
@@ -468,7 +468,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 	{
 		if (_metalFarm._pIsFull)
 		{
-			_helper._pAnimator.SetTrigger("IdleTrigger");
+			_helper._pAnim.SetTrigger("IdleTrigger");
 			// The idle wait is drawn from 1 to 3 seconds.
 			_waitIdleTimer = UnityEngine.Random.Range(IDLE_WAIT_TIME_MIN,
 				IDLE_WAIT_TIME_MAX);
@@ -478,8 +478,8 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 		{
 			// The trigger is re-armed for each chop, and one metal drops per elapsed
 			// _chopAnimTime.
-			_helper._pAnimator.ResetTrigger("ChopTrigger");
-			_helper._pAnimator.SetTrigger("ChopTrigger");
+			_helper._pAnim.ResetTrigger("ChopTrigger");
+			_helper._pAnim.SetTrigger("ChopTrigger");
 			_metalFarm.TakeHit(true);
 			_chopCount++;
 			_chopTimer = 0f;
@@ -504,7 +504,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 			{
 				if (_metalFarm._pIsFull)
 				{
-					_helper._pAnimator.SetTrigger("IdleTrigger");
+					_helper._pAnim.SetTrigger("IdleTrigger");
 					_waitIdleTimer = 0f;
 					return;
 				}
@@ -559,7 +559,7 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 			if (_tile)
 			{
 				_workTile = _tile;
-				_destination = _tile.transform.position + WORK_TILE_OFFSET;
+				_destination = _tile._pPosition + WORK_TILE_OFFSET;
 			}
 		}
 		SwitchState(EState.WALK_TO_TILE);
@@ -586,21 +586,21 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log("[BehaviourHelperWorkWoodFarm] " + "Finish()");
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper }, "[BehaviourHelperWorkWoodFarm] " + "Finish()");
 		base.Finish();
 	}
 	public override void Abort()
 	{
 		if (_helper)
 			CleanUp();
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkRopeFarm] " + "Abort()");
 		base.Abort();
 	}
 	private void SwitchState(EState state)
 	{
 		_state = state;
-		Debug.Log(
+		DebugUtils.Log(new[] { DebugUtils.Flag.Helper },
 			"[BehaviourHelperWorkHBDTrap] " + "SwitchState() state: " + state);
 	}
 	private void UpdateWalkToTile()
@@ -629,7 +629,7 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 		{
 			if (!_ropeFarm._pIsFull)
 			{
-				_helper._pAnimator.SetTrigger("ChopTrigger");
+				_helper._pAnim.SetTrigger("ChopTrigger");
 				_helper.FaceTowards(_ropeFarm.transform.position, 5f);
 				SwitchState(EState.DROP_ROPE);
 			}
@@ -639,7 +639,7 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 	{
 		if (_ropeFarm._pIsFull)
 		{
-			_helper._pAnimator.SetTrigger("IdleTrigger");
+			_helper._pAnim.SetTrigger("IdleTrigger");
 			// The idle wait is drawn from 1 to 3 seconds.
 			_waitIdleTimer = UnityEngine.Random.Range(IDLE_WAIT_TIME_MIN,
 				IDLE_WAIT_TIME_MAX);
@@ -647,8 +647,8 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 		}
 		else if ((_chopTimer += Time.deltaTime) >= _chopAnimTime)
 		{
-			_helper._pAnimator.ResetTrigger("ChopTrigger");
-			_helper._pAnimator.SetTrigger("ChopTrigger");
+			_helper._pAnim.ResetTrigger("ChopTrigger");
+			_helper._pAnim.SetTrigger("ChopTrigger");
 			_ropeFarm.TakeHit(true);
 			_chopCount++;
 			_chopTimer = 0f;
@@ -671,7 +671,7 @@ public class BehaviourHelperWorkRopeFarm : BehaviourBase
 			{
 				if (_ropeFarm._pIsFull)
 				{
-					_helper._pAnimator.SetTrigger("IdleTrigger");
+					_helper._pAnim.SetTrigger("IdleTrigger");
 					_waitIdleTimer = 0f;
 					return;
 				}

@@ -52,6 +52,12 @@ public class CharacterBase : MonoBehaviour, IDamageable
 		get { return _animator; }
 	}
 
+	/// <summary> The same animator, by the shorter name the helpers' work behaviours use. </summary>
+	public Animator _pAnim
+	{
+		get { return _animator; }
+	}
+
 	public Transform _pTransform
 	{
 		get { return _transform; }

@@ -857,7 +857,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < ids.Length; ++i)
     {
-      Tile tile = _tiles.Where(x => x._pId == ids[i]).FirstOrDefault();
+      Tile tile = _tiles.Where(x => x._pID == ids[i]).FirstOrDefault();
       if(tile && !tile._pIsUnlocked)
         tile.SetupForPurchasing();
     }
@@ -918,7 +918,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < _tiles.Length; ++i)
     {
-      if(_tiles[i] && _tiles[i]._pId == id)
+      if(_tiles[i] && _tiles[i]._pID == id)
         return _tiles[i];
     }
 
@@ -929,7 +929,7 @@ public partial class GameManager : InitialisationObject
   {
     for(int i = 0; i < _tiles.Length; ++i)
     {
-      if(_tiles[i] && _tiles[i]._pId == id && _tiles[i]._pHasSpawnedBuilding)
+      if(_tiles[i] && _tiles[i]._pID == id && _tiles[i]._pHasSpawnedBuilding)
         return true;
     }
 
@@ -953,13 +953,13 @@ public partial class GameManager : InitialisationObject
       int key = (i + randOffset) % _tiles.Length;
       Tile tile_empty = _tiles[key];
 
-      if(tile_empty._pIsEmpty && tile_empty._pIsUnlocked && tile_empty._pId.Contains("P_") == false) // Check not a peninsula tile.
+      if(tile_empty._pIsEmpty && tile_empty._pIsUnlocked && tile_empty._pID.Contains("P_") == false) // Check not a peninsula tile.
       {
         // With excludeRaftWheelTiles, raft wheel tiles are skipped except the one whose id matches
         // the raft's own tile id.
-        if(!excludeRaftWheelTiles || (tile_empty._pIsRaftWheelTile == false || tile_empty._pId == raftId))
+        if(!excludeRaftWheelTiles || (tile_empty._pIsRaftWheelTile == false || tile_empty._pID == raftId))
         {
-          if(!excludeSosBeacon || tile_empty._pId.Contains("SOS_") == false)
+          if(!excludeSosBeacon || tile_empty._pID.Contains("SOS_") == false)
           {
             return tile_empty;   
           }

@@ -150,7 +150,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 	
 	private void AddObjectButton(Transform obj)
 	{
-		if (obj._IsNull())
+		if (obj.IsNull())
 		{
 			return;
 		}
@@ -206,7 +206,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 
 	private void AddComponentButton(Component comp)
 	{
-		if (comp._IsNull())
+		if (comp.IsNull())
 		{
 			return;
 		}
@@ -282,7 +282,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 
 	private void ViewComponent(Component comp)
 	{
-		if (!comp._IsNull())
+		if (!comp.IsNull())
 		{
 			// One inspector page is created lazily and reused for every component viewed.
 			if (this._componentMenu == null)
@@ -299,7 +299,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 	{
 		// Uses activeSelf, so a child under an inactive parent still shows "[ON]". A null object
 		// shows "[OFF]".
-		if (!obj._IsNull())
+		if (!obj.IsNull())
 		{
 			if (!obj.activeSelf)
 			{

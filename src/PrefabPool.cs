@@ -142,6 +142,13 @@ public class PrefabPool : MonoBehaviour
             FreeObject(obj);
     }
 
+    /// <summary> AllocateObject, FreeObject and FreeAllObjects by the names the HUD's pools are called with. </summary>
+    public GameObject TakeFromPool() { return AllocateObject(); }
+
+    public void ReturnToPool(Component component) { FreeObject(component.gameObject); }
+
+    public void ForceReleaseAllSpawned() { FreeAllObjects(); }
+
     private GameObject CreateObject()
     {
         GameObject obj = Instantiate(_usingPrefab, transform);

@@ -267,7 +267,7 @@ public class ScreenBase : MonoBehaviour {
             }
             else
             {
-                Debug.LogError("Screen manager missing!");
+                DebugUtil.LogError("Screen manager missing!");
             }
         }
     }
@@ -288,7 +288,7 @@ public class ScreenBase : MonoBehaviour {
         // and then ForEachLayer visits it each time.
         if (layer._pIsLayer == false)
         {
-            Debug.LogError("This screen:" + layer + " is not a layer");
+            DebugUtil.LogError("This screen:" + layer + " is not a layer");
             return;
         }
 
@@ -303,7 +303,7 @@ public class ScreenBase : MonoBehaviour {
     {
         if (layer != null && layer._pIsLayer == false)
         {
-            Debug.LogError("This screen:" + layer + " is not a layer");
+            DebugUtil.LogError("This screen:" + layer + " is not a layer");
             return;
         }
 
@@ -313,7 +313,7 @@ public class ScreenBase : MonoBehaviour {
         {
             if (layer._pIsShowing == true)
             {
-                Debug.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers" 
+                DebugUtil.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers" 
                     + "\nCurrent Screen:" + ScreenManager._pInstance._pCurrentScreen + " - Has a layer called " + layer._pScreenName + " - and this is active" );
             }
 
@@ -330,7 +330,7 @@ public class ScreenBase : MonoBehaviour {
         {
             if (layer._pIsShowing == true)
             {
-                Debug.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers"
+                DebugUtil.LogError("Removing " + layer._pScreenName + " layer. It's currently showing. Please exit the screen before you remove it as a layers"
                     + "\nCurrent Screen:" + ScreenManager._pInstance._pCurrentScreen + " - Has a layer called " + layer._pScreenName + " - and this is active");
             }
         }

@@ -80,7 +80,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public ResourceSlot CreateNewSlot(GlobalDefines.EResourceType resourceType, int initialAmount)
     {
-        var go = _resourceSlotPool.AllocateObject();
+        var go = _resourceSlotPool.TakeFromPool();
         go.transform.SetParent(_resourceSlotRoot);
         go.transform.localScale = Vector3.one;
 
@@ -222,7 +222,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
         if (slot == null) return;
 
         _slotRefs.Remove(resourceType);
-        _resourceSlotPool.FreeObject(slot.gameObject);
+        _resourceSlotPool.ReturnToPool(slot);
     }
 
     private void UpdateHelperIndicators()

@@ -33,10 +33,10 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
         GameObject go = null;
         switch (moveType)
         {
-            case EMoverType.WOOD: go = _woodPool.AllocateObject(); break;
-            case EMoverType.METAL: go = _metalPool.AllocateObject(); break;
-            case EMoverType.ROPE: go = _ropePool.AllocateObject(); break;
-            case EMoverType.COIN: go = _coinPool.AllocateObject(); break;
+            case EMoverType.WOOD: go = _woodPool.TakeFromPool(); break;
+            case EMoverType.METAL: go = _metalPool.TakeFromPool(); break;
+            case EMoverType.ROPE: go = _ropePool.TakeFromPool(); break;
+            case EMoverType.COIN: go = _coinPool.TakeFromPool(); break;
         }
 
         var cam = Camera.main;
@@ -92,10 +92,10 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
         // type must name the pool the mover came from; otherwise the mover joins another pool.
         switch (type)
         {
-            case EMoverType.WOOD: _woodPool.FreeObject(go); break;
-            case EMoverType.METAL: _metalPool.FreeObject(go); break;
-            case EMoverType.ROPE: _ropePool.FreeObject(go); break;
-            case EMoverType.COIN: _coinPool.FreeObject(go); break;
+            case EMoverType.WOOD: _woodPool.ReturnToPool(mover); break;
+            case EMoverType.METAL: _metalPool.ReturnToPool(mover); break;
+            case EMoverType.ROPE: _ropePool.ReturnToPool(mover); break;
+            case EMoverType.COIN: _coinPool.ReturnToPool(mover); break;
         }
     }
 
@@ -107,9 +107,9 @@ public class ScreenLayerEffects : ScreenBase<ScreenLayerEffects>
 
     protected override void OnExitScreen()
     {
-        _woodPool.FreeAllObjects();
-        _metalPool.FreeAllObjects();
-        _ropePool.FreeAllObjects();
-        _coinPool.FreeAllObjects();
+        _woodPool.ForceReleaseAllSpawned();
+        _metalPool.ForceReleaseAllSpawned();
+        _ropePool.ForceReleaseAllSpawned();
+        _coinPool.ForceReleaseAllSpawned();
     }
 }

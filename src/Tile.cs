@@ -99,6 +99,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public List<Tile> _pTilePathUnlocks { get { return _linearTilePathUnlocks; } }
     public int _pXPos { get { return _xPos; } }
     public int _pZPos { get { return _zPos; } }
+    public Vector3 _pPosition { get { return transform.position; } }
     public bool _pIsBridge { get { return _isBridge; } }
     public string _pSaveKey { get { return _id; } }
     public TileSpawner.SpawnType _pSpawnType { get { return _spawnedType; } }
@@ -106,6 +107,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public Tile _pMasterTile { get { return _masterTile; } }
     public bool _pIsInitialised { get { return _isInitialised; } }
     public string _pId { get { return _id; } }
+    public string _pID { get { return _id; } }
     public bool _pIsPurchasingDisabled { get { return _isPurchasingDisabled; } }
     public bool _pDidSpawnFromBlueprint { get { return _spawnedFromBluePrint; } }
     public Bounds _pBounds { get { return _bounds; } }

@@ -8,6 +8,12 @@ namespace PrinoLix
             return obj == null || (obj is UnityEngine.Object unityObj && unityObj == null);
         }
 
+        /// <summary> The same test by the name the debug menu's pages call. </summary>
+        public static bool IsNull(this object obj)
+        {
+            return obj._IsNull();
+        }
+
         /// <summary> Calls the action on the node and on each node before it; a null node calls nothing. </summary>
         public static void _PrevUntilNull<T>(this System.Collections.Generic.LinkedListNode<T> node, System.Action<System.Collections.Generic.LinkedListNode<T>> action)
         {

@@ -453,7 +453,7 @@ namespace PrinoLix.Ads
 					runtimeData._adSystem = _pInstance.ChooseSystemForAdPlacement(placementDef);
 					_sRuntimePlacementDataList.Add(runtimeData);
 					if (!placementDef._isShared)
-						_sRuntimePlacementDataLookup.Add(placementDef._pPlacementID, runtimeData);
+						_sRuntimePlacementDataLookup.Add(placementDef._ID, runtimeData);
 				}
 			}
 		}
@@ -579,7 +579,7 @@ namespace PrinoLix.Ads
 
 		private static AdPlacementDefinition FindPlacementDefinition(string placementID)
 		{
-			return Array.Find(_sSettings._adPlacements, p => p._pPlacementID == placementID);
+			return Array.Find(_sSettings._adPlacements, p => p._ID == placementID);
 		}
 
 
@@ -608,10 +608,10 @@ namespace PrinoLix.Ads
 
 			// One-entry cache keyed by placement ID, so asking for the same placement twice skips
 			// the search. clearCache forces a fresh search.
-			if (_cachedAdSystem != null && !string.IsNullOrEmpty(_cachedPlacementID) && _cachedPlacementID.Equals(placementDef._pPlacementID))
+			if (_cachedAdSystem != null && !string.IsNullOrEmpty(_cachedPlacementID) && _cachedPlacementID.Equals(placementDef._ID))
 				return _cachedAdSystem;
 
-			if (IsPlacementSupported(placementDef._pPlacementID))
+			if (IsPlacementSupported(placementDef._ID))
 			{
 				for (int i = 0; i < placementDef._supportedAdTypes.Length; ++i)
 				{
@@ -626,10 +626,10 @@ namespace PrinoLix.Ads
 						for (int a = 0; a < adSystems.Count; ++a)
 						{
 							var adSystem = adSystems[a];
-							if (method._idMethod(adSystem).Equals(placementDef._pPlacementID))
+							if (method._idMethod(adSystem).Equals(placementDef._ID))
 							{
 								_cachedAdSystem = adSystem;
-								_cachedPlacementID = placementDef._pPlacementID;
+								_cachedPlacementID = placementDef._ID;
 
 								return adSystem;
 							}
@@ -663,7 +663,7 @@ namespace PrinoLix.Ads
 			if (_initState != InitialisationState.FINISHED)
 				return;
 
-			if (!IsPlacementSupported(placementDef._pPlacementID))
+			if (!IsPlacementSupported(placementDef._ID))
 				return;
 
 			if (adSystem.IsAdReady(placementDef))
@@ -742,10 +742,10 @@ namespace PrinoLix.Ads
 					{
 						OnBeginFullScreenAd(runtimeData);
 
-						if (runtimeData._placementDef._pAdType == EAdType.INTERSTITIAL)
+						if (runtimeData._placementDef._type == EAdType.INTERSTITIAL)
 							OnInterstitialShown();
 
-						if (runtimeData._placementDef._pAdType == EAdType.REWARD_VIDEO)
+						if (runtimeData._placementDef._type == EAdType.REWARD_VIDEO)
 							OnRewardVideoShown();
 					}
 					break;
@@ -753,10 +753,10 @@ namespace PrinoLix.Ads
 					case EAdResult.OK_COMPLETED:
 					{
 						OnEndFullScreenAd(runtimeData);
-						if (runtimeData._placementDef._pAdType == EAdType.INTERSTITIAL)
+						if (runtimeData._placementDef._type == EAdType.INTERSTITIAL)
 							OnInterstitialAdComplete();
 
-						if (runtimeData._placementDef._pAdType == EAdType.REWARD_VIDEO)
+						if (runtimeData._placementDef._type == EAdType.REWARD_VIDEO)
 							OnRewardVideoAdComplete();
 					}
 					break;
@@ -787,7 +787,7 @@ namespace PrinoLix.Ads
 			if (!_isShowingFullScreenAd)
 			{
 				_isShowingFullScreenAd = true;
-				_fullScreenAdPlacementID = runtimeData._placementDef._pPlacementID;
+				_fullScreenAdPlacementID = runtimeData._placementDef._ID;
 				_fullScreenAdTimer = 0f;
 				SoundManager.Mute = true;
 				SoundManager.SetMusicMute(true);
@@ -837,10 +837,10 @@ namespace PrinoLix.Ads
 					adSystem.HideAd(placementDef);
 					OnEndFullScreenAd(runtimeData);
 
-					if (placementDef._pAdType == EAdType.INTERSTITIAL)
+					if (placementDef._type == EAdType.INTERSTITIAL)
 						OnInterstitialAdComplete();
 
-					if (placementDef._pAdType == EAdType.REWARD_VIDEO)
+					if (placementDef._type == EAdType.REWARD_VIDEO)
 						OnRewardVideoAdComplete();
 				}
 				else

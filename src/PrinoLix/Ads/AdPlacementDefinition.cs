@@ -41,6 +41,17 @@ namespace PrinoLix.Ads
 			get { return _adType; }
 		}
 
+		/// <summary> The placement ID and ad type by the names AdFacade reads them with. </summary>
+		public string _ID
+		{
+			get { return _placementID; }
+		}
+
+		public EAdType _type
+		{
+			get { return _adType; }
+		}
+
 		public bool _pPrepareOnInit
 		{
 			get { return _prepareOnInit; }
