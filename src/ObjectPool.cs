@@ -25,79 +25,72 @@ public class ObjectPool : MirevexMonoSingleton<ObjectPool>, InitialisationProxy.
 	/// </summary>
 	public static GameObject AllocateImpactPfxFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._impactPfxPool, null, position, rotation, parent);
+		return Allocate(_pInstance._impactPfxPool, null, position, rotation, parent);
 	}
 
 	public static void ReturnImpactPfxToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._impactPfxPool, obj, delay);
+		Return(_pInstance._impactPfxPool, obj, delay);
 	}
 
 	public static GameObject AllocateZombieFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._zombiePool, null, position, rotation, parent, 1);
+		return Allocate(_pInstance._zombiePool, null, position, rotation, parent, 1);
 	}
 
 	public static void ReturnZombieToPool(GameObject obj)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._zombiePool, obj, 0f, -1);
+		Return(_pInstance._zombiePool, obj, 0f, -1);
 	}
 
 	public static GameObject AllocateZombieBloodFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._zombieBloodPool, null, position, rotation, parent);
+		return Allocate(_pInstance._zombieBloodPool, null, position, rotation, parent);
 	}
 
 	public static void ReturnZombieBloodToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._zombieBloodPool, obj, delay);
+		Return(_pInstance._zombieBloodPool, obj, delay);
 	}
 
 	public static GameObject AllocateSurfaceImpactFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._surfaceImpactPool, null, position, rotation, parent);
+		return Allocate(_pInstance._surfaceImpactPool, null, position, rotation, parent);
 	}
 
 	public static void ReturnSurfaceImpactToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._surfaceImpactPool, obj, delay);
+		Return(_pInstance._surfaceImpactPool, obj, delay);
 	}
 
 	public static GameObject AllocatePickupPfxFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._pickupPool, _pInstance._lowFidelityPickupPreFab, position, rotation, parent);
+		return Allocate(_pInstance._pickupPool, _pInstance._lowFidelityPickupPreFab, position, rotation, parent);
 	}
 
 	public static void ReturnPickupPfxToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._pickupPool, obj, delay);
+		Return(_pInstance._pickupPool, obj, delay);
 	}
 
 	public static GameObject AllocateZombieHitPfxFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._zombieHitPool, _pInstance._lowFidelityZombieHitPreFab, position, rotation, parent);
+		return Allocate(_pInstance._zombieHitPool, _pInstance._lowFidelityZombieHitPreFab, position, rotation, parent);
 	}
 
 	public static void ReturnZombieHitPfxToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._zombieHitPool, obj, delay);
+		Return(_pInstance._zombieHitPool, obj, delay);
 	}
 
 	public static GameObject AllocateCoinFromPool(Vector3? position = null, Quaternion? rotation = null, Transform parent = null)
 	{
-		return (_pInstance == null) ? null : Allocate(_pInstance._coinPool, null, position, rotation, parent);
+		return Allocate(_pInstance._coinPool, null, position, rotation, parent);
 	}
 
 	public static void ReturnCoinToPool(GameObject obj, float delay = 0f)
 	{
-		if (_pInstance != null)
-			Return(_pInstance._coinPool, obj, delay);
+		Return(_pInstance._coinPool, obj, delay);
 	}
 
 	public void OnStartInitialising()

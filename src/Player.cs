@@ -34,12 +34,8 @@ public class Player : CharacterBase {
         base.Awake();
         _agent = _navMeshAgent;
         _animationEvents = GetComponentInChildren<AnimationEvents>();
-        if (_animationEvents != null) {
-            _animationEvents._OnAttack += OnAttack;
-        }
-        if (_LineObj != null) {
-            _hookArcLineRend = _LineObj.GetComponent<LineRenderer>();
-        }
+        _animationEvents._OnAttack += OnAttack;
+        _hookArcLineRend = _LineObj.GetComponent<LineRenderer>();
         _zombiesInAttackRange = new List<CharacterBase>();
         _objToZombieLookUpDict = new Dictionary<int, CharacterBase>();
 
@@ -67,9 +63,7 @@ public class Player : CharacterBase {
 
     private void OnDestroy() {
         GameManager._OnGameStateChanged -= OnGameStateChanged;
-        if (_animationEvents != null) {
-            _animationEvents._OnAttack -= OnAttack;
-        }
+        _animationEvents._OnAttack -= OnAttack;
     }
 
     private void Update() {
@@ -80,11 +74,7 @@ public class Player : CharacterBase {
     public override Vector3 GetPlayerInputVector() {
         // The joystick is screen-relative, so it is turned by the camera's heading.
         Vector3 input = MobileInputManager._pJoystickVector;
-        Camera camera = GameManager._pMainCamera;
-        if (camera == null) {
-            return input;
-        }
-        return Quaternion.Euler(0f, camera.transform.eulerAngles.y, 0f) * input;
+        return Quaternion.Euler(0f, GameManager._pMainCamera.transform.eulerAngles.y, 0f) * input;
     }
 
     public override void OnBehaviourStart(BehaviourBase.EBehaviour behaviour) {
@@ -151,18 +141,12 @@ public class Player : CharacterBase {
 
         // The agent walks to a point a short step ahead, so it keeps to the nav mesh.
         _targetPosition = _transform.position + input * _moveSpeed * MOVE_LOOK_AHEAD_TIME;
-        if (_agent != null && _agent.isActiveAndEnabled) {
-            _agent.speed = _moveSpeed * inputMagnitude;
-            _agent.SetDestination(_targetPosition);
-        } else {
-            _transform.position += input * _moveSpeed * deltaTime;
-        }
+        _agent.speed = _moveSpeed * inputMagnitude;
+        _agent.SetDestination(_targetPosition);
 
-        if (_animator != null) {
-            _animator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, inputMagnitude);
-            _animator.SetFloat(GlobalDefines.ANIM_INPUT_MAGNITUDE, inputMagnitude);
-        }
-        if (_feetDustPfx != null && _feetDustPfx.isPlaying != isMoving) {
+        _animator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, inputMagnitude);
+        _animator.SetFloat(GlobalDefines.ANIM_INPUT_MAGNITUDE, inputMagnitude);
+        if (_feetDustPfx.isPlaying != isMoving) {
             ToggleFeetDust(isMoving);
         }
     }
@@ -238,12 +222,8 @@ public class Player : CharacterBase {
     }
 
     public void ToggleOpeningCutSceneTextActive(bool isActive) {
-        if (_runText != null) {
-            _runText.SetActive(isActive);
-        }
-        if (_ahhText != null) {
-            _ahhText.SetActive(isActive);
-        }
+        _runText.SetActive(isActive);
+        _ahhText.SetActive(isActive);
     }
 
     public void OnZombieAttackRangeStay(GameObject obj) {
@@ -278,15 +258,9 @@ public class Player : CharacterBase {
     public void EquipBat(bool isEquppied) {
         // The armory upgrades the bat: plain, spiked, then wired.
         int batLevel = GameManager._pSaveData != null ? GameManager._pSaveData._data._armoryBatLevel : 0;
-        if (_batInHand != null) {
-            _batInHand.SetActive(isEquppied && batLevel <= 0);
-        }
-        if (_batInHandSpiked != null) {
-            _batInHandSpiked.SetActive(isEquppied && batLevel == 1);
-        }
-        if (_batInHandWire != null) {
-            _batInHandWire.SetActive(isEquppied && batLevel >= 2);
-        }
+        _batInHand.SetActive(isEquppied && batLevel <= 0);
+        _batInHandSpiked.SetActive(isEquppied && batLevel == 1);
+        _batInHandWire.SetActive(isEquppied && batLevel >= 2);
     }
 
     private void OnAttack() {
@@ -342,7 +316,7 @@ public class Player : CharacterBase {
     }
 
     private void OnWorldResetBegin() {
-        _wasAgentEnabledBeforeReset = _agent != null && _agent.enabled;
+        _wasAgentEnabledBeforeReset = _agent.enabled;
         ToggleNavAgent(false);
     }
 

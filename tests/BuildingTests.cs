@@ -188,6 +188,7 @@ public class BuildingTests : SmallGameTest
         Load(() =>
         {
             BuildGame(false);
+            Make<ObjectPool>("ObjectPool");
             helper = MakeHelper();
             spikes = OnTile<HBDTrap>("t1", 10f);
             EngineHost.SetField(spikes, "_spikes", Child(spikes, "Spikes"));

@@ -31,8 +31,9 @@ public abstract class SmallGameTest : EngineTest
     protected static void BuildGame(bool withPools)
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        Player = Make<Player>("Player");
+        Player = Make<Player>("Player", ("_LineObj", new GameObject("Line")));
         Player.tag = GlobalDefines.TAG_PLAYER;
+        new GameObject("Visual").AddComponent<AnimationEvents>().transform.SetParent(Player.transform, false);
         Player.gameObject.AddComponent<BoxCollider>();
         SetGameStatic("_player", Player);
         SetGameStatic("_helpersWithPlayer", new List<CharacterBase>());
