@@ -44,9 +44,6 @@ public class ScreenAnimator : MonoBehaviour, IScreenTweener
     /// </summary>
     bool IScreenTweener.IsExitNonBlocking => _isAutoTweenOutBlocking == false;
 	
-	/// <summary>
-	/// SHOW is set both when the tween starts and again when its animation ends.
-	/// </summary>
 	void IScreenTweener.TweenIn () => _animState = EAnimState.SHOW;
 	void IScreenTweener.TweenOut () => _animState = EAnimState.EXIT;
     void IScreenTweener.ResetTween () => _animState = EAnimState.NULL;
@@ -57,10 +54,10 @@ public class ScreenAnimator : MonoBehaviour, IScreenTweener
     #region LATE CALLBACKS
 
     /// <summary>
-    /// Called when the animator leaves the in or out state; ending the out animation returns the
-    /// screen to idle and releases any exit block.
+    /// Called when the animator leaves the in or out state; ending either animation returns the
+    /// screen to idle and ending the out one releases any exit block.
     /// </summary>
-    public void ANIM_EVENT_EndTweenIn () => ((IScreenTweener) this).TweenIn ();
+    public void ANIM_EVENT_EndTweenIn () => ((IScreenTweener) this).ResetTween ();
     public void ANIM_EVENT_EndTweenOut () => ((IScreenTweener) this).ResetTween ();
 
     #endregion

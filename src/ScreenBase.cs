@@ -731,9 +731,9 @@ public class ScreenBase : MonoBehaviour {
                     int autoTweenOutBlockingCount;
                     this.CountActiveTweeners(out autoTweenInCount, out autoTweenOutCount, out autoTweenOutBlockingCount);
 
-                    // Once no auto-tween-out remains, the exit is marked Idle and any remaining
+                    // Once no blocking auto-tween-out remains, the exit is marked Idle and any remaining
                     // out-widgets on the screen and its layers are ended.
-                    if (autoTweenOutCount <= 0)
+                    if (autoTweenOutBlockingCount <= 0)
                     {
                         this._tweenType = ScreenTweenType.Idle;
 

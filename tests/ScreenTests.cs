@@ -222,6 +222,57 @@ public class ScreenTests : EngineTest
     }
 
     [Fact]
+    public void ABlockingExitWaitsForItsClip()
+    {
+        ScreenBase a = null, b = null;
+        Load(() =>
+        {
+            NewFacade();
+            a = NewScreen<ScreenBase>("A");
+            b = NewScreen<ScreenBase>("B");
+            a.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "Out");
+            ScreenAnimations tweener = a.gameObject.AddComponent<ScreenAnimations>();
+            EngineHost.SetField(tweener, "_exitScreenAnimID", "Out");
+            EngineHost.SetField(tweener, "_isExitScreenAnimBlocking", true);
+        });
+        EngineHost.Step();
+        _facade.ShowScreen(a);
+        Assert.True(EngineHost.StepUntil(() => IsShown(a), 10));
+
+        _facade.ShowScreen(b);
+        EngineHost.StepSeconds(0.3f);
+        Assert.True(a.gameObject.activeSelf);
+        Assert.True(EngineHost.StepUntil(() => IsHidden(a), 30));
+    }
+
+    [Fact]
+    public void AnAnimatorDrivenShowEndsAsItsInStateIsLeft()
+    {
+        ScreenBase a = null;
+        Animator animator = null;
+        Load(() =>
+        {
+            NewFacade();
+            a = NewScreen<ScreenBase>("A");
+            animator = a.gameObject.AddComponent<Animator>();
+            var endIn = ScriptableObject.CreateInstance<ScreenAnimatorStateBehaviour>();
+            EngineHost.SetField(endIn, "_animationType", ScreenAnimatorStateBehaviour.EAnimationType.TWEEN_IN);
+            animator.runtimeAnimatorController = new RuntimeAnimatorController();
+            animator.runtimeAnimatorController.behaviours["In"] = new List<StateMachineBehaviour> { endIn };
+            a.gameObject.AddComponent<ScreenAnimator>();
+        });
+        EngineHost.Step();
+        bool shown = false;
+        _facade.ShowScreen(a, onComplete: () => shown = true);
+        animator.Play("In");
+        EngineHost.StepSeconds(0.2f);
+        Assert.False(shown);
+        animator.Play("Idle");
+        EngineHost.StepSeconds(0.1f);
+        Assert.True(shown && IsShown(a));
+    }
+
+    [Fact]
     public void InputIsBlockedUntilTheLastRequestGoes()
     {
         UnityEngine.EventSystems.EventSystem events = null;

@@ -20,6 +20,7 @@ public class SimpleMathTests : EngineTest
         Assert.Equal(-4f, SimpleMathExpression.EvaluateForX("-2^2", 0f));
         Assert.Equal(17f, SimpleMathExpression.EvaluateForX("x^2+1", 4f));
         Assert.Equal(6f, SimpleMathExpression.EvaluateForX("2x", 3f));
+        Assert.Equal(3f, SimpleMathExpression.EvaluateForX(" x + 1 ", 2f));
         Assert.Equal(1f, SimpleMathExpression.EvaluateForX("cos(x)", 0f));
         Assert.True(SimpleMathExpression.TryEvaluate("speed*(2-0,5)/3", Options.PROGRAM, Speed, out float result));
         Assert.Equal(2.5f, result);
@@ -30,7 +31,6 @@ public class SimpleMathTests : EngineTest
     [InlineData("(1+2", Options.ALGEBRA)]
     [InlineData("1=2", Options.ALGEBRA)]
     [InlineData("2(3+4)", Options.ALGEBRA)]
-    [InlineData("1 + 2", Options.ALGEBRA)]
     [InlineData("y+1", Options.ALGEBRA)]
     [InlineData("2speed", Options.PROGRAM)]
     [InlineData("speed*-1", Options.PROGRAM)]

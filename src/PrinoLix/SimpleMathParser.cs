@@ -108,6 +108,7 @@ namespace PrinoLix {
         /// isExpectingOperand decides unary versus binary minus and where implicit "*" is inserted.
         /// </summary>
         public static bool ParseExpression(string expr, Action<string, float> onNumber, Action<string, int> onOperator, Action<string> onOpenParenthesis, Action onCloseParenthesis, Action<string> onVariable, Action onSeparator, Action<int> onEnd, EParseOptions parseOptions) {
+            expr = _sMatchWhitespace.Replace(expr, "");
             var idx = 0;
             var exprLen = expr.Length;
             var bracketCount = 0;
@@ -156,7 +157,6 @@ namespace PrinoLix {
                     }
                     else { tokenLen = 0; }
                 }
-                // Whitespace matches no token, so it also stops parsing here.
                 if (tokenLen == 0) { UnityEngine.Debug.LogError(LOG_TAG + "Cannot parse at index " + idx + ": '" + expr[idx] + "'"); return false; }
                 else if (1 < explicitOperatorCount && !isImplicitMultiplication) { UnityEngine.Debug.LogError(LOG_TAG + "Cannot parse multiple bracketless operators in a row '" + expr[idx] + "'"); return false; }
                 else { idx += tokenLen; }
