@@ -31,7 +31,7 @@ public class UIInputTests : EngineTest
     private class NavScreen : DpadUI.IScreen
     {
         public readonly List<DpadUI.IElement> Items = new List<DpadUI.IElement>();
-        public bool Pushthrough => true;
+        public bool Pushthrough { get; set; } = true;
         public bool ForceShowCandidateElements => false;
         public IEnumerable<DpadUI.IElement> Elements => Items;
         public bool ContainsElement(DpadUI.IElement element) { return Items.Contains(element); }
@@ -94,6 +94,40 @@ public class UIInputTests : EngineTest
 
         dpad.OnExitScreen(screen);
         Assert.Equal(0, dpad._pActiveScreenCount);
+    }
+
+    [Fact]
+    public void AModalPopupTakesTheDpadAndKeepsNoFocusOnceClosed()
+    {
+        // A screen with one element below a modal popup's row left, middle, right.
+        var screen = new NavScreen();
+        var popup = new NavScreen { Pushthrough = false };
+        var e = new Dictionary<string, NavElement>();
+        foreach (var (name, owner, x, y) in new[] { ("below", screen, 200f, -200f), ("left", popup, 0f, 0f), ("middle", popup, 200f, 0f), ("right", popup, 400f, 0f) })
+            owner.Items.Add(e[name] = new NavElement { Screen = owner, Rect = new Rect(x, y, 100f, 50f) });
+        foreach (var (from, to) in new[] { ("left", "middle"), ("middle", "right"), ("middle", "below") })
+        {
+            e[from].Links.Add(new DpadUI.DirectionalLink { FromElement = e[from], TargetElement = e[to] });
+            e[to].Links.Add(new DpadUI.DirectionalLink { FromElement = e[to], TargetElement = e[from] });
+        }
+        var dpad = new DpadUI();
+        foreach (NavScreen s in new[] { screen, popup })
+        {
+            dpad.OnShowScreen(s);
+            dpad.OnShowScreenComplete(s);
+        }
+        dpad._pFocusElement = e["left"];
+        var path = new List<DpadUI.IElement>();
+        foreach (Vector2 dir in new[] { Vector2.right, Vector2.right, Vector2.left, Vector2.down })
+        {
+            dpad.ChangeFocus(dir);
+            path.Add(dpad._pFocusElement);
+        }
+        // The element below the modal is out of reach.
+        Assert.Equal(new[] { e["middle"], e["right"], e["middle"], e["middle"] }, path);
+
+        dpad.OnExitScreen(popup);
+        Assert.DoesNotContain(dpad._pFocusElement, popup.Items);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ namespace PrinoLix
 
         /// <summary>
         /// Stack of shown screens. The last entry is the top screen, and an entry's index is its
-        /// depth, which RefreshBlockingDepth and IsElementTargetable compare against Count - 1.
+        /// depth, which RefreshBlockingDepth records and IsElementTargetable compares with.
         /// </summary>
         private List<IScreen> _activeScreens = new List<IScreen>();
 
@@ -286,8 +286,7 @@ namespace PrinoLix
                 {
                     // Only need to look at the depth of this screen's elements
                     IElement blockingElem;
-                    // Later matches overwrite earlier ones, so the stored element depth is the
-                    // last matching index in the scan.
+                    // The stored element depth is the screen's first element in the scan.
                     for (int j = 0; j < _activeElements.Count; j++)
                     {
                         blockingElem = _activeElements[j];
@@ -298,6 +297,7 @@ namespace PrinoLix
 
                             if (!blockingElem.Pushthrough)
                                 _blockingElementDepth = j;
+                            break;
                         }
                     }
                 }
@@ -396,14 +396,14 @@ namespace PrinoLix
             if (elemRect == null)
                 return false;
 
-            // The screen only blocks when the blocking depth is the top of the stack.
+            // Only an element below the blocking depths is blocked.
             bool elemOnBlockingScreen = _blockingScreenDepth != null
-                                     && (_blockingScreenDepth == _activeScreens.Count - 1);
+                                     && (_activeScreens.IndexOf(elem.ScreenParent) < _blockingScreenDepth);
             bool elemOnBlockingElemsDepth = _blockingElementDepth != null
-                                         && (_blockingElementDepth == _activeElements.Count - 1);
+                                         && (_activeElements.IndexOf(elem) < _blockingElementDepth);
 
-            // ForceTargetable skips the blocking checks, but the element must still be visible.
-            return elem.CheckRectVisible(elemRect)
+            // ForceTargetable skips the blocking checks, but the element must still be active and visible.
+            return _activeElements.Contains(elem) && elem.CheckRectVisible(elemRect)
                 && (elem.ForceTargetable || !elemOnBlockingElemsDepth && !elemOnBlockingScreen);
         }
 
