@@ -26,6 +26,10 @@ public class UIInputTests : EngineTest
         Assert.Equal(0.5f, button._pValue, 3);
         EngineHost.Step(30);
         Assert.Equal(0f, button._pValue, 3);
+        // After an idle spell a press ramps up from the bottom again.
+        button.OnPressed();
+        EngineHost.Step(3);
+        Assert.Equal(0.5f, button._pValue, 3);
     }
 
     private class NavScreen : DpadUI.IScreen

@@ -16,8 +16,6 @@ namespace PrinoLix
 
         public float _pValue
         {
-            // _currTime isn't clamped, so outside the curve's keys the curve's wrap mode decides
-            // the value.
             get { return _params._pDownCurve.Evaluate(_currTime); }
         }
 
@@ -42,10 +40,11 @@ namespace PrinoLix
             }
             else
             {
-                // Counts down while released and can go below zero. With a down time of 0.2, it is
+                // Counts down while released, to zero at the least. With a down time of 0.2, it is
                 // 0.15 at 0.05 s after release.
                 _currTime -= dt;
             }
+            _currTime = Mathf.Clamp(_currTime, 0.0f, _params._pDownTime);
         }
     }
 }
