@@ -69,6 +69,7 @@ public class ScrollingPooledListTests : EngineTest
         // To the end and back: the rows freed past the end come back into their own slots.
         content.localPosition = new Vector3(0f, 1750f, 0f);
         EngineHost.Step(2);
+        AssertShows(13, 19);
         content.localPosition = new Vector3(0f, 420f, 0f);
         AssertShows(3, 9);
 

@@ -450,9 +450,9 @@ namespace PrinoLix {
 			// The offset is the content's position in mask space along the axis. Zero or less
 			// means not scrolled.
 			if(offset <= 0)								{ SetActiveFirst(0); return; }
-			// If we've scrolled too far, then start from last element
+			// If we've scrolled too far, then start from the last rows that fit
 			if(offset >= (_contentTrans.sizeDelta[(int)_pScrollAxis] - _viewportSize))
-														{ SetActiveFirst(_ownerInt._pElementCount - 1); return; }
+														{ SetActiveFirst(Mathf.Max(0, _ownerInt._pElementCount - _activeElementUIs.Count)); return; }
 
 			// Calculate first element position based on current size of content relative to viewport
 			// position of content relative to viewport, and size of list elements
