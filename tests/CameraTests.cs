@@ -48,6 +48,15 @@ public class CameraTests : EngineTest
         blend.Update(a, 1f);
         Assert.Equal(a.transform.position, output.transform.position);
         Assert.True(done);
+
+        // Set up before its first target: the caller's settings hold, and the end is told once.
+        int calls = 0;
+        var own = new CameraBlend(output);
+        own.Setup(new CameraSetup { _pDuration = 2f, _pEaseType = Easing.EaseType.LINEAR, _pOnComplete = () => calls++ });
+        own.Update(b, 1f);
+        Assert.Equal(new Vector3(10f, 5f, 0f), output.transform.position);
+        for (int i = 0; i < 4; i++) own.Update(b, 1f);
+        Assert.Equal(1, calls);
     }
 
     [Fact]

@@ -26,7 +26,9 @@ namespace PrinoLix
                 // changes to that camera are not reflected in the target.
                 _targetState = target;
                 _targetCamera = target;
-                Setup(CameraSetup._pDefault);
+                // A caller's own Setup made before the first target is kept.
+                if (_blendState == null)
+                    Setup(CameraSetup._pDefault);
             }
 
             // If the camera has changed, force complete the last blend and setup a new blend
@@ -64,10 +66,14 @@ namespace PrinoLix
                 _blendState.CopyTo(_blendCamera);
             }
 
-            // Fires on every call once the clock has reached the duration, not only once. With a
-            // zero duration it fires on the first call.
+            // Fires once, on the first call that finds the clock at the duration. With a zero
+            // duration it fires on the first call.
             if (_clock >= _duration)
-                _onComplete?.Invoke();
+            {
+                System.Action onComplete = _onComplete;
+                _onComplete = null;
+                onComplete?.Invoke();
+            }
         }
     }
 }
