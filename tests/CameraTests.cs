@@ -88,6 +88,8 @@ public class CameraTests : EngineTest
         Assert.Equal(12, mesh.vertexCount);
         Assert.Equal(new[] { 0, 1, 2, 2, 1, 3 }, mesh.GetIndices(0)[..6]);
         Assert.Equal(18, mesh.GetIndices(0).Length);
+        // Side by side over the 300 wide mesh, centred on the origin.
+        Assert.Equal(new[] { -150f, -50f, -50f, 50f, 50f, 150f }, System.Array.ConvertAll(new[] { 0, 1, 4, 5, 8, 9 }, i => mesh.vertices[i].x));
 
         parameters._meshSize = new Vector2(0f, 100f);
         mesh = FlatMeshCreator.CreateMesh(parameters, out res);

@@ -55,8 +55,7 @@ namespace PrinoLix
                 textureStep.y = Mathf.Min(textureStep.y, textureClipping.y);
             }
 
-            Vector3 topLeft = vertexStart - (yAxis * (vertexStep.y / 2.0f))
-                                          - (xAxis * (vertexStep.x / 2.0f));
+            Vector3 topLeft = vertexStart;
             Vector3 vertPos = topLeft;
 
             Vector3 xvs = xAxis * quadSize.x;
@@ -77,28 +76,28 @@ namespace PrinoLix
                     // the order of the axes.
                     Vector3 norm = -Vector3.Cross(xvs, yvs);
 
-                    newVerts[vertIdx] = vertPos + uvTopLeft.x*xvs + uvTopLeft.y*yvs;
+                    newVerts[vertIdx] = vertPos;
                     newNorms[vertIdx] = norm;
                     newColors[vertIdx] = Color.white;
 
                     newUvs[vertIdx] = uvTopLeft;
                     vertIdx++;
 
-                    newVerts[vertIdx] = vertPos + uvTopRight.x*xvs + uvTopRight.y*yvs;
+                    newVerts[vertIdx] = vertPos + xvs;
                     newNorms[vertIdx] = norm;
                     newColors[vertIdx] = Color.white;
 
                     newUvs[vertIdx] = uvTopRight;
                     vertIdx++;
 
-                    newVerts[vertIdx] = vertPos + uvBottomLeft.x*xvs + uvBottomLeft.y*yvs;
+                    newVerts[vertIdx] = vertPos + yvs;
                     newNorms[vertIdx] = norm;
                     newColors[vertIdx] = Color.white;
 
                     newUvs[vertIdx] = uvBottomLeft;
                     vertIdx++;
 
-                    newVerts[vertIdx] = vertPos + uvBottomRight.x*xvs + uvBottomRight.y*yvs;
+                    newVerts[vertIdx] = vertPos + xvs + yvs;
                     newNorms[vertIdx] = norm;
                     newColors[vertIdx] = Color.white;
 
