@@ -295,13 +295,13 @@ public class AdTests : EngineTest
         RewardVideoAdButtonHelper button = null;
         Load(() => button = Make<RewardVideoAdButtonHelper>("RvButton", ("_placementID", "REWARD_VIDEO")));
         button.Setup("chest", useFTUEMode: true);
-        EngineHost.SetField(button, "_pressedCount", 0);
         button.Initialize();
+        var results = new List<EAdResult>();
+        // The caller's own script does the button's onClick.
+        button._pButton.onClick.AddListener(() => button.OnButtonPressed(results.Add));
         Assert.True(button._pButton.interactable);
 
-        var results = new List<EAdResult>();
-        button.OnButtonPressed(results.Add);
-        button.OnButtonPressed(results.Add);
+        button._pButton.onClick.Invoke();
         Assert.Equal("REWARD_VIDEO", handler.Placement);
         Assert.False(button._pButton.interactable);
         handler.Pending(EAdResult.OK_COMPLETED);

@@ -247,9 +247,8 @@ namespace PrinoLix.Ads
 
         private void InitPressedCount()
         {
-            // Any value of 1 or more makes Initialize and OnButtonShown leave the button
-            // non-interactable in both modes.
-            _pressedCount = 4;
+            // Unpressed, so Initialize and OnButtonShown make the button interactable in both modes.
+            _pressedCount = 0;
         }
         
         private void SetPressedCount(int newCount)
