@@ -28,7 +28,7 @@ public class BehaviourTakeDamage : BehaviourBase
 		if (_character._pHealth <= 0)
 		{
 			if (_deathFX)
-				ObjectPool.AllocateZombieBloodFromPool(_character._pPosition);
+				ObjectPool.ReturnZombieBloodToPool(ObjectPool.AllocateZombieBloodFromPool(_character._pPosition), Zombie.BLOOD_PFX_TIME);
 			_character.Kill();
 			yield break;
 		}

@@ -1879,15 +1879,15 @@ public partial class GameManager : InitialisationObject
   }
   
   /// <summary>
-  /// While a chest exists the timer is held at 0. Once the chest is removed, the next one can spawn
-  /// on the following unpaused frame. No chests spawn at safe haven index 0 or with an interval of
-  /// 0.
+  /// While a chest exists the timer is held at the interval, so once the chest is removed the
+  /// interval passes before the next one spawns. No chests spawn at safe haven index 0 or with an
+  /// interval of 0.
   /// </summary>
   private void UpdateRewardChest()
   {
     if(_currentChest)
     {
-      _rewardChestSpawnTimer = 0;
+      _rewardChestSpawnTimer = _chestSpawnInterval;
       return;
     }
 
@@ -2028,16 +2028,16 @@ public partial class GameManager : InitialisationObject
 
   /// <summary>
   /// Shares _rewardChestSpawnTimer and _currentChest with UpdateRewardChest, which runs first in
-  /// the same Update. Does nothing until save data is loaded.
+  /// the same Update. Does nothing until save data is loaded, or with an interval of 0.
   /// </summary>
   private bool UpdateRewardWorkbenchChest()
   {
-    if(_pSaveData == null)
+    if(_pSaveData == null || _workbenchCoinChestSpawnInterval <= 0)
       return true;
 
     if(_currentChest)
     {
-      _rewardChestSpawnTimer = 0;
+      _rewardChestSpawnTimer = _workbenchCoinChestSpawnInterval;
       return true;
     }
 
@@ -2085,7 +2085,7 @@ public partial class GameManager : InitialisationObject
       // The given tile will have been right so no searching needed since it's in the distance.
       if(chestSpawnTile == null)
         return;
-      _currentChest = GameObject.Instantiate(_chestPrefab, chestSpawnTile.transform.position, Quaternion.identity);
+      _currentChest = GameObject.Instantiate(_chestPrefab, chestSpawnTile.transform.position, Quaternion.identity, chestSpawnTile.transform);
       // Moves the chest away from the follow camera on the ground plane. A camera 10 units behind
       // a raft facing +z, with _moveDistance 3, shifts the chest 3 units along +z.
       _currentChest.transform.position -= raftToCameraOffsetXZ.normalized * _currentChest._moveDistance;

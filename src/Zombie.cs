@@ -12,6 +12,8 @@ public class Zombie : CharacterBase, IAttack
 
 	private const float COIN_DROP_RADIUS = 1f;
 
+	public const float BLOOD_PFX_TIME = 1f;
+
 	private bool _isDead;
 
 	private bool _isInWater;
@@ -102,7 +104,7 @@ public class Zombie : CharacterBase, IAttack
 			return;
 
 		base.TakeDamage(damage, attacker);
-		ObjectPool.AllocateZombieBloodFromPool(_pPosition + Vector3.up);
+		ObjectPool.ReturnZombieBloodToPool(ObjectPool.AllocateZombieBloodFromPool(_pPosition + Vector3.up), BLOOD_PFX_TIME);
 
 		if (_currentHealth <= 0)
 		{

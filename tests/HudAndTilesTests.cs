@@ -191,6 +191,7 @@ public class HudAndTilesTests : GameTest
     public void AChestOpensWhenThePlayerStandsByItAndGivesItsRewardForAnAdWatchedToTheEnd()
     {
         Play();
+        CalmZombies();
         typeof(GameManager).GetField("_currentSafeHavenIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1);
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<Chest>() != null, 10));
         Chest chest = Object.FindObjectOfType<Chest>();
@@ -222,6 +223,11 @@ public class HudAndTilesTests : GameTest
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => held() == amount, 300), held() + " " + amount + " " + isCoins + (bool)chest);
         Assert.True(EngineHost.StepUntil(() => !chest, 60));
+
+        // The next chest comes once the scene's interval (45 s) has passed.
+        EngineHost.StepSeconds(40f);
+        Assert.Null(Object.FindObjectOfType<Chest>());
+        Assert.True(EngineHost.StepUntil(() => Object.FindObjectOfType<Chest>() != null, 60 * 10));
         Assert.Empty(Debug.Errors);
     }
 

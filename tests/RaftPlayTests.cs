@@ -70,6 +70,8 @@ public class RaftPlayTests : GameTest
         Raft raft = GameManager._pRaft;
         Assert.IsNotType<HomeRaft>(raft);
         RaftWheel wheel = EnterTheWheel(raft);
+        Chest chest = Object.FindObjectOfType<Chest>();
+        Vector3 chestOnRaft = chest.transform.position - raft.transform.position;
 
         // Base speed and one powered wheel's share; the player stays in the wheel as the raft goes.
         float playerZ = ThePlayer.transform.position.z, raftZ = raft.transform.position.z;
@@ -79,6 +81,8 @@ public class RaftPlayTests : GameTest
         Assert.Equal(BehaviourBase.EBehaviour.POWERING_WHEEL, ThePlayer.GetBehaviour());
         Assert.True(raft.transform.position.z - raftZ > 10f);
         Assert.Equal(raft.transform.position.z - raftZ, ThePlayer.transform.position.z - playerZ, 3);
+        // The reward chest rides with the tile it was put on.
+        Assert.True((chest.transform.position - raft.transform.position - chestOnRaft).magnitude < 0.01f);
 
         // Pushing the joystick takes the player out, and the raft stops.
         Drag(new Vector2(300f, 300f), new Vector2(300f, 400f), 30);
@@ -116,6 +120,7 @@ public class RaftPlayTests : GameTest
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.ATTACK, 60 * 10));
         Assert.Equal(zombie, ThePlayer._pEnemy);
         Assert.True(EngineHost.StepUntil(() => zombie._pHealth < 100, 60));
+        GameObject blood = Object.FindObjectsOfType<Transform>().First(t => t.name == "zombieBloodPool(Clone)").gameObject;
         int zombies = ObjectPool._pInstance._pNumZombies;
         Assert.True(EngineHost.StepUntil(() => zombie._pIsDead, 60 * 3));
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Coin>().Length > 0, 60 * 3));
@@ -125,6 +130,8 @@ public class RaftPlayTests : GameTest
         Assert.False(zombie.gameObject.activeSelf);
         Assert.Equal(zombies - 1, ObjectPool._pInstance._pNumZombies);
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, 60 * 2));
+        // The blood of a hit goes back to its pool after its time.
+        Assert.True(EngineHost.StepUntil(() => !blood.activeSelf, 60 * 2));
         Assert.True(EngineHost.StepUntil(() => zombie.gameObject.activeSelf, 60 * 40));
         Assert.False(zombie._pIsDead);
         Assert.Equal(100, zombie._pHealth);
