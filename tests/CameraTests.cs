@@ -48,6 +48,15 @@ public class CameraTests : EngineTest
         blend.Update(a, 1f);
         Assert.Equal(a.transform.position, output.transform.position);
         Assert.True(done);
+
+        // Set up before its first target: the caller's settings hold, and the end is told once.
+        int calls = 0;
+        var own = new CameraBlend(output);
+        own.Setup(new CameraSetup { _pDuration = 2f, _pEaseType = Easing.EaseType.LINEAR, _pOnComplete = () => calls++ });
+        own.Update(b, 1f);
+        Assert.Equal(new Vector3(10f, 5f, 0f), output.transform.position);
+        for (int i = 0; i < 4; i++) own.Update(b, 1f);
+        Assert.Equal(1, calls);
     }
 
     [Fact]
@@ -79,6 +88,8 @@ public class CameraTests : EngineTest
         Assert.Equal(12, mesh.vertexCount);
         Assert.Equal(new[] { 0, 1, 2, 2, 1, 3 }, mesh.GetIndices(0)[..6]);
         Assert.Equal(18, mesh.GetIndices(0).Length);
+        // Side by side over the 300 wide mesh, centred on the origin.
+        Assert.Equal(new[] { -150f, -50f, -50f, 50f, 50f, 150f }, System.Array.ConvertAll(new[] { 0, 1, 4, 5, 8, 9 }, i => mesh.vertices[i].x));
 
         parameters._meshSize = new Vector2(0f, 100f);
         mesh = FlatMeshCreator.CreateMesh(parameters, out res);
