@@ -73,6 +73,8 @@ public static class GameScene
         BuildPlayerControl(canvas);
         BuildPrefabs();
         BuildPlayerAttackRange();
+        BuildOverlayButtons(canvas);
+        BuildSafeArea();
         // The haven's body gathers its dock trigger's messages for the haven's script.
         HavenPrefab.AddComponent<Rigidbody>().isKinematic = true;
 
@@ -122,6 +124,7 @@ public static class GameScene
 
         // Once the game runs, the HUD is the screen.
         Make<ScreenFlowInit>("ScreenFlowInit Game", ("_screenName", "ScreenGame"), ("_doClearHistory", true));
+        BuildWorkTiles(game);
     }
 
     /// <summary> The HUD and its layers, the joystick and the overlays, under the screen canvas. </summary>
@@ -153,13 +156,149 @@ public static class GameScene
         Fill(Screen<ScreenOverlayStopHooking>(canvas, false));
         Fill(Screen<ScreenOverlayAssignHelper>(canvas, false));
         Fill(Screen<ScreenOverlayBlueprintPurchased>(canvas, false));
-        Fill(Screen<ScreenOverlayArmory>(canvas, false), ("batIcons", new[] { Icon("Bat"), Icon("BatSpiked"), Icon("BatWire") }), ("_costForLevel", new[] { 50, 100, 200 }));
+        Fill(Screen<ScreenOverlayArmory>(canvas, false), ("batIcons", new[] { Icon("Bat"), Icon("BatSpiked"), Icon("BatWire") }), ("_costForLevel", ArmoryCosts()));
         ScreenOverlayWorkbench workbench = Screen<ScreenOverlayWorkbench>(canvas, false);
         Fill(workbench, ("_scrollRect", Child(canvas.gameObject, "WorkbenchScroll", Vector3.zero).AddComponent<ScrollRect>()),
             ("_blueprintItemBaseObj", Template<WorkbenchItem>(workbench.gameObject, ("_adPlacementID", "REWARD_VIDEO"))));
         ScreenOverlayExtraHelpersRV extraHelpers = Fill(Screen<ScreenOverlayExtraHelpersRV>(canvas, false), ("_showAdPopupTime", 10f));
         extraHelpers.transform.Find("_resourceAmountText").GetComponent<TMP_Text>().text = "3";
         Fill(Screen<ScreenOverlayZombieHoardeRV>(canvas, false), ("_showAdPopupTime", 10f));
+    }
+
+    /// <summary>
+    /// The overlays' buttons, each on the panel that shows it and calling its screen's handler, as
+    /// the screens' Inspectors wire them; the workbench row's buttons go with each copy of the row.
+    /// </summary>
+    private static void BuildOverlayButtons(Canvas canvas)
+    {
+        ScreenOverlayStopHooking hook = canvas.GetComponentInChildren<ScreenOverlayStopHooking>(true);
+        Button(hook, "_stopBtnCanvas", "BtnStopHook", hook.OnBtnStopHook);
+        ScreenOverlayTileAd tileAd = canvas.GetComponentInChildren<ScreenOverlayTileAd>(true);
+        Button(tileAd, "_panelCanvas", "BtnWatchAd", tileAd.OnBtnWatchAd);
+        Button(tileAd, "_panelCanvas", "BtnClose", tileAd.OnBtnClose);
+        ScreenOverlayChest chest = canvas.GetComponentInChildren<ScreenOverlayChest>(true);
+        Button(chest, "_panelCanvas", "BtnWatchAd", chest.OnBtnWatchAd);
+        Button(chest, "_panelCanvas", "BtnClose", () => chest.OnBtnClose(true));
+        ScreenOverlayAssignHelper assign = canvas.GetComponentInChildren<ScreenOverlayAssignHelper>(true);
+        Button(assign, null, "BtnAssign", assign.OnBtnAssign);
+        Button(assign, null, "BtnClose", assign.OnBtnClose);
+        ScreenOverlayBlueprintPurchased card = canvas.GetComponentInChildren<ScreenOverlayBlueprintPurchased>(true);
+        Button(card, "_panelCanvas", "BtnOK", card.OnBtnOK);
+        ScreenOverlayArmory armory = canvas.GetComponentInChildren<ScreenOverlayArmory>(true);
+        armory.transform.Find("_upgradeButtonObj").gameObject.AddComponent<Button>().onClick.AddListener(armory.OnBtnUpgrade);
+        Button(armory, null, "BtnClose", armory.OnBtnClose);
+        ScreenOverlayWorkbench workbench = canvas.GetComponentInChildren<ScreenOverlayWorkbench>(true);
+        Button(workbench, "_panelCanvas", "BtnClose", workbench.OnBtnClose);
+        WorkbenchItem item = workbench.GetComponentInChildren<WorkbenchItem>(true);
+        item._purchaseObj.AddComponent<Button>().onClick.AddListener(item.TryPurchaseBluePrint);
+        item._watchAdObj.AddComponent<Button>().onClick.AddListener(item.TryPurchaseViaRV);
+        ScreenOverlayExtraHelpersRV helpers = canvas.GetComponentInChildren<ScreenOverlayExtraHelpersRV>(true);
+        Button(helpers, "_centerCanvas", "BtnWatchAd", helpers.OnBtnWatchAd);
+        Button(helpers, "_centerCanvas", "BtnClose", helpers.OnBtnClose);
+        Button(helpers, "_sideCanvas", "BtnShowPopup", helpers.OnBtnShowPopup);
+        ScreenOverlayZombieHoardeRV hoarde = canvas.GetComponentInChildren<ScreenOverlayZombieHoardeRV>(true);
+        Button(hoarde, "_centerCanvas", "BtnWatchAd", hoarde.OnBtnWatchAd);
+        Button(hoarde, "_centerCanvas", "BtnClose", hoarde.OnBtnClose);
+        Button(hoarde, "_sideCanvas", "BtnShowPopup", hoarde.OnBtnShowPopup);
+    }
+
+    /// <summary> The armory's coins for each bat level, up to the top level, 48: a hundred a level. </summary>
+    private static int[] ArmoryCosts()
+    {
+        var costs = new int[49];
+        for (int level = 0; level < costs.Length; ++level)
+            costs[level] = level == 0 ? 50 : 100 * level;
+        return costs;
+    }
+
+    /// <summary> A blank button under the screen's panel (none: the screen itself) that calls the handler. </summary>
+    private static Button Button(Component screen, string panel, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        GameObject parent = panel != null ? screen.transform.Find(panel).gameObject : screen.gameObject;
+        Button button = Child(parent, name, Vector3.zero, typeof(RectTransform), typeof(Image)).AddComponent<Button>();
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    /// <summary>
+    /// The home raft's safe area, a row behind its start tiles: the workbench and the armory, each
+    /// with a zone that opens its screen when the player steps in, and the resource shop; and a
+    /// tile in front sold for an ad.
+    /// </summary>
+    private static void BuildSafeArea()
+    {
+        Tile workbench = MakeTile(HomeRaftPrefab, "H_Workbench", new Vector3(7f, 0f, -14f), TileSpawner.TileType.Blank, 0);
+        Zone(workbench, workbench.OnWorkbenchZoneEnter);
+        Tile armory = MakeTile(HomeRaftPrefab, "H_Armory", new Vector3(-7f, 0f, -14f), TileSpawner.TileType.Armory, 0);
+        Zone(armory, armory.OnArmoryZoneEnter);
+
+        // The shop: a counter for each resource, revealed when the player first comes near.
+        Tile shopTile = MakeTile(HomeRaftPrefab, "H_Shop", new Vector3(0f, 0f, -14f), TileSpawner.TileType.Blank, 0);
+        GameObject exchange = Child(shopTile.gameObject, "ShopCoinExchange_DAY", Vector3.zero);
+        for (int i = 0; i < (int)GlobalDefines.EResourceType.NUM_RESOURCES; ++i)
+        {
+            GlobalDefines.EResourceType type = (GlobalDefines.EResourceType)i;
+            GameObject counter = Child(exchange, "Shop " + type, new Vector3(2f * i - 2f, 0f, 2f));
+            BoxCollider trigger = counter.AddComponent<BoxCollider>();
+            trigger.size = new Vector3(1.5f, 2f, 1.5f);
+            trigger.isTrigger = true;
+            GameObject sign = Child(counter, "Sign", Vector3.up * 3f);
+            Set(counter.AddComponent<SimpleShop>(), ("_resourceExchangeType", type), ("_shopSignBubble", Fill(sign.AddComponent<SpeechBubble>())),
+                ("_collectionPointTransform", Child(counter, "CollectionPoint", Vector3.zero).transform),
+                ("woodIcon", Icon("Wood")), ("metalIcon", Icon("Metal")), ("ropeIcon", Icon("Rope")));
+        }
+        GameObject reveal = Child(shopTile.gameObject, "ShopReveal", Vector3.zero);
+        BoxCollider revealZone = reveal.AddComponent<BoxCollider>();
+        revealZone.size = new Vector3(6f, 4f, 6f);
+        revealZone.isTrigger = true;
+        Set(reveal.AddComponent<ShopReveal>(), ("_resourceExchangeType", GlobalDefines.EResourceType.WOOD));
+
+        Tile ad = MakeTile(HomeRaftPrefab, "H_Ad", new Vector3(7f, 0f, 14f), TileSpawner.TileType.Blank, 5);
+        Set(ad, ("_isAd", true), ("_adIcon", Icon("AdTile")));
+    }
+
+    /// <summary> A trigger at the middle of the tile whose sender tells the tile who steps in. </summary>
+    private static void Zone(Tile tile, UnityEngine.Events.UnityAction<GameObject> onEnter)
+    {
+        GameObject zone = Child(tile.gameObject, "Zone", Vector3.zero);
+        BoxCollider box = zone.AddComponent<BoxCollider>();
+        box.size = new Vector3(3f, 4f, 3f);
+        box.isTrigger = true;
+        var enter = new UnityEngine.Events.UnityEvent<GameObject>();
+        enter.AddListener(onEnter);
+        Set(zone.AddComponent<TriggerCollisionSender>(), ("_OnTriggerEnter", enter));
+    }
+
+    /// <summary>
+    /// A helper's post on each work tile, of the rafts and of the blueprints: a trigger the size of
+    /// the tile in which the player is offered to put a free helper to the tile's job.
+    /// </summary>
+    private static void BuildWorkTiles(GameManager game)
+    {
+        var jobs = new (Type building, BehaviourBase.EBehaviour job)[]
+        {
+            (typeof(RaftWheel), BehaviourBase.EBehaviour.HELPER_WORK_WHEEL), (typeof(Claw), BehaviourBase.EBehaviour.HELPER_WORK_CLAW),
+            (typeof(HBDTrap), BehaviourBase.EBehaviour.HELPER_RESET_HBD_TRAP), (typeof(LeafPile), BehaviourBase.EBehaviour.HELPER_RESET_LEAF_PILE),
+            (typeof(WoodFarm), BehaviourBase.EBehaviour.HELPER_WORK_WOOD_FARM), (typeof(MetalFarm), BehaviourBase.EBehaviour.HELPER_WORK_METAL_FARM),
+        };
+        var tiles = new System.Collections.Generic.List<Tile>(RaftPrefab.GetComponentsInChildren<Tile>(true));
+        tiles.AddRange(HomeRaftPrefab.GetComponentsInChildren<Tile>(true));
+        foreach (string list in new[] { "_movementTiles", "_defenseTiles", "_collectionTiles" })
+        {
+            foreach (GameManager.BlueprintParams blueprint in (System.Collections.Generic.List<GameManager.BlueprintParams>)typeof(GameManager).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game))
+                tiles.Add(blueprint._prefab.GetComponent<Tile>());
+        }
+        foreach (Tile tile in tiles)
+        {
+            int found = Array.FindIndex(jobs, j => tile.gameObject.GetComponentsInChildren(j.building, true).Length > 0);
+            if (found < 0 && tile._pTileType != TileSpawner.TileType.Armory)
+                continue;
+            GameObject post = Child(tile.gameObject, "HelperAssigner", Vector3.zero);
+            BoxCollider box = post.AddComponent<BoxCollider>();
+            box.size = new Vector3(GlobalDefines.TILE_SIZE - 1f, 4f, GlobalDefines.TILE_SIZE - 1f);
+            box.isTrigger = true;
+            Set(post.AddComponent<HelperAssigner>(), ("_helperBehaviour", found < 0 ? BehaviourBase.EBehaviour.HELPER_WORK_ARMORY : jobs[found].job));
+        }
     }
 
     /// <summary> The plain effects that a weak device gets in place of the pooled ones. </summary>

@@ -535,6 +535,20 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         _id = id;
     }
 
+    /// <summary> The player stepping into the workbench's zone on this tile opens the workbench. </summary>
+    public void OnWorkbenchZoneEnter(GameObject obj) {
+        if (obj.CompareTag(GlobalDefines.TAG_PLAYER)) {
+            ScreenOverlayWorkbench.Instance.ShowScreen();
+        }
+    }
+
+    /// <summary> The player stepping into the armory's zone on this tile opens the armory. </summary>
+    public void OnArmoryZoneEnter(GameObject obj) {
+        if (obj.CompareTag(GlobalDefines.TAG_PLAYER)) {
+            ScreenOverlayArmory.Instance.ShowScreen();
+        }
+    }
+
     /// <summary> Offers a locked tile for sale; home raft tiles are left alone when bypassed. </summary>
     public void SetupForPurchasing(bool bypassHomeBaseTiles = false) {
         if (_isUnlocked || (bypassHomeBaseTiles && _raft is HomeRaft)) {
