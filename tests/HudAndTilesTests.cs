@@ -358,4 +358,134 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Debug.Errors);
     }
+
+    /// <summary> Taps the screen's button of the name, which must show. </summary>
+    private static void Tap(Component screen, string button)
+    {
+        UnityEngine.UI.Button found = screen.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == button);
+        Assert.True(found.gameObject.activeInHierarchy, button);
+        found.onClick.Invoke();
+    }
+
+    /// <summary> Puts the player on the tile, off its middle by the offset, then walks it forward a step. </summary>
+    private static void WalkOnto(string tile, Vector3 offset)
+    {
+        ThePlayer.transform.position = TileOf(tile).transform.position + offset;
+        EngineHost.Step(2);
+        Steer(new Vector2(0f, 100f));
+        EngineHost.StepSeconds(0.3f);
+        Steer(null);
+    }
+
+    [Fact]
+    public void TheWorkbenchOpensOnItsTileAndItsButtonsBuyABlueprint()
+    {
+        Play();
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+        ScreenOverlayWorkbench workbench = ScreenOverlayWorkbench.Instance;
+        WalkOnto("H_Workbench", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => workbench._pIsShowing, 30));
+        WorkbenchItem item = workbench.GetComponentsInChildren<WorkbenchItem>().Single();
+        EngineHost.Step();
+        Tap(item, "_purchaseObj");
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        Assert.Equal(25, CurrencyManager._pCoins);
+        ScreenOverlayBlueprintPurchased card = ScreenOverlayBlueprintPurchased.Instance;
+        Assert.True(EngineHost.StepUntil(() => card._pIsShowing, 10));
+        Tap(card, "BtnOK");
+        Tap(workbench, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !card._pIsShowing && !workbench._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheArmoryOpensOnItsTileAndUpgradesTheBatForCoins()
+    {
+        Play();
+        CurrencyManager.AddCoinUI(Vector3.zero, 350);
+        ScreenOverlayArmory armory = ScreenOverlayArmory.Instance;
+        WalkOnto("H_Armory", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => armory._pIsShowing, 30));
+        Assert.Equal("100", Text(armory, "_costText"));
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(2, GameManager._pSaveData._data._armoryBatLevel);
+        Assert.Equal(50, CurrencyManager._pCoins);
+        Assert.Equal(("LVL 2", "300"), (Text(armory, "_levelText"), Text(armory, "_costText")));
+
+        // Too few coins for the next: nothing changes.
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(2, GameManager._pSaveData._data._armoryBatLevel);
+        Tap(armory, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !armory._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HelpersFromTheOffersButtonsAreAssignedToAWorkTileAndWorkThere()
+    {
+        Play();
+        CalmZombies();
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 2f);
+        GameManager.ResetExtraHelpersRVCountdown();
+        ScreenOverlayExtraHelpersRV offer = ScreenOverlayExtraHelpersRV.Instance;
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        Tap(offer, "BtnWatchAd");
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 3, 150));
+        Assert.Equal(1f, Time.timeScale);
+
+        // The offer comes again and is declined by its close button.
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 90f);
+        Tap(offer, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.Equal(1f, Time.timeScale);
+
+        // On the armory's tile, away from its zone: a helper is offered, and taken.
+        Tile armory = TileOf("H_Armory");
+        ScreenOverlayAssignHelper assign = ScreenOverlayAssignHelper.Instance;
+        ThePlayer.transform.position = armory.transform.position + new Vector3(2.5f, 0f, 2.5f);
+        Assert.True(EngineHost.StepUntil(() => assign._pIsShowing, 30));
+        Assert.False(ScreenOverlayArmory.Instance._pIsShowing);
+        Tap(assign, "BtnAssign");
+        Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 2, 30));
+        Helper helper = Object.FindObjectsOfType<Helper>().Single(h => h._pWorkTile == armory);
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WORK_ARMORY, helper.GetBehaviour());
+        Assert.True(EngineHost.StepUntil(() => (helper.transform.position - armory.transform.position - new Vector3(0f, 0f, -2f)).sqrMagnitude < 1.5f, 300));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheHomeRaftsAdTileIsBoughtByItsWatchAdButton()
+    {
+        Play();
+        Tile tile = TileOf("H_Ad");
+        ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
+        WalkOnto("R_1_1", Vector3.zero);
+        Steer(new Vector2(0f, 100f));
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        Steer(null);
+        Tap(overlay, "BtnWatchAd");
+        WatchAd();
+        Assert.True(tile._pIsUnlocked);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheShopIsRevealedNearByAndTradesWoodForCoinsAtItsCounter()
+    {
+        Play();
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 12);
+        Tile shop = TileOf("H_Shop");
+        ThePlayer.transform.position = shop.transform.position + new Vector3(0f, 0f, -2.5f);
+        Assert.True(EngineHost.StepUntil(() => ShopReveal._pIsRevealed, 30));
+        ThePlayer.transform.position = shop.transform.Find("ShopCoinExchange_DAY/Shop WOOD").position;
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10, 300));
+        Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Empty(Debug.Errors);
+    }
 }
