@@ -205,20 +205,20 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(amount + " Chest Reward!", Text(overlay, "_rewardAmountText"));
 
         // Closed: no reward, and it opens again only after a while.
-        overlay.OnBtnClose();
+        Tap(overlay, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         EngineHost.StepSeconds(2f);
         Assert.False(overlay._pIsShowing);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 60));
 
         // An ad that fails gives nothing; one watched to the end gives the reward.
-        FailAd(overlay.OnBtnWatchAd);
+        FailAd(() => Tap(overlay, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         EngineHost.StepSeconds(1f);
         Assert.Equal(0, held());
         Assert.True(chest);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
-        overlay.OnBtnWatchAd();
+        Tap(overlay, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => held() == amount, 300), held() + " " + amount + " " + isCoins + (bool)chest);
         Assert.True(EngineHost.StepUntil(() => !chest, 60));
@@ -229,21 +229,23 @@ public class HudAndTilesTests : GameTest
     public void AnAdTileIsBoughtByAnAdWatchedToTheEnd()
     {
         Play();
-        Tile tile = TileOf("L_-2_0");
-        EngineHost.SetField(tile, "_isAd", true);
-        ThePlayer.transform.position = TileOf("R_-1_0").transform.position;
-        Steer(new Vector2(-100f, 0f));
+        Tile tile = TileOf("H_Ad");
+        ThePlayer.transform.position = TileOf("R_1_1").transform.position;
+        Steer(new Vector2(0f, 100f));
         ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
         Steer(null);
         Assert.Same(tile, overlay._pTile);
 
-        FailAd(overlay.OnBtnWatchAd);
+        // An ad that fails gives nothing; stepping off and on again offers it anew.
+        FailAd(() => Tap(overlay, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         Assert.False(tile._pIsUnlocked);
-        overlay.ShowScreen();
-        EngineHost.Step(2);
-        overlay.OnBtnWatchAd();
+        WalkOnto("R_1_1", Vector3.zero);
+        Steer(new Vector2(0f, 100f));
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        Steer(null);
+        Tap(overlay, "BtnWatchAd");
         WatchAd();
         Assert.True(tile._pIsUnlocked);
         Assert.True(EngineHost.StepUntil(() => ScreenOverlayTileSpawner.Instance._pIsShowing, 30));
@@ -267,8 +269,8 @@ public class HudAndTilesTests : GameTest
         CurrencyManager.AddCoinUI(Vector3.zero, 50);
         TileSpawner spawner = TileOf("L_2_0").GetComponent<TileSpawner>();
         Assert.Null(spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence));
-        ScreenOverlayWorkbench.Instance.ShowScreen();
-        EngineHost.Step(2);
+        WalkOnto("H_Workbench", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayWorkbench.Instance._pIsShowing, 30));
         WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
         Assert.Equal("HBDTrap", item._titleText.text);
         Assert.Equal("75", item._costText.text);
@@ -276,11 +278,10 @@ public class HudAndTilesTests : GameTest
         // Too few coins: only the ad buys it, and only when watched to the end.
         Assert.False(item._purchaseObj.activeSelf);
         Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
-        item.TryPurchaseBluePrint();
-        FailAd(item.TryPurchaseViaRV);
+        FailAd(() => Tap(item, "_watchAdObj"));
         EngineHost.Step();
         Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
-        item.TryPurchaseViaRV();
+        Tap(item, "_watchAdObj");
         WatchAd();
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         Assert.Equal(50, CurrencyManager._pCoins);
@@ -294,12 +295,14 @@ public class HudAndTilesTests : GameTest
         CurrencyManager.AddCoinUI(Vector3.zero, 50);
         item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
         EngineHost.Step();
-        Assert.True(item._purchaseObj.activeSelf);
-        item.TryPurchaseBluePrint();
+        Tap(item, "_purchaseObj");
         Assert.Equal(25, CurrencyManager._pCoins);
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         EngineHost.Step();
         Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
+        Tap(ScreenOverlayBlueprintPurchased.Instance, "BtnOK");
+        Tap(ScreenOverlayWorkbench.Instance, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !ScreenOverlayBlueprintPurchased.Instance._pIsShowing && !ScreenOverlayWorkbench.Instance._pIsShowing, 30));
         Assert.Empty(Debug.Errors);
     }
 
@@ -317,18 +320,18 @@ public class HudAndTilesTests : GameTest
 
         // Closed, or an ad that fails: no helpers, and the countdown starts again.
         int helpers = Object.FindObjectsOfType<Helper>().Length;
-        offer.OnBtnClose();
+        Tap(offer, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         Assert.Equal(1f, Time.timeScale);
         Assert.True(GameManager._pExtraHelpersCountdownFrac > 0.9f);
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        FailAd(offer.OnBtnWatchAd);
+        FailAd(() => Tap(offer, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         EngineHost.Step(30);
         Assert.Equal(helpers, Object.FindObjectsOfType<Helper>().Length);
 
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        offer.OnBtnWatchAd();
+        Tap(offer, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Helper>().Length == helpers + 3, 150));
         Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(ScreenGame.Instance, "_helpersAmount"));
@@ -346,14 +349,14 @@ public class HudAndTilesTests : GameTest
         ScreenOverlayZombieHoardeRV offer = ScreenOverlayZombieHoardeRV.Instance;
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
         Assert.Equal(0f, Time.timeScale);
-        offer.OnBtnWatchAd();
+        Tap(offer, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         Assert.False(GameManager._p_ZombieHoardInProgress);
         Assert.True(GameManager._pZombieHoardeCountdownFrac > 0.9f);
 
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        offer.OnBtnClose();
+        Tap(offer, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => GameManager._p_ZombieHoardInProgress, 30));
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Debug.Errors);
@@ -375,27 +378,6 @@ public class HudAndTilesTests : GameTest
         Steer(new Vector2(0f, 100f));
         EngineHost.StepSeconds(0.3f);
         Steer(null);
-    }
-
-    [Fact]
-    public void TheWorkbenchOpensOnItsTileAndItsButtonsBuyABlueprint()
-    {
-        Play();
-        CurrencyManager.AddCoinUI(Vector3.zero, 100);
-        ScreenOverlayWorkbench workbench = ScreenOverlayWorkbench.Instance;
-        WalkOnto("H_Workbench", new Vector3(0f, 0f, -3f));
-        Assert.True(EngineHost.StepUntil(() => workbench._pIsShowing, 30));
-        WorkbenchItem item = workbench.GetComponentsInChildren<WorkbenchItem>().Single();
-        EngineHost.Step();
-        Tap(item, "_purchaseObj");
-        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
-        Assert.Equal(25, CurrencyManager._pCoins);
-        ScreenOverlayBlueprintPurchased card = ScreenOverlayBlueprintPurchased.Instance;
-        Assert.True(EngineHost.StepUntil(() => card._pIsShowing, 10));
-        Tap(card, "BtnOK");
-        Tap(workbench, "BtnClose");
-        Assert.True(EngineHost.StepUntil(() => !card._pIsShowing && !workbench._pIsShowing, 30));
-        Assert.Empty(Debug.Errors);
     }
 
     [Fact]
@@ -456,22 +438,6 @@ public class HudAndTilesTests : GameTest
         Helper helper = Object.FindObjectsOfType<Helper>().Single(h => h._pWorkTile == armory);
         Assert.Equal(BehaviourBase.EBehaviour.HELPER_WORK_ARMORY, helper.GetBehaviour());
         Assert.True(EngineHost.StepUntil(() => (helper.transform.position - armory.transform.position - new Vector3(0f, 0f, -2f)).sqrMagnitude < 1.5f, 300));
-        Assert.Empty(Debug.Errors);
-    }
-
-    [Fact]
-    public void TheHomeRaftsAdTileIsBoughtByItsWatchAdButton()
-    {
-        Play();
-        Tile tile = TileOf("H_Ad");
-        ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
-        WalkOnto("R_1_1", Vector3.zero);
-        Steer(new Vector2(0f, 100f));
-        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
-        Steer(null);
-        Tap(overlay, "BtnWatchAd");
-        WatchAd();
-        Assert.True(tile._pIsUnlocked);
         Assert.Empty(Debug.Errors);
     }
 
