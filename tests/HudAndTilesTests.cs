@@ -454,4 +454,22 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void StandingStillAtTheEdgeHooksUntilTheStopButtonIsTapped()
+    {
+        Play();
+        CalmZombies();
+        ThePlayer.transform.position = TileOf("R_1_1").transform.position;
+        Steer(new Vector2(100f, 0f));
+        EngineHost.StepSeconds(0.2f);
+        Steer(null);
+        ScreenOverlayStopHooking overlay = ScreenOverlayStopHooking.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 90));
+        Assert.Equal(BehaviourBase.EBehaviour.USE_HOOK, ThePlayer.GetBehaviour());
+        Tap(overlay, "BtnStopHook");
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
 }
