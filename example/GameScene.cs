@@ -172,34 +172,34 @@ public static class GameScene
     private static void BuildOverlayButtons(Canvas canvas)
     {
         ScreenOverlayStopHooking hook = canvas.GetComponentInChildren<ScreenOverlayStopHooking>(true);
-        Button(hook, "_stopBtnCanvas", "BtnStopHook", hook.OnBtnStopHook);
+        PanelButton(hook, "_stopBtnCanvas", "BtnStopHook", hook.OnBtnStopHook);
         ScreenOverlayTileAd tileAd = canvas.GetComponentInChildren<ScreenOverlayTileAd>(true);
-        Button(tileAd, "_panelCanvas", "BtnWatchAd", tileAd.OnBtnWatchAd);
-        Button(tileAd, "_panelCanvas", "BtnClose", tileAd.OnBtnClose);
+        PanelButton(tileAd, "_panelCanvas", "BtnWatchAd", tileAd.OnBtnWatchAd);
+        PanelButton(tileAd, "_panelCanvas", "BtnClose", tileAd.OnBtnClose);
         ScreenOverlayChest chest = canvas.GetComponentInChildren<ScreenOverlayChest>(true);
-        Button(chest, "_panelCanvas", "BtnWatchAd", chest.OnBtnWatchAd);
-        Button(chest, "_panelCanvas", "BtnClose", () => chest.OnBtnClose(true));
+        PanelButton(chest, "_panelCanvas", "BtnWatchAd", chest.OnBtnWatchAd);
+        PanelButton(chest, "_panelCanvas", "BtnClose", () => chest.OnBtnClose(true));
         ScreenOverlayAssignHelper assign = canvas.GetComponentInChildren<ScreenOverlayAssignHelper>(true);
-        Button(assign, null, "BtnAssign", assign.OnBtnAssign);
-        Button(assign, null, "BtnClose", assign.OnBtnClose);
+        PanelButton(assign, null, "BtnAssign", assign.OnBtnAssign);
+        PanelButton(assign, null, "BtnClose", assign.OnBtnClose);
         ScreenOverlayBlueprintPurchased card = canvas.GetComponentInChildren<ScreenOverlayBlueprintPurchased>(true);
-        Button(card, "_panelCanvas", "BtnOK", card.OnBtnOK);
+        PanelButton(card, "_panelCanvas", "BtnOK", card.OnBtnOK);
         ScreenOverlayArmory armory = canvas.GetComponentInChildren<ScreenOverlayArmory>(true);
         armory.transform.Find("_upgradeButtonObj").gameObject.AddComponent<Button>().onClick.AddListener(armory.OnBtnUpgrade);
-        Button(armory, null, "BtnClose", armory.OnBtnClose);
+        PanelButton(armory, null, "BtnClose", armory.OnBtnClose);
         ScreenOverlayWorkbench workbench = canvas.GetComponentInChildren<ScreenOverlayWorkbench>(true);
-        Button(workbench, "_panelCanvas", "BtnClose", workbench.OnBtnClose);
+        PanelButton(workbench, "_panelCanvas", "BtnClose", workbench.OnBtnClose);
         WorkbenchItem item = workbench.GetComponentInChildren<WorkbenchItem>(true);
         item._purchaseObj.AddComponent<Button>().onClick.AddListener(item.TryPurchaseBluePrint);
         item._watchAdObj.AddComponent<Button>().onClick.AddListener(item.TryPurchaseViaRV);
         ScreenOverlayExtraHelpersRV helpers = canvas.GetComponentInChildren<ScreenOverlayExtraHelpersRV>(true);
-        Button(helpers, "_centerCanvas", "BtnWatchAd", helpers.OnBtnWatchAd);
-        Button(helpers, "_centerCanvas", "BtnClose", helpers.OnBtnClose);
-        Button(helpers, "_sideCanvas", "BtnShowPopup", helpers.OnBtnShowPopup);
+        PanelButton(helpers, "_centerCanvas", "BtnWatchAd", helpers.OnBtnWatchAd);
+        PanelButton(helpers, "_centerCanvas", "BtnClose", helpers.OnBtnClose);
+        PanelButton(helpers, "_sideCanvas", "BtnShowPopup", helpers.OnBtnShowPopup);
         ScreenOverlayZombieHoardeRV hoarde = canvas.GetComponentInChildren<ScreenOverlayZombieHoardeRV>(true);
-        Button(hoarde, "_centerCanvas", "BtnWatchAd", hoarde.OnBtnWatchAd);
-        Button(hoarde, "_centerCanvas", "BtnClose", hoarde.OnBtnClose);
-        Button(hoarde, "_sideCanvas", "BtnShowPopup", hoarde.OnBtnShowPopup);
+        PanelButton(hoarde, "_centerCanvas", "BtnWatchAd", hoarde.OnBtnWatchAd);
+        PanelButton(hoarde, "_centerCanvas", "BtnClose", hoarde.OnBtnClose);
+        PanelButton(hoarde, "_sideCanvas", "BtnShowPopup", hoarde.OnBtnShowPopup);
     }
 
     /// <summary> The armory's coins for each bat level, up to the top level, 48: a hundred a level. </summary>
@@ -212,7 +212,7 @@ public static class GameScene
     }
 
     /// <summary> A blank button under the screen's panel (none: the screen itself) that calls the handler. </summary>
-    private static Button Button(Component screen, string panel, string name, UnityEngine.Events.UnityAction onClick)
+    private static Button PanelButton(Component screen, string panel, string name, UnityEngine.Events.UnityAction onClick)
     {
         GameObject parent = panel != null ? screen.transform.Find(panel).gameObject : screen.gameObject;
         Button button = Child(parent, name, Vector3.zero, typeof(RectTransform), typeof(Image)).AddComponent<Button>();
