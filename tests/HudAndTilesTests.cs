@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The HUD, tiles and rewards: counters, slots and arrows, icons that fly to the HUD, the joystick,
-/// buying tiles and buildings, the workbench, chests and the rewarded offers.
+/// buying tiles and buildings, the workbench, chests and the rewarded offers, the armory, helpers'
+/// posts, the shop and the hook's stop button, all by the scene's buttons.
 /// </summary>
 public class HudAndTilesTests : GameTest
 {
