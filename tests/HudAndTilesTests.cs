@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The HUD, tiles and rewards: counters, slots and arrows, icons that fly to the HUD, the joystick,
-/// buying tiles and buildings, the workbench, chests and the rewarded offers.
+/// buying tiles and buildings, the workbench, chests and the rewarded offers, the armory, helpers'
+/// posts, the shop and the hook's stop button, all by the scene's buttons.
 /// </summary>
 public class HudAndTilesTests : GameTest
 {
@@ -206,20 +207,20 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(amount + " Chest Reward!", Text(overlay, "_rewardAmountText"));
 
         // Closed: no reward, and it opens again only after a while.
-        overlay.OnBtnClose();
+        Tap(overlay, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         EngineHost.StepSeconds(2f);
         Assert.False(overlay._pIsShowing);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 60));
 
         // An ad that fails gives nothing; one watched to the end gives the reward.
-        FailAd(overlay.OnBtnWatchAd);
+        FailAd(() => Tap(overlay, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         EngineHost.StepSeconds(1f);
         Assert.Equal(0, held());
         Assert.True(chest);
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
-        overlay.OnBtnWatchAd();
+        Tap(overlay, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => held() == amount, 300), held() + " " + amount + " " + isCoins + (bool)chest);
         Assert.True(EngineHost.StepUntil(() => !chest, 60));
@@ -235,21 +236,23 @@ public class HudAndTilesTests : GameTest
     public void AnAdTileIsBoughtByAnAdWatchedToTheEnd()
     {
         Play();
-        Tile tile = TileOf("L_-2_0");
-        EngineHost.SetField(tile, "_isAd", true);
-        ThePlayer.transform.position = TileOf("R_-1_0").transform.position;
-        Steer(new Vector2(-100f, 0f));
+        Tile tile = TileOf("H_Ad");
+        ThePlayer.transform.position = TileOf("R_1_1").transform.position;
+        Steer(new Vector2(0f, 100f));
         ScreenOverlayTileAd overlay = ScreenOverlayTileAd.Instance;
         Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
         Steer(null);
         Assert.Same(tile, overlay._pTile);
 
-        FailAd(overlay.OnBtnWatchAd);
+        // An ad that fails gives nothing; stepping off and on again offers it anew.
+        FailAd(() => Tap(overlay, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         Assert.False(tile._pIsUnlocked);
-        overlay.ShowScreen();
-        EngineHost.Step(2);
-        overlay.OnBtnWatchAd();
+        WalkOnto("R_1_1", Vector3.zero);
+        Steer(new Vector2(0f, 100f));
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 150));
+        Steer(null);
+        Tap(overlay, "BtnWatchAd");
         WatchAd();
         Assert.True(tile._pIsUnlocked);
         Assert.True(EngineHost.StepUntil(() => ScreenOverlayTileSpawner.Instance._pIsShowing, 30));
@@ -273,8 +276,8 @@ public class HudAndTilesTests : GameTest
         CurrencyManager.AddCoinUI(Vector3.zero, 50);
         TileSpawner spawner = TileOf("L_2_0").GetComponent<TileSpawner>();
         Assert.Null(spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence));
-        ScreenOverlayWorkbench.Instance.ShowScreen();
-        EngineHost.Step(2);
+        WalkOnto("H_Workbench", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayWorkbench.Instance._pIsShowing, 30));
         WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
         Assert.Equal("HBDTrap", item._titleText.text);
         Assert.Equal("75", item._costText.text);
@@ -282,11 +285,10 @@ public class HudAndTilesTests : GameTest
         // Too few coins: only the ad buys it, and only when watched to the end.
         Assert.False(item._purchaseObj.activeSelf);
         Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
-        item.TryPurchaseBluePrint();
-        FailAd(item.TryPurchaseViaRV);
+        FailAd(() => Tap(item, "_watchAdObj"));
         EngineHost.Step();
         Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
-        item.TryPurchaseViaRV();
+        Tap(item, "_watchAdObj");
         WatchAd();
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         Assert.Equal(50, CurrencyManager._pCoins);
@@ -300,12 +302,14 @@ public class HudAndTilesTests : GameTest
         CurrencyManager.AddCoinUI(Vector3.zero, 50);
         item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
         EngineHost.Step();
-        Assert.True(item._purchaseObj.activeSelf);
-        item.TryPurchaseBluePrint();
+        Tap(item, "_purchaseObj");
         Assert.Equal(25, CurrencyManager._pCoins);
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         EngineHost.Step();
         Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
+        Tap(ScreenOverlayBlueprintPurchased.Instance, "BtnOK");
+        Tap(ScreenOverlayWorkbench.Instance, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !ScreenOverlayBlueprintPurchased.Instance._pIsShowing && !ScreenOverlayWorkbench.Instance._pIsShowing, 30));
         Assert.Empty(Debug.Errors);
     }
 
@@ -323,18 +327,18 @@ public class HudAndTilesTests : GameTest
 
         // Closed, or an ad that fails: no helpers, and the countdown starts again.
         int helpers = Object.FindObjectsOfType<Helper>().Length;
-        offer.OnBtnClose();
+        Tap(offer, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         Assert.Equal(1f, Time.timeScale);
         Assert.True(GameManager._pExtraHelpersCountdownFrac > 0.9f);
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        FailAd(offer.OnBtnWatchAd);
+        FailAd(() => Tap(offer, "BtnWatchAd"));
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         EngineHost.Step(30);
         Assert.Equal(helpers, Object.FindObjectsOfType<Helper>().Length);
 
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        offer.OnBtnWatchAd();
+        Tap(offer, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => Object.FindObjectsOfType<Helper>().Length == helpers + 3, 150));
         Assert.Equal("x" + GameManager._pHelpersOnRaft.Count, Text(ScreenGame.Instance, "_helpersAmount"));
@@ -352,16 +356,127 @@ public class HudAndTilesTests : GameTest
         ScreenOverlayZombieHoardeRV offer = ScreenOverlayZombieHoardeRV.Instance;
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
         Assert.Equal(0f, Time.timeScale);
-        offer.OnBtnWatchAd();
+        Tap(offer, "BtnWatchAd");
         WatchAd();
         Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
         Assert.False(GameManager._p_ZombieHoardInProgress);
         Assert.True(GameManager._pZombieHoardeCountdownFrac > 0.9f);
 
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
-        offer.OnBtnClose();
+        Tap(offer, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => GameManager._p_ZombieHoardInProgress, 30));
         Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Debug.Errors);
+    }
+
+    /// <summary> Taps the screen's button of the name, which must show. </summary>
+    private static void Tap(Component screen, string button)
+    {
+        UnityEngine.UI.Button found = screen.GetComponentsInChildren<UnityEngine.UI.Button>(true).Single(b => b.name == button);
+        Assert.True(found.gameObject.activeInHierarchy, button);
+        found.onClick.Invoke();
+    }
+
+    /// <summary> Puts the player on the tile, off its middle by the offset, then walks it forward a step. </summary>
+    private static void WalkOnto(string tile, Vector3 offset)
+    {
+        ThePlayer.transform.position = TileOf(tile).transform.position + offset;
+        EngineHost.Step(2);
+        Steer(new Vector2(0f, 100f));
+        EngineHost.StepSeconds(0.3f);
+        Steer(null);
+    }
+
+    [Fact]
+    public void TheArmoryOpensOnItsTileAndUpgradesTheBatForCoins()
+    {
+        Play();
+        CurrencyManager.AddCoinUI(Vector3.zero, 350);
+        ScreenOverlayArmory armory = ScreenOverlayArmory.Instance;
+        WalkOnto("H_Armory", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => armory._pIsShowing, 30));
+        Assert.Equal("100", Text(armory, "_costText"));
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(2, GameManager._pSaveData._data._armoryBatLevel);
+        Assert.Equal(50, CurrencyManager._pCoins);
+        Assert.Equal(("LVL 2", "300"), (Text(armory, "_levelText"), Text(armory, "_costText")));
+
+        // Too few coins for the next: nothing changes.
+        Tap(armory, "_upgradeButtonObj");
+        EngineHost.StepSeconds(1f);
+        Assert.Equal(2, GameManager._pSaveData._data._armoryBatLevel);
+        Tap(armory, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !armory._pIsShowing, 30));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void HelpersFromTheOffersButtonsAreAssignedToAWorkTileAndWorkThere()
+    {
+        Play();
+        CalmZombies();
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 2f);
+        GameManager.ResetExtraHelpersRVCountdown();
+        ScreenOverlayExtraHelpersRV offer = ScreenOverlayExtraHelpersRV.Instance;
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        Tap(offer, "BtnWatchAd");
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 3, 150));
+        Assert.Equal(1f, Time.timeScale);
+
+        // The offer comes again and is declined by its close button.
+        Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 90f);
+        Tap(offer, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !offer._pIsShowing, 30));
+        Assert.Equal(1f, Time.timeScale);
+
+        // On the armory's tile, away from its zone: a helper is offered, and taken.
+        Tile armory = TileOf("H_Armory");
+        ScreenOverlayAssignHelper assign = ScreenOverlayAssignHelper.Instance;
+        ThePlayer.transform.position = armory.transform.position + new Vector3(2.5f, 0f, 2.5f);
+        Assert.True(EngineHost.StepUntil(() => assign._pIsShowing, 30));
+        Assert.False(ScreenOverlayArmory.Instance._pIsShowing);
+        Tap(assign, "BtnAssign");
+        Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 2, 30));
+        Helper helper = Object.FindObjectsOfType<Helper>().Single(h => h._pWorkTile == armory);
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WORK_ARMORY, helper.GetBehaviour());
+        Assert.True(EngineHost.StepUntil(() => (helper.transform.position - armory.transform.position - new Vector3(0f, 0f, -2f)).sqrMagnitude < 1.5f, 300));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheShopIsRevealedNearByAndTradesWoodForCoinsAtItsCounter()
+    {
+        Play();
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 12);
+        Tile shop = TileOf("H_Shop");
+        ThePlayer.transform.position = shop.transform.position + new Vector3(0f, 0f, -2.5f);
+        Assert.True(EngineHost.StepUntil(() => ShopReveal._pIsRevealed, 30));
+        ThePlayer.transform.position = shop.transform.Find("ShopCoinExchange_DAY/Shop WOOD").position;
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins == 10, 300));
+        Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void StandingStillAtTheEdgeHooksUntilTheStopButtonIsTapped()
+    {
+        Play();
+        CalmZombies();
+        ThePlayer.transform.position = TileOf("R_1_1").transform.position;
+        Steer(new Vector2(100f, 0f));
+        EngineHost.StepSeconds(0.2f);
+        Steer(null);
+        ScreenOverlayStopHooking overlay = ScreenOverlayStopHooking.Instance;
+        Assert.True(EngineHost.StepUntil(() => overlay._pIsShowing, 90));
+        Assert.Equal(BehaviourBase.EBehaviour.USE_HOOK, ThePlayer.GetBehaviour());
+        Tap(overlay, "BtnStopHook");
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        Assert.True(EngineHost.StepUntil(() => !overlay._pIsShowing, 30));
         Assert.Empty(Debug.Errors);
     }
 }
