@@ -29,7 +29,8 @@ public class BehaviourHelperMoveOnRaft : BehaviourBase
     public override void OnUpdate(float deltaTime)
     {
         _helper._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, _moveCoroutine == null ? 1f : 0f);
-        if (_moveCoroutine == null && (_destinationTile == null || (_helper._pPosition - _destinationTile.transform.position).sqrMagnitude < 1f))
+        // Arrived, or stopped where it stood (Raft.StopAllPathMovers): it waits, then picks its way again.
+        if (_moveCoroutine == null && (_destinationTile == null || (_helper._pPosition - _helper._pNavMeshAgent.destination).sqrMagnitude < 1f))
             _moveCoroutine = StartCoroutine(WaitThenMove());
     }
 

@@ -542,8 +542,10 @@ public partial class GameManager : InitialisationObject
         _instance.StartCoroutine(_instance.RescueCutScene());
         break;
       case EGameState.LOAD_NEXT_LEVEL:
-        // The next level is played with the next biome and raft in their shuffled orders.
-        SetLevelIndex(_currentLevelIndex + 1);
+        // The next level is the next stage, played with the next biome and raft in their shuffled
+        // orders, on tiles of its own.
+        SetLevelIndex(++_currentStage);
+        _saveData.ClearLevelTileData();
         _currentBiomeInListIndex = (_currentBiomeInListIndex + 1) % _shuffledIndexesBiomes.Count;
         _currentRaftInListIndex = (_currentRaftInListIndex + 1) % _shuffledIndexesRafts.Count;
         _currentBiomeIndex = _shuffledIndexesBiomes[_currentBiomeInListIndex];
@@ -556,7 +558,9 @@ public partial class GameManager : InitialisationObject
         ReloadCurrentLevel();
         break;
       case EGameState.LOAD_CURRENT_LEVEL:
-        ReloadCurrentLevel();
+        // Rescued from a level: home, which is haven 0 of level 0.
+        _currentSafeHavenIndex = 0;
+        _instance.ReloadCurrentBiomeLevel();
         break;
       case EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA:
         _instance.StartCoroutine(_instance.ArriveAtSafeAreaHomeCutScene());
@@ -586,7 +590,10 @@ public partial class GameManager : InitialisationObject
     // waiting on the haven are left for dead.
     if(_gameState == EGameState.SAFE_HAVEN && _currentSafeHaven)
       _currentSafeHaven.SwitchState(SafeHaven.EState.ABANDON);
-    if(_gameState == EGameState.SAFE_HAVEN || _gameState == EGameState.RESUME_LEVEL || _gameState == EGameState.RESUME_SAFE_AREA)
+    // Setting off from home, the helicopter takes the player on to the next level.
+    if(_gameState == EGameState.HOME_SAFE_AREA || IsAtHomeSafeArea())
+      SwitchGameState(EGameState.HELICOPTER_LEAVE_HOME_SAFE_AREA);
+    else if(_gameState == EGameState.SAFE_HAVEN || _gameState == EGameState.RESUME_LEVEL || _gameState == EGameState.RESUME_SAFE_AREA)
       SwitchGameState(EGameState.MOVE_RAFT);
 
     if(_raft)
@@ -1533,7 +1540,10 @@ public partial class GameManager : InitialisationObject
     _directionArrow = _ftueArrow;
     SetCameraFollowTarget();
 
-    SwitchGameState(_hasShownOpeningCutScene ? EGameState.RESUME_LEVEL : EGameState.OPENING_CUTSCENE);
+    // A level, or the FTUE once its havens come, resumes; home (level 0 at haven 0) is reached by
+    // the helicopter, whose arrival is shown once.
+    SwitchGameState(!_hasShownOpeningCutScene ? EGameState.OPENING_CUTSCENE : !_pIsFtue || _currentSafeHavenIndex > 0 ? EGameState.RESUME_LEVEL
+      : _hasShownArriveAtSaveAreaCutScene ? EGameState.RESUME_SAFE_AREA : EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
   }
 
   /// <summary>
@@ -1649,21 +1659,20 @@ public partial class GameManager : InitialisationObject
   }
   
   /// <summary>
-  /// On any level but 0, each call advances the stage and restarts at safe haven 0. Level 0 resets
-  /// stage, biome and raft to 0.
+  /// On any level but 0, each call restarts at safe haven 0. The FTUE (level 0 before any stage)
+  /// resets stage, biome and raft to 0; home keeps them.
   /// </summary>
   private void InitialiseRaft()
   {
     _zombieHoardeCountdown = 0;
     _currentZombieHoardeSize = 0;
 
-    // Spawn next Stage.
+    // A level starts from its first haven.
     if(_currentLevelIndex != 0)
     {
-      ++_currentStage;
       _currentSafeHavenIndex = 0;
     }
-    else
+    else if(_currentStage == 0)
     {
       _currentStage = 0;
       _currentBiomeIndex = 0;
@@ -1711,6 +1720,9 @@ public partial class GameManager : InitialisationObject
       }
 
       AddHelper(_savedHelpers[i]);
+      // Survivors the helicopter brings home count towards the home raft's level.
+      if(_raft is HomeRaft)
+        _raft.OnSaveHelper(_savedHelpers[i]);
     }
   }
 
@@ -2159,8 +2171,8 @@ public partial class GameManager : InitialisationObject
     _currentSafeHavenIndex = _saveData._safeHavenIndex;
 
     // A save at the home haven with a non-zero level is corrected to level 0 and written back at
-    // once.
-    if(_currentSafeHavenIndex == 0 && _currentLevelIndex != 0)
+    // once, unless that level was just set off to from home.
+    if(_currentSafeHavenIndex == 0 && _currentLevelIndex != 0 && _gameState != EGameState.LOAD_NEXT_LEVEL)
     {
         _currentLevelIndex = 0;
         _saveData._level = 0;
@@ -2172,10 +2184,8 @@ public partial class GameManager : InitialisationObject
     
     if(_currentStage > 0) // Player has completed some levels so have some rewards
     {
-      // A saved stage of 2 becomes 3 here. Past stage 0, the chest resource count becomes 9999 and
-      // the reward chest interval 0. That stops UpdateRewardChest but not the workbench chest.
-      ++_currentStage;
-
+      // Past stage 0, the chest resource count becomes 9999 and the reward chest interval 0. That
+      // stops UpdateRewardChest but not the workbench chest.
       _pInstance._numChestResources = 9999;
       _pInstance._chestSpawnInterval = 0;
     }
@@ -2251,6 +2261,7 @@ public partial class GameManager : InitialisationObject
     FadeJoystick(0f, 0f, false);
     SwitchCamera(ECamera.OPENING_CUT_SCENE_1);
     _player.TryStartBehaviour(BehaviourBase.EBehaviour.PLAYER_OPENING_CUT_SCENE);
+    _helpersWithPlayer.ForEach(helper => { helper.AbortCurrentBehaviour(); helper.TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_OPENING_CUT_SCENE); });
     // Zombies give chase from behind; they go back to the pool once the cut scene ends.
     for(int i = 0; i < OPENING_CUT_SCENE_ZOMBIES && _openCutSceneZombieSpawnPoint; ++i)
     {
@@ -2266,13 +2277,15 @@ public partial class GameManager : InitialisationObject
     _hasShownOpeningCutScene = true;
     PlayerPrefs.SetInt(SK_SHOWN_OPENING_CUT_SCENE, 1);
     FadeJoystick(1f, CUT_SCENE_FADE_TIME);
+    _helpersWithPlayer.ForEach(helper => helper.FinishCurrentBehaviour());
     SwitchGameState(EGameState.MOVE_RAFT);
   }
   
   // waits for camera to pan from walrus, to heli, back to walrus
   IEnumerator RescueCutScene()
   {
-    // The helicopter comes in, everyone on the raft boards it, and it flies them to the next level.
+    // The helicopter comes in, everyone on the raft boards it, and it flies them from the FTUE to
+    // the next level, from a level home.
     FadeJoystick(0f, CUT_SCENE_FADE_TIME, false);
     SwitchCamera(ECamera.RESCUE_CUT_SCENE_1);
     _helicopter.AnimateIn();
@@ -2304,7 +2317,7 @@ public partial class GameManager : InitialisationObject
     SwitchCamera(ECamera.RESCUE_CUT_SCENE_3);
     _helicopter.AnimateOut();
     yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
-    SwitchGameState(EGameState.LOAD_NEXT_LEVEL);
+    SwitchGameState(_pIsFtue ? EGameState.LOAD_NEXT_LEVEL : EGameState.LOAD_CURRENT_LEVEL);
   }
 
   // waits for camera to pan from walrus, to heli, to walrus, over the heli left text

@@ -280,9 +280,9 @@ public class SafeHaven : MonoBehaviour
 		{
 			if (helper && helper.GetBehaviour() == BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED)
 			{
-				// The wait ends before the new behaviour can start.
+				// The wait ends before the new behaviour can start: the cut scene the first time.
 				helper.AbortCurrentBehaviour();
-				helper.TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN);
+				helper.TryStartBehaviour(GameManager._pHasSeenLeftForDeadCutscene ? BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN : BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD);
 			}
 		}
 	}

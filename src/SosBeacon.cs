@@ -272,6 +272,8 @@ public class SosBeacon : MonoBehaviour
 	public void ReturnToSafeArea()
 	{
 		UnityEngine.Debug.LogFormat("[SosBeacon] {0} Returning Safe Area...", GetInstanceID());
+		// Its work done, the next level's beacon starts broken.
+		DeleteSaveData();
 		GameManager.SwitchGameState(GameManager.EGameState.HELICOPTER_RESCUE);
 	}
 
@@ -298,6 +300,10 @@ public class SosBeacon : MonoBehaviour
 	{
 		UnityEngine.Debug.LogFormat("[SosBeacon] {0} Deleting SOS Beacon save data...", GetInstanceID());
 		PlayerPrefs.DeleteKey(_pSaveKey);
+		for (int i = 0; i < _repairRequirements.Length; i++)
+		{
+			PlayerPrefs.DeleteKey(_pSaveKey + i);
+		}
 	}
 
 	public Tile GetTile()

@@ -187,21 +187,66 @@ public class GameFlowTests : GameTest
     }
 
     [Fact]
-    public void TheHelicopterArrivingHomePlaysItsCutSceneThenTheHomeSafeAreaBegins()
+    public void ALevelsRescueFliesHomeWhereTheSurvivorsLevelTheTownHallThenTheGameSailsOnToAFreshLevel()
     {
         WatchStates();
         SkipOpening();
-        GameManager.SwitchGameState(GameManager.EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
-        Assert.True(GameManager._pInstance._pHelicopter.gameObject.activeSelf);
-        Assert.Equal(1000, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
-        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HOME_SAFE_AREA, 90));
-        Assert.Equal(0, GameManager._pInstance.GetCameraParams(GameManager.ECamera.RESCUE_CUT_SCENE_4)._virtualCamera.Priority);
-        Assert.True(ScreenGame.Instance._pContentVisible);
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        Assert.Equal(1, GameManager.GetStage());
 
-        // Seen once, it is remembered.
+        // On level 1 three survivors join, a tile is bought, and the beacon is repaired.
+        GameManager.AddExtraHelpers(3);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pHelpersOnRaft.Count == 3, 10));
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 105);
+        CurrencyManager.AddCoinUI(Vector3.zero, 100);
+        ThePlayer.InitialisePosition(TileOf("L_2_0").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => TileOf("L_2_0")._pIsUnlocked, 120));
+        SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        CharacterBase helper = GameManager._pHelpersOnRaft[0];
+        helper.InitialisePosition(TileOf("R_-1_-1").transform.position);
+        ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 100, 300));
+        helper.InitialisePosition(beacon.transform.position);
+
+        // The helicopter takes everyone home; its arrival is shown, then the survivors level the town hall.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.LOAD_CURRENT_LEVEL, 600));
+        StepUntilLoaded();
+        HomeRaft home = Assert.IsType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal(GameManager.EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA, GameManager._pGameState);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HOME_SAFE_AREA, 150));
+        Assert.Equal(1, home._level);
+        Tile levelTile = System.Array.Find(GameManager._pTiles, t => t._pId == "H_Level1");
+        Assert.True(EngineHost.StepUntil(() => levelTile.GetLevelUpTile().GetIsUnlocked(), 300));
+
+        // Helpers roaming home visit the town hall for coins.
+        int coins = CurrencyManager._pCoins;
+        Assert.True(EngineHost.StepUntil(() => home._helpersVisitedTownHallCount > 0, 1200));
+        Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins > coins, 150));
+
+        // Back home later, the arrival is not shown again.
         Restart();
-        Assert.True(GameManager._phasShownArriveAtSaveAreaCutScene);
-        Assert.True(GameManager._pHasShownOpeningCutScene);
-        Assert.Empty(Debug.Errors);
+        CalmZombies();
+        Assert.Equal(GameManager.EGameState.RESUME_SAFE_AREA, GameManager._pGameState);
+        Assert.True(GameManager.IsAtHomeSafeArea());
+        Assert.Equal(1, GameManager.GetStage());
+
+        // The player sets off from home: the helicopter leaves for level 2, with a broken beacon and its tiles for sale.
+        ThePlayer.InitialisePosition(TileOf("R_0_-1").transform.position + Vector3.up);
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.LOAD_NEXT_LEVEL, 300));
+        StepUntilLoaded();
+        Assert.IsNotType<HomeRaft>(GameManager._pRaft);
+        Assert.Equal((2, 2), (GameManager.GetStage(), GameManager._pSaveData._level));
+        Assert.False(TileOf("L_2_0")._pIsUnlocked);
+        beacon = Object.FindObjectOfType<SosBeacon>();
+        Assert.True(EngineHost.StepUntil(() => beacon._pIsInitialised, 10));
+        Assert.False(beacon._pIsFixed);
+        Assert.False(PlayerPrefs.HasKey(beacon._pSaveKey + 0));
+        Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
+            GameManager.EGameState.HELICOPTER_RESCUE, GameManager.EGameState.LOAD_CURRENT_LEVEL, GameManager.EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA,
+            GameManager.EGameState.HOME_SAFE_AREA, GameManager.EGameState.RESUME_SAFE_AREA, GameManager.EGameState.HELICOPTER_LEAVE_HOME_SAFE_AREA,
+            GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL }, States);
+        Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
     }
 }
