@@ -64,7 +64,8 @@ public class BehaviourHelperLeftForDead : BehaviourBase
 		switch (_state)
 		{
 			case EState.WAIT_FOR_SAFE_HAVEN_DESTROY:
-				if (_safeHaven == null || _safeHaven._pState == SafeHaven.EState.DESTROYED)
+				// Left behind, it runs as the raft sets off (a haven left behind is removed with whoever is on it).
+				if (_safeHaven == null || _safeHaven._pState == SafeHaven.EState.DESTROYED || _safeHaven._pState == SafeHaven.EState.ABANDON)
 					SwitchState(EState.RUN_FROM_ZOMBIE);
 				break;
 			case EState.RUN_FROM_ZOMBIE:

@@ -36,6 +36,18 @@ public class GameFlowTests : GameTest
     }
 
     [Fact]
+    public void HelpersBroughtAlongToTheOpeningAreCarriedInCryingThenWalkTheRaft()
+    {
+        PlayerPrefs.SetInt(GlobalDefines.SK_NUM_HELPERS_TAKEN_NEXT_LEVEL, 2);
+        Restart();
+        Assert.Equal(2, GameManager._pHelpersOnRaft.Count);
+        Assert.All(GameManager._pHelpersOnRaft, h => Assert.Equal(BehaviourBase.EBehaviour.HELPER_OPENING_CUT_SCENE, h.GetBehaviour()));
+        SkipOpening();
+        Assert.All(GameManager._pHelpersOnRaft, h => Assert.Equal(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT, h.GetBehaviour()));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void TheGameMovesFromStateToStateAndTellsItsListeners()
     {
         WatchStates();
@@ -67,9 +79,41 @@ public class GameFlowTests : GameTest
         GameManager.OnRaftMove();
         Assert.Equal(SafeHaven.EState.ABANDON, haven._pState);
         EngineHost.Step();
-        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN, survivor.GetBehaviour());
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD, survivor.GetBehaviour());
         Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
             GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN, GameManager.EGameState.MOVE_RAFT }, States);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheFirstSurvivorLeftOnAHavenIsShownBeingEatenLaterOnesAreNot()
+    {
+        RestartOnLevelOne();
+        CalmZombies();
+        CinemachineVirtualCamera closeUp = GameObject.Find("CM LeftForDead").GetComponent<CinemachineVirtualCamera>();
+        Helper survivor = null;
+        for (int i = 0; i < 2; ++i)
+        {
+            // The raft docks at a haven and sets off again without its survivor.
+            GameManager.OnRaftMove();
+            Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40), "dock " + i);
+            survivor = GameManager._pCurrentSafeHaven._pHelper;
+            GameManager.OnRaftMove();
+            EngineHost.Step();
+            if (i == 1)
+                break;
+
+            // The first time the camera closes in on it as it runs and is eaten; seen, that is remembered.
+            Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD, survivor.GetBehaviour());
+            Assert.Equal((20, survivor.transform), (closeUp.Priority, closeUp.Follow));
+            Assert.True(EngineHost.StepUntil(() => survivor._pIsDead, 1800));
+            Assert.Equal(0, closeUp.Priority);
+            Restart();
+            CalmZombies();
+            Assert.True(GameManager._pHasSeenLeftForDeadCutscene);
+        }
+        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD_ON_SAFE_HAVEN, survivor.GetBehaviour());
+        Assert.Equal(0, closeUp.Priority);
         Assert.Empty(Debug.Errors);
     }
 
@@ -114,7 +158,7 @@ public class GameFlowTests : GameTest
         GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
         StepUntilLoaded();
         CalmZombies();
-        int biome = GameManager.GetBiomeIndex(), raft = GameManager._p_CurrentRaftIndex;
+        int biome = GameManager.GetBiomeIndex(), raft = GameManager._p_CurrentRaftIndex, stage = GameManager.GetStage();
 
         // A tile bought with wood, coins earned, the beacon partly repaired.
         ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 7);
@@ -131,7 +175,7 @@ public class GameFlowTests : GameTest
         Assert.False(GameManager._pIsFtue);
         Assert.IsNotType<HomeRaft>(GameManager._pRaft);
         Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
-        Assert.Equal((biome, raft), (GameManager.GetBiomeIndex(), GameManager._p_CurrentRaftIndex));
+        Assert.Equal((biome, raft, stage), (GameManager.GetBiomeIndex(), GameManager._p_CurrentRaftIndex, GameManager.GetStage()));
         Assert.True(TileOf("L_2_0")._pIsUnlocked);
         Assert.False(TileOf("L_-2_0")._pIsUnlocked);
         Assert.Equal(25, CurrencyManager._pCoins);
