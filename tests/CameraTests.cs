@@ -85,3 +85,34 @@ public class CameraTests : EngineTest
         Assert.Equal((0, 0, 0), (res.x, res.y, mesh.vertexCount));
     }
 }
+
+/// <summary> The game's cameras in the first scene, as the player switches between them. </summary>
+public class CameraInPlayTests : GameTest
+{
+    [Fact]
+    public void AfterAHookTheFollowCameraIsLiveAgainAndTheRaftIsInView()
+    {
+        CalmZombies();
+        SkipOpening();
+        EngineHost.Step();
+        Cinemachine.CinemachineVirtualCamera follow = GameManager._pInstance._pCameraParams_Follow._virtualCamera;
+        Camera camera = GameManager._pMainCamera;
+
+        // Standing still at the raft's edge, the player hooks: the hook camera is live.
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.USE_HOOK, 120));
+        EngineHost.Step();
+        Assert.NotEqual(follow.transform.position, camera.transform.position);
+
+        // Pushing the joystick ends the hook: the follow camera is live again and the raft's tiles are seen.
+        Input.SetTouches(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
+        EngineHost.Step();
+        Input.SetTouches(new Touch { position = new Vector2(400f, 300f), phase = TouchPhase.Moved });
+        EngineHost.Step(5);
+        Input.SetTouches();
+        EngineHost.Step(3);
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        Assert.Equal(follow.transform.position, camera.transform.position);
+        Assert.True(TileOf("R_0_0")._pIsVisible && TileOf("R_1_0")._pIsVisible);
+        Assert.Empty(Debug.Errors);
+    }
+}

@@ -244,6 +244,8 @@ public class ScreenTests : EngineTest
         PrinoLix.UGUIInputBlocker.RequestInputBlocked(false, second, 1);
         Assert.True(events.enabled);
         PrinoLix.UGUIInputBlocker.RequestInputBlocked(false, first);
+        // The blocker's requests are the process's own: none left standing for the tests after.
+        PrinoLix.UGUIInputBlocker.RequestInputBlocked(false, second);
     }
 
     [Fact]

@@ -120,3 +120,66 @@ public class UIInputTests : EngineTest
         Assert.Contains(Debug.Errors, e => e.Contains("Expected to be the only component"));
     }
 }
+
+/// <summary> The UI input of the first scene: blocked by request, or read from an override. </summary>
+public class UIInputInPlayTests : GameTest
+{
+    private static Vector3 DragRight(Vector2 from)
+    {
+        Vector3 start = ThePlayer.transform.position;
+        Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+        EngineHost.Step();
+        Input.SetTouches(new Touch { position = from + new Vector2(100f, 0f), phase = TouchPhase.Moved });
+        EngineHost.Step(20);
+        Input.SetTouches();
+        EngineHost.Step(2);
+        return ThePlayer.transform.position - start;
+    }
+
+    [Fact]
+    public void BlockedInputMovesNothingUntilTheBlockGoes()
+    {
+        CalmZombies();
+        SkipOpening();
+        EngineHost.Step();
+        object requester = new object();
+        UGUIInputBlocker.RequestInputBlocked(true, requester);
+        Assert.Equal(Vector3.zero, DragRight(new Vector2(300f, 300f)));
+
+        UGUIInputBlocker.RequestInputBlocked(false, requester);
+        Assert.True(DragRight(new Vector2(300f, 300f)).x > 1f);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void OverriddenTouchesReachThePlayerControl()
+    {
+        CalmZombies();
+        SkipOpening();
+        EngineHost.Step();
+        // A caller gives the scene's input module an overridable input, fed from its own touches.
+        GameObject events = EventSystem.current.gameObject;
+        OverridableInput overridable = events.AddComponent<OverridableInput>();
+        events.GetComponent<StandaloneInputModule>().inputOverride = overridable;
+        var touches = new List<Touch>();
+        overridable._pGetTouchCountOverride = () => touches.Count;
+        overridable._pGetTouchOverride = index => touches[index];
+
+        // The device has no finger down; the override's press and drag take the player out of the hook and along.
+        Vector3 start = ThePlayer.transform.position;
+        touches.Add(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
+        EngineHost.Step();
+        touches[0] = new Touch { position = new Vector2(400f, 300f), phase = TouchPhase.Moved };
+        EngineHost.Step(20);
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
+        Assert.True((ThePlayer.transform.position - start).magnitude > 1f);
+
+        // Its release stops the player.
+        touches.Clear();
+        EngineHost.Step(2);
+        Vector3 stopped = ThePlayer.transform.position;
+        EngineHost.Step(10);
+        Assert.Equal(stopped, ThePlayer.transform.position);
+        Assert.Empty(Debug.Errors);
+    }
+}

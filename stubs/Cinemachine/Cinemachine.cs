@@ -1,6 +1,7 @@
 // Stand-in for Cinemachine: virtual cameras keep Follow, LookAt, Priority and lens; each frame (or on
 // ManualUpdate) the brain moves the following cameras with their targets and puts its camera where the
-// live one is: the active virtual camera of highest priority, the latest enabled among equals.
+// live one is: the active virtual camera of highest priority, among equals the one whose priority was set
+// (or that was enabled) most recently.
 using System.Linq;
 using UnityEngine;
 
@@ -32,7 +33,7 @@ namespace Cinemachine
 
         public int m_Priority = 10;
 
-        public int Priority { get { return m_Priority; } set { m_Priority = value; } }
+        public int Priority { get { return m_Priority; } set { m_Priority = value; _enableOrder = ++_enables; } }
         public Transform Follow { get; set; }
         public Transform LookAt { get; set; }
 

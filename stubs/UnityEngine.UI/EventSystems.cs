@@ -35,15 +35,19 @@ namespace UnityEngine.EventSystems
     {
         public virtual int touchCount { get { return Input.touchCount; } }
         public virtual Touch GetTouch(int index) { return Input.GetTouch(index); }
+        public virtual bool GetMouseButton(int button) { return Input.GetMouseButton(button); }
+        public virtual Vector3 mousePosition { get { return Input.mousePosition; } }
     }
 
     public abstract class BaseInputModule : UIBehaviour
     {
         public BaseInput inputOverride { get; set; }
-        public BaseInput input { get { return inputOverride ?? GetComponent<BaseInput>(); } }
+        private BaseInput _defaultInput;
+        public BaseInput input { get { return inputOverride ? inputOverride : _defaultInput ? _defaultInput : (_defaultInput = GetComponent<BaseInput>() ?? gameObject.AddComponent<BaseInput>()); } }
     }
 
-    /// <summary>Sends the first touch (else the left mouse button) to the active EventTriggers as pointer down, drag and up.</summary>
+    /// <summary>While its EventSystem is enabled, sends its input's first touch (else the left mouse button) to the
+    /// active EventTriggers as pointer down, drag and up.</summary>
     public class StandaloneInputModule : BaseInputModule
     {
         private bool _isPressed;
@@ -51,8 +55,10 @@ namespace UnityEngine.EventSystems
 
         protected virtual void Update()
         {
-            bool pressed = Input.touchCount > 0 || Input.GetMouseButton(0);
-            Vector2 position = Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition;
+            EventSystem system = GetComponent<EventSystem>();
+            if (system == null || !system.isActiveAndEnabled) return;
+            bool pressed = input.touchCount > 0 || input.GetMouseButton(0);
+            Vector2 position = input.touchCount > 0 ? input.GetTouch(0).position : (Vector2)input.mousePosition;
             if (!pressed && !_isPressed) return;
             if (!_isPressed) _pressPosition = position;
             EventTriggerType id = !_isPressed ? EventTriggerType.PointerDown : pressed ? EventTriggerType.Drag : EventTriggerType.PointerUp;
