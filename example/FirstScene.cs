@@ -26,6 +26,7 @@ public static class FirstScene
         // The device's fidelity, scored when it wakes, so before any low-fidelity user; a start-up target.
         GameObject fidelity = new GameObject("FidelityFacade");
         EngineHost.SetField(fidelity.AddComponent<InitialisationProxy>(), "_targetScript", fidelity.AddComponent<FidelityFacade>());
+        EngineHost.SetField(fidelity.GetComponent<FidelityFacade>(), "_lowFidelityQuality", "Low");
 
         // The screen manager with its canvases, the back button, and the first screen under the canvas.
         new GameObject("BackButtonHandler").AddComponent<BackButtonHandler>();

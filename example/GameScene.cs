@@ -93,6 +93,7 @@ public static class GameScene
             GlobalDefines.EResourceType type = (GlobalDefines.EResourceType)i;
             GameObject pickup = Prefab("Pickup " + type);
             Set(pickup.AddComponent<ResourcePickup>(), ("_resourceType", type));
+            PickupCollider(pickup);
             resources[i] = new GameManager.ResourceParams { _resourceType = type, _icon = Icon(type.ToString()), _prefabPool = Pool(manager, pickup, 10) };
         }
         GameObject terrain = Prefab("TerrainSection");
@@ -107,9 +108,9 @@ public static class GameScene
         Transform zombieStart = Child(manager, "OpenCutSceneZombieSpawn", new Vector3(0f, 0f, -30f)).transform;
         GameObject debugSphere = new GameObject("DebugSphere");
         Set(game, ("_safeHavenDist", 60f), ("_biomeParams", biomes), ("_raftParams", rafts), ("_resourceParams", resources),
-            ("_movementTiles", new System.Collections.Generic.List<GameManager.BlueprintParams> { Blueprint("Wheel", TileSpawner.TileType.Wheel, typeof(RaftWheel)) }),
-            ("_defenseTiles", new System.Collections.Generic.List<GameManager.BlueprintParams> { Blueprint("HBDTrap", TileSpawner.TileType.HPDTrap, typeof(HBDTrap)) }),
-            ("_collectionTiles", new System.Collections.Generic.List<GameManager.BlueprintParams> { Blueprint("Claw", TileSpawner.TileType.Claw, typeof(Claw)) }),
+            ("_movementTiles", Blueprints(TileSpawner.SpawnType.Movement, Blueprint("Wheel", TileSpawner.TileType.Wheel, typeof(RaftWheel)), JetEngineBlueprint())),
+            ("_defenseTiles", Blueprints(TileSpawner.SpawnType.Defence, Blueprint("HBDTrap", TileSpawner.TileType.HPDTrap, typeof(HBDTrap)))),
+            ("_collectionTiles", Blueprints(TileSpawner.SpawnType.Collection, CollectionBlueprints())),
             ("_extraHelpersCountdown", 90f), ("_zombieHoardeCountdown", 120f), ("_timeBetweenZombieHoardes", 120f),
             ("_chestSpawnInterval", 45f), ("_workbenchCoinChestSpawnInterval", 0f), ("_numChestResources", 4), ("_chestPrefab", ChestPrefab()),
             ("_raftParamsFtue", new GameManager.RaftParams { _raftPrefab = HomeRaftPrefab, _safeHavenPrefabs = new[] { HavenPrefab } }),
@@ -119,6 +120,9 @@ public static class GameScene
             ("_openCutSceneZombieSpawnPoint", zombieStart), ("_mainSceneLight", new GameObject("Light").AddComponent<Light>()),
             ("_ftueArrow", new GameObject("FtueArrow").AddComponent<DirectionArrow>()), ("_spawnHelperFX", Prefab("SpawnHelperFX")),
             ("_leftForDeadCamera", leftForDead), ("_cameraParams", cameras), ("_debugSphere", debugSphere), ("_debugSphereRend", debugSphere.AddComponent<MeshRenderer>()));
+
+        FloatingResources(resources);
+        BuildProps(cameras);
 
         // Once the game runs, the HUD is the screen.
         Make<ScreenFlowInit>("ScreenFlowInit Game", ("_screenName", "ScreenGame"), ("_doClearHistory", true));
@@ -357,16 +361,100 @@ public static class GameScene
     }
 
     /// <summary>
-    /// The jet engine building, which a raft's movement list may hold (the first raft's does not): it
-    /// speeds the raft up by half again, its exhaust animated while the raft moves.
+    /// The jet engine building, among the movement tiles: it speeds the raft up by half again, its
+    /// exhaust animated while the raft moves.
     /// </summary>
-    public static GameManager.BlueprintParams JetEngineBlueprint()
+    private static GameManager.BlueprintParams JetEngineBlueprint()
     {
         GameManager.BlueprintParams jet = Blueprint("JetEngine", TileSpawner.TileType.JetEngine, typeof(JetEngine));
         Set(jet._prefab.GetComponent<JetEngine>(), ("_raftSpeedMultiplier", 1.5f));
         jet._prefab.AddComponent<Animator>();
         jet._prefab.AddComponent<JetEngine_Controller>();
         return jet;
+    }
+
+    /// <summary> The blueprints of a kind, each prefab's tile of that spawn type, so a building saved on a tile comes back as it. </summary>
+    private static System.Collections.Generic.List<GameManager.BlueprintParams> Blueprints(TileSpawner.SpawnType spawnType, params GameManager.BlueprintParams[] blueprints)
+    {
+        foreach (GameManager.BlueprintParams blueprint in blueprints)
+            blueprint._prefab.GetComponent<Tile>()._spawnedType = spawnType;
+        return new System.Collections.Generic.List<GameManager.BlueprintParams>(blueprints);
+    }
+
+    /// <summary>
+    /// The gathering buildings: the claw (three pickups at most, of any resource alike), the magnet
+    /// (bought at the workbench), the wood and metal farms that helpers work, and the tree farm.
+    /// </summary>
+    private static GameManager.BlueprintParams[] CollectionBlueprints()
+    {
+        GameManager.BlueprintParams claw = Blueprint("Claw", TileSpawner.TileType.Claw, typeof(Claw));
+        var items = new Claw.ResourceItem[(int)GlobalDefines.EResourceType.NUM_RESOURCES];
+        for (int i = 0; i < items.Length; ++i)
+            items[i] = new Claw.ResourceItem { _resourceType = (GlobalDefines.EResourceType)i, _chance = 1 };
+        Set(claw._prefab.GetComponent<Claw>(), ("_capacity", 3), ("_interval", 5f), ("_resourceItems", items));
+        GameManager.BlueprintParams magnet = Blueprint("Magnet", TileSpawner.TileType.Magnet, typeof(Magnet));
+        Set(magnet._prefab.GetComponent<Magnet>(), ("_capacity", 3));
+        GameManager.BlueprintParams woodFarm = Blueprint("WoodFarm", TileSpawner.TileType.WoodFarm, typeof(WoodFarm));
+        GameManager.BlueprintParams metalFarm = Blueprint("MetalFarm", TileSpawner.TileType.MetalFarm, typeof(MetalFarm));
+        foreach (GameManager.BlueprintParams farm in new[] { woodFarm, metalFarm })
+        {
+            Component building = farm._prefab.GetComponent(farm == woodFarm ? typeof(WoodFarm) : typeof(MetalFarm));
+            Set(building, ("_capacity", 5));
+            Child(farm._prefab.transform.Find("_dust").gameObject, "Puff", Vector3.zero);
+        }
+        GameManager.BlueprintParams treeFarm = Blueprint("TreeFarm", TileSpawner.TileType.Tree, typeof(TreeWoodSpawner));
+        return new[] { claw, magnet, woodFarm, metalFarm, treeFarm };
+    }
+
+    /// <summary> A pickup is found by the hook through its collider, on the layer that the hook searches. </summary>
+    private static void PickupCollider(GameObject pickup)
+    {
+        pickup.layer = LayerMask.NameToLayer("Pickupable");
+        pickup.AddComponent<SphereCollider>().isTrigger = true;
+    }
+
+    /// <summary>
+    /// Resources floating in the water off the raft's right side, as the biome holds them, within
+    /// the hook's reach from the raft's front right corner.
+    /// </summary>
+    private static void FloatingResources(GameManager.ResourceParams[] resources)
+    {
+        Vector3[] positions = { new Vector3(12f, 0f, 12f), new Vector3(13f, 0f, 15f), new Vector3(11f, 0f, 17f) };
+        for (int i = 0; i < positions.Length; ++i)
+        {
+            GameObject pickup = UnityEngine.Object.Instantiate(resources[i % resources.Length]._prefabPool._pUsingPrefab);
+            pickup.name = "Floating " + resources[i % resources.Length]._resourceType;
+            pickup.transform.position = positions[i];
+        }
+    }
+
+    /// <summary>
+    /// Props on the water ahead of the raft's start, culled while off screen: a rock whose material a
+    /// weak phone swaps through the low-fidelity table, and a palm that it swaps for its low-fidelity
+    /// model. A weak phone also goes without the follow camera's shake.
+    /// </summary>
+    private static void BuildProps(GameManager.CameraParams[] cameras)
+    {
+        Material rockMaterial = new Material((Shader)null) { name = "Rock" };
+        LowFidelityMaterialLookUp table = ScriptableObject.CreateInstance<LowFidelityMaterialLookUp>();
+        Set(table, ("_rows", new[] { new LowFidelityMaterialLookUp.Row { _normalMaterial = rockMaterial, _loFiMaterial = new Material((Shader)null) { name = "RockLowFidelity" } } }));
+        Resources.Register("LowFidelityMaterialLookUp", table);
+
+        GameObject rock = new GameObject("Rock");
+        rock.transform.position = new Vector3(-4f, 0f, 20f);
+        Child(rock, "Visual", Vector3.zero, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = rockMaterial;
+        Set(rock.AddComponent<LowFidelityMaterialSwap>(), ("_affectChildren", true));
+        GameObject palm = new GameObject("Palm");
+        palm.transform.position = new Vector3(4f, 0f, 18f);
+        SwapGameObjectOnLowFidelity swap = palm.AddComponent<SwapGameObjectOnLowFidelity>();
+        swap.originalGO = Child(palm, "Visual", Vector3.zero, typeof(MeshRenderer));
+        swap.lowFiGO = Child(palm, "VisualLowFidelity", Vector3.zero, typeof(MeshRenderer));
+        swap.lowFiGO.SetActive(false);
+        foreach (GameObject prop in new[] { rock, palm })
+            Set(prop.AddComponent<CullingGroupMember>(), ("_cullingRadius", 2f));
+
+        CinemachineVirtualCamera follow = Array.Find(cameras, c => c._camera == GameManager.ECamera.FOLLOW)._virtualCamera;
+        Set(follow.gameObject.AddComponent<DeactivateOnLowFidelity>(), ("_components", new MonoBehaviour[] { follow.GetComponent<CinemachineBasicMultiChannelPerlin>() }));
     }
 
     private static Chest ChestPrefab()

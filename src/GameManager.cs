@@ -2205,7 +2205,8 @@ public partial class GameManager : InitialisationObject
   // Store information about the state of the game
   public static void Save()
   {
-    if(_saveData == null || _tiles == null)
+    // Not while the tiles load: one not loaded yet would write over its saved state.
+    if(_saveData == null || _tiles == null || System.Array.Exists(_tiles, tile => tile && !tile._pIsInitialised))
       return;
 
     // The home raft's tiles are kept apart from the level's.

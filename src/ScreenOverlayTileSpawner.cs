@@ -18,18 +18,19 @@ public class ScreenOverlayTileSpawner : ScreenBase<ScreenOverlayTileSpawner> {
     public void OnBtnSpawn() {
     }
 
+    // The tile is paid for before its building is chosen, so the building stands built.
     public void SpawnMovementTile() {
-        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Movement, _pTileSpawner._movementTileType, _pTile);
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Movement, _pTileSpawner._movementTileType, _pTile, true);
         OnEndSpawn();
     }
 
     public void SpawnDefenceTile() {
-        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Defence, _pTileSpawner._defenceTileType, _pTile);
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Defence, _pTileSpawner._defenceTileType, _pTile, true);
         OnEndSpawn();
     }
 
     public void SpawnCollectionTile() {
-        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Collection, _pTileSpawner._collectionTileType, _pTile);
+        _pTileSpawner.SpawnTile(TileSpawner.SpawnType.Collection, _pTileSpawner._collectionTileType, _pTile, true);
         OnEndSpawn();
     }
 

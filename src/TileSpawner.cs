@@ -164,6 +164,8 @@ public class TileSpawner : MonoBehaviour
 		LeafPile,
 		Magnet,
 		Treadmill,
-		Tree
+		Tree,
+		WoodFarm,
+		MetalFarm
 	}
 }

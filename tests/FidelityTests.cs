@@ -155,3 +155,40 @@ public class FidelityTests : EngineTest
         Assert.Equal(new[] { lo }, unmapped.sharedMaterials);
     }
 }
+
+/// <summary> The device's fidelity in the program's own scene. </summary>
+public class FidelityInPlayTests : GameTest
+{
+    private readonly int _cpus = SystemInfo.processorCount, _ram = SystemInfo.systemMemorySize, _vram = SystemInfo.graphicsMemorySize;
+
+    public override void Dispose()
+    {
+        (SystemInfo.processorCount, SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize) = (_cpus, _ram, _vram);
+        QualitySettings.SetQualityLevel(3);
+        base.Dispose();
+    }
+
+    private static bool IsPalmLowFidelity() { return GameObject.Find("Palm").transform.Find("VisualLowFidelity").gameObject.activeSelf; }
+
+    private static string RockMaterial() { return GameObject.Find("Rock").GetComponentInChildren<MeshRenderer>().sharedMaterial.name; }
+
+    [Fact]
+    public void OnAWeakPhoneTheGamesSceneGetsItsLowFidelitySet()
+    {
+        // The host's mid-range phone keeps the full set.
+        Assert.False(IsPalmLowFidelity());
+        Assert.Equal("Rock", RockMaterial());
+        Cinemachine.CinemachineBasicMultiChannelPerlin shake() => GameManager._pInstance._pCameraParams_Follow._virtualCamera.GetComponent<Cinemachine.CinemachineBasicMultiChannelPerlin>();
+        Assert.True(shake().enabled);
+
+        // The program started on a weak phone.
+        (SystemInfo.processorCount, SystemInfo.systemMemorySize, SystemInfo.graphicsMemorySize) = (2, 1024, 256);
+        Restart();
+        Assert.Equal("Low", QualitySettings.names[QualitySettings.GetQualityLevel()]);
+        Assert.True(IsPalmLowFidelity());
+        Assert.False(GameObject.Find("Palm").transform.Find("Visual").gameObject.activeSelf);
+        Assert.Equal("RockLowFidelity", RockMaterial());
+        Assert.False(shake().enabled);
+        Assert.Empty(Debug.Errors);
+    }
+}

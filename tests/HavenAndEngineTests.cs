@@ -77,9 +77,6 @@ public class HavenAndEngineTests : GameTest
     {
         StartOnARaft();
         Raft raft = GameManager._pRaft;
-        GameManager.BlueprintParams jetEngine = GameScene.JetEngineBlueprint();
-        jetEngine.Initialise();
-        GameManager._pMovementTiles.Add(jetEngine);
         Tile tile = TileOf("L_2_0");
         tile.GetComponent<TileSpawner>().SpawnTile(TileSpawner.SpawnType.Movement, TileSpawner.TileType.JetEngine, tile, true);
         EngineHost.Step();
@@ -108,6 +105,50 @@ public class HavenAndEngineTests : GameTest
         EngineHost.Step();
         Assert.True(raft.transform.position.z < 1f);
         Assert.True(ahead.Zip(Ahead(), (was, now) => Mathf.Abs(was - now) < 0.5f).All(same => same));
+        Assert.Empty(Debug.Errors);
+    }
+
+    /// <summary> Walks into the locked tile, paying with the wood held, and taps the building of the name offered. </summary>
+    private static Tile Build(string id, string building)
+    {
+        Tile tile = TileOf(id);
+        Assert.True(WalkToward(() => tile.transform.position, () => tile._pIsUnlocked, 60 * 10));
+        TileSpawnerOption[] options = ScreenOverlayTileSpawner.Instance.GetComponentsInChildren<TileSpawnerOption>();
+        options.Single(o => o._spawnerIconImg.sprite.name == building)._spawnerButton.onClick.Invoke();
+        EngineHost.Step();
+        return TileOf(id);
+    }
+
+    [Fact]
+    public void AJetEngineAndAClawBuiltByTapsStayAfterARestartAndTheClawGathersAsTheRaftSpeedsOn()
+    {
+        StartOnARaft();
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 10);
+        // Chance picks the building of each kind that a tile offers; these seeds offer the ones wanted.
+        Random.InitState(3);
+        Assert.True(Build("L_2_0", "JetEngine")._pIsUnlocked);
+        Random.InitState(3);
+        Assert.True(Build("L_-2_0", "Claw")._pIsUnlocked);
+
+        // After a restart both stand where they were built.
+        Restart();
+        CalmZombies();
+        EngineHost.Step();
+        Assert.Equal(TileSpawner.TileType.JetEngine, TileOf("L_2_0")._pTileType);
+        Tile clawTile = TileOf("L_-2_0");
+        Assert.Equal(TileSpawner.TileType.Claw, clawTile._pTileType);
+        Claw claw = clawTile.GetComponentInChildren<Claw>();
+
+        // A helper set to the claw (as the assign offer does), and the player runs in the wheel: the
+        // raft goes at half again its speed, and the claw gathers.
+        GameManager.AddExtraHelpers(1);
+        EngineHost.Step(3);
+        ((Helper)GameManager._pHelpersOnRaft[0]).OnAssignedWorkTile(clawTile);
+        Tile wheel = TileOf("R_0_-1");
+        Assert.True(WalkToward(() => wheel.transform.position, () => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 60 * 10));
+        EngineHost.StepSeconds(3f);
+        Assert.Equal(7.5f, GameManager._pRaft._pCurrentSpeed, 3);
+        Assert.True(EngineHost.StepUntil(() => claw._pResourcePickupsCollected.Count > 0, 60 * 10));
         Assert.Empty(Debug.Errors);
     }
 }

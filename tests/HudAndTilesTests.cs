@@ -176,14 +176,14 @@ public class HudAndTilesTests : GameTest
         Assert.Equal(2, ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD));
         ScreenOverlayTileSpawner spawner = ScreenOverlayTileSpawner.Instance;
         Assert.True(spawner._pIsShowing);
-        Assert.Equal(new[] { "Wheel", "Claw" }, spawner.GetComponentsInChildren<TileSpawnerOption>().Select(o => o._spawnerIconImg.sprite.name));
+        Assert.Equal(new[] { "JetEngine", "TreeFarm" }, spawner.GetComponentsInChildren<TileSpawnerOption>().Select(o => o._spawnerIconImg.sprite.name));
         spawner.SpawnMovementTile();
         EngineHost.Step(30);
         Assert.False(spawner._pIsShowing);
         Tile wheel = TileOf("L_2_0");
-        Assert.Equal(TileSpawner.TileType.Wheel, wheel._pTileType);
+        Assert.Equal(TileSpawner.TileType.JetEngine, wheel._pTileType);
         Assert.True(wheel._pIsUnlocked);
-        Assert.NotNull(wheel.GetComponentInChildren<RaftWheel>());
+        Assert.NotNull(wheel.GetComponentInChildren<JetEngine>());
         Assert.Empty(Debug.Errors);
     }
 
@@ -269,7 +269,7 @@ public class HudAndTilesTests : GameTest
         Assert.Null(spawner.BlueprintFromSpawnType(TileSpawner.SpawnType.Defence));
         ScreenOverlayWorkbench.Instance.ShowScreen();
         EngineHost.Step(2);
-        WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single(i => i._titleText.text == "HBDTrap");
         Assert.Equal("HBDTrap", item._titleText.text);
         Assert.Equal("75", item._costText.text);
 
@@ -292,14 +292,14 @@ public class HudAndTilesTests : GameTest
         // With coins enough it is bought for them.
         PlayerPrefs.DeleteKey(GlobalDefines.SK_WORKBENCH_PURCHASED_PREFIX + "HBDTrap");
         CurrencyManager.AddCoinUI(Vector3.zero, 50);
-        item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single(i => i._titleText.text == "HBDTrap");
         EngineHost.Step();
         Assert.True(item._purchaseObj.activeSelf);
         item.TryPurchaseBluePrint();
         Assert.Equal(25, CurrencyManager._pCoins);
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         EngineHost.Step();
-        Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single()._tickObj.activeSelf);
+        Assert.True(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single(i => i._titleText.text == "HBDTrap")._tickObj.activeSelf);
         Assert.Empty(Debug.Errors);
     }
 

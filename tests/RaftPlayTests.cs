@@ -181,4 +181,31 @@ public class RaftPlayTests : GameTest
         Assert.True(GameManager._pCurrentSafeHaven.transform.position.z > raft.transform.position.z + 20f);
         Assert.Empty(Debug.Errors);
     }
+
+    [Fact]
+    public void AtTheRaftsEdgeThePlayerHooksAFloatingResourceAndReelsItIn()
+    {
+        Play();
+        CalmZombies();
+        // The player walks to the raft's front right corner, by the resources floating off its side, and stands there.
+        Vector3 corner = new Vector3(9f, 0f, 9f);
+        Input.SetTouches(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
+        EngineHost.Step();
+        Assert.True(EngineHost.StepUntil(() =>
+        {
+            Vector3 d = (corner - ThePlayer.transform.position).normalized * 100f;
+            Input.SetTouches(new Touch { position = new Vector2(300f + d.x, 300f + d.z), phase = TouchPhase.Moved });
+            return ThePlayer.transform.position.x > 6f && ThePlayer.transform.position.z > 6f;
+        }, 60 * 10));
+        Input.SetTouches();
+        GameObject floating = GameObject.Find("Floating WOOD");
+        int wood = ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD);
+        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.USE_HOOK, 120));
+        Assert.True(ScreenOverlayStopHooking.Instance._pIsShowing);
+
+        // The nearest piece is hooked, reeled in to the player and counted.
+        Assert.True(EngineHost.StepUntil(() => ResourceManager.GetResourceAmount(GlobalDefines.EResourceType.WOOD) == wood + 1, 60 * 4));
+        Assert.False(floating.activeInHierarchy);
+        Assert.Empty(Debug.Errors);
+    }
 }
