@@ -139,11 +139,14 @@ public class HavenAndEngineTests : GameTest
         Assert.Equal(TileSpawner.TileType.Claw, clawTile._pTileType);
         Claw claw = clawTile.GetComponentInChildren<Claw>();
 
-        // A helper set to the claw (as the assign offer does), and the player runs in the wheel: the
-        // raft goes at half again its speed, and the claw gathers.
+        // The player on the claw's tile taps to set a helper to it, then runs in the wheel: the raft
+        // goes at half again its speed, and the claw gathers.
         GameManager.AddExtraHelpers(1);
         EngineHost.Step(3);
-        ((Helper)GameManager._pHelpersOnRaft[0]).OnAssignedWorkTile(clawTile);
+        ThePlayer.transform.position = clawTile.transform.position;
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayAssignHelper.Instance._pIsShowing, 30));
+        ScreenOverlayAssignHelper.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "BtnAssign").onClick.Invoke();
+        Assert.True(EngineHost.StepUntil(() => ((Helper)GameManager._pHelpersOnRaft[0])._pWorkTile == clawTile, 30));
         Tile wheel = TileOf("R_0_-1");
         Assert.True(WalkToward(() => wheel.transform.position, () => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 60 * 10));
         EngineHost.StepSeconds(3f);
