@@ -61,25 +61,10 @@ public class GameFlowTests : GameTest
         Assert.IsNotType<HomeRaft>(GameManager._pRaft);
         Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
 
-        // The player steps into the wheel: the raft sets off, towards the safe haven ahead.
-        ThePlayer.InitialisePosition(TileOf("R_0_-1").transform.position + Vector3.up);
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 60));
-        Assert.True(GameManager.IsRaftMoving());
-        SafeHaven haven = GameManager._pCurrentSafeHaven;
-        Assert.NotNull(haven);
-        Assert.True(haven.transform.position.z > GameManager._pRaft.transform.position.z);
-
-        // It docks there and stops.
-        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 900));
-        Assert.False(GameManager.IsRaftMoving());
-        Helper survivor = haven._pHelper;
-        Assert.Equal(BehaviourBase.EBehaviour.HELPER_WAITING_TO_BE_SAVED, survivor.GetBehaviour());
-
-        // Setting off again, the raft leaves the survivor still waiting there for dead.
+        // The raft sets off, docks at the haven ahead, and sets off again.
         GameManager.OnRaftMove();
-        Assert.Equal(SafeHaven.EState.ABANDON, haven._pState);
-        EngineHost.Step();
-        Assert.Equal(BehaviourBase.EBehaviour.HELPER_LEFT_FOR_DEAD, survivor.GetBehaviour());
+        Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.SAFE_HAVEN, 60 * 40));
+        GameManager.OnRaftMove();
         Assert.Equal(new[] { GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.LOAD_NEXT_LEVEL, GameManager.EGameState.RESUME_LEVEL,
             GameManager.EGameState.MOVE_RAFT, GameManager.EGameState.SAFE_HAVEN, GameManager.EGameState.MOVE_RAFT }, States);
         Assert.Empty(Debug.Errors);

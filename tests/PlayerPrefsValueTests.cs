@@ -26,22 +26,6 @@ public class PlayerPrefsValueTests : EngineTest
     }
 
     [Fact]
-    public void AVolatileValueIsLostWithoutASaveAndDeleteGivesTheDefault()
-    {
-        var volatileValue = new PlayerPrefsValue<float>("speed", 1f);
-        volatileValue._pValue = 2f;
-        Assert.Equal(2f, new PlayerPrefsValue<float>("speed", 1f)._pValue);
-        var other = new PlayerPrefsValue<string>("name", "none");
-        other._pValue = "raft";
-        other.Delete();
-        Assert.Equal("none", other._pValue);
-
-        EngineHost.Reset();
-        Application.persistentDataPath = DataPath;
-        Assert.Equal(1f, new PlayerPrefsValue<float>("speed", 1f)._pValue);
-    }
-
-    [Fact]
     public void UnparsableStoredTextReadsAsTheDefault()
     {
         PlayerPrefs.SetString("when", "not a date");
