@@ -1151,6 +1151,10 @@ public partial class GameManager : InitialisationObject
 
     OnInitialised(); // Set up the current biome and raft
 
+    // The ads hear when the tutorial level begins and ends: interstitials wait for its end.
+    if(ProjectAdFacade._pIsFtueActive != _pIsFtue)
+      ProjectAdFacade.SetFtueActive(_pIsFtue);
+
     // Set before _OnInitialised fires, so listeners already see _pIsInitialised as true.
     _isInitialised = true;
 

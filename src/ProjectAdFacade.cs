@@ -31,7 +31,7 @@ public class ProjectAdFacade : InitialisationObject
 
 	private static float _checkShowInterstitialTimer;
 
-	private static bool _isFtueActive;
+	private static bool _isFtueActive = true;
 
 	private static readonly BooleanStateRequests.Context _ftueController = new BooleanStateRequests.Context();
 
@@ -40,6 +40,13 @@ public class ProjectAdFacade : InitialisationObject
 	private static bool _isShowingBannerAd = false;
 
 	private static IReadOnlyList<string> _placementIDs;
+
+	/// <summary>
+	/// The app's one instance, kept across level loads, as AdFacade is.
+	/// </summary>
+	private static ProjectAdFacade _instance;
+
+	public static bool _pIsFtueActive { get { return _isFtueActive; } }
 
 	public static IReadOnlyList<string> _pPlacementIds
 	{
@@ -62,6 +69,15 @@ public class ProjectAdFacade : InitialisationObject
 
 	protected override void Awake()
 	{
+		if (_instance != null)
+		{
+			DestroyImmediate(gameObject);
+			return;
+		}
+		_instance = this;
+		DontDestroyOnLoad(gameObject);
+		// No banner is up for a new instance yet.
+		_isShowingBannerAd = false;
 		base.Awake();
 		_blockInterstitialsRequests = new BooleanStateRequests(blocked => _blockInterstitials = blocked);
 	}
@@ -208,12 +224,18 @@ public class ProjectAdFacade : InitialisationObject
 		}
 	}
 
+	/// <summary>
+	/// Removed ads hide and stop the banner too.
+	/// </summary>
 	private static void CheckShowHideBannerAd()
 	{
-		if (_wantBannerAd == _isShowingBannerAd || AdFacade._pInstance == null)
+		if (AdFacade._pInstance == null)
+			return;
+		bool wantBannerAd = _wantBannerAd && !AdFacade._pInstance._pHaveAdsBeenRemoved;
+		if (wantBannerAd == _isShowingBannerAd)
 			return;
 		string placement = FindPlacementID(EAdType.BANNER);
-		if (_wantBannerAd)
+		if (wantBannerAd)
 			_isShowingBannerAd = AdFacade._pInstance.ShowPlacement(placement);
 		else
 		{

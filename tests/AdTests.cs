@@ -29,14 +29,14 @@ public class AdTests : EngineTest
 
     public AdTests()
     {
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Input.ResetInputAxes();
     }
 
     public override void Dispose()
     {
         base.Dispose();
-        Application.internetReachability = NetworkReachability.NotReachable;
+        // The next program reads the project's own ad settings.
+        SetStatic(typeof(AdFacade), "_sSettings", null);
     }
 
     /// <summary>A fresh start of the program: the ad statics as at launch, then the scene's ads, with short delays.</summary>

@@ -52,7 +52,6 @@ public class AppEventsTests : EngineTest
     {
         base.Dispose();
         ResetStatics();
-        Application.internetReachability = NetworkReachability.NotReachable;
     }
 
     [Fact]
@@ -90,10 +89,6 @@ public class AppEventsTests : EngineTest
     [Fact]
     public void ClosesForAFullScreenAdAPurchaseOrAnotherAppAreIgnored()
     {
-        // The ad statics that AdFacade builds once per program.
-        foreach (string field in new[] { "_sSettings", "_sRuntimePlacementDataList", "_sRuntimePlacementDataLookup", "_sMainSystems", "_sActiveSystems" })
-            typeof(AdFacade).GetField(field, STATIC).SetValue(null, null);
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Start(() =>
         {
             new GameObject("InitialisationManager").AddComponent<InitialisationManager>();

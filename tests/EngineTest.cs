@@ -21,6 +21,8 @@ public abstract class EngineTest : IDisposable
         UnityEngine.Random.InitState(1);
         Application.persistentDataPath = DataPath;
         Application.platform = RuntimePlatform.Android;
+        // The store's stand-in has sold nothing yet.
+        typeof(Purchaser).GetProperty("_pInstance").SetValue(null, new Purchaser());
     }
 
     public virtual void Dispose()

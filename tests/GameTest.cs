@@ -17,11 +17,10 @@ public abstract class GameTest : EngineTest
     {
         // A new process starts with no save record read yet.
         SaveData._saveData = null;
-        // Nor the ads' settings and placements.
-        foreach (string field in new[] { "_sSettings", "_sRuntimePlacementDataList", "_sRuntimePlacementDataLookup", "_sMainSystems", "_sActiveSystems" })
-            typeof(PrinoLix.Ads.AdFacade).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         FirstScene.Load();
         Xunit.Assert.True(EngineHost.StepUntil(() => InitialisationManager._pInstance._pIsFinished, 300));
+        // Interstitials fall due by the wall clock, which the frames outrun; no test here is about them.
+        ProjectAdFacade.BlockInterstitials(typeof(GameTest));
     }
 
     /// <summary> Quits (which saves), then starts again on the same persistent data. </summary>

@@ -11,17 +11,6 @@ using Xunit;
 /// </summary>
 public class HudAndTilesTests : GameTest
 {
-    public HudAndTilesTests()
-    {
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-    }
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        Application.internetReachability = NetworkReachability.NotReachable;
-    }
-
     /// <summary> Steps past the opening chase to the run on the raft. </summary>
     private static void Play()
     {

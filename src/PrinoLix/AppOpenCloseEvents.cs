@@ -110,9 +110,16 @@ namespace PrinoLix
 
         private void Awake()
         {
-            DebugUtils.Assert<InvalidOperationException>(_pInstance == null, LOG_TAG + "Multiple instances of AppOpenCloseEvents present");
+            // The app's one instance is kept across level loads; the copy that a reload of the
+            // first scene makes goes at once, before it starts.
+            if (_pInstance != null)
+            {
+                DestroyImmediate(gameObject);
+                return;
+            }
 
             _pInstance = this;
+            DontDestroyOnLoad(gameObject);
         }
 
         private void Start()
@@ -166,7 +173,7 @@ namespace PrinoLix
         {
             if (Application.isPlaying)
             {
-                if (_onAppClose != null)
+                if (_onAppClose != null && _pInstance == this)
                 {
                     if (Application.isEditor)
                     {

@@ -193,20 +193,35 @@ namespace PrinoLix.Ads
 
 		/// <summary>
 		/// The instance must be set before initialisation, because building placement data calls
-		/// through _pInstance.
+		/// through _pInstance. It is kept across level loads with the static lists that point at
+		/// its ad systems; the copy that a reload of the first scene makes goes at once.
 		/// </summary>
 		private void Awake()
 		{
+			if (_pInstance != null)
+			{
+				DestroyImmediate(gameObject);
+				return;
+			}
 			_pInstance = this;
+			DontDestroyOnLoad(gameObject);
 
 			InitialisationProxy.TryCreate(this, _mainAdSystems, Init_Extras);
 		}
 
 
+		/// <summary>
+		/// The system and placement lists point at this instance's ad systems, so they go with it
+		/// and the next AdFacade builds its own.
+		/// </summary>
 		private void OnDestroy()
 		{
 			if (_pInstance == this)
+			{
 				_pInstance = null;
+				_sMainSystems = null;
+				_sRuntimePlacementDataList = null;
+			}
 		}
 
 
@@ -461,7 +476,8 @@ namespace PrinoLix.Ads
 
 		/// <summary>
 		/// The stored record carries an expiry "time". If it can't be read or has passed, the
-		/// stored age is not loaded and consent is pushed from the in-memory age instead.
+		/// stored age is not loaded and consent is pushed from the in-memory age instead. A stored
+		/// age still valid reaches the SDK as a new one does.
 		/// </summary>
 		private static void LoadUserAge()
 		{
@@ -486,7 +502,10 @@ namespace PrinoLix.Ads
 					bool hasPlayerAge;
 					var playerAge = node.GetChildInt("hasPlayerAge", out hasPlayerAge);
 					if (hasPlayerAge)
+					{
 						_pUserAge = playerAge;
+						SetUserAge();
+					}
 				}
 			}
 		}

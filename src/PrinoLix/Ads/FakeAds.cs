@@ -11,8 +11,8 @@ namespace PrinoLix.Ads {
         private const string MAC_APP_PATH = "Assets/ELMETRA/Opt/AdFacade/Plugins/FakeAds/FakeAdsAppMac.app/Contents/MacOS/FakeAdsAppMac";
         
         /// <summary>
-        /// Set by the most recent Awake, so the last FakeAds created wins. It is never cleared on
-        /// destroy.
+        /// The first FakeAds, kept across level loads with the ads it shows; the copy that a reload
+        /// of the first scene makes goes at once. It is never cleared on destroy.
         /// </summary>
         public static FakeAds _pInstance { get; private set; }
 
@@ -39,7 +39,12 @@ namespace PrinoLix.Ads {
         public bool _pRewardVideoShowing { get { return _rewardVideoState == EAdState.SHOWING; } }
 
         private void Awake() {
+            if (_pInstance != null) {
+                DestroyImmediate(gameObject);
+                return;
+            }
             _pInstance = this;
+            DontDestroyOnLoad(gameObject);
             _isShowingFullScreenAdGUI = false;
         }
 

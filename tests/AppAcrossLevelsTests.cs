@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.Linq;
+using PrinoLix;
+using PrinoLix.Ads;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The app around the levels: a level load is no app restart, and the ads go on across it, wait for
+/// the tutorial's end, go with remove-ads, and get the stored age's consent at launch.
+/// </summary>
+public class AppAcrossLevelsTests : GameTest
+{
+    private static bool IsDrawn(string text) { return GUI.Drawn.Any(c => c.text == text); }
+
+    /// <summary> Steps until the fake ad's panel shows, then clicks its OK button. </summary>
+    private static void Click(string panel)
+    {
+        Assert.True(EngineHost.StepUntil(() => IsDrawn(panel), 150));
+        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
+        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Step();
+        Input.SetMouseButton(0, false);
+    }
+
+    [Fact]
+    public void ADeathAndANewLevelAreNoAppRestartAndTheAdsGoOnAcrossThem()
+    {
+        var events = new List<string>();
+        System.Action open = () => events.Add("open"), close = () => events.Add("close"), resume = () => events.Add("resume"), end = () => events.Add("end");
+        AppOpenCloseEvents._pOnAppOpen += open;
+        AppOpenCloseEvents._pOnAppClose += close;
+        AppSessionEvents._pOnResumeSession += resume;
+        AppSessionEvents._pOnEndSession += end;
+        SkipOpening();
+        events.Clear();
+
+        // Killed, the level starts again; then the next level loads.
+        ThePlayer.TakeDamage(1000, null);
+        StepUntilLoaded();
+        EngineHost.Step();
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+        Assert.Single(Object.FindObjectsOfType<AdFacade>());
+        Assert.True(EngineHost.StepUntil(() => IsDrawn("Banner"), 30));
+
+        // A rewarded video closed early gives nothing and lets the game go on; one watched to the end rewards.
+        ScreenOverlayWorkbench.Instance.ShowScreen();
+        WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single();
+        Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
+        item.TryPurchaseViaRV();
+        Click("Show Reward Video Ad (OK)");
+        Assert.True(EngineHost.StepUntil(() => !AdFacade._pInstance._pIsShowingFullScreenAd, 150));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+        Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
+        item.TryPurchaseViaRV();
+        Click("Show Reward Video Ad (OK)");
+        Click("Rewarded! (OK)");
+        Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
+
+        // The app opened and closed only at its start and quit.
+        EngineHost.Quit();
+        Assert.Equal(new[] { "close", "end" }, events.OrderBy(e => e));
+        AppOpenCloseEvents._pOnAppOpen -= open;
+        AppOpenCloseEvents._pOnAppClose -= close;
+        AppSessionEvents._pOnResumeSession -= resume;
+        AppSessionEvents._pOnEndSession -= end;
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void InterstitialsWaitForTheTutorialLevelsEnd()
+    {
+        Assert.True(GameManager._pIsFtue);
+        Assert.True(AdFacade._pInstance._pIsInterstitialAdBlocked);
+        SkipOpening();
+        EngineHost.Step();
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        Assert.False(AdFacade._pInstance._pIsInterstitialAdBlocked);
+    }
+
+    [Fact]
+    public void RemovedAdsTakeTheBannerAway()
+    {
+        Assert.True(EngineHost.StepUntil(() => IsDrawn("Banner"), 30));
+        Purchaser._pInstance.GrantProduct("remove_ads");
+        EngineHost.Step(2);
+        Assert.False(IsDrawn("Banner"));
+    }
+
+    [Fact]
+    public void AStoredAgeGivesTheAdSdkItsConsentAtLaunch()
+    {
+        AdFacade.SetAge(25);
+        // The next launch's SDK starts with no consent.
+        MaxSdk.SetHasUserConsent(false);
+        Restart();
+        Assert.True((bool)typeof(MaxSdk).GetField("_hasUserConsent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+    }
+}
