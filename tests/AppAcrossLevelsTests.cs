@@ -43,6 +43,7 @@ public class AppAcrossLevelsTests : GameTest
         GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
         StepUntilLoaded();
         CalmZombies();
+        Assert.Empty(events);
         Assert.Single(Object.FindObjectsOfType<AdFacade>());
         Assert.True(EngineHost.StepUntil(() => IsDrawn("Banner"), 30));
 
@@ -61,7 +62,7 @@ public class AppAcrossLevelsTests : GameTest
         Click("Rewarded! (OK)");
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
 
-        // The app opened and closed only at its start and quit.
+        // The app closes, and its session ends, at the quit.
         EngineHost.Quit();
         Assert.Equal(new[] { "close", "end" }, events.OrderBy(e => e));
         AppOpenCloseEvents._pOnAppOpen -= open;
