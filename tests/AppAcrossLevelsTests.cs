@@ -35,6 +35,8 @@ public class AppAcrossLevelsTests : GameTest
         AppSessionEvents._pOnEndSession += end;
         SkipOpening();
         events.Clear();
+        System.Action<string, string, LogType> onLog = (message, trace, type) => { if (message.Contains("Starting") && message.Contains("AdFacade")) events.Add(message); };
+        Debug.LogMessageReceived += onLog;
 
         // Killed, the level starts again; then the next level loads.
         ThePlayer.TakeDamage(1000, null);
@@ -43,8 +45,9 @@ public class AppAcrossLevelsTests : GameTest
         GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
         StepUntilLoaded();
         CalmZombies();
+        Debug.LogMessageReceived -= onLog;
+        // Nor do the ads start up again.
         Assert.Empty(events);
-        Assert.Single(Object.FindObjectsOfType<AdFacade>());
         Assert.True(EngineHost.StepUntil(() => IsDrawn("Banner"), 30));
 
         // A rewarded video closed early gives nothing and lets the game go on; one watched to the end rewards.
