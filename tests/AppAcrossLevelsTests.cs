@@ -80,11 +80,13 @@ public class AppAcrossLevelsTests : GameTest
     {
         Assert.True(GameManager._pIsFtue);
         Assert.True(AdFacade._pInstance._pIsInterstitialAdBlocked);
+        Assert.False(AdFacade._pInstance._pHaveInterstitialsBeenActivated);
         SkipOpening();
         EngineHost.Step();
         GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
         StepUntilLoaded();
         Assert.False(AdFacade._pInstance._pIsInterstitialAdBlocked);
+        Assert.True(AdFacade._pInstance._pHaveInterstitialsBeenActivated);
     }
 
     [Fact]
