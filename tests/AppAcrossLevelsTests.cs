@@ -22,6 +22,7 @@ public class AppAcrossLevelsTests : GameTest
         Input.SetMouseButton(0, true);
         EngineHost.Step();
         Input.SetMouseButton(0, false);
+        EngineHost.Step();
     }
 
     [Fact]

@@ -21,6 +21,8 @@ public abstract class EngineTest : IDisposable
         UnityEngine.Random.InitState(1);
         Application.persistentDataPath = DataPath;
         Application.platform = RuntimePlatform.Android;
+        // No finger is on the joystick yet (its stand-in keeps a press across tests).
+        RatKingAssets.MobileInputManager.MobileInputManager.HandleJoystickEnd();
         // The store's stand-in has sold nothing yet.
         typeof(Purchaser).GetProperty("_pInstance").SetValue(null, new Purchaser());
     }
