@@ -43,7 +43,8 @@ namespace UnityEngine
         public static string companyName { get; set; } = "DefaultCompany";
         public static string absoluteURL { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
+        /// <summary>Online over the carrier's data, as a phone in play is; a test may take it offline.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaCarrierDataNetwork;
 
         public static void Quit() { EngineHost.Quit(); }
     }

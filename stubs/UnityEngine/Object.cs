@@ -55,6 +55,8 @@ namespace UnityEngine
             else EngineHost.QueueDestroy(obj);
         }
 
+        public static void DestroyImmediate(Object obj) { if (IsAlive(obj)) EngineHost.DestroyNow(obj); }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
