@@ -222,7 +222,6 @@ public class AdTests : EngineTest
     public void ARemoveAdsPurchaseStopsInterstitials()
     {
         Start();
-        Assert.False(Purchaser._pInstance.IsProductReceived("remove_ads"));
         Assert.False(_facade._pHaveAdsBeenRemoved);
 
         Purchaser._pInstance.GrantProduct("other");

@@ -62,7 +62,6 @@ public class HudAndTilesTests : GameTest
         Input.SetMouseButton(0, false);
     }
 
-    private static Tile TileOf(string id) { return GameManager._pTiles.Single(t => t && t._pId == id); }
 
     [Fact]
     public void TheHudCountsAndPulsesCoinsAndResourcesWhenTheirIconsLand()
