@@ -101,18 +101,20 @@ public class CameraTests : EngineTest
 public class CameraInPlayTests : GameTest
 {
     [Fact]
-    public void AfterAHookTheFollowCameraIsLiveAgainAndTheRaftIsInView()
+    public void AfterAHookTheFollowCameraIsLiveAgainAndTheRaftAndPropsAreInViewThatItCulled()
     {
         CalmZombies();
         SkipOpening();
         EngineHost.Step();
         Cinemachine.CinemachineVirtualCamera follow = GameManager._pInstance._pCameraParams_Follow._virtualCamera;
         Camera camera = GameManager._pMainCamera;
+        Renderer[] props = { GameObject.Find("Rock").GetComponentInChildren<Renderer>(), GameObject.Find("Palm").GetComponentInChildren<Renderer>() };
 
-        // Standing still at the raft's edge, the player hooks: the hook camera is live.
+        // Standing still at the raft's edge, the player hooks: the hook camera is live, looking away from the props.
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.USE_HOOK, 120));
-        EngineHost.Step();
+        EngineHost.Step(2);
         Assert.NotEqual(follow.transform.position, camera.transform.position);
+        Assert.DoesNotContain(props, p => p.enabled);
 
         // Pushing the joystick ends the hook: the follow camera is live again and the raft's tiles are seen.
         Input.SetTouches(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
@@ -124,6 +126,7 @@ public class CameraInPlayTests : GameTest
         Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
         Assert.Equal(follow.transform.position, camera.transform.position);
         Assert.True(TileOf("R_0_0")._pIsVisible && TileOf("R_1_0")._pIsVisible);
+        Assert.All(props, p => Assert.True(p.enabled));
         Assert.Empty(Debug.Errors);
     }
 }

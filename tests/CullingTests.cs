@@ -116,31 +116,3 @@ public class CullingTests : EngineTest
         Assert.Empty(Debug.Errors);
     }
 }
-
-/// <summary> Culling in the program's own scene. </summary>
-public class CullingInPlayTests : GameTest
-{
-    [Fact]
-    public void PropsAreCulledWhileTheHookCameraLooksAwayAndComeBackWithTheFollowCamera()
-    {
-        CalmZombies();
-        SkipOpening();
-        EngineHost.Step();
-        Renderer[] props = { GameObject.Find("Rock").GetComponentInChildren<Renderer>(), GameObject.Find("Palm").GetComponentInChildren<Renderer>() };
-
-        // Standing still at the raft's edge, the player hooks, and the hook camera looks away from the props.
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.USE_HOOK, 120));
-        EngineHost.Step(2);
-        Assert.DoesNotContain(props, p => p.enabled);
-
-        // A push of the joystick ends the hook: the follow camera sees them again.
-        Input.SetTouches(new Touch { position = new Vector2(300f, 300f), phase = TouchPhase.Began });
-        EngineHost.Step();
-        Input.SetTouches(new Touch { position = new Vector2(400f, 300f), phase = TouchPhase.Moved });
-        EngineHost.Step(5);
-        Input.SetTouches();
-        EngineHost.Step(3);
-        Assert.All(props, p => Assert.True(p.enabled));
-        Assert.Empty(Debug.Errors);
-    }
-}
