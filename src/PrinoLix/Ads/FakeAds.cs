@@ -99,9 +99,6 @@ namespace PrinoLix.Ads {
         }
 
         public void PrepareRewardVideo(System.Action onReady) {
-            // The one video shows to its end before the next is prepared.
-            if (_rewardVideoState == EAdState.SHOWING)
-                return;
             StartCoroutine(PrepareRewardVideoInt(onReady));
         }
 
@@ -214,6 +211,8 @@ namespace PrinoLix.Ads {
         }
 
         private IEnumerator PrepareRewardVideoInt(System.Action onReady) {
+            // The one video shows to its end before the next is prepared.
+            yield return new WaitWhile(() => _rewardVideoState == EAdState.SHOWING);
             _rewardVideoState = EAdState.PREPARING;
 
             yield return new WaitForSecondsRealtime(_adPrepareTime); //We use realtime here, because ads are usually prepared while the game is paused anyway!
