@@ -43,9 +43,7 @@ public class AppAcrossLevelsTests : GameTest
         ThePlayer.TakeDamage(1000, null);
         StepUntilLoaded();
         EngineHost.Step();
-        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
-        StepUntilLoaded();
-        CalmZombies();
+        LoadNextLevel();
         Debug.LogMessageReceived -= onLog;
         // Nor do the ads start up again.
         Assert.Empty(events);

@@ -55,9 +55,7 @@ public class GameFlowTests : GameTest
         EngineHost.Step();
 
         // The next level loads with a raft that moves.
-        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
-        StepUntilLoaded();
-        CalmZombies();
+        LoadNextLevel();
         Assert.IsNotType<HomeRaft>(GameManager._pRaft);
         Assert.Equal(GameManager.EGameState.RESUME_LEVEL, GameManager._pGameState);
 
@@ -140,9 +138,7 @@ public class GameFlowTests : GameTest
         WatchStates();
         SkipOpening();
         EngineHost.Step();
-        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
-        StepUntilLoaded();
-        CalmZombies();
+        LoadNextLevel();
         int biome = GameManager.GetBiomeIndex(), raft = GameManager._p_CurrentRaftIndex, stage = GameManager.GetStage();
 
         // A tile bought with wood, coins earned, the beacon partly repaired.
@@ -220,9 +216,7 @@ public class GameFlowTests : GameTest
     {
         WatchStates();
         SkipOpening();
-        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
-        StepUntilLoaded();
-        CalmZombies();
+        LoadNextLevel();
         Assert.Equal(1, GameManager.GetStage());
 
         // On level 1 three survivors join, a tile is bought, and the beacon is repaired.

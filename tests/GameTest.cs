@@ -84,6 +84,14 @@ public abstract class GameTest : EngineTest
         Xunit.Assert.True(EngineHost.StepUntil(() => InitialisationManager._pInstance != null && InitialisationManager._pInstance._pIsFinished && GameManager._pIsInitialised, 300));
     }
 
+    /// <summary> Loads the next level and keeps its zombies calm. </summary>
+    protected static void LoadNextLevel()
+    {
+        GameManager.SwitchGameState(GameManager.EGameState.LOAD_NEXT_LEVEL);
+        StepUntilLoaded();
+        CalmZombies();
+    }
+
     /// <summary> The raft's tile of the id. </summary>
     protected static Tile TileOf(string id) => System.Array.Find(GameManager._pTiles, t => t && t._pId == id);
 }
