@@ -375,7 +375,7 @@ public static class GameScene
         for (int i = 0; i < groups.Length; ++i)
         {
             GameObject tiles = Child(HomeRaftPrefab, "LevelGroup" + (i + 1), Vector3.zero);
-            Tile tile = MakeTile(tiles, "H_Level" + (i + 1), new Vector3(-14f, 0f, 7f * i), TileSpawner.TileType.Blank, 5);
+            Tile tile = MakeTile(tiles, "H_Level" + (i + 1), new Vector3(-14f, 0f, 7f * (i + 1)), TileSpawner.TileType.Blank, 5);
             TileLevelLocked levelLock = Fill(Child(tile.gameObject, "LevelLock", Vector3.zero).AddComponent<TileLevelLocked>(), ("_resourceTile", tile));
             EngineHost.SetField(tile, "_levelUpTile", levelLock);
             object entry = Activator.CreateInstance(group, true);
@@ -444,7 +444,7 @@ public static class GameScene
     }
 
     /// <summary>
-    /// A 7 x 7 tile: a trigger column the width of the tile, a floor to stand on and a blank visual.
+    /// A 7 x 7 tile: a trigger, which the tile sizes to a column the width of its visual, a floor to stand on and a blank visual.
     /// A tile with a cost is locked, for sale through its lock canvas, and offers a building once
     /// bought; one without is a start tile.
     /// </summary>

@@ -1670,6 +1670,9 @@ public partial class GameManager : InitialisationObject
   {
     _zombieHoardeCountdown = 0;
     _currentZombieHoardeSize = 0;
+    // A horde cut short by a level load ends with it; its coroutine went with the old scene.
+    _zombieHoardForming = false;
+    _zombieHoardInProgress = false;
 
     // A level starts from its first haven.
     if(_currentLevelIndex != 0)

@@ -268,7 +268,9 @@ public class Player : CharacterBase {
         int damage = BAT_DAMAGE * (1 + batLevel);
         for (int i = _zombiesInAttackRange.Count - 1; i >= 0; --i) {
             CharacterBase zombie = _zombiesInAttackRange[i];
-            if (zombie == null || zombie._pIsDead) {
+            // A zombie sent back to its pool leaves no trigger exit, so it is dropped here.
+            if (zombie == null || zombie._pIsDead || !zombie.gameObject.activeInHierarchy) {
+                _zombiesInAttackRange.RemoveAt(i);
                 continue;
             }
             ObjectPool.ReturnZombieHitPfxToPool(ObjectPool.AllocateZombieHitPfxFromPool(zombie._pPosition + Vector3.up), ZOMBIE_HIT_PFX_TIME);

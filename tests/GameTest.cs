@@ -92,6 +92,27 @@ public abstract class GameTest : EngineTest
         CalmZombies();
     }
 
+    /// <summary> The player walks with the joystick into the raft's wheel and runs in it. </summary>
+    protected static RaftWheel EnterTheWheel(Raft raft)
+    {
+        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
+        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
+        Drag(new Vector2(300f, 300f), new Vector2(300f + toWheel.x, 300f + toWheel.z), 0);
+        Xunit.Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
+        Input.SetTouches();
+        Xunit.Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
+        return wheel;
+    }
+
+    /// <summary> A finger goes down at from, drags to to, and stays there for the frames given. </summary>
+    protected static void Drag(Vector2 from, Vector2 to, int frames)
+    {
+        Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+        EngineHost.Step();
+        Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+        EngineHost.Step(frames);
+    }
+
     /// <summary> The raft's tile of the id. </summary>
     protected static Tile TileOf(string id) => System.Array.Find(GameManager._pTiles, t => t && t._pId == id);
 }

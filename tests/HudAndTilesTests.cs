@@ -252,6 +252,9 @@ public class HudAndTilesTests : GameTest
     {
         Tile[] LevelTiles() => GameManager._pRaft.GetComponentsInChildren<Tile>(true).Where(t => t._pId.StartsWith("H_Level")).ToArray();
         Assert.All(LevelTiles(), t => Assert.False(t.GetLockedVisible()));
+        // Each stands where no other tile stands.
+        Tile[] all = GameManager._pRaft.GetComponentsInChildren<Tile>(true);
+        Assert.All(LevelTiles(), t => Assert.Single(all, o => o.transform.position == t.transform.position));
         PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, 1);
         Restart();
         Assert.Equal(new[] { true, false }, LevelTiles().Select(t => t.GetLockedVisible()));
@@ -336,7 +339,7 @@ public class HudAndTilesTests : GameTest
     }
 
     [Fact]
-    public void TheZombieHoardeOfferPutsTheHoardeOffForAnAdOrLetsItCome()
+    public void TheZombieHoardeOfferPutsTheHoardeOffForAnAdOrLetsItComeAndComesAgainAfterADeathInIt()
     {
         Play();
         EngineHost.SetField(GameManager._pInstance, "_timeBetweenZombieHoardes", 2f);
@@ -350,10 +353,24 @@ public class HudAndTilesTests : GameTest
         Assert.False(GameManager._p_ZombieHoardInProgress);
         Assert.True(GameManager._pZombieHoardeCountdownFrac > 0.9f);
 
+        // Once the ad is over, touches steer the player again.
+        Vector3 start = ThePlayer.transform.position;
+        Drag(new Vector2(300f, 300f), new Vector2(400f, 300f), 20);
+        Input.SetTouches();
+        Assert.True(ThePlayer.transform.position.x - start.x > 1f);
+
         Assert.True(EngineHost.StepUntil(() => offer._pIsShowing, 90));
         Tap(offer, "BtnClose");
         Assert.True(EngineHost.StepUntil(() => GameManager._p_ZombieHoardInProgress, 30));
         Assert.Equal(1f, Time.timeScale);
+
+        // Killed in the horde, the level starts again, and its horde offer comes when the countdown ends on the way.
+        ThePlayer.TakeDamage(1000, null);
+        StepUntilLoaded();
+        EngineHost.SetField(GameManager._pInstance, "_timeBetweenZombieHoardes", 2f);
+        GameManager.ResetZombieHoardeRVCountdown();
+        EnterTheWheel(GameManager._pRaft);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayZombieHoardeRV.Instance._pIsShowing, 90));
         Assert.Empty(Debug.Errors);
     }
 
@@ -433,6 +450,53 @@ public class HudAndTilesTests : GameTest
         Helper helper = Object.FindObjectsOfType<Helper>().Single(h => h._pWorkTile == armory);
         Assert.Equal(BehaviourBase.EBehaviour.HELPER_WORK_ARMORY, helper.GetBehaviour());
         Assert.True(EngineHost.StepUntil(() => (helper.transform.position - armory.transform.position - new Vector3(0f, 0f, -2f)).sqrMagnitude < 1.5f, 300));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ATrapBuiltOnABoughtTileAndPrimedByAHelperCatchesAZombieAnywhereOnTheTile()
+    {
+        Play();
+        // The trap's blueprint, bought at the workbench.
+        CurrencyManager.AddCoinUI(Vector3.zero, 75);
+        WalkOnto("H_Workbench", new Vector3(0f, 0f, -3f));
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayWorkbench.Instance._pIsShowing, 30));
+        EngineHost.Step();
+        Tap(ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single(i => i._titleText.text == "HBDTrap"), "_purchaseObj");
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayBlueprintPurchased.Instance._pIsShowing, 10));
+        Tap(ScreenOverlayBlueprintPurchased.Instance, "BtnOK");
+        Tap(ScreenOverlayWorkbench.Instance, "BtnClose");
+        Assert.True(EngineHost.StepUntil(() => !ScreenOverlayWorkbench.Instance._pIsShowing, 30));
+
+        // A tile bought with wood, and the trap chosen for it.
+        ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 5);
+        ThePlayer.transform.position = TileOf("R_1_0").transform.position;
+        Steer(new Vector2(100f, 0f));
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayTileSpawner.Instance._pIsShowing, 300));
+        Steer(null);
+        ScreenOverlayTileSpawner.Instance.GetComponentsInChildren<TileSpawnerOption>().Single(o => o._spawnerIconImg.sprite.name == "HBDTrap")._spawnerButton.onClick.Invoke();
+        Tile trapTile = TileOf("L_2_0");
+        HBDTrap trap = trapTile.GetComponentInChildren<HBDTrap>();
+
+        // A helper from the offer is put to the trap, and primes it.
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 2f);
+        GameManager.ResetExtraHelpersRVCountdown();
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayExtraHelpersRV.Instance._pIsShowing, 90));
+        EngineHost.SetField(GameManager._pInstance, "_extraHelpersCountdown", 90f);
+        Tap(ScreenOverlayExtraHelpersRV.Instance, "BtnWatchAd");
+        WatchAd();
+        Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 3, 150));
+        ThePlayer.transform.position = trapTile.transform.position + new Vector3(2.5f, 0f, 2.5f);
+        Assert.True(EngineHost.StepUntil(() => ScreenOverlayAssignHelper.Instance._pIsShowing, 30));
+        Tap(ScreenOverlayAssignHelper.Instance, "BtnAssign");
+        Assert.True(EngineHost.StepUntil(() => trap._pPileTrapSet, 60 * 20));
+
+        // A zombie that boards steps onto the tile away from its middle, and is caught.
+        Assert.True(EngineHost.StepUntil(() => GameManager._pRaft._pNumZombiesOnRaft > 0, 60 * 60));
+        Zombie zombie = (Zombie)GameManager._pRaft._pZombiesOnRaft[0];
+        zombie.transform.position = trapTile.transform.position + new Vector3(-2.5f, 0f, 2.5f);
+        Assert.True(EngineHost.StepUntil(() => zombie._pIsDead, 10));
+        Assert.False(trap._pPileTrapSet);
         Assert.Empty(Debug.Errors);
     }
 

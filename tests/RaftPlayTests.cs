@@ -23,27 +23,6 @@ public class RaftPlayTests : GameTest
         EngineHost.Step();
     }
 
-    /// <summary> The player walks with the joystick into the raft's wheel and runs in it. </summary>
-    private static RaftWheel EnterTheWheel(Raft raft)
-    {
-        RaftWheel wheel = raft.GetComponentInChildren<RaftWheel>();
-        Vector3 toWheel = (wheel.transform.position - ThePlayer.transform.position).normalized * 100f;
-        Drag(new Vector2(300f, 300f), new Vector2(300f + toWheel.x, 300f + toWheel.z), 0);
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.PLAYER_ENTER_WHEEL, 300));
-        Input.SetTouches();
-        Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.POWERING_WHEEL, 120));
-        return wheel;
-    }
-
-    /// <summary> A finger goes down at from, drags to to, and stays there for the frames given. </summary>
-    private static void Drag(Vector2 from, Vector2 to, int frames)
-    {
-        Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-        EngineHost.Step();
-        Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
-        EngineHost.Step(frames);
-    }
-
     [Fact]
     public void ThePlayerWalksTheRaftWithTheJoystick()
     {
@@ -135,6 +114,18 @@ public class RaftPlayTests : GameTest
         Assert.True(EngineHost.StepUntil(() => zombie.gameObject.activeSelf, 60 * 40));
         Assert.False(zombie._pIsDead);
         Assert.Equal(100, zombie._pHealth);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void SwingsHitNoChaserOfTheOpeningSentBackToItsPool()
+    {
+        // Chance plays out so that the chasers end the opening within the player's reach.
+        Random.InitState(3);
+        Restart();
+        Play();
+        EngineHost.StepSeconds(3f);
+        Assert.All(Object.FindObjectsOfType<Zombie>(true).Where(z => !z.gameObject.activeSelf), z => Assert.Equal(100, z._pHealth));
         Assert.Empty(Debug.Errors);
     }
 

@@ -24,6 +24,7 @@ namespace PrinoLix.Ads {
         private EAdState _rewardVideoState;
         private System.Action _onBannerClick;
         private bool _isShowingFullScreenAdGUI;
+        private EventSystem _blockedEventSystem;
         private string _fullScreenAdGUIText;
         private float _fullScreenAdGUITimer;
         private System.Action _onFullScreenAdGUIOpened;
@@ -225,7 +226,9 @@ namespace PrinoLix.Ads {
         }
 
         private void BlockGameInput(bool wantBlocked) {
-            EventSystem eventSystem = EventSystem.current;
+            // A disabled EventSystem is no longer current, so the last one seen is kept to turn back on.
+            EventSystem eventSystem = EventSystem.current ?? _blockedEventSystem;
+            _blockedEventSystem = eventSystem;
             bool wantEnabled = !wantBlocked;
 
             if (eventSystem != null && eventSystem.enabled != wantEnabled) {
