@@ -355,7 +355,7 @@ public static class GameScene
         RaftPrefab = MakeRaft<Raft>("Raft");
         HomeRaftPrefab = MakeRaft<HomeRaft>("HomeRaft");
         HomeRaft home = HomeRaftPrefab.GetComponent<HomeRaft>();
-        Tile hallTile = MakeTile(HomeRaftPrefab, "H_TownHall", new Vector3(-7f, 0f, 7f), TileSpawner.TileType.Blank, 0);
+        Tile hallTile = MakeTile(HomeRaftPrefab, "H_TownHall", new Vector3(-7f, 0f, 14f), TileSpawner.TileType.Blank, 0);
         GameObject hall = Child(hallTile.gameObject, "TownHall", Vector3.zero);
         BoxCollider door = hall.AddComponent<BoxCollider>();
         door.size = new Vector3(6f, 4f, 6f);

@@ -252,9 +252,9 @@ public class HudAndTilesTests : GameTest
     {
         Tile[] LevelTiles() => GameManager._pRaft.GetComponentsInChildren<Tile>(true).Where(t => t._pId.StartsWith("H_Level")).ToArray();
         Assert.All(LevelTiles(), t => Assert.False(t.GetLockedVisible()));
-        // Each stands where no other tile stands.
+        // No two tiles stand on one spot.
         Tile[] all = GameManager._pRaft.GetComponentsInChildren<Tile>(true);
-        Assert.All(LevelTiles(), t => Assert.Single(all, o => o.transform.position == t.transform.position));
+        Assert.Equal(all.Length, all.Select(t => t.transform.position).Distinct().Count());
         PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, 1);
         Restart();
         Assert.Equal(new[] { true, false }, LevelTiles().Select(t => t.GetLockedVisible()));
