@@ -13,18 +13,6 @@ public class AppAcrossLevelsTests : GameTest
 {
     private static bool IsDrawn(string text) { return GUI.Drawn.Any(c => c.text == text); }
 
-    /// <summary> Steps until the fake ad's panel shows, then clicks its OK button. </summary>
-    private static void Click(string panel)
-    {
-        Assert.True(EngineHost.StepUntil(() => IsDrawn(panel), 150));
-        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
-        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Step();
-        Input.SetMouseButton(0, false);
-        EngineHost.Step();
-    }
-
     [Fact]
     public void ADeathAndANewLevelAreNoAppRestartAndTheAdsGoOnAcrossThem()
     {
@@ -54,16 +42,13 @@ public class AppAcrossLevelsTests : GameTest
         WorkbenchItem item = ScreenOverlayWorkbench.Instance.GetComponentsInChildren<WorkbenchItem>().Single(i => i._titleText.text == "HBDTrap");
         UnityEngine.UI.Button watchAd = item._watchAdObj.GetComponent<UnityEngine.UI.Button>();
         Assert.True(EngineHost.StepUntil(() => item._watchAdObj.activeSelf, 150));
-        Application.internetReachability = NetworkReachability.NotReachable;
-        watchAd.onClick.Invoke();
-        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        FailAd(() => watchAd.onClick.Invoke());
         EngineHost.Step();
         Assert.False(AdFacade._pInstance._pIsShowingFullScreenAd);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
         watchAd.onClick.Invoke();
-        Click("Show Reward Video Ad (OK)");
-        Click("Rewarded! (OK)");
+        WatchAd();
         Assert.True(ScreenOverlayWorkbench.IsBluePrintPurchased("HBDTrap"));
 
         // The app closes, and its session ends, at the quit.

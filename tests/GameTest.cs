@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -111,6 +112,33 @@ public abstract class GameTest : EngineTest
         EngineHost.Step();
         Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
         EngineHost.Step(frames);
+    }
+
+    /// <summary> Watches the fake rewarded video to its end: its panel, then its reward panel. </summary>
+    protected static void WatchAd()
+    {
+        Click("Show Reward Video Ad (OK)");
+        Click("Rewarded! (OK)");
+        Xunit.Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 60));
+    }
+
+    /// <summary> The button pressed with no internet: the ad fails. </summary>
+    protected static void FailAd(System.Action onButton)
+    {
+        Application.internetReachability = NetworkReachability.NotReachable;
+        onButton();
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+    }
+
+    /// <summary> Steps until the fake ad's panel shows, then clicks its OK button. </summary>
+    private static void Click(string panel)
+    {
+        Xunit.Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 150));
+        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
+        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Step();
+        Input.SetMouseButton(0, false);
     }
 
     /// <summary> The raft's tile of the id. </summary>

@@ -36,33 +36,6 @@ public class HudAndTilesTests : GameTest
         ScreenLayerPlayerControl.Instance.OnPointerDrag(pointer);
     }
 
-    /// <summary> Watches the fake rewarded video to its end: its panel, then its reward panel. </summary>
-    private static void WatchAd()
-    {
-        Click("Show Reward Video Ad (OK)");
-        Click("Rewarded! (OK)");
-        Assert.True(EngineHost.StepUntil(() => !Object.FindObjectOfType<PrinoLix.Ads.AdFacade>()._pIsShowingFullScreenAd, 60));
-    }
-
-    /// <summary> The button pressed with no internet: the ad fails. </summary>
-    private static void FailAd(System.Action onButton)
-    {
-        Application.internetReachability = NetworkReachability.NotReachable;
-        onButton();
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-    }
-
-    private static void Click(string panel)
-    {
-        Assert.True(EngineHost.StepUntil(() => GUI.Drawn.Any(c => c.text == panel), 150));
-        Vector2 at = GUI.Drawn.Last(c => c.text == "OK").rect.center;
-        Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Step();
-        Input.SetMouseButton(0, false);
-    }
-
-
     [Fact]
     public void TheHudCountsAndPulsesCoinsAndResourcesWhenTheirIconsLand()
     {
