@@ -268,9 +268,12 @@ public class Player : CharacterBase {
         int damage = BAT_DAMAGE * (1 + batLevel);
         for (int i = _zombiesInAttackRange.Count - 1; i >= 0; --i) {
             CharacterBase zombie = _zombiesInAttackRange[i];
-            // A zombie sent back to its pool leaves no trigger exit, so it is dropped here.
+            // A zombie sent back to its pool leaves no trigger exit, so it is dropped here, as on an exit.
             if (zombie == null || zombie._pIsDead || !zombie.gameObject.activeInHierarchy) {
                 _zombiesInAttackRange.RemoveAt(i);
+                if (_enemy == zombie) {
+                    SetEnemy(_zombiesInAttackRange.Count > 0 ? _zombiesInAttackRange[0] : null);
+                }
                 continue;
             }
             ObjectPool.ReturnZombieHitPfxToPool(ObjectPool.AllocateZombieHitPfxFromPool(zombie._pPosition + Vector3.up), ZOMBIE_HIT_PFX_TIME);

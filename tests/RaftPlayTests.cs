@@ -126,6 +126,8 @@ public class RaftPlayTests : GameTest
         Play();
         EngineHost.StepSeconds(3f);
         Assert.All(Object.FindObjectsOfType<Zombie>(true).Where(z => !z.gameObject.activeSelf), z => Assert.Equal(100, z._pHealth));
+        // The swing at a chaser gone back to the pool ends, so the player walks on.
+        Assert.Equal(BehaviourBase.EBehaviour.PLAYER_MOVE_ON_RAFT, ThePlayer.GetBehaviour());
         Assert.Empty(Debug.Errors);
     }
 
