@@ -249,6 +249,11 @@ public class Player : CharacterBase {
         if (!_objToZombieLookUpDict.TryGetValue(obj.GetInstanceID(), out zombie)) {
             return;
         }
+        RemoveZombieInAttackRange(zombie);
+    }
+
+    /// <summary> Drops a zombie out of reach; the enemy it was becomes the next one in range, or none. </summary>
+    private void RemoveZombieInAttackRange(CharacterBase zombie) {
         _zombiesInAttackRange.Remove(zombie);
         if (_enemy == zombie) {
             SetEnemy(_zombiesInAttackRange.Count > 0 ? _zombiesInAttackRange[0] : null);
@@ -270,10 +275,7 @@ public class Player : CharacterBase {
             CharacterBase zombie = _zombiesInAttackRange[i];
             // A zombie sent back to its pool leaves no trigger exit, so it is dropped here, as on an exit.
             if (zombie == null || zombie._pIsDead || !zombie.gameObject.activeInHierarchy) {
-                _zombiesInAttackRange.RemoveAt(i);
-                if (_enemy == zombie) {
-                    SetEnemy(_zombiesInAttackRange.Count > 0 ? _zombiesInAttackRange[0] : null);
-                }
+                RemoveZombieInAttackRange(zombie);
                 continue;
             }
             ObjectPool.ReturnZombieHitPfxToPool(ObjectPool.AllocateZombieHitPfxFromPool(zombie._pPosition + Vector3.up), ZOMBIE_HIT_PFX_TIME);
