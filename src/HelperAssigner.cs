@@ -55,6 +55,8 @@ public class HelperAssigner : MonoBehaviour
 		_triggerCooldown = TRIGGER_COOLDOWN;
 		ScreenOverlayAssignHelper overlay = ScreenOverlayAssignHelper.Instance;
 		overlay.SetIcon(_helperBehaviour);
+		// The offer is shown again while the player stays on the tile: one answer assigns one helper.
+		overlay._pOnExitScreen -= OnScreenOverlayAssignHelperExit;
 		overlay._pOnExitScreen += OnScreenOverlayAssignHelperExit;
 		overlay.ShowScreen();
 	}

@@ -418,8 +418,12 @@ public class HudAndTilesTests : GameTest
         ThePlayer.transform.position = armory.transform.position + new Vector3(2.5f, 0f, 2.5f);
         Assert.True(EngineHost.StepUntil(() => assign._pIsShowing, 30));
         Assert.False(ScreenOverlayArmory.Instance._pIsShowing);
+        // The player lingers on the tile while the offer shows: one tap still assigns one helper.
+        EngineHost.StepSeconds(4f);
         Tap(assign, "BtnAssign");
         Assert.True(EngineHost.StepUntil(() => GameManager.GetNumFreeHelpers() == 2, 30));
+        EngineHost.Step(10);
+        Assert.Equal(2, GameManager.GetNumFreeHelpers());
         Helper helper = Object.FindObjectsOfType<Helper>().Single(h => h._pWorkTile == armory);
         Assert.Equal(BehaviourBase.EBehaviour.HELPER_WORK_ARMORY, helper.GetBehaviour());
         Assert.True(EngineHost.StepUntil(() => (helper.transform.position - armory.transform.position - new Vector3(0f, 0f, -2f)).sqrMagnitude < 1.5f, 300));
