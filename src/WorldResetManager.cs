@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Floating origin. Once the raft has gone _resetDistance along z, everything is moved back by the
 /// raft's z: each registered IWorldResetMember moves itself, the loose world objects (characters,
-/// havens, chests, coins, pickups) and the cameras are moved here.
+/// havens, chests, coins, pickups, at the top or out of a pool) and the cameras are moved here.
 /// </summary>
 public class WorldResetManager : MirevexMonoSingleton<WorldResetManager>
 {
@@ -51,7 +51,7 @@ public class WorldResetManager : MirevexMonoSingleton<WorldResetManager>
 
 		foreach (Component loose in FindObjectsOfType<Component>())
 		{
-			if (loose.transform.parent == null && loose.GetComponent<IWorldResetMember>() == null && (loose is CharacterBase || loose is SafeHaven || loose is Chest || loose is Coin || loose is ResourcePickup))
+			if ((loose.transform.parent == null || loose.transform.parent.GetComponent<PrefabPool>() != null) && loose.GetComponent<IWorldResetMember>() == null && (loose is CharacterBase || loose is SafeHaven || loose is Chest || loose is Coin || loose is ResourcePickup))
 				loose.transform.position += delta;
 		}
 

@@ -97,9 +97,11 @@ public class HavenAndEngineTests : GameTest
         Assert.Contains(Sections(), t => t.transform.position.z > raft.transform.position.z + 200f);
         Assert.True(EngineHost.StepUntil(() => !first.gameObject.activeSelf, 60 * 80));
 
-        // Past the reset distance, the world moves back by the raft's way: raft, player, terrain and haven alike.
+        // Past the reset distance, the world moves back by the raft's way: raft, player, terrain, haven and the zombies out of their pool alike.
         SafeHaven haven = GameManager._pCurrentSafeHaven;
-        float[] Ahead() => new[] { ThePlayer.transform.position.z, haven.transform.position.z, Sections().Max(t => t.transform.position.z) }.Select(z => z - raft.transform.position.z).ToArray();
+        Zombie[] zombies = Object.FindObjectsOfType<Zombie>();
+        Assert.NotEmpty(zombies);
+        float[] Ahead() => new[] { ThePlayer.transform.position.z, haven.transform.position.z, Sections().Max(t => t.transform.position.z) }.Concat(zombies.Select(z => z.transform.position.z)).Select(z => z - raft.transform.position.z).ToArray();
         float[] ahead = Ahead();
         EngineHost.SetField(WorldResetManager._pInstance, "_resetDistance", raft.transform.position.z);
         EngineHost.Step();
