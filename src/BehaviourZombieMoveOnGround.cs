@@ -26,6 +26,8 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		this._moveSpeed = component._pMoveSpeed;
 		this._destination = component._pPosition;
 		this.SetDestination();
+		// Abort and Finish stop listening.
+		WorldResetManager._OnWorldResetEnd += this.OnWorldResetEnd;
 		UnityEngine.Debug.Log(DEBUG_LOG_PREFIX + "Start - " + base.name);
 	}
 
@@ -63,6 +65,7 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			base.StopCoroutine(this._worldresetCorountine);
 		}
+		WorldResetManager._OnWorldResetEnd -= this.OnWorldResetEnd;
 		base.Abort();
 	}
 
@@ -73,6 +76,7 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			base.StopCoroutine(this._worldresetCorountine);
 		}
+		WorldResetManager._OnWorldResetEnd -= this.OnWorldResetEnd;
 		base.Finish();
 	}
 
@@ -109,6 +113,12 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 
 	private void OnWorldResetEnd()
 	{
+		// A zombie gone with its level stops listening.
+		if (base.GetTargetCharacter() == null)
+		{
+			WorldResetManager._OnWorldResetEnd -= this.OnWorldResetEnd;
+			return;
+		}
 		Zombie component = base.GetComponent<Zombie>();
 		if (component != null)
 		{
@@ -130,11 +140,13 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 	}
 
 	/// <summary>
-	/// Waits one frame after a world reset, then picks a new destination.
+	/// Waits one frame after a world reset, then picks a new destination around the zombie, as the
+	/// old one lies where the world was.
 	/// </summary>
 	private IEnumerator WaitForTileGeneration()
 	{
 		yield return null;
+		this._destination = base.GetTargetCharacter()._pPosition;
 		this.SetDestination();
 	}
 
