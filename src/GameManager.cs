@@ -2082,7 +2082,8 @@ public partial class GameManager : InitialisationObject
   {
     if(_currentSafeHavenIndex > 0)
     {
-      Vector3 raftToCameraOffsetXZ = GameManager._pInstance._pCameraParams_Follow._virtualCamera.transform.position - GameManager._pRaft.transform.position;
+      // With no raft, the chest stays on the blank tile it is given.
+      Vector3 raftToCameraOffsetXZ = GameManager._pRaft != null ? GameManager._pInstance._pCameraParams_Follow._virtualCamera.transform.position - GameManager._pRaft.transform.position : Vector3.zero;
       raftToCameraOffsetXZ.y = 0;
 
       float distanceModifier = 0;
