@@ -6,6 +6,12 @@ public class Destructable : MonoBehaviour
 
 	private bool _isDestroyed = false;
 
+	private void OnEnable()
+	{
+		// Taken again from the pool, it can be hit again.
+		_isDestroyed = false;
+	}
+
 	private void OnCollisionEnter(Collision collision)
 	{
 		HandleCollision(collision.gameObject);

@@ -149,8 +149,9 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         _transform = transform;
         _raft = GetComponentInParent<Raft>();
         var localPosition = _transform.localPosition;
-        // Lifts the tile by half its rendered height; a tile 2 units tall moves up 1.
-        localPosition.y += _bounds.size.y * 0.5f;
+        // Lifts the tile by half its rendered height in play only, so edit-mode runs do not add up; a
+        // tile 2 units tall moves up 1.
+        localPosition.y += Application.isPlaying ? _bounds.size.y * 0.5f : 0f;
         _transform.localPosition = localPosition;
         // Awake also runs in edit mode under ExecuteInEditMode. Culling registration, like
         // Update's logic, is play-only.
