@@ -113,7 +113,24 @@ public class SaveDataTests : EngineTest
         Assert.Equal(9L, SaveDataFacade.GetLong("flag", 9L));
         Assert.Equal(5, SaveDataFacade.GetInt(null, 5));
         Assert.False(SaveDataFacade.HasKey(""));
-        Assert.Equal(4, Debug.Errors.Count);
+        SaveDataFacade.SetString("flag", "on");
+        Assert.True(SaveDataFacade.GetBool("flag", false));
+        Assert.Equal(5, Debug.Errors.Count);
+    }
+
+    [Fact]
+    public void AGroupKeepsItsValuesAcrossABackendChangeAndABackendItsDateTimes()
+    {
+        var group = (SaveDataGroup) SaveDataFacade.FindOrCreateSaveDataGroup("P");
+        group.SetInt("a", 1);
+        group.SetInt("b", 2);
+        group._pNonDefaultBackend = new SaveDataBackend_PlayerPrefs();
+        Assert.Equal(1, group.GetInt("a", 0));
+        Assert.Equal(2, group.GetInt("b", 0));
+
+        var when = new DateTime(2026, 3, 4, 5, 6, 7);
+        PrinoLix.SaveDataBackendExtensions.SetDateTime(group._pNonDefaultBackend, "when", when);
+        Assert.Equal(when, PrinoLix.SaveDataBackendExtensions.GetDateTime(group._pNonDefaultBackend, "when", DateTime.MinValue));
     }
 
     [Fact]

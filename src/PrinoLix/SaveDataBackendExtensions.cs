@@ -8,9 +8,9 @@ namespace PrinoLix
         {
             // Zero and negative stored values fall back to defaultValue, so dates at or before the
             // OLE Automation epoch cannot round-trip.
-            float val = backend.GetFloat( key, 0.0f );
+            double val = backend.GetValue( key, 0.0 );
 
-            if( val > 0.0f )
+            if( val > 0.0 )
             {
                 return DateTime.FromOADate( val );
             }
@@ -22,16 +22,16 @@ namespace PrinoLix
 
         public static void SetDateTime( this ISaveDataBackend backend, string key, DateTime value )
         {
-            // A float holds an OA date of about 45,000 days only to 1/256 of a day, which is about
-            // 5.6 minutes.
-            float floatValue = (float) value.ToOADate();
-            backend.SetFloat( key, floatValue );
+            // A double, as a float would hold an OA date of about 45,000 days only to 1/256 of a
+            // day (about 5.6 minutes); GetDateTime reads it back to the millisecond.
+            double doubleValue = value.ToOADate();
+            backend.SetValue( key, doubleValue );
         }
 
         public static void SetDate( this ISaveDataBackend backend, string key, DateTime value )
         {
-            float floatValue = (float) value.ToOADate();
-            backend.SetFloat( key, floatValue );
+            double doubleValue = value.ToOADate();
+            backend.SetValue( key, doubleValue );
         }
 
         public static float GetFloat( this ISaveDataBackend backend, string key, float defaultValue ) => backend.GetValue( key, defaultValue );

@@ -449,6 +449,8 @@ namespace PrinoLix.SaveData
         public void SetBool(string key, bool value)
         {
             var kd = EnsureKeyData(key, EValueType.BOOL);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString(), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -457,6 +459,8 @@ namespace PrinoLix.SaveData
         public void SetInt(string key, int value)
         {
             var kd = EnsureKeyData(key, EValueType.INT);
+            if( kd == null )
+                return;
 
             if( kd._valueType == EValueType.BOOL )
                 value = value != 0 ? 1 : 0;
@@ -469,6 +473,8 @@ namespace PrinoLix.SaveData
         public void SetLong(string key, long value)
         {
             var kd = EnsureKeyData(key, EValueType.LONG);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString(), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -477,6 +483,8 @@ namespace PrinoLix.SaveData
         public void SetULong(string key, ulong value)
         {
             var kd = EnsureKeyData(key, EValueType.ULONG);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString(), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -485,6 +493,8 @@ namespace PrinoLix.SaveData
         public void SetFloat(string key, float value)
         {
             var kd = EnsureKeyData(key, EValueType.FLOAT);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString(), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -493,6 +503,8 @@ namespace PrinoLix.SaveData
         public void SetDouble(string key, double value)
         {
             var kd = EnsureKeyData(key, EValueType.DOUBLE);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString(), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -501,6 +513,8 @@ namespace PrinoLix.SaveData
         public void SetString(string key, string value)
         {
             var kd = EnsureKeyData(key, EValueType.STRING);
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value, vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -509,6 +523,8 @@ namespace PrinoLix.SaveData
         public void SetDateTime(string key, DateTime value)
         {
             var kd = EnsureKeyData( key, EValueType.DATE_TIME );
+            if( kd == null )
+                return;
             var vtd = GetValueTypeData( kd._valueType );
             if( !SetValue( key, value.ToString( System.Globalization.CultureInfo.InvariantCulture ), vtd ) )
                 Debug.LogError( LOG_TAG + "Failed to SetValue(" + key + ", " + value + ", " + kd._valueType + ")" );
@@ -590,9 +606,12 @@ namespace PrinoLix.SaveData
             {
                 var kd = _keyDataList[ i ];
                 var oldFullKey = kd._fullKey;
-                kd._fullKey = GetFullKey( kd._key );
-                _pBackend.SetString( oldFullKey, _pBackend.GetString( kd._fullKey, null ) );
-                _pBackend.DeleteKey( kd._fullKey );
+                // As in CreateKeyData, a time stamp the backend already holds is taken again.
+                do
+                    kd._fullKey = GetFullKey( kd._key );
+                while( _pBackend.HasKey( kd._fullKey ) );
+                _pBackend.SetString( kd._fullKey, _pBackend.GetString( oldFullKey, null ) );
+                _pBackend.DeleteKey( oldFullKey );
             }
 
             EndKeyListChange();
@@ -924,9 +943,10 @@ namespace PrinoLix.SaveData
         /// </summary>
         private void ValidateKeyList()
         {
+            // w indexes the key list, which shrinks on each removal, and i the serialized pairs.
             var p = s_keyListSerializer._pairCount;
             var w = 0;
-            for ( ; w < p; ++w)
+            for ( var i = 0; i < p && w < _keyDataList.Count; ++i, ++w)
             {
                 var kd = _keyDataList[ w ];
                 string val;
@@ -939,7 +959,7 @@ namespace PrinoLix.SaveData
                     continue;
                 }
                 
-                string serializedEntry = s_keyListSerializer.GetPairLabels( w )[ 0 ];
+                string serializedEntry = s_keyListSerializer.GetPairLabels( i )[ 0 ];
 
                 DeserializeEntry( serializedEntry, out string key2, out ValueTypeData vtd2, out string val2 );
                 if( val != val2 )
