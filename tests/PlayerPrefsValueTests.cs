@@ -16,6 +16,9 @@ public class PlayerPrefsValueTests : EngineTest
         date._pValue = when;
         var count = new PlayerPrefsValue<int>("count");
         count._pValue = 7;
+        var name = new PlayerPrefsValue<string>("name");
+        Assert.Null(name._pValue);
+        name._pValue = "raft";
         EngineHost.Quit();
         EngineHost.Reset();
         Application.persistentDataPath = DataPath;
@@ -23,6 +26,7 @@ public class PlayerPrefsValueTests : EngineTest
         Assert.True(new PlayerPrefsValue<bool>("flag", false)._pValue);
         Assert.Equal(when, new PlayerPrefsValue<DateTime>("date", DateTime.MinValue)._pValue);
         Assert.Equal(7, new PlayerPrefsValue<int>("count")._pValue);
+        Assert.Equal("raft", new PlayerPrefsValue<string>("name")._pValue);
     }
 
     [Fact]

@@ -51,7 +51,7 @@ namespace PrinoLix
             {
                 // Skips the write when the value equals the cached one. Before any read or write,
                 // the write always goes through.
-                if (!_hasValue || !_value.Equals(value))
+                if (!_hasValue || !Equals(_value, value))
                 {
                     _value = value;
                     _hasValue = true;
