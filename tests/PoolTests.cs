@@ -88,6 +88,21 @@ public class PoolTests : EngineTest
     }
 
     [Fact]
+    public void InitializeStartsAnOnDemandManagerOnceAndKeepsItsInstances()
+    {
+        ItemManager manager = null;
+        Load(() =>
+        {
+            PrefabPool pool = Make<PrefabPool>("Pool", ("_usingPrefab", MakePrefab()), ("_size", 2));
+            manager = Make<ItemManager>("Manager", ("_prefabPool", pool), ("_initType", EInitializeType.INIT_FACADE));
+        });
+        manager.Initialize();
+        Item a = manager.Create();
+        manager.Initialize();
+        Assert.Equal(new[] { a }, manager._pInstances);
+    }
+
+    [Fact]
     public void APoolWithTheWrongPrefabIsReplacedAndOneWithoutAPrefabGivesNothing()
     {
         ItemManager manager = null;

@@ -85,7 +85,8 @@ namespace PrinoLix
 
         public void Initialize()
         {
-            if (_initType != EInitializeType.INIT_FACADE)
+            // Only a manager not yet initialised, so live instances are kept.
+            if (_initState == InitialisationState.WAITING_TO_START)
             {
                 _Initialize();
             }
