@@ -65,8 +65,10 @@ public class AppEventsTests : EngineTest
         EngineHost.StepSeconds(2f);
         Assert.InRange(AppOpenCloseEvents._pAppOpenTimeSpan.TotalSeconds, 1.95, 2.05);
 
+        // Focus goes with the pause, as on a phone: one close.
+        EngineHost.SendToAll("OnApplicationFocus", false);
         EngineHost.SendToAll("OnApplicationPause", true);
-        Assert.Equal("close", _events[^1]);
+        Assert.Equal(new[] { "open", "begin", "close" }, _events);
         Assert.True(AppOpenCloseEvents._pHasAppClosedTime);
         double openSecs = AppOpenCloseEvents._pAppOpenTimeSpan.TotalSeconds;
 

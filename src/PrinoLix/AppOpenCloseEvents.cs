@@ -275,8 +275,9 @@ namespace PrinoLix
 
         private static void OnAppClosed(bool checkPopup)
         {
+            // Focus loss and pause both come with one close, so it is handled once either way.
             if ((!_pHasHandledAppClose && !checkPopup)
-                || (checkPopup && !CheckClosingForPopup())
+                || (checkPopup && !_pHasHandledAppClose && !CheckClosingForPopup())
             )
             {
                 _hasHandledAppClose = true;
