@@ -47,7 +47,9 @@ namespace PrinoLix
 
                 // Computed once. Later reads return the cached result instead of rereading the
                 // preference.
-                CheckSetFirstLaunchValue();
+                // A checker in a reloaded scene keeps it.
+                if (_isFirstLaunch == null)
+                    CheckSetFirstLaunchValue();
             }
         }
 
