@@ -22,6 +22,8 @@ public class SimpleMathTests : EngineTest
         Assert.Equal(6f, SimpleMathExpression.EvaluateForX("2x", 3f));
         Assert.Equal(3f, SimpleMathExpression.EvaluateForX(" x + 1 ", 2f));
         Assert.Equal(1f, SimpleMathExpression.EvaluateForX("cos(x)", 0f));
+        Assert.Equal(14f, SimpleMathExpression.EvaluateForX("2(3+4)", 0f));
+        Assert.Equal(4f, SimpleMathExpression.EvaluateForX("(x)2cos(0)", 2f));
         Assert.True(SimpleMathExpression.TryEvaluate("speed*(2-0,5)/3", Options.PROGRAM, Speed, out float result));
         Assert.Equal(2.5f, result);
     }
@@ -30,10 +32,10 @@ public class SimpleMathTests : EngineTest
     [InlineData("1+", Options.ALGEBRA)]
     [InlineData("(1+2", Options.ALGEBRA)]
     [InlineData("1=2", Options.ALGEBRA)]
-    [InlineData("2(3+4)", Options.ALGEBRA)]
     [InlineData("y+1", Options.ALGEBRA)]
     [InlineData("2speed", Options.PROGRAM)]
     [InlineData("speed*-1", Options.PROGRAM)]
+    [InlineData("speed,(0.5),mod", Options.PROGRAM)]
     public void ABadExpressionReportsFailureAndNoPartialResult(string expr, Options options)
     {
         Assert.False(SimpleMathExpression.TryEvaluate(expr, options, Speed, out float result));

@@ -117,9 +117,10 @@ namespace PrinoLix {
                         case "mod":
                         if (leftAndRightAreNumbers()) {
                             // Keeps lhs's fraction: 7.5 mod 2 gives 7 % 2 + 0.5 = 1.5. rhs is
-                            // truncated, so an rhs between -1 and 1 becomes 0, and integer % by 0
-                            // throws DivideByZeroException.
+                            // truncated, so an rhs between -1 and 1 becomes 0, and the evaluation
+                            // fails as integer % by 0 cannot be taken.
                             var i = (int)lhs; var f = lhs - i;
+                            if ((int)rhs == 0) { result = 0f; return false; }
                             valueStack.PushValues((i % (int)rhs) + f);
                         }
                         break;

@@ -134,6 +134,8 @@ namespace PrinoLix {
                 }
                 else if (IsOperator(expr, idx, !isExpectingOperand, out tokenLen, out arity)) {
                     var opStr = expr.Substring(idx, tokenLen);
+                    // With implicit multiplication, "2(x)" and "2sin(x)" emit "*" before the bracket or function too.
+                    if (isImplicitMultiplication && !isExpectingOperand && (opStr == "(" || opStr == "sin" || opStr == "cos")) { onOperator("*", 2); }
                     switch (opStr) {
                         case "sin": onOperator(opStr, arity); isExpectingOperand = true; break;
                         case "cos": onOperator(opStr, arity); isExpectingOperand = true; break;
