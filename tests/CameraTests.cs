@@ -90,6 +90,10 @@ public class CameraTests : EngineTest
         Assert.Equal(18, mesh.GetIndices(0).Length);
         // Side by side over the 300 wide mesh, centred on the origin.
         Assert.Equal(new[] { -150f, -50f, -50f, 50f, 50f, 150f }, System.Array.ConvertAll(new[] { 0, 1, 4, 5, 8, 9 }, i => mesh.vertices[i].x));
+        // With no texture size the quads share out the whole texture, a third each.
+        parameters._textureSize = Vector2.zero;
+        mesh = FlatMeshCreator.CreateMesh(parameters, out res);
+        Assert.Equal(new[] { 0f, 0.3333f, 0.3333f, 0.6667f, 0.6667f, 1f }, System.Array.ConvertAll(new[] { 0, 1, 4, 5, 8, 9 }, i => (float)System.Math.Round(mesh.uv[i].x, 4)));
 
         parameters._meshSize = new Vector2(0f, 100f);
         mesh = FlatMeshCreator.CreateMesh(parameters, out res);

@@ -63,9 +63,9 @@ namespace PrinoLix
 
             Vector2 uvZero = new Vector2(0.0f, 0.0f);
             Vector2 uvTopLeft = uvZero;
-            Vector2 uvTopRight = new Vector2(textureClipping.x, 0.0f);
-            Vector2 uvBottomLeft = new Vector2(0.0f, textureClipping.y);
-            Vector2 uvBottomRight = new Vector2(textureClipping.x, textureClipping.y);
+            Vector2 uvTopRight = new Vector2(textureStep.x, 0.0f);
+            Vector2 uvBottomLeft = new Vector2(0.0f, textureStep.y);
+            Vector2 uvBottomRight = new Vector2(textureStep.x, textureStep.y);
 
             int vertIdx = 0, row = 0, col = 0;
             for (; row < numQuads.y; row++)
@@ -117,9 +117,9 @@ namespace PrinoLix
                 topLeft -= (yAxis * quadSize.y);
                 vertPos = topLeft;
                 uvTopLeft = new Vector2(uvZero.x, uvTopLeft.y + textureStep.y);
-                uvTopRight = new Vector2(textureClipping.x, uvTopRight.y + textureStep.y);
+                uvTopRight = new Vector2(textureStep.x, uvTopRight.y + textureStep.y);
                 uvBottomLeft = new Vector2(uvZero.x, uvBottomLeft.y + textureStep.y);
-                uvBottomRight = new Vector2(textureClipping.x, uvBottomRight.y + textureStep.y);
+                uvBottomRight = new Vector2(textureStep.x, uvBottomRight.y + textureStep.y);
             }
 
             mesh.vertices = newVerts;
