@@ -127,12 +127,16 @@ public class LibraryHelperTests : EngineTest
         EngineHost.SetField(fromPath, "_resourcePath", "Icons/Raft");
         var missing = new ResourceLoadedTexture();
         EngineHost.SetField(missing, "_resourcePath", "Icons/None");
+        // As the inspector leaves one with neither texture nor path.
+        var unset = new ResourceLoadedTexture();
+        EngineHost.SetField(unset, "_resourcePath", "");
         Load(() => new GameObject("Main").AddComponent<RunFromMain>());
 
         Assert.True(RunFromMain._pDidRunFromMain);
         Assert.Same(icon, fromPath._pTexture);
         Assert.Null(missing._pTexture);
         Assert.True(missing._pIsValid);
+        Assert.False(unset._pIsValid);
         Assert.Empty(Debug.Errors);
     }
 

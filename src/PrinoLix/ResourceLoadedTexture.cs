@@ -32,7 +32,7 @@ namespace PrinoLix
         /// </summary>
         public bool _pIsValid
         {
-            get { return _preLoadedTexture != null || _resourcePath != null; }
+            get { return _preLoadedTexture != null || !string.IsNullOrEmpty(_resourcePath); }
         }
       
         /// <summary>
