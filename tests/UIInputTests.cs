@@ -114,6 +114,8 @@ public class UIInputTests : EngineTest
             e[from].Links.Add(new DpadUI.DirectionalLink { FromElement = e[from], TargetElement = e[to] });
             e[to].Links.Add(new DpadUI.DirectionalLink { FromElement = e[to], TargetElement = e[from] });
         }
+        // Past the right edge the popup pushes through to the screen beneath, where nothing matches.
+        e["right"].Links.Add(new DpadUI.DirectionalLink { FromElement = e["right"], TargetPushthrough = new DpadUI.ScreenPushthrough(new Rect(600f, 0f, 10f, 50f)) });
         var dpad = new DpadUI();
         foreach (NavScreen s in new[] { screen, popup })
         {
@@ -122,13 +124,13 @@ public class UIInputTests : EngineTest
         }
         dpad._pFocusElement = e["left"];
         var path = new List<DpadUI.IElement>();
-        foreach (Vector2 dir in new[] { Vector2.right, Vector2.right, Vector2.left, Vector2.down })
+        foreach (Vector2 dir in new[] { Vector2.right, Vector2.right, Vector2.right, Vector2.left, Vector2.down })
         {
             dpad.ChangeFocus(dir);
             path.Add(dpad._pFocusElement);
         }
         // The element below the modal is out of reach.
-        Assert.Equal(new[] { e["middle"], e["right"], e["middle"], e["middle"] }, path);
+        Assert.Equal(new[] { e["middle"], e["right"], e["right"], e["middle"], e["middle"] }, path);
 
         dpad.OnExitScreen(popup);
         Assert.DoesNotContain(dpad._pFocusElement, popup.Items);

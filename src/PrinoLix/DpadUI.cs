@@ -446,8 +446,8 @@ namespace PrinoLix
                 IElement toElem = link.TargetElement;
                 Rect? linkRect = toElem != null ? toElem.GetRect() : null;
                 // For an invalid link that has a pushthrough, the top screen is asked for an
-                // element matching the reversed prefix direction. If none is found, the
-                // pushthrough's own rect is used.
+                // element matching the reversed prefix direction. If none is found, the link is
+                // passed over below.
                 if (!validLink)
                 {
                     toElem = scr.LookForMatchingLink(link.IndexFrom, -link.PrefixDir, inDir);
@@ -459,7 +459,7 @@ namespace PrinoLix
                 DirectionalLink bLink = (DirectionalLink)link;
 
                 // Ignore links that aren't visible
-                if (!IsElementTargetable(toElem, linkRect))
+                if (toElem == null || !IsElementTargetable(toElem, linkRect))
                     continue;
 
                 Vector2 viewSpaceLinkDir;
