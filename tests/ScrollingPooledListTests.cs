@@ -24,6 +24,29 @@ public class ScrollingPooledListTests : EngineTest
         }
     }
 
+    private class HorizontalList : ScrollingPooledListBase
+    {
+        protected override RectTransform.Axis _pScrollAxis => RectTransform.Axis.Horizontal;
+    }
+
+    private static (Owner, T, RectTransform) MakeList<T>(GameObject rowPrefab, Vector2 maskSize) where T : ScrollingPooledListBase
+    {
+        var owner = new GameObject("Owner").AddComponent<Owner>();
+        var root = new GameObject("List", typeof(RectTransform), typeof(ScrollRect));
+        var mask = new GameObject("Mask", typeof(RectTransform)).GetComponent<RectTransform>();
+        mask.SetParent(root.transform);
+        mask.sizeDelta = maskSize;
+        var content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+        content.SetParent(mask);
+        // As the scene holds the list once its editor menu has built the structure.
+        T list = root.AddComponent<T>();
+        foreach (var (field, value) in new (string, object)[] { ("_owner", owner), ("_listElementUIPrefab", rowPrefab),
+            ("_listPadding", new RectOffset(20, 20, 20, 20)), ("_scrollRectTrans", mask), ("_contentTrans", content),
+            ("_scrollRect", root.GetComponent<ScrollRect>()) })
+            EngineHost.SetField(list, field, value);
+        return (owner, list, content);
+    }
+
     [Fact]
     public void AFewRowsShowTheElementsInViewAsTheListScrolls()
     {
@@ -32,22 +55,7 @@ public class ScrollingPooledListTests : EngineTest
         Owner owner = null;
         VerticalScrollingPooledList list = null;
         RectTransform content = null;
-        Load(() =>
-        {
-            owner = new GameObject("Owner").AddComponent<Owner>();
-            var root = new GameObject("List", typeof(RectTransform), typeof(ScrollRect));
-            var mask = new GameObject("Mask", typeof(RectTransform)).GetComponent<RectTransform>();
-            mask.SetParent(root.transform);
-            mask.sizeDelta = new Vector2(300f, 480f);
-            content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
-            content.SetParent(mask);
-            // As the scene holds the list once its editor menu has built the structure.
-            list = root.AddComponent<VerticalScrollingPooledList>();
-            foreach (var (field, value) in new (string, object)[] { ("_owner", owner), ("_listElementUIPrefab", rowPrefab),
-                ("_listPadding", new RectOffset(0, 0, 20, 20)), ("_scrollRectTrans", mask), ("_contentTrans", content),
-                ("_scrollRect", root.GetComponent<ScrollRect>()) })
-                EngineHost.SetField(list, field, value);
-        });
+        Load(() => (owner, list, content) = MakeList<VerticalScrollingPooledList>(rowPrefab, new Vector2(300f, 480f)));
 
         // 480 / 100 rows in view plus 2: seven rows, each where its element belongs.
         void AssertShows(int first, int last)
@@ -79,5 +87,24 @@ public class ScrollingPooledListTests : EngineTest
         content.localPosition = Vector3.zero;
         AssertShows(0, 4);
         Assert.Equal(580f, content.sizeDelta.y);
+    }
+
+    [Fact]
+    public void AHorizontalListsColumnsStandInARowDownTheContentsLeftEdge()
+    {
+        GameObject columnPrefab = EngineHost.CreatePrefab("Column");
+        columnPrefab.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 80f);
+        Owner owner = null;
+        HorizontalList list = null;
+        Load(() => (owner, list, _) = MakeList<HorizontalList>(columnPrefab, new Vector2(480f, 80f)));
+
+        EngineHost.Step();
+        Assert.Equal(7, owner.Shown.Count);
+        Assert.All(owner.Shown, p =>
+        {
+            var rect = p.Key.GetComponent<RectTransform>();
+            Assert.Equal(list.GetElementPosition(p.Value), rect.anchoredPosition.x);
+            Assert.Equal((Vector2.zero, Vector2.up), (rect.anchorMin, rect.anchorMax));
+        });
     }
 }

@@ -281,8 +281,8 @@ namespace PrinoLix {
 
 			if(_pScrollAxis == RectTransform.Axis.Horizontal) {
 				_contentTrans.pivot			= VECTOR2_LEFT;
-				_contentTrans.anchorMin		= VECTOR2_LEFT;
-				_contentTrans.anchorMax		= VECTOR2_BOTTOM_LEFT;
+				_contentTrans.anchorMin		= VECTOR2_BOTTOM_LEFT;
+				_contentTrans.anchorMax		= VECTOR2_TOP_LEFT;
 				_contentTrans.offsetMin		= new Vector2(0f, 0f);
 				_contentTrans.offsetMax		= new Vector2(0f, 0f);
 				_contentTrans.sizeDelta		= new Vector2(_contentTrans.sizeDelta.x, 0f);
@@ -649,8 +649,8 @@ namespace PrinoLix {
 				switch(_pScrollAxis) {
 					case RectTransform.Axis.Horizontal : {
 						rectTrans.pivot			= VECTOR2_LEFT;
-						rectTrans.anchorMin		= VECTOR2_LEFT;
-						rectTrans.anchorMax		= VECTOR2_BOTTOM_LEFT;
+						rectTrans.anchorMin		= VECTOR2_BOTTOM_LEFT;
+						rectTrans.anchorMax		= VECTOR2_TOP_LEFT;
 						rectTrans.offsetMin		= new Vector2(0f, 0f);
 						rectTrans.offsetMax		= new Vector2(0f, 0f);
 						rectTrans.sizeDelta		= new Vector2(rectTrans.sizeDelta.x, 0f);
