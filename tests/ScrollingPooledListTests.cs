@@ -70,6 +70,8 @@ public class ScrollingPooledListTests : EngineTest
         }
         AssertShows(0, 6);
         Assert.Equal(2230f, content.sizeDelta.y);
+        // Stretched across the content's top edge, left to right.
+        Assert.All(owner.Shown.Keys, row => Assert.Equal(Vector2.up, row.GetComponent<RectTransform>().anchorMin));
 
         // Scrolled 420 down: (420 - 20) / (2230 - 480) of the 20 - 7 first indices.
         content.localPosition = new Vector3(0f, 420f, 0f);

@@ -292,7 +292,7 @@ namespace PrinoLix {
 				// The content is pinned to the top, so rows grow downward from y 0. Its length
 				// along the axis is set later by RefreshContentSize.
 				_contentTrans.pivot			= VECTOR2_TOP;
-				_contentTrans.anchorMin		= VECTOR2_TOP;
+				_contentTrans.anchorMin		= VECTOR2_TOP_LEFT;
 				_contentTrans.anchorMax		= VECTOR2_TOP_RIGHT;
 				_contentTrans.offsetMin		= new Vector2(0f, 0f);
 				_contentTrans.offsetMax		= new Vector2(0f, 0f);
@@ -659,7 +659,7 @@ namespace PrinoLix {
 
 					default : {
 						rectTrans.pivot			= VECTOR2_TOP;
-						rectTrans.anchorMin		= VECTOR2_TOP;
+						rectTrans.anchorMin		= VECTOR2_TOP_LEFT;
 						rectTrans.anchorMax		= VECTOR2_TOP_RIGHT;
 						rectTrans.offsetMin		= new Vector2(0f, 0f);
 						rectTrans.offsetMax		= new Vector2(0f, 0f);
