@@ -89,6 +89,9 @@ public class ScrollingPooledListTests : EngineTest
         content.localPosition = Vector3.zero;
         AssertShows(0, 4);
         Assert.Equal(580f, content.sizeDelta.y);
+        // Fewer elements than rows, scrolled to near the end: all five still show.
+        content.localPosition = new Vector3(0f, 60f, 0f);
+        AssertShows(0, 4);
     }
 
     [Fact]

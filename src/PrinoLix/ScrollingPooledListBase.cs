@@ -466,7 +466,8 @@ namespace PrinoLix {
 			int newIdx			= Mathf.RoundToInt(offsetPercentage	// Scaled offset
 												* (_ownerInt._pElementCount		// Total # elements
 												- _activeElementUIs.Count));	// # of UIs to padding # elements
-			SetActiveFirst(newIdx);
+			// With fewer elements than slots the product is negative, and the first stays 0.
+			SetActiveFirst(Mathf.Max(0, newIdx));
 		}
 
 		/// <summary>
