@@ -21,7 +21,7 @@ public class SimpleMathTests : EngineTest
         Assert.Equal(17f, SimpleMathExpression.EvaluateForX("x^2+1", 4f));
         Assert.Equal(6f, SimpleMathExpression.EvaluateForX("2x", 3f));
         Assert.Equal(3f, SimpleMathExpression.EvaluateForX(" x + 1 ", 2f));
-        Assert.Equal(1f, SimpleMathExpression.EvaluateForX("cos(x)", 0f));
+        Assert.Equal(1f, SimpleMathExpression.EvaluateForX("Cos(x)", 0f));
         Assert.Equal(14f, SimpleMathExpression.EvaluateForX("2(3+4)", 0f));
         Assert.Equal(4f, SimpleMathExpression.EvaluateForX("(x)2cos(0)", 2f));
         Assert.True(SimpleMathExpression.TryEvaluate("speed*(2-0,5)/3", Options.PROGRAM, Speed, out float result));

@@ -133,7 +133,7 @@ namespace PrinoLix {
                     else { tokenLen = 0; }
                 }
                 else if (IsOperator(expr, idx, !isExpectingOperand, out tokenLen, out arity)) {
-                    var opStr = expr.Substring(idx, tokenLen);
+                    var opStr = expr.Substring(idx, tokenLen).ToLowerInvariant();
                     // With implicit multiplication, "2(x)" and "2sin(x)" emit "*" before the bracket or function too.
                     if (isImplicitMultiplication && !isExpectingOperand && (opStr == "(" || opStr == "sin" || opStr == "cos")) { onOperator("*", 2); }
                     switch (opStr) {
