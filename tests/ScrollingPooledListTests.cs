@@ -95,16 +95,19 @@ public class ScrollingPooledListTests : EngineTest
     }
 
     [Fact]
-    public void AHorizontalListsColumnsStandInARowDownTheContentsLeftEdge()
+    public void AHorizontalListShowsTheColumnsScrolledIntoViewAnchoredDownItsLeftEdge()
     {
         GameObject columnPrefab = EngineHost.CreatePrefab("Column");
         columnPrefab.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 80f);
         Owner owner = null;
         HorizontalList list = null;
-        Load(() => (owner, list, _) = MakeList<HorizontalList>(columnPrefab, new Vector2(480f, 80f)));
+        RectTransform content = null;
+        Load(() => (owner, list, content) = MakeList<HorizontalList>(columnPrefab, new Vector2(480f, 80f)));
 
+        // Scrolled 420 to the right, the content moves left: (420 - 20) / (2230 - 480) of the 20 - 7 first indices.
+        content.localPosition = new Vector3(-420f, 0f, 0f);
         EngineHost.Step();
-        Assert.Equal(7, owner.Shown.Count);
+        Assert.Equal(Enumerable.Range(3, 7), owner.Shown.Values.OrderBy(i => i));
         Assert.All(owner.Shown, p =>
         {
             var rect = p.Key.GetComponent<RectTransform>();

@@ -446,9 +446,9 @@ namespace PrinoLix {
 			// If the list is empty, then start from zero
 			if(_ownerInt._pElementCount <= 0)			{ SetActiveFirst(0); return; }
 			// If we haven't scrolled then start from 0
-			float offset		= _scrollRectTrans.InverseTransformPoint(_contentTrans.position)[(int)_pScrollAxis];
-			// The offset is the content's position in mask space along the axis. Zero or less
-			// means not scrolled.
+			float offset		= _scrollRectTrans.InverseTransformPoint(_contentTrans.position)[(int)_pScrollAxis] * (_pScrollAxis == RectTransform.Axis.Horizontal ? -1f : 1f);
+			// The offset is the content's position in mask space along the axis, negated for a
+			// horizontal list whose content moves left as it scrolls. Zero or less means not scrolled.
 			if(offset <= 0)								{ SetActiveFirst(0); return; }
 			// If we've scrolled too far, then start from the last rows that fit
 			if(offset >= (_contentTrans.sizeDelta[(int)_pScrollAxis] - _viewportSize))
@@ -460,7 +460,7 @@ namespace PrinoLix {
 			// The scroll fraction is mapped onto (count - slots) first indices. Range 1500-500 =
 			// 1000, offset 420 minus padding 20 gives 0.4. With 20 elements and 7 slots,
 			// round(0.4*13) = 5.
-			float offsetAdjusted= offset - _listPadding.top;
+			float offsetAdjusted= offset - (_pScrollAxis == RectTransform.Axis.Horizontal ? _listPadding.left : _listPadding.top);
 			float offsetPercentage
 								= offsetAdjusted / rangeList;
 			int newIdx			= Mathf.RoundToInt(offsetPercentage	// Scaled offset
