@@ -281,8 +281,8 @@ namespace PrinoLix {
 
 			if(_pScrollAxis == RectTransform.Axis.Horizontal) {
 				_contentTrans.pivot			= VECTOR2_LEFT;
-				_contentTrans.anchorMin		= VECTOR2_LEFT;
-				_contentTrans.anchorMax		= VECTOR2_BOTTOM_LEFT;
+				_contentTrans.anchorMin		= VECTOR2_BOTTOM_LEFT;
+				_contentTrans.anchorMax		= VECTOR2_TOP_LEFT;
 				_contentTrans.offsetMin		= new Vector2(0f, 0f);
 				_contentTrans.offsetMax		= new Vector2(0f, 0f);
 				_contentTrans.sizeDelta		= new Vector2(_contentTrans.sizeDelta.x, 0f);
@@ -292,7 +292,7 @@ namespace PrinoLix {
 				// The content is pinned to the top, so rows grow downward from y 0. Its length
 				// along the axis is set later by RefreshContentSize.
 				_contentTrans.pivot			= VECTOR2_TOP;
-				_contentTrans.anchorMin		= VECTOR2_TOP;
+				_contentTrans.anchorMin		= VECTOR2_TOP_LEFT;
 				_contentTrans.anchorMax		= VECTOR2_TOP_RIGHT;
 				_contentTrans.offsetMin		= new Vector2(0f, 0f);
 				_contentTrans.offsetMax		= new Vector2(0f, 0f);
@@ -446,9 +446,9 @@ namespace PrinoLix {
 			// If the list is empty, then start from zero
 			if(_ownerInt._pElementCount <= 0)			{ SetActiveFirst(0); return; }
 			// If we haven't scrolled then start from 0
-			float offset		= _scrollRectTrans.InverseTransformPoint(_contentTrans.position)[(int)_pScrollAxis];
-			// The offset is the content's position in mask space along the axis. Zero or less
-			// means not scrolled.
+			float offset		= _scrollRectTrans.InverseTransformPoint(_contentTrans.position)[(int)_pScrollAxis] * (_pScrollAxis == RectTransform.Axis.Horizontal ? -1f : 1f);
+			// The offset is the content's position in mask space along the axis, negated for a
+			// horizontal list whose content moves left as it scrolls. Zero or less means not scrolled.
 			if(offset <= 0)								{ SetActiveFirst(0); return; }
 			// If we've scrolled too far, then start from the last rows that fit
 			if(offset >= (_contentTrans.sizeDelta[(int)_pScrollAxis] - _viewportSize))
@@ -460,13 +460,14 @@ namespace PrinoLix {
 			// The scroll fraction is mapped onto (count - slots) first indices. Range 1500-500 =
 			// 1000, offset 420 minus padding 20 gives 0.4. With 20 elements and 7 slots,
 			// round(0.4*13) = 5.
-			float offsetAdjusted= offset - _listPadding.top;
+			float offsetAdjusted= offset - (_pScrollAxis == RectTransform.Axis.Horizontal ? _listPadding.left : _listPadding.top);
 			float offsetPercentage
 								= offsetAdjusted / rangeList;
 			int newIdx			= Mathf.RoundToInt(offsetPercentage	// Scaled offset
 												* (_ownerInt._pElementCount		// Total # elements
 												- _activeElementUIs.Count));	// # of UIs to padding # elements
-			SetActiveFirst(newIdx);
+			// With fewer elements than slots the product is negative, and the first stays 0.
+			SetActiveFirst(Mathf.Max(0, newIdx));
 		}
 
 		/// <summary>
@@ -649,8 +650,8 @@ namespace PrinoLix {
 				switch(_pScrollAxis) {
 					case RectTransform.Axis.Horizontal : {
 						rectTrans.pivot			= VECTOR2_LEFT;
-						rectTrans.anchorMin		= VECTOR2_LEFT;
-						rectTrans.anchorMax		= VECTOR2_BOTTOM_LEFT;
+						rectTrans.anchorMin		= VECTOR2_BOTTOM_LEFT;
+						rectTrans.anchorMax		= VECTOR2_TOP_LEFT;
 						rectTrans.offsetMin		= new Vector2(0f, 0f);
 						rectTrans.offsetMax		= new Vector2(0f, 0f);
 						rectTrans.sizeDelta		= new Vector2(rectTrans.sizeDelta.x, 0f);
@@ -659,7 +660,7 @@ namespace PrinoLix {
 
 					default : {
 						rectTrans.pivot			= VECTOR2_TOP;
-						rectTrans.anchorMin		= VECTOR2_TOP;
+						rectTrans.anchorMin		= VECTOR2_TOP_LEFT;
 						rectTrans.anchorMax		= VECTOR2_TOP_RIGHT;
 						rectTrans.offsetMin		= new Vector2(0f, 0f);
 						rectTrans.offsetMax		= new Vector2(0f, 0f);
