@@ -277,13 +277,20 @@ public class AdTests : EngineTest
         }, tracked);
     }
 
-    /// <summary>The caller's ad handler: answers each show with the result the test gives it.</summary>
+    /// <summary>The caller's ad handler: answers each show with the result the test gives it, or at once with Answer.</summary>
     private class ButtonAdHandler : RewardVideoAdButtonHelper.IRewardVideoAdHandler
     {
         public string Placement;
         public DAdResultCallback Pending;
+        public EAdResult? Answer;
         public bool IsRewardVideoAdReady(string placementID) { return true; }
-        public void ShowRewardVideoAd(string placementID, DAdResultCallback onResult) { Placement = placementID; Pending = onResult; }
+        public void ShowRewardVideoAd(string placementID, DAdResultCallback onResult)
+        {
+            Placement = placementID;
+            Pending = onResult;
+            if (Answer != null)
+                onResult(Answer.Value);
+        }
     }
 
     [Fact]
@@ -304,8 +311,15 @@ public class AdTests : EngineTest
         Assert.Equal("REWARD_VIDEO", handler.Placement);
         Assert.False(button._pButton.interactable);
         handler.Pending(EAdResult.OK_COMPLETED);
-
         Assert.Equal(new[] { EAdResult.OK_COMPLETED }, results);
+
+        // A handler with no ad answers at once; the next press still shows one.
+        handler.Answer = EAdResult.ERROR_NO_AD;
+        button.OnButtonPressed(results.Add);
+        handler.Answer = null;
+        button.OnButtonPressed(results.Add);
+        handler.Pending(EAdResult.OK_COMPLETED);
+        Assert.Equal(new[] { EAdResult.OK_COMPLETED, EAdResult.ERROR_NO_AD, EAdResult.OK_COMPLETED }, results);
     }
 
     /// <summary>Plays the SDK raising one of its events.</summary>

@@ -278,8 +278,9 @@ namespace PrinoLix.Ads
             // The handler always receives OnResult, so analytics fires before the caller's
             // callback runs.
             _onNextResult = onResult;
-            _sRewardVideoAdHandler.ShowRewardVideoAd(_placementID, OnResult);
+            // Set before the handler is called, so that a result it reports at once clears it.
             _isShowingAd = true;
+            _sRewardVideoAdHandler.ShowRewardVideoAd(_placementID, OnResult);
         }
 
         private void OnResult(EAdResult result)
