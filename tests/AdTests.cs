@@ -196,6 +196,9 @@ public class AdTests : EngineTest
     {
         Start();
         Assert.False(AdFacade._pHasUserAge);
+        // 15 is the oldest child age on Android.
+        AdFacade.SetAge(15);
+        Assert.False(AdFacade._pIsPlayerAdultAge);
         AdFacade.SetAge(20);
         EngineHost.Quit();
         EngineHost.Reset();
@@ -203,7 +206,7 @@ public class AdTests : EngineTest
         Assert.Equal(20, AdFacade._pUserAge);
         Assert.True(AdFacade._pIsPlayerAdultAge);
 
-        // Saved 31 days ago: the age is not loaded, and consent is answered without it.
+        // Saved 31 days ago: the age is not loaded, and consent is answered without it, as for a child.
         var record = new JSONObjectNode();
         record.CreateChild("time", DateTime.Now.AddDays(-1));
         record.CreateChild("hasPlayerAge", 20);
@@ -216,6 +219,7 @@ public class AdTests : EngineTest
         Start();
         Assert.False(AdFacade._pHasUserAge);
         Assert.True(AdFacade._pHasPersonalizedAdConsentAnswer);
+        Assert.False(AdFacade._pHasPersonalizedAdConsent);
     }
 
     [Fact]

@@ -542,7 +542,7 @@ namespace PrinoLix.Ads
 			int[] ages = TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.ROW] : K.Ads.PERSONALISED_AD_CONSENT_AGES[EMarket.US];
 			for (int i = 0; i < ages.Length; ++i)
 				if (playerAge <= ages[i]) playerAge = ages[i];
-			PlayerPrefsUtils.SetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT, playerAge < 18);
+			PlayerPrefsUtils.SetBool(SAVE_KEY_PERSONALIZED_AD_CONSENT, playerAge >= 18);
 		}
 
 
@@ -950,20 +950,20 @@ namespace PrinoLix.Ads
         }
 
         /// <summary>
-        /// False when no age is known. The threshold is 15 on ANDROID_ROW and 12 elsewhere, so age
-        /// 13 passes on US but not on ROW.
+        /// False when no age is known. The oldest child age is 15 on ANDROID_ROW and 12 elsewhere, so
+        /// age 13 passes on US but not on ROW.
         /// </summary>
         public static bool _pIsPlayerAdultAge
 		{
 			get
 			{
-				return _pHasUserAge && _pUserAge >= (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US);
+				return _pHasUserAge && _pUserAge > (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US);
 			}
 		}
 
 		public static bool _pShouldAskAdPermission
 		{
-			get { return _pHasUserAge && _pUserAge >= (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US); }
+			get { return _pHasUserAge && _pUserAge > (TargetPlatform.CURRENT == ETargetPlatform.ANDROID ? CHILD_AGE_MAX_ROW : CHILD_AGE_MAX_US); }
 		}
 
 		public bool _pIsInterstitialAdBlocked { get { return _pInterstitialBlockedReason != EInterstitialBlockedReason.NULL; } }

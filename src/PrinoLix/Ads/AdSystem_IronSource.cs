@@ -85,12 +85,12 @@ namespace PrinoLix.Ads
                 
 #if UNITY_IOS
                 if(_isEnableChildAppKeys)
-                    return (_userAge < _maxChildAge) ? _appKey_iOS_Child : _appKey_iOS;
+                    return (_userAge <= _maxChildAge) ? _appKey_iOS_Child : _appKey_iOS;
                 else
                     return _appKey_iOS;
 #elif UNITY_ANDROID
                 if(_isEnableChildAppKeys)
-                    return (_userAge < _maxChildAge) ? _appKeyAndroid_Child : _appKeyAndroid;
+                    return (_userAge <= _maxChildAge) ? _appKeyAndroid_Child : _appKeyAndroid;
                 else
                     return _appKeyAndroid;
 #endif
