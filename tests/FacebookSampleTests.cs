@@ -32,9 +32,8 @@ public class FacebookSampleTests : EngineTest
         MenuBase graph = MakeSample("GraphRequest");
         EngineHost.Step(2);
         Assert.Null(ProfilePic(graph));
-        Assert.Contains(Debug.Errors, e => e.Contains("KeyNotFoundException") && e.Contains("picture"));
+        Assert.Empty(Debug.Errors);
 
-        Debug.Errors.Clear();
         FB.IsLoggedIn = true;
         EngineHost.Step();
         Assert.IsType<Texture2D>(ProfilePic(graph));

@@ -39,6 +39,9 @@ namespace Facebook.Unity.Example {
         private void ProfilePhotoCallback(IGraphResult result)
         {
             Dictionary<string,object> r = Json.Deserialize(result.RawResult) as Dictionary<string,object>;
+            // A failed request, or one that asks for no picture, has none to show.
+            if (r == null || !r.ContainsKey("picture"))
+                return;
             Dictionary<string,object> picture = r["picture"] as Dictionary<string,object>;
             Dictionary<string,object> data = picture["data"] as Dictionary<string,object>;
             string url = data["url"] as string;
