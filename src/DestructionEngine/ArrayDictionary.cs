@@ -59,9 +59,14 @@ namespace DestructionEngine
                 return val;
             }
 
-            // The setter never changes _count. Only Add and Remove keep it in step.
+            // A new key is counted, as Add counts it.
             set
             {
+                if (_dictionary[key]._valid == false)
+                {
+                    ++_count;
+                }
+
                 _dictionary[key]._data = value;
                 _dictionary[key]._valid = true;
             }

@@ -86,8 +86,7 @@ namespace DestructionEngine
                 int idNext = p._idNext;
                 int idPrev = p._idPrev;
 
-                // A previous id of 0 also marks a point as processed. A point whose real previous
-                // id is 0 therefore counts as visited.
+                // A previous id of -2 marks a point as processed; real ids are never negative.
                 bool isNewWire = idPrev == -1;
 
                 // begin new wire
@@ -96,7 +95,7 @@ namespace DestructionEngine
                     wireIdx = p._id;
 
                     // Mark 'em as processed
-                    p._idPrev = 0;
+                    p._idPrev = -2;
 
                     // Store
                     _midPoints[p._id] = p;
@@ -112,7 +111,7 @@ namespace DestructionEngine
                 }
                 else
                 {
-                    p._idPrev = 0;
+                    p._idPrev = -2;
                     _midPoints[p._id] = p;
 
                     // Add wire point
@@ -124,7 +123,7 @@ namespace DestructionEngine
                 found = _midPoints.TryGetValue(idNext, out p);
 
                 // Not interesting path
-                if (found && (p._id == 0 || p._idPrev == 0))
+                if (found && (p._id == 0 || p._idPrev == -2))
                 {
                     // close wire by duplicating last vertex id
 
@@ -136,9 +135,12 @@ namespace DestructionEngine
                 // not a contour
                 if (found == false)
                 {
-                    //reset search
-                    found = _midPoints.TryGetValue(0, out p);
-                    ++wireIdx;
+                    //reset search at the next point not yet processed
+                    do
+                    {
+                        found = ++wireIdx < _pMidPointsCount && _midPoints.TryGetValue(wireIdx, out p);
+                    }
+                    while (found && p._idPrev == -2);
                 }
             }
 
