@@ -211,16 +211,18 @@ public class DestructionTests : EngineTest
     [Fact]
     public void TheContourFindsEveryWireWholeAndItsBufferCountsEachKey()
     {
-        // Midpoint k sits at (k, 0, 0), so the keys run 0 to 5 in the order first seen; a second
+        // Midpoint k sits at (k, 0, 0), so the keys run 0 to 7 in the order first seen; a second
         // sighting gives the previous id (midpoint 1's is 0) and the next midpoint.
         var contour = new Contour();
         contour.AllocateBuffers(4);
         void Add(int key, int id0, int next) { contour.AddTriangle(key, id0, next, new Vector3(key, 0f, 0f), new Vector3(key, 0f, 0f)); }
         Add(0, 100, 2); Add(1, 101, 9); Add(2, 102, 9); Add(3, 103, 5); Add(4, 104, 9); Add(5, 105, 9);
         Add(1, 0, 4); Add(2, 6, 1); Add(4, 7, 11); Add(5, 8, 10);
+        // A wire that comes back to its start.
+        Add(6, 106, 7); Add(7, 107, 9); Add(7, 9, 6);
 
         Assert.True(contour.FindContours());
-        Assert.Equal(new[] { "100>2 102>1 101>4 104>11", "103>5 105>10" },
+        Assert.Equal(new[] { "100>2 102>1 101>4 104>11", "103>5 105>10", "106>7 107>6" },
             contour._contour.Select(w => string.Join(" ", w.Select(e => e.Key + ">" + e.Value))));
 
         var buffer = new ArrayDictionary<int>(4);

@@ -125,9 +125,9 @@ namespace DestructionEngine
                 // Not interesting path
                 if (found && (p._id == 0 || p._idPrev == -2))
                 {
-                    // close wire by duplicating last vertex id
+                    // close wire by duplicating last vertex id; a wire back at its start holds it already
 
-                    wire.Add(p._vertexId, p._idNext);
+                    wire[p._vertexId] = p._idNext;
                     // stop path processing
                     found = false;
                 }
