@@ -196,6 +196,9 @@ public class AdTests : EngineTest
     {
         Start();
         Assert.False(AdFacade._pHasUserAge);
+        // 15 is the oldest child age on Android.
+        AdFacade.SetAge(15);
+        Assert.False(AdFacade._pIsPlayerAdultAge);
         AdFacade.SetAge(20);
         EngineHost.Quit();
         EngineHost.Reset();
@@ -203,7 +206,7 @@ public class AdTests : EngineTest
         Assert.Equal(20, AdFacade._pUserAge);
         Assert.True(AdFacade._pIsPlayerAdultAge);
 
-        // Saved 31 days ago: the age is not loaded, and consent is answered without it.
+        // Saved 31 days ago: the age is not loaded, and consent is answered without it, as for a child.
         var record = new JSONObjectNode();
         record.CreateChild("time", DateTime.Now.AddDays(-1));
         record.CreateChild("hasPlayerAge", 20);
@@ -216,6 +219,7 @@ public class AdTests : EngineTest
         Start();
         Assert.False(AdFacade._pHasUserAge);
         Assert.True(AdFacade._pHasPersonalizedAdConsentAnswer);
+        Assert.False(AdFacade._pHasPersonalizedAdConsent);
     }
 
     [Fact]
@@ -277,13 +281,20 @@ public class AdTests : EngineTest
         }, tracked);
     }
 
-    /// <summary>The caller's ad handler: answers each show with the result the test gives it.</summary>
+    /// <summary>The caller's ad handler: answers each show with the result the test gives it, or at once with Answer.</summary>
     private class ButtonAdHandler : RewardVideoAdButtonHelper.IRewardVideoAdHandler
     {
         public string Placement;
         public DAdResultCallback Pending;
+        public EAdResult? Answer;
         public bool IsRewardVideoAdReady(string placementID) { return true; }
-        public void ShowRewardVideoAd(string placementID, DAdResultCallback onResult) { Placement = placementID; Pending = onResult; }
+        public void ShowRewardVideoAd(string placementID, DAdResultCallback onResult)
+        {
+            Placement = placementID;
+            Pending = onResult;
+            if (Answer != null)
+                onResult(Answer.Value);
+        }
     }
 
     [Fact]
@@ -304,8 +315,15 @@ public class AdTests : EngineTest
         Assert.Equal("REWARD_VIDEO", handler.Placement);
         Assert.False(button._pButton.interactable);
         handler.Pending(EAdResult.OK_COMPLETED);
-
         Assert.Equal(new[] { EAdResult.OK_COMPLETED }, results);
+
+        // A handler with no ad answers at once; the next press still shows one.
+        handler.Answer = EAdResult.ERROR_NO_AD;
+        button.OnButtonPressed(results.Add);
+        handler.Answer = null;
+        button.OnButtonPressed(results.Add);
+        handler.Pending(EAdResult.OK_COMPLETED);
+        Assert.Equal(new[] { EAdResult.OK_COMPLETED, EAdResult.ERROR_NO_AD, EAdResult.OK_COMPLETED }, results);
     }
 
     /// <summary>Plays the SDK raising one of its events.</summary>
