@@ -247,10 +247,11 @@ public partial class ScreenFacade : MonoBehaviour
                 var ss = (SingletonScreenBase)screen;
 
                 // Singletons are keyed by exact runtime type. A second instance of the same type
-                // replaces the first, and the first's GameObject is destroyed.
+                // replaces the first, and the first's GameObject is destroyed and leaves the list.
                 if (_screenSingletons.TryGetValue(ss.GetType(), out var existingScreen)) {
                     Log("duplicate registration for singleton " + ss + ", destroying", existingScreen);
                     Destroy(existingScreen.gameObject);
+                    _screens.Remove(existingScreen);
                     _screenSingletons[ss.GetType()] = ss;
                 }
                 else {

@@ -111,6 +111,27 @@ public class ScreenTests : EngineTest
     }
 
     [Fact]
+    public void AScreenLoadedAgainReplacesTheOneOfItsKind()
+    {
+        ScreenWallOfTextPopup first = null;
+        Load(() =>
+        {
+            NewFacade();
+            first = NewWallOfText();
+        });
+        EngineHost.Step();
+        _facade.ShowScreen(first);
+        Assert.True(EngineHost.StepUntil(() => IsShown(first), 10));
+
+        // The copy takes the first's place; the first is gone, from the active screens too.
+        ScreenBase second = _facade.LoadScreenPrefab(first);
+        EngineHost.Step();
+        Assert.False(first);
+        Assert.Same(second, _facade.GetScreenInstance<ScreenWallOfTextPopup>());
+        _facade.ForEachActiveScreen(s => Assert.True(s));
+    }
+
+    [Fact]
     public void PopupShowsOverAScreenAndTheBackButtonClosesIt()
     {
         ScreenBase a = null;
