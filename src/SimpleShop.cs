@@ -33,7 +33,7 @@ public class SimpleShop : MonoBehaviour
 	[SerializeField]
 	private Sprite ropeIcon;
 
-	[SerializeReference]
+	[SerializeField]
 	private Transform _collectionPointTransform;
 
 	private const float JUMP_TIME = 0.3f;
@@ -211,11 +211,10 @@ public class SimpleShop : MonoBehaviour
 		{
 			if (_startExchangeDelay < 0.3f)
 			{
-				// A random value from 0.5 to 3.5, truncated, gives 0, 1, 2 or 3. Zero draws add
-				// nothing, so the trade waits for a nonzero draw to lift the delay past 0.3 and
-				// then runs on the next stay call.
+				// A random value from 0.5 to 3.5, truncated, gives 0, 1, 2 or 3. The stay time adds
+				// up, so the next trade runs once the player has stayed 0.3 seconds.
 				_exchangeTime = (int) (Random.Range(0.05f, 0.35f) * 10);
-				_startExchangeDelay += _exchangeTime;
+				_startExchangeDelay += Time.deltaTime;
 			}
 			else
 			{

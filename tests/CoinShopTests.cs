@@ -115,8 +115,10 @@ public class CoinShopTests : SmallGameTest
         Assert.False(metal.enabled);
         Assert.Equal(12, Held(GlobalDefines.EResourceType.WOOD));
 
-        // At the counter: 5 wood for 5 coins, again while 5 are left.
+        // At the counter: 5 wood for 5 coins, again while 5 are left, a batch at a time.
         Player.transform.position = new Vector3(10f, 0f, 0f);
+        EngineHost.StepSeconds(0.2f);
+        Assert.Equal(7, Held(GlobalDefines.EResourceType.WOOD));
         EngineHost.StepSeconds(3f);
         Assert.Equal((2, 10), (Held(GlobalDefines.EResourceType.WOOD), CurrencyManager._pCoins));
         Assert.Equal(4, Held(GlobalDefines.EResourceType.METAL));
