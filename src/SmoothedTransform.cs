@@ -68,7 +68,7 @@ public class SmoothedTransform : MonoBehaviour
     }
     private static float SmoothLinear(float valueCurrent, float valueTarget, ESmoothingType smoothType, float smoothParam, float dt)
     {
-        float valueNew = valueTarget;
+        float valueNew = valueCurrent;
         switch (smoothType)
         {
             default:
@@ -93,7 +93,7 @@ public class SmoothedTransform : MonoBehaviour
 
     private static float SmoothAngular(float valueCurrent, float valueTarget, ESmoothingType smoothType, float smoothParam, float dt)
     {
-        float valueNew = valueTarget;
+        float valueNew = valueCurrent;
         switch (smoothType)
         {
             default:

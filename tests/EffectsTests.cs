@@ -22,7 +22,7 @@ public class EffectsTests : EngineTest
                     ("_smoothingSpecPosX", lambda), ("_smoothingSpecRotY", exp));
             }
         });
-        target.SetPositionAndRotation(new Vector3(10f, 0f, 0f), Quaternion.Euler(0f, 10f, 0f));
+        target.SetPositionAndRotation(new Vector3(10f, 5f, 0f), Quaternion.Euler(20f, 10f, 0f));
         foreach (SmoothedTransform f in followers) f.transform.rotation = Quaternion.Euler(0f, 350f, 0f);
         EngineHost.Step();
 
@@ -32,6 +32,8 @@ public class EffectsTests : EngineTest
             Assert.Equal(10f * (1f - Mathf.Exp(-10f * dt)), followers[i].transform.position.x, 3);
             // The short way round: from 350 up through 360 towards 10.
             Assert.Equal(350f + 3f * 20f * dt, followers[i].transform.eulerAngles.y, 2);
+            // The axes left to IGNORE keep the follower's own values.
+            Assert.Equal((0f, 0f), (followers[i].transform.position.y, followers[i].transform.eulerAngles.x));
         }
         Assert.Equal(Vector3.zero, followers[3].transform.position);
     }
