@@ -997,19 +997,14 @@ public class ScreenBase : MonoBehaviour {
 
     private void ApplySafeArea(Rect rect)
     {
-        // Screen width times 1920 / width always comes back to about 1920, so v_width is about
-        // 1920 and v_height about 1080 on any device. For example, width 2400 gives a factor of
-        // 0.8, and 2400 * 0.8 = 1920. Only rect changes the anchors.
-        float scalFactorX = 1920 / (float)Screen.currentResolution.width;
-        float scalFactorY = 1080 / (float)Screen.currentResolution.height;
-        float v_width = Screen.currentResolution.width * scalFactorX;
-        float v_height = Screen.currentResolution.height * scalFactorY;
+        // Anchors are fractions of the screen: the safe area's pixel edges divided by the screen's
+        // size. For example, a 2400 wide screen with a safe area from 100 to 2300 gives 0.04 to
+        // 0.96.
+        float scalFactorX = 1 / (float)Screen.width;
+        float scalFactorY = 1 / (float)Screen.height;
 
-        float anchorX = (v_width - rect.width) / 2;
-        float anchorY = (v_height - rect.height) / 2;
-
-        this._screenSafeRect.anchorMin = new Vector2(rect.x * scalFactorX - anchorX, rect.y * scalFactorY - anchorY);
-        this._screenSafeRect.anchorMax = new Vector2((rect.x + rect.width) * scalFactorX - anchorX, (rect.y + rect.height) * scalFactorY - anchorY);
+        this._screenSafeRect.anchorMin = new Vector2(rect.x * scalFactorX, rect.y * scalFactorY);
+        this._screenSafeRect.anchorMax = new Vector2((rect.x + rect.width) * scalFactorX, (rect.y + rect.height) * scalFactorY);
     }
 
     /// <summary>

@@ -132,6 +132,31 @@ public class ScreenTests : EngineTest
     }
 
     [Fact]
+    public void ASafeRectFitsTheScreenItShowsOn()
+    {
+        ScreenBase a = null;
+        RectTransform safe = null;
+        Load(() =>
+        {
+            NewFacade();
+            a = NewScreen<ScreenBase>("A");
+            safe = new GameObject("Safe", typeof(RectTransform)).GetComponent<RectTransform>();
+            EngineHost.SetField(a, "_screenSafeRect", safe);
+        });
+        EngineHost.Step();
+        (int width, int height) = (Screen.width, Screen.height);
+        try
+        {
+            // Another device's screen: the whole of it is safe, so the rect spans it, anchored 0 to 1.
+            (Screen.width, Screen.height) = (1170, 2532);
+            _facade.ShowScreen(a);
+            Assert.True(EngineHost.StepUntil(() => IsShown(a), 10));
+            Assert.Equal((Vector2.zero, Vector2.one), (safe.anchorMin, safe.anchorMax));
+        }
+        finally { (Screen.width, Screen.height) = (width, height); }
+    }
+
+    [Fact]
     public void PopupShowsOverAScreenAndTheBackButtonClosesIt()
     {
         ScreenBase a = null;
