@@ -385,10 +385,10 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public static Vector3 ScreenPointEdgeClamp(Vector2 screenPos, float edgeBuffer, out float angleDeg, out bool onScreen)
     {
-        // Input 0.25 maps to 0 and 0.5 maps to 0.5, so the inside test accepts inputs 0..0.5 per
-        // axis, which then span the full screen; (0.25, 0.25) gives the screen centre.
-        screenPos *= 2.0f;
-        screenPos -= Vector2.one * 0.5f;
+        // The input is centred, -1..1 per axis as WorldToScreenPointProjected gives it: halved,
+        // the inside test accepts -0.5..0.5, which then spans the full screen; (0, 0) gives the
+        // screen centre.
+        screenPos *= 0.5f;
         var x = screenPos.x;
         var y = screenPos.y;
 
@@ -398,7 +398,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
         if (!inside)
         {
             // Work out an angle that is constant with the rectangle
-            angleDeg = Mathf.Atan(y / x) * Mathf.Rad2Deg;
+            angleDeg = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 
             Vector2 dif;
             if (x > 0.0f)
@@ -407,7 +407,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
             }
             else
             {
-                dif = new Vector2(-x, -y);
+                dif = new Vector2(x, y);
             }
 
 

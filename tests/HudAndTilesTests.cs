@@ -85,6 +85,13 @@ public class HudAndTilesTests : GameTest
         zombie.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 20f;
         EngineHost.Step();
         Assert.False(arrow.GetComponent<UnityEngine.UI.Image>().enabled);
+
+        // A centred point (-1..1 each way) at the edge clamp: the middle is the screen's middle; one far
+        // off to the left is held at the left edge, its angle pointing left.
+        Assert.Equal(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), ScreenGame.ScreenPointEdgeClamp(Vector2.zero, 0f, out _, out bool onScreen));
+        Assert.True(onScreen);
+        Vector3 held = ScreenGame.ScreenPointEdgeClamp(new Vector2(-3f, 0f), 0f, out float angle, out onScreen);
+        Assert.Equal((0f, Screen.height / 2f, 180f, false), (held.x, held.y, angle, onScreen));
     }
 
     [Fact]
