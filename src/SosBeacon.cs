@@ -351,6 +351,7 @@ public class SosBeacon : MonoBehaviour
 			break;
 		case EState.FIXED:
 			_beaconBroken.SetActive(false);
+			_brokenAS.Stop();
 			_beaconFixed.SetActive(true);
 			_fixedAS.Play();
 			_signalPfx.Play();

@@ -111,8 +111,12 @@ public class GameFlowTests : GameTest
         ResourceManager.AddResource(GlobalDefines.EResourceType.WOOD, 100);
         CurrencyManager.AddCoinUI(Vector3.zero, 100);
 
-        // The player at the beacon pays its wood and coins; a helper coming by lends a hand.
+        // The player at the beacon pays its wood and coins; a helper coming by lends a hand. The
+        // broken beacon's hum loops until then.
         SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
+        var hum = (AudioSource)typeof(SosBeacon).GetField("_brokenAS", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(beacon);
+        (hum.clip, hum.loop) = (AudioClip.Create("Hum", 44100, 1, 44100, false), true);
+        hum.Play();
         helper.InitialisePosition(TileOf("R_-1_-1").transform.position);
         ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
         Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 100, 300));
@@ -123,6 +127,7 @@ public class GameFlowTests : GameTest
         // Repaired, the beacon calls the helicopter; everyone boards it and the next level loads.
         Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.HELICOPTER_RESCUE, 150));
         Assert.True(beacon._pIsFixed);
+        Assert.False(hum.isPlaying);
         Assert.True(EngineHost.StepUntil(() => ThePlayer.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED && helper.GetBehaviour() == BehaviourBase.EBehaviour.RESCUED, 150));
         Assert.True(EngineHost.StepUntil(() => GameManager._pGameState == GameManager.EGameState.LOAD_NEXT_LEVEL, 300));
         StepUntilLoaded();
