@@ -58,7 +58,9 @@ public class SpeechBubble : MonoBehaviour
         }
         else
         {
-            if (distToCenter < _closestBubbleDist)
+            // The closest bubble keeps its own distance up to date, so a nearer one, or any once
+            // it is gone, takes its place.
+            if (!_closestBubble || _closestBubble == this || distToCenter < _closestBubbleDist)
             {
                 _closestBubbleDist = distToCenter;
                 _closestBubble = this;
