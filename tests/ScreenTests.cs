@@ -111,6 +111,52 @@ public class ScreenTests : EngineTest
     }
 
     [Fact]
+    public void AScreenLoadedAgainReplacesTheOneOfItsKind()
+    {
+        ScreenWallOfTextPopup first = null;
+        Load(() =>
+        {
+            NewFacade();
+            first = NewWallOfText();
+        });
+        EngineHost.Step();
+        _facade.ShowScreen(first);
+        Assert.True(EngineHost.StepUntil(() => IsShown(first), 10));
+
+        // The copy takes the first's place; the first is gone, from the active screens too.
+        ScreenBase second = _facade.LoadScreenPrefab(first);
+        EngineHost.Step();
+        Assert.False(first);
+        Assert.Same(second, _facade.GetScreenInstance<ScreenWallOfTextPopup>());
+        _facade.ForEachActiveScreen(s => Assert.True(s));
+    }
+
+    [Fact]
+    public void ASafeRectFitsTheScreenItShowsOn()
+    {
+        ScreenBase a = null;
+        RectTransform safe = null;
+        Load(() =>
+        {
+            NewFacade();
+            a = NewScreen<ScreenBase>("A");
+            safe = new GameObject("Safe", typeof(RectTransform)).GetComponent<RectTransform>();
+            EngineHost.SetField(a, "_screenSafeRect", safe);
+        });
+        EngineHost.Step();
+        (int width, int height) = (Screen.width, Screen.height);
+        try
+        {
+            // Another device's screen: the whole of it is safe, so the rect spans it, anchored 0 to 1.
+            (Screen.width, Screen.height) = (1170, 2532);
+            _facade.ShowScreen(a);
+            Assert.True(EngineHost.StepUntil(() => IsShown(a), 10));
+            Assert.Equal((Vector2.zero, Vector2.one), (safe.anchorMin, safe.anchorMax));
+        }
+        finally { (Screen.width, Screen.height) = (width, height); }
+    }
+
+    [Fact]
     public void PopupShowsOverAScreenAndTheBackButtonClosesIt()
     {
         ScreenBase a = null;
