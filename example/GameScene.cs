@@ -424,10 +424,13 @@ public static class GameScene
         BoxCollider reach = beacon.AddComponent<BoxCollider>();
         reach.size = new Vector3(3f * GlobalDefines.TILE_SIZE, 6f, 2f * GlobalDefines.TILE_SIZE);
         reach.isTrigger = true;
+        // The broken beacon hums, on a loop, until it is repaired.
+        AudioSource hum = Child(beacon, "_brokenAS", Vector3.zero).AddComponent<AudioSource>();
+        (hum.clip, hum.loop) = (AudioClip.Create("BeaconHum", 44100, 1, 44100, false), true);
         Fill(beacon.AddComponent<SosBeacon>(), ("_repairRequirements", new[]
         {
             new SosBeacon.RepairRequirement { _repairType = SosBeacon.RepairRequirement.ERepeairRequirementType.RESOURCE, _resourceRepairType = GlobalDefines.EResourceType.WOOD },
-        }), ("_requirementPrefab", RequirementPrefab()));
+        }), ("_requirementPrefab", RequirementPrefab()), ("_brokenAS", hum));
         MakeTile(raft, "L_-2_0", new Vector3(-14f, 0f, 0f), TileSpawner.TileType.Blank, 5);
         MakeTile(raft, "L_2_0", new Vector3(14f, 0f, 0f), TileSpawner.TileType.Blank, 5);
 

@@ -114,9 +114,8 @@ public class GameFlowTests : GameTest
         // The player at the beacon pays its wood and coins; a helper coming by lends a hand. The
         // broken beacon's hum loops until then.
         SosBeacon beacon = Object.FindObjectOfType<SosBeacon>();
-        var hum = (AudioSource)typeof(SosBeacon).GetField("_brokenAS", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(beacon);
-        (hum.clip, hum.loop) = (AudioClip.Create("Hum", 44100, 1, 44100, false), true);
-        hum.Play();
+        AudioSource hum = beacon.GetComponentsInChildren<AudioSource>().Single(a => a.clip && a.clip.name == "BeaconHum");
+        Assert.True(hum.isPlaying);
         helper.InitialisePosition(TileOf("R_-1_-1").transform.position);
         ThePlayer.InitialisePosition(beacon.transform.position + Vector3.up);
         Assert.True(EngineHost.StepUntil(() => CurrencyManager._pCoins < 100, 300));
