@@ -46,7 +46,8 @@ public class UIInputTests : EngineTest
         public void ScreenLosingFocus() { }
         public void ScreenGainedFocus() { }
         public void FocusChanged(DpadUI.IElement oldFocusElement, DpadUI.IElement newFocusElement, Vector2 dir) { }
-        public DpadUI.IElement LookForMatchingLink(int indexFrom, Vector2 prefixDir, Vector2 inDir) { return null; }
+        public DpadUI.IElement Match;
+        public DpadUI.IElement LookForMatchingLink(int indexFrom, Vector2 prefixDir, Vector2 inDir) { return Match; }
     }
 
     private class NavElement : DpadUI.IElement
@@ -96,6 +97,18 @@ public class UIInputTests : EngineTest
         Assert.Equal(new[] { e["left"], e["middle"], e["right"], e["middle"], e["up"], e["middle"] }, changes);
         Assert.Equal(new[] { false, true, false, false }, new[] { e["left"].Focused, e["middle"].Focused, e["right"].Focused, e["up"].Focused });
 
+        // Past the right edge, a pushthrough reaches the element that a panel shown on top matches to it.
+        var panel = new NavScreen { Match = new NavElement { Rect = new Rect(600f, 0f, 100f, 50f) } };
+        ((NavElement)panel.Match).Screen = panel;
+        panel.Items.Add(panel.Match);
+        e["right"].Links.Add(new DpadUI.DirectionalLink { FromElement = e["right"], TargetPushthrough = new DpadUI.ScreenPushthrough(new Rect(600f, 0f, 10f, 50f)) });
+        dpad.OnShowScreen(panel);
+        dpad.OnShowScreenComplete(panel);
+        dpad._pFocusElement = e["right"];
+        dpad.ChangeFocus(Vector2.right);
+        Assert.Same(panel.Match, dpad._pFocusElement);
+
+        dpad.OnExitScreen(panel);
         dpad.OnExitScreen(screen);
         Assert.Equal(0, dpad._pActiveScreenCount);
     }

@@ -428,6 +428,9 @@ namespace PrinoLix
 
             DirectionalLink bestClose = null;
             DirectionalLink bestAllow = null;
+            // The element each reaches: a pushthrough's is the one found on the top screen.
+            IElement bestCloseElem = null;
+            IElement bestAllowElem = null;
             Rect? fromRect = fromElem.GetRect();
             foreach (IDirectionalLink link in fromElem.DirectionalLinks)
             {
@@ -511,7 +514,10 @@ namespace PrinoLix
                 if (linkAngleDeg <= closeAngleMax)
                 {
                     if (bestClose == null || linkAngleDeg < Vector2.Angle(((DirectionalLink)bestClose).DirVec, inDir))
+                    {
                         bestClose = bLink;
+                        bestCloseElem = toElem;
+                    }
                 }
 
                 // Additional search for any other low-angle
@@ -523,6 +529,7 @@ namespace PrinoLix
                                           || distDot > Vector3.Dot(((DirectionalLink)bestAllow).DirVec, inDir))
                     {
                         bestAllow = bLink;
+                        bestAllowElem = toElem;
                     }
                 }
             }
@@ -531,9 +538,9 @@ namespace PrinoLix
             DirectionalLink bestOption = bestClose != null ? bestClose : bestAllow;
             if (bestOption != null)
             {
-                // Return the element if it exists, or the just the screen element anyway
-                // so that active elements on that screen can try and find links to it
-                return bestOption.TargetElement;
+                // Return the element if it exists, or for a pushthrough the element that the top
+                // screen matched to it
+                return bestOption.TargetElement ?? (bestClose != null ? bestCloseElem : bestAllowElem);
             }
 
             return null;
