@@ -111,17 +111,15 @@ namespace PrinoLix.Ads {
             // prepared again before the next show.
             _interstitialState = EAdState.SHOWING;
 
-            System.Action origOnShown = onShown;
-            System.Action origOnContinue = onContinue;
             BeginFullScreenAdGUI("Show Interstitial Ad",
             () => {
-                if (origOnShown != null) {
-                    origOnShown();
+                if (onShown != null) {
+                    onShown();
                 }
             },
             () => {
-                if (origOnContinue != null) {
-                    origOnContinue();
+                if (onContinue != null) {
+                    onContinue();
                 }
 
                 Assert.IsTrue(_interstitialState == EAdState.SHOWING);
@@ -151,20 +149,17 @@ namespace PrinoLix.Ads {
             
             _rewardVideoState = EAdState.SHOWING;
 
-            System.Action origOnShown = onShown;
-            System.Action origOnContinue = onContinue;
-
             // Two panels in sequence. onContinue runs when the first closes, and onComplete only
             // when the "Rewarded!" panel closes.
             BeginFullScreenAdGUI("Show Reward Video Ad",
             () => {
-                if (origOnShown != null) {
-                    origOnShown();
+                if (onShown != null) {
+                    onShown();
                 }
             },
             () => {
-                if (origOnContinue != null) {
-                    origOnContinue();
+                if (onContinue != null) {
+                    onContinue();
                 }
 
                 // This is called from inside EndFullScreenAdGUI after it has cleared the showing
