@@ -591,8 +591,7 @@ namespace PrinoLix.Ads
 
 		private static IAdSystem FindActiveAdSystem<AdSystemT>() where AdSystemT : IAdSystem
 		{
-			var result = _sActiveSystems != null ? _sActiveSystems.Find(s => s is AdSystemT) : null;
-			return result;
+			return _sActiveSystems != null ? _sActiveSystems.Find(s => s is AdSystemT) : null;
 		}
 
 
@@ -1041,9 +1040,7 @@ namespace PrinoLix.Ads
 				return false;
 			}
 
-			var result = ShowPlacement(placementID, onContinue);
-
-			return result;
+			return ShowPlacement(placementID, onContinue);
 		}
 
 
