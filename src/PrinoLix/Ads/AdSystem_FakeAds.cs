@@ -72,7 +72,7 @@ namespace PrinoLix.Ads
 
         private bool IsAdLoaded(AdPlacementDefinition placementDef)
         {
-            return ((IAdSystem)this).IsAdReady(placementDef);
+            return this.IsAdReady(placementDef);
         }
 
         bool IAdSystem.ShowAd(AdPlacementDefinition placementDef, DAdResultCallback onResult)
