@@ -27,8 +27,6 @@ namespace PrinoLix.Ads
 		[CanBeNull]
 		private static bool ShowAd(string placementID, DAdResultCallback onResult)
 		{
-			var localResult = (EAdResult?) null;
-
 			return true;
 		}
 		
