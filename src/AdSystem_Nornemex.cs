@@ -226,7 +226,7 @@ public class AdSystem_Nornemex : AdSystemBase, IAdSystem
         string segmentA = Singleton<AnalyticsManager>.Instance.GetAnalyticsModule().GetAdsUserSegmentA();
         string segmentB = Singleton<AnalyticsManager>.Instance.GetAnalyticsModule().GetAdsUserSegmentB();
 
-        // Type and action go out as enum names, e.g. AdAction.DISPLAY becomes "DISPLAY". For a
+        // Type and action go out as enum names, e.g. AdAction.Show becomes "Show". For a
         // Unity object, this.ToString() gives "<GameObject name> (AdSystem_Nornemex)", so renaming the
         // GameObject changes the reported system name.
         Singleton<AnalyticsFacade>.Instance.TrackAd(this.ToString(), adType.ToString(), action.ToString(), placement, segmentA, segmentB);
