@@ -36,10 +36,10 @@ namespace DestructionEngine
         /// </summary>
         public void AllocateBuffers(int trianglesNum)
         {
-            int maxVerticesZero = trianglesNum * 3;
-            _pMidPointsCount = maxVerticesZero;
-            _midPoints = new ArrayDictionary<MidPoint>(maxVerticesZero);
-            _lsHash = new LSHash(maxVerticesZero);
+            int maxMidPoints = trianglesNum * 3;
+            _pMidPointsCount = maxMidPoints;
+            _midPoints = new ArrayDictionary<MidPoint>(maxMidPoints);
+            _lsHash = new LSHash(maxMidPoints);
         }
 
         public void AddTriangle(int triangleID, int id0, int id1, Vector3 v0, Vector3 v1)
