@@ -42,7 +42,7 @@ namespace DestructionEngine
 				| (options._freezeRotationX ? RigidbodyConstraints.FreezeRotationX : 0)
 				| (options._freezeRotationY ? RigidbodyConstraints.FreezeRotationY : 0)
 				| (options._freezeRotationZ ? RigidbodyConstraints.FreezeRotationZ : 0);
-			Collider collider = meshColliders ? (Collider)this.meshCollider : base.GetComponent<BoxCollider>();
+			Collider collider = meshColliders ? this.meshCollider : base.GetComponent<BoxCollider>();
 			collider.enabled = !options._disableColliders;
 		}
 
