@@ -148,8 +148,7 @@ namespace DestructionEngine
 			for (int i = 0; i < poolSize; i++)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-				Transform transform = gameObject.transform;
-				transform.parent = fragmentParent;
+				gameObject.transform.parent = fragmentParent;
 				Fragment fragment = gameObject.GetComponent<Fragment>();
 				fragment.useMeshCollider = useMeshColliders;
 				fragment.is2dMode = use2dCollision;
