@@ -286,8 +286,7 @@ namespace DestructionEngine
 		public List<Fragment> GetActiveFragments()
 		{
 			var list = new List<Fragment>();
-			var array = this._pool;
-			foreach (Fragment fragment in array)
+			foreach (Fragment fragment in this._pool)
 			{
 				if (fragment.inUse)
 				{
