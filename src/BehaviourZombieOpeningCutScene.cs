@@ -19,7 +19,7 @@ public class BehaviourZombieOpeningCutScene : BehaviourBase
 			component._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
 		}
 		// The coroutine runs on the zombie and stops if its object is disabled or destroyed.
-		base.StartCoroutine(this.PushFingerWhenCaseEnds());
+		base.StartCoroutine(this.ReturnToPoolWhenCutSceneEnds());
 	}
 
 	public BehaviourZombieOpeningCutScene()
@@ -43,7 +43,7 @@ public class BehaviourZombieOpeningCutScene : BehaviourBase
 	/// <summary>
 	/// Waits until the opening cut scene ends, then goes back to the pool.
 	/// </summary>
-	private IEnumerator PushFingerWhenCaseEnds()
+	private IEnumerator ReturnToPoolWhenCutSceneEnds()
 	{
 		yield return new WaitUntil(() => GameManager._pGameState != GameManager.EGameState.OPENING_CUTSCENE);
 		_character.AbortCurrentBehaviour();
