@@ -21,11 +21,10 @@ public class BehaviourZombieSpawn : BehaviourBase
 			component.ToggleNavAgent(false);
 			component.ResetAnimatorParams();
 		}
-		MonoBehaviour component2 = zombie;
 		// Zombies in water use the water spawn. The method is invoked on the zombie after
 		// SPAWN_TIME seconds.
 		string methodName = (zombie._pIsInWater) ? "SpawnZombieInWater" : "SpawnZombieOnGround";
-		component2.Invoke(methodName, SPAWN_TIME);
+		zombie.Invoke(methodName, SPAWN_TIME);
 	}
 
 	public BehaviourZombieSpawn()
