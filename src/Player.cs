@@ -347,14 +347,14 @@ public class Player : CharacterBase {
         if (component != null && !component.enabled) {
             return false;
         }
-        IAttack component2 = obj.GetComponent<IAttack>();
-        if (component2 == null) {
+        IAttack zombieAttack = obj.GetComponent<IAttack>();
+        if (zombieAttack == null) {
             return false;
         }
         // The first Zombie seen for an instance ID is cached, null included. Later calls reuse
         // that entry even if IAttack.Zombie has since changed.
         if (!this._objToZombieLookUpDict.ContainsKey(obj.GetInstanceID())) {
-            this._objToZombieLookUpDict.Add(obj.GetInstanceID(), component2.Zombie);
+            this._objToZombieLookUpDict.Add(obj.GetInstanceID(), zombieAttack.Zombie);
         }
         zombie = this._objToZombieLookUpDict[obj.GetInstanceID()];
         // On a dead zombie this returns false but still hands it back through zombie, so callers
