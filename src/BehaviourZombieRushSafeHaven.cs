@@ -21,10 +21,9 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 		this._prey = (parameters.Length > 0) ? (CharacterBase)parameters[0] : null;
 		this._hangTimer = 0f;
 		// With no safe haven, nothing is rushed and OnUpdate moves nothing.
-		SafeHaven closestBuilding = this._safeHaven;
-		if (closestBuilding != null)
+		if (this._safeHaven != null)
 		{
-			this._nearestTile = closestBuilding.GetNearestTile(base.transform.position);
+			this._nearestTile = this._safeHaven.GetNearestTile(base.transform.position);
 			if (this._nearestTile == null)
 			{
 				return;
@@ -62,10 +61,8 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 		else if (state == BehaviourZombieRushSafeHaven.EState.JUMP_TO_EDGE)
 		{
 			targetCharacter.transform.rotation = Quaternion.RotateTowards(targetCharacter.transform.rotation, this._targetRotation, Time.deltaTime * 360f);
-			Vector3 vector = this._destination - targetCharacter.transform.position;
-			Vector3 normalized = vector.normalized;
 			// 10 units per second, turning at up to 360 degrees per second.
-			targetCharacter.transform.position += normalized * Time.deltaTime * 10f;
+			targetCharacter.transform.position += (this._destination - targetCharacter.transform.position).normalized * Time.deltaTime * 10f;
 			if ((this._destination - base.transform.position).sqrMagnitude <= 1f)
 			{
 				this.SwitchState(BehaviourZombieRushSafeHaven.EState.BOARD_RAFT);
@@ -74,9 +71,7 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 		else if (state == BehaviourZombieRushSafeHaven.EState.FIND_EDGE)
 		{
 			targetCharacter.transform.rotation = Quaternion.RotateTowards(targetCharacter.transform.rotation, this._targetRotation, Time.deltaTime * 360f);
-			Vector3 vector = this._destination - targetCharacter.transform.position;
-			Vector3 normalized2 = vector.normalized;
-			targetCharacter.transform.position += normalized2 * Time.deltaTime * 10f;
+			targetCharacter.transform.position += (this._destination - targetCharacter.transform.position).normalized * Time.deltaTime * 10f;
 			if ((this._destination - base.transform.position).sqrMagnitude <= 1f)
 			{
 				this.SwitchState(BehaviourZombieRushSafeHaven.EState.JUMP_TO_EDGE);
@@ -96,9 +91,7 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 			// Boarding is slower: 180 degrees and 4 units per second. It finishes within about
 			// 0.32 units (squared 0.1).
 			targetCharacter.transform.rotation = Quaternion.RotateTowards(targetCharacter.transform.rotation, this._targetRotation, Time.deltaTime * 180f);
-			Vector3 vector = this._destination - targetCharacter.transform.position;
-			Vector3 normalized3 = vector.normalized;
-			targetCharacter.transform.position += normalized3 * Time.deltaTime * 4f;
+			targetCharacter.transform.position += (this._destination - targetCharacter.transform.position).normalized * Time.deltaTime * 4f;
 			if ((this._destination - targetCharacter.transform.position).sqrMagnitude <= 0.1f)
 			{
 				this.SwitchState(BehaviourZombieRushSafeHaven.EState.BOARDED);
