@@ -181,18 +181,16 @@ public class BehaviourZombieRushSafeHaven : BehaviourBase
 	/// </summary>
 	private void TryAddReachableRaftPosition(Tile tile, Tile neighbour, Vector3 direction)
 	{
-		Vector3 position = tile.transform.position;
-		Vector3 position2 = neighbour.transform.position;
 		// A position with no tile adds nothing.
-		Tile tile2 = this._safeHaven.GetNearestTile(position + LookRotationXZ(direction) * Vector3.forward * -2f);
-		if (tile2 != null)
+		Tile tileBehind = this._safeHaven.GetNearestTile(tile.transform.position + LookRotationXZ(direction) * Vector3.forward * -TILE_POSITION_OFFSET);
+		if (tileBehind != null)
 		{
-			this._reachableRaftPositions.Add(tile2.transform.position);
+			this._reachableRaftPositions.Add(tileBehind.transform.position);
 		}
-		Tile tile3 = this._safeHaven.GetNearestTile(position2 + LookRotationXZ(direction) * Vector3.forward * -2f);
-		if (tile3 != null)
+		Tile neighbourBehind = this._safeHaven.GetNearestTile(neighbour.transform.position + LookRotationXZ(direction) * Vector3.forward * -TILE_POSITION_OFFSET);
+		if (neighbourBehind != null)
 		{
-			this._reachableRaftPositions.Add(tile3.transform.position);
+			this._reachableRaftPositions.Add(neighbourBehind.transform.position);
 		}
 	}
 
