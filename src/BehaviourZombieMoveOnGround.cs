@@ -39,10 +39,8 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			// Turns at most 360 degrees per second; at 0.02 s per frame that is 7.2 degrees.
 			characterBase.transform.rotation = Quaternion.RotateTowards(characterBase.transform.rotation, this._targetRotation, deltaTime * 360f);
-			Vector3 vector = this._destination - characterBase.transform.position;
-			Vector3 normalized = vector.normalized;
 			// Uses Time.deltaTime, not the deltaTime argument.
-			characterBase.transform.position += normalized * Time.deltaTime * this._moveSpeed;
+			characterBase.transform.position += (this._destination - characterBase.transform.position).normalized * Time.deltaTime * this._moveSpeed;
 			// Arrival means within 1 unit; the squared distance is compared against 1.
 			if (this.HasReachedDestination())
 			{
