@@ -401,9 +401,9 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 		else
 		{
 			if (_state == EState.WAIT_FOR_METAL_DROP)
-				UpdateWaitForWoodDrop(deltaTime);
+				UpdateWaitForMetalDrop(deltaTime);
 			if (_state == EState.DROP_METAL)
-				UpdateWoodDrop();
+				UpdateMetalDrop();
 			if (_state == EState.IDLE)
 				UpdateIdle();
 			return;
@@ -450,7 +450,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 		_helper.UpdatePath(_destination, 0f);
 		_helper.FaceTowards(_metalFarm.transform.position, 5f);
 	}
-	private void UpdateWaitForWoodDrop(float deltaTime)
+	private void UpdateWaitForMetalDrop(float deltaTime)
 	{
 		// Chopping starts only once the helper is at the stand spot and no metal is waiting, so drops do not
 		// pile up.
@@ -464,7 +464,7 @@ public class BehaviourHelperWorkMetalFarm : BehaviourBase
 			}
 		}
 	}
-	private void UpdateWoodDrop()
+	private void UpdateMetalDrop()
 	{
 		if (_metalFarm._pIsFull)
 		{
