@@ -83,10 +83,10 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
         UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(Transform));
 		for (int j = 0; j < array.Length; j++)
 		{
-			Transform transform2 = (Transform)array[j];
-			if (!hashSet.Contains(transform2) && transform2.parent == null)
+			Transform rootTransform = (Transform)array[j];
+			if (!hashSet.Contains(rootTransform) && rootTransform.parent == null)
 			{
-				MirevexDebugMenu_SceneHierarchy._rootObjects.Add(new WeakReference(transform2));
+				MirevexDebugMenu_SceneHierarchy._rootObjects.Add(new WeakReference(rootTransform));
 			}
 		}
 
@@ -156,25 +156,25 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		}
 		GameObject gameObject = obj.gameObject;
 		string text = gameObject.name;
-		string text2 = MirevexDebugMenu_SceneHierarchy.GetActiveStateButtonLabel(gameObject);
-		Color white = Color.white;
+		string labelTwoText = MirevexDebugMenu_SceneHierarchy.GetActiveStateButtonLabel(gameObject);
+		Color labelColour = Color.white;
 		// The current object becomes the up button. Clicking it moves to its parent, and a null
 		// parent returns to the root list.
 		if (obj == this._pCurrObj)
 		{
 			text = "^";
-			text2 = "-";
-			white = Color.yellow;
+			labelTwoText = "-";
+			labelColour = Color.yellow;
 		}
 		else if (obj.childCount <= 0)
 		{
 			// Leaves get no on/off label and no arrow, since there is nothing to step into.
-			text2 = "";
+			labelTwoText = "";
 		}
 		MirevexDebugMenu mirevexDebugMenu = new MirevexDebugMenu();
-		mirevexDebugMenu.Construct(this, text, text2, null, false, null);
-		mirevexDebugMenu._menuNameColourOverride = white;
-		mirevexDebugMenu._labelTwoColourOverride = white;
+		mirevexDebugMenu.Construct(this, text, labelTwoText, null, false, null);
+		mirevexDebugMenu._menuNameColourOverride = labelColour;
+		mirevexDebugMenu._labelTwoColourOverride = labelColour;
 
         Action onClickFunc = delegate
         {
@@ -191,8 +191,8 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		// re-pivoted to sit on it.
 		if (obj.childCount > 0)
 		{
-			GameObject gameObject2 = Resources.Load<GameObject>(MirevexDebugMenuButton.FrameName_ViewArrow);
-			mirevexDebugMenuButton.SetButtonStateScriptAndDisable(UnityEngine.Object.Instantiate(gameObject2, mirevexDebugMenuButton._pButtonObj.transform));
+			GameObject framePrefab = Resources.Load<GameObject>(MirevexDebugMenuButton.FrameName_ViewArrow);
+			mirevexDebugMenuButton.SetButtonStateScriptAndDisable(UnityEngine.Object.Instantiate(framePrefab, mirevexDebugMenuButton._pButtonObj.transform));
 			Transform transform = mirevexDebugMenuButton.transform.Find("label1");
 			if (transform != null)
 			{
@@ -217,12 +217,12 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		text = text.Replace("UnityEngine.", "UE.");
 		text = text.Replace("System.", "Sys.");
 		text = text.Replace("Cinemachine.", "C.");
-		string text2 = "~";
-		Color white = Color.white;
+		string labelTwoText = "~";
+		Color labelColour = Color.white;
 		MirevexDebugMenu mirevexDebugMenu = new MirevexDebugMenu();
-		mirevexDebugMenu.Construct(this, text, text2, null, false, null);
-		mirevexDebugMenu._menuNameColourOverride = white;
-		mirevexDebugMenu._labelTwoColourOverride = white;
+		mirevexDebugMenu.Construct(this, text, labelTwoText, null, false, null);
+		mirevexDebugMenu._menuNameColourOverride = labelColour;
+		mirevexDebugMenu._labelTwoColourOverride = labelColour;
 
         Action onClickFunc = delegate
         {
