@@ -162,7 +162,7 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		// parent returns to the root list.
 		if (obj == this._pCurrObj)
 		{
-			text = "^";
+			text = PARENT_BUTTON_LABEL;
 			labelTwoText = "-";
 			labelColour = Color.yellow;
 		}
