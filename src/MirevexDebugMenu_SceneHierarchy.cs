@@ -210,7 +210,6 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 		{
 			return;
 		}
-		GameObject gameObject = comp.gameObject;
 		string text = comp.GetType().ToString();
 		// Shortens type names to fit, e.g. "UnityEngine.RectTransform" becomes "UE.RectTransform".
 		// Replace hits every occurrence, not only a leading prefix.
@@ -289,9 +288,8 @@ public class MirevexDebugMenu_SceneHierarchy : MirevexDebugMenu
 			{
 				this._componentMenu = new MirevexDebugMenu_SystemObject();
 			}
-			MirevexDebugMenu childMenuForButtonConstructor = this;
 			this._componentMenu.SetTarget(comp.GetType().ToString(), comp.GetType(), comp);
-			this._componentMenu.Construct(this, "Variables", "~", MirevexDebugMenu_SceneHierarchy._SpriteRef_OpenArrow._pValue, true, childMenuForButtonConstructor);
+			this._componentMenu.Construct(this, "Variables", "~", MirevexDebugMenu_SceneHierarchy._SpriteRef_OpenArrow._pValue, true, this);
 		}
 	}
 

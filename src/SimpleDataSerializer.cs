@@ -83,9 +83,7 @@ public class SimpleDataSerializer
 
     private static void SerializeKeyValue(string key, string value, char keyValueSeparator, string nullValue, StringBuilder sb)
     {
-        var keySB = sb.Append(key);
-        var keyValueSeparatorSB = keySB.Append(keyValueSeparator);
-        keyValueSeparatorSB.Append(value ?? nullValue);
+        sb.Append(key).Append(keyValueSeparator).Append(value ?? nullValue);
     }
 
     private static void DeserializeRecords(string data, Action<int> setRecordCount, Action<int, int> setPairCount, Action<int, int, string, string> setPair, 
