@@ -132,7 +132,6 @@ public class CullingGroupManager : InitialisationObject
 	{
 		if (_dynamicMembers == null) return;
 
-		bool processed = false;
 		foreach (IDynamicMember member in _dynamicMembers)
 		{
 			if (member == null) continue;
