@@ -5,7 +5,7 @@ namespace PrinoLix
         /// <summary>
         /// The module reads its input from the OverridableInput on its object, added if missing.
         /// </summary>
-        private void override__Awake()
+        private void UseOverridableInput()
         {
             OverridableInput overridableInput = GetComponent<OverridableInput>();
             inputOverride = overridableInput != null ? overridableInput : gameObject.AddComponent<OverridableInput>();

@@ -12,7 +12,7 @@ namespace PrinoLix
         /// </summary>
         protected override void Awake()
         {
-            override__Awake();
+            UseOverridableInput();
         }
     }
 }
