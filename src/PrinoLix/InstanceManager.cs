@@ -136,9 +136,9 @@ namespace PrinoLix
                     list.Add(item);
                 }
             }
-            foreach (InstanceT item2 in list)
+            foreach (InstanceT instanceToDestroy in list)
             {
-                DestroyInstance(item2);
+                DestroyInstance(instanceToDestroy);
             }
         }
 

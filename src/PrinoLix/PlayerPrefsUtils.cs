@@ -24,9 +24,9 @@ namespace PrinoLix
 
         public static ValueT GetStringAsValue<ValueT>(string saveKey, ValueT defaultValue, TryParseValue<ValueT> tryParseFunc)
         {
-            string @string = PlayerPrefs.GetString(saveKey, string.Empty);
+            string savedStr = PlayerPrefs.GetString(saveKey, string.Empty);
             // A missing key, an empty string, or text that fails to parse all give defaultValue.
-            if (!string.IsNullOrEmpty(@string) && tryParseFunc(@string, out ValueT valueOut))
+            if (!string.IsNullOrEmpty(savedStr) && tryParseFunc(savedStr, out ValueT valueOut))
             {
                 return valueOut;
             }

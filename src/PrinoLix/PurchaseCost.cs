@@ -101,10 +101,10 @@ namespace PrinoLix
                 if (spriteArray != null)
                     buttonImage.sprite = spriteArray[0];
                 // Every image in buttonImages must carry a Button, or the next line throws.
-                Button tempBackUButton = buttonImage.GetComponent<Button>();
+                Button purchaseButton = buttonImage.GetComponent<Button>();
                 // Each sprite array needs at least three entries: [0] normal, [1] highlighted and
                 // pressed, [2] disabled.
-                tempBackUButton.spriteState = new SpriteState()
+                purchaseButton.spriteState = new SpriteState()
                 {
                     disabledSprite = (spriteArray == null) ? null : spriteArray[2],
                     highlightedSprite = (spriteArray == null) ? null : spriteArray[1],

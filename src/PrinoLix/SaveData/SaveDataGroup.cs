@@ -1177,7 +1177,7 @@ namespace PrinoLix.SaveData
 
             // Two characters hold the low 12 bits of the save/load sequence, high group first. For
             // example 130 gives indices 2 and 2, and 4096 encodes the same as 0.
-            var episode = new string( new[] {
+            var serializedSequence = new string( new[] {
                 SimpleDataSerializer.Base64OrderPreservingChars[ ( SaveLoadHelperRunner.CurSaveLoadSequence >> 6 ) & 0x3f ],
                 SimpleDataSerializer.Base64OrderPreservingChars[ ( SaveLoadHelperRunner.CurSaveLoadSequence >> 0 ) & 0x3f ],
             } );
@@ -1193,7 +1193,7 @@ namespace PrinoLix.SaveData
                 SimpleDataSerializer.Base64OrderPreservingChars[ (int) ( ( ts >> 16 ) & 0x3f ) ],
             };
 
-            return episode + new string( serializedTime ) + entries;
+            return serializedSequence + new string( serializedTime ) + entries;
         }
 
         private void Deserialize(string serialized)
