@@ -513,7 +513,7 @@ namespace PrinoLix
                 // keep the smallest of these
                 if (linkAngleDeg <= closeAngleMax)
                 {
-                    if (bestClose == null || linkAngleDeg < Vector2.Angle(((DirectionalLink)bestClose).DirVec, inDir))
+                    if (bestClose == null || linkAngleDeg < Vector2.Angle(bestClose.DirVec, inDir))
                     {
                         bestClose = bLink;
                         bestCloseElem = toElem;
@@ -526,7 +526,7 @@ namespace PrinoLix
                     // take the highest dotprod. Could be smarter about choosing the best one
                     // for the allowed area
                     if (bestAllow == null || viewSpaceLinkDir == inDir
-                                          || distDot > Vector3.Dot(((DirectionalLink)bestAllow).DirVec, inDir))
+                                          || distDot > Vector3.Dot(bestAllow.DirVec, inDir))
                     {
                         bestAllow = bLink;
                         bestAllowElem = toElem;

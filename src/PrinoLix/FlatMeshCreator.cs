@@ -49,8 +49,8 @@ namespace PrinoLix
             {
                 // Fraction of the texture the whole grid spans. 300 units over a 512 texture gives
                 // about 0.586, and the step per quad is then min(1/3, 0.586) = 0.333.
-                textureClipping.x = (float)numQuads.x * quadSize.x / (float)((Vector2)textureSize).x;
-                textureClipping.y = (float)numQuads.y * quadSize.y / (float)((Vector2)textureSize).y;
+                textureClipping.x = numQuads.x * quadSize.x / ((Vector2)textureSize).x;
+                textureClipping.y = numQuads.y * quadSize.y / ((Vector2)textureSize).y;
                 textureStep.x = Mathf.Min(textureStep.x, textureClipping.x);
                 textureStep.y = Mathf.Min(textureStep.y, textureClipping.y);
             }

@@ -38,7 +38,7 @@ namespace PrinoLix
                 // Divides by the nominal period, not the elapsed time, so 31 frames in a 0.5 s
                 // period reads as 62 fps. The initial 60 is reported until the first period
                 // completes.
-                _currentFps = (float)_frameCounter / _measurePeriod;
+                _currentFps = _frameCounter / _measurePeriod;
 
                 Reset();
             }

@@ -189,10 +189,10 @@ namespace PrinoLix
             _prefabPool.SetAllocateStrategy(PrefabPool.EAllocateStrategy.kNewOnCreated);
             _prefabPool.SetReclaimStrategy(PrefabPool.EReclaimStrategy.kFreeOnFilled);
             _prefabPool.ReserveMemoryMaximum();
-            // The casts select the private GameObject overloads, which forward to the InstanceT
-            // hooks.
-            _prefabPool.SetOnSetObjStateAllocated((Action<GameObject>)OnSetInstanceStateAllocated);
-            _prefabPool.SetOnSetObjStateFree((Action<GameObject>)OnSetInstanceStateFree);
+            // The private GameObject overloads are the ones taken here; they forward to the
+            // InstanceT hooks.
+            _prefabPool.SetOnSetObjStateAllocated(OnSetInstanceStateAllocated);
+            _prefabPool.SetOnSetObjStateFree(OnSetInstanceStateFree);
         }
 
         private InstanceT AllocateInstance()

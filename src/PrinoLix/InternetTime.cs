@@ -104,7 +104,7 @@ namespace PrinoLix
             }
             else if (_wasPaused)
             {
-                _cachedDeviceTime = _cachedDeviceTime.Add(TimeSpan.FromSeconds(0.0 - (double)Time.realtimeSinceStartup));
+                _cachedDeviceTime = _cachedDeviceTime.Add(TimeSpan.FromSeconds(0.0 - Time.realtimeSinceStartup));
             }
             _wasPaused = pause;
         }

@@ -1204,7 +1204,7 @@ namespace PrinoLix.SaveData
             // Reading restores the shared sequence counter from the first two characters before
             // any entry is parsed.
             SaveLoadHelperRunner.CurSaveLoadSequence =
-                    (int) (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 0 ] ) << 6)
+                    (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 0 ] ) << 6)
                 +         (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 1 ] ) << 0);
 
             // The 8 time-stamp characters are skipped; nothing here reads them back.
