@@ -24,14 +24,12 @@ namespace PrinoLix
         {
             // A double, as a float would hold an OA date of about 45,000 days only to 1/256 of a
             // day (about 5.6 minutes); GetDateTime reads it back to the millisecond.
-            double doubleValue = value.ToOADate();
-            backend.SetValue( key, doubleValue );
+            backend.SetValue( key, value.ToOADate() );
         }
 
         public static void SetDate( this ISaveDataBackend backend, string key, DateTime value )
         {
-            double doubleValue = value.ToOADate();
-            backend.SetValue( key, doubleValue );
+            backend.SetValue( key, value.ToOADate() );
         }
 
         public static float GetFloat( this ISaveDataBackend backend, string key, float defaultValue ) => backend.GetValue( key, defaultValue );

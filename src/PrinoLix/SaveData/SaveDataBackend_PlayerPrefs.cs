@@ -84,8 +84,7 @@ namespace PrinoLix.SaveData
         bool ISaveDataBackend.GetValue(string key, bool defaultValue)
         {
             // The default is mapped to 1 or 0 so that a missing key returns the given bool.
-            int i = PlayerPrefs.GetInt(key, defaultValue ? 1 : 0);
-            return i != 0;
+            return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
         }
 
         double ISaveDataBackend.GetValue(string key, double defaultValue)

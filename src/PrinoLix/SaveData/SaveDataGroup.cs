@@ -908,9 +908,7 @@ namespace PrinoLix.SaveData
                 s_keyListSerializer.AddPair( key, valueStr );
             }
 
-            var serialized = s_keyListSerializer.Serialize();
-
-            return serialized;
+            return s_keyListSerializer.Serialize();
         }
 
         /// <summary>
@@ -953,8 +951,7 @@ namespace PrinoLix.SaveData
                 if( !_pBackend.TryGetString( kd._fullKey, out val ) )
                 {
                     Debug.LogError( LOG_TAG + "ValidateKeyList: Missing entry " + kd._fullKey );
-                    var key = kd._key;
-                    RemoveKeyData(key);
+                    RemoveKeyData(kd._key);
                     w--;
                     continue;
                 }
@@ -965,8 +962,7 @@ namespace PrinoLix.SaveData
                 if( val != val2 )
                 {
                     Debug.LogError( LOG_TAG + "ValidateKeyList: Value mismatch " + val + " != " + val2 );
-                    var key = kd._key;
-                    RemoveKeyData(key);
+                    RemoveKeyData(kd._key);
                     w--;
                     continue;
                 }
@@ -987,8 +983,7 @@ namespace PrinoLix.SaveData
             if( value == null )
                 return null;
 
-            var serializedEntry = SerializeEntry( kd._key, GetValueTypeData( kd._valueType ), value );
-            return serializedEntry;
+            return SerializeEntry( kd._key, GetValueTypeData( kd._valueType ), value );
         }
 
         /// <summary>
