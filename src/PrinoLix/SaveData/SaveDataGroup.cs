@@ -908,9 +908,7 @@ namespace PrinoLix.SaveData
                 s_keyListSerializer.AddPair( key, valueStr );
             }
 
-            var serialized = s_keyListSerializer.Serialize();
-
-            return serialized;
+            return s_keyListSerializer.Serialize();
         }
 
         /// <summary>
@@ -953,8 +951,7 @@ namespace PrinoLix.SaveData
                 if( !_pBackend.TryGetString( kd._fullKey, out val ) )
                 {
                     Debug.LogError( LOG_TAG + "ValidateKeyList: Missing entry " + kd._fullKey );
-                    var key = kd._key;
-                    RemoveKeyData(key);
+                    RemoveKeyData(kd._key);
                     w--;
                     continue;
                 }
@@ -965,8 +962,7 @@ namespace PrinoLix.SaveData
                 if( val != val2 )
                 {
                     Debug.LogError( LOG_TAG + "ValidateKeyList: Value mismatch " + val + " != " + val2 );
-                    var key = kd._key;
-                    RemoveKeyData(key);
+                    RemoveKeyData(kd._key);
                     w--;
                     continue;
                 }
@@ -987,8 +983,7 @@ namespace PrinoLix.SaveData
             if( value == null )
                 return null;
 
-            var serializedEntry = SerializeEntry( kd._key, GetValueTypeData( kd._valueType ), value );
-            return serializedEntry;
+            return SerializeEntry( kd._key, GetValueTypeData( kd._valueType ), value );
         }
 
         /// <summary>
@@ -1177,7 +1172,7 @@ namespace PrinoLix.SaveData
 
             // Two characters hold the low 12 bits of the save/load sequence, high group first. For
             // example 130 gives indices 2 and 2, and 4096 encodes the same as 0.
-            var episode = new string( new[] {
+            var serializedSequence = new string( new[] {
                 SimpleDataSerializer.Base64OrderPreservingChars[ ( SaveLoadHelperRunner.CurSaveLoadSequence >> 6 ) & 0x3f ],
                 SimpleDataSerializer.Base64OrderPreservingChars[ ( SaveLoadHelperRunner.CurSaveLoadSequence >> 0 ) & 0x3f ],
             } );
@@ -1193,7 +1188,7 @@ namespace PrinoLix.SaveData
                 SimpleDataSerializer.Base64OrderPreservingChars[ (int) ( ( ts >> 16 ) & 0x3f ) ],
             };
 
-            return episode + new string( serializedTime ) + entries;
+            return serializedSequence + new string( serializedTime ) + entries;
         }
 
         private void Deserialize(string serialized)
@@ -1204,7 +1199,7 @@ namespace PrinoLix.SaveData
             // Reading restores the shared sequence counter from the first two characters before
             // any entry is parsed.
             SaveLoadHelperRunner.CurSaveLoadSequence =
-                    (int) (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 0 ] ) << 6)
+                    (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 0 ] ) << 6)
                 +         (SimpleDataSerializer.Base64OrderPreservingChars.IndexOf( serialized[ 1 ] ) << 0);
 
             // The 8 time-stamp characters are skipped; nothing here reads them back.
