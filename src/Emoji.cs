@@ -37,11 +37,11 @@ public class Emoji : MonoBehaviour
 	/// </summary>
 	public void ShowEmoji(EEmoji emoji)
 	{
-		EmojiData _d = Array.Find(_emojiData, data => data._emoji == emoji);
+		EmojiData emojiData = Array.Find(_emojiData, data => data._emoji == emoji);
 
 		transform.localScale = Vector3.one;
 
-		if (_d._pfx != null) _d._pfx.SetActive(true);
+		if (emojiData._pfx != null) emojiData._pfx.SetActive(true);
 
 		// The emoji starts at twice its size and shrinks to normal over one second. OutBack
 		// overshoots slightly past 1 before settling.
@@ -51,9 +51,9 @@ public class Emoji : MonoBehaviour
 
 	public void RemoveEmoji()
 	{
-		foreach (EmojiData _d in _emojiData)
+		foreach (EmojiData emojiData in _emojiData)
 		{
-			if (_d._pfx != null) _d._pfx.SetActive(false);
+			if (emojiData._pfx != null) emojiData._pfx.SetActive(false);
 		}
 	}
 }
