@@ -34,7 +34,7 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 
 	private float _delayCountdown;
 
-	private float _creditsScrollSpeed;
+	private float _pendingScrollPixels;
 
 	protected override void OnShowScreen()
 	{
@@ -78,18 +78,18 @@ public class ScreenWallOfTextPopup : ScreenBase<ScreenWallOfTextPopup>
 		else
 		{
 			// 0.00185 seconds is the length of one frame at 542 FPS.
-			_creditsScrollSpeed += AUTO_SCROLL_SPEED * 0.00185f;
+			_pendingScrollPixels += AUTO_SCROLL_SPEED * 0.00185f;
 
 			// Each frame adds 180 * 0.00185 = 0.333, so the content rises one whole pixel about
 			// every third frame, whatever the frame time. The leftover fraction carries over.
-			if (_creditsScrollSpeed >= 1f)
+			if (_pendingScrollPixels >= 1f)
 			{
-				int pixels = Convert.ToInt32(_creditsScrollSpeed);
+				int pixels = Convert.ToInt32(_pendingScrollPixels);
 				Vector3 pos = _scrollRect.content.localPosition;
 				pos.y += pixels;
 				_scrollRect.content.localPosition = pos;
 
-				_creditsScrollSpeed -= pixels;
+				_pendingScrollPixels -= pixels;
 			}
 		}
 
