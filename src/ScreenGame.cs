@@ -85,8 +85,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         go.transform.localScale = Vector3.one;
 
         var slot = go.GetComponent<ResourceSlot>();
-        var rData = GameManager._pInstance.GetResourceIcon(resourceType);
-        slot.Setup(rData, initialAmount);
+        var icon = GameManager._pInstance.GetResourceIcon(resourceType);
+        slot.Setup(icon, initialAmount);
         // Dictionary.Add throws on a duplicate key, so callers check HasResourceSlot first.
         _slotRefs.Add(resourceType, slot);
         return slot;
@@ -118,8 +118,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         var has = _slotRefs.TryGetValue(resourceType, out var slot);
         if (has)
         {
-            var pfx = slot.GetComponent<ReactBounce>();
-            pfx.Bounce();
+            var bounce = slot.GetComponent<ReactBounce>();
+            bounce.Bounce();
         }
         else
         {
@@ -136,8 +136,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         ToggleContent(true);
         OnCoinValueChanged(0);
 
-        var pfx = _coinsRect.GetComponent<ReactBounce>();
-        pfx.Bounce();
+        var bounce = _coinsRect.GetComponent<ReactBounce>();
+        bounce.Bounce();
 
         _currencyIcon.sprite = GetCurrencySprite();
         _currencyIcon.SetNativeSize();
@@ -148,8 +148,8 @@ public class ScreenGame : ScreenBase<ScreenGame>
         ToggleContent(true);
         OnHelpersChanged();
 
-        var pfx = _helpersRect.GetComponent<ReactBounce>();
-        pfx.Bounce();
+        var bounce = _helpersRect.GetComponent<ReactBounce>();
+        bounce.Bounce();
 
         _currencyIcon.sprite = GetHelperSprite();
         _currencyIcon.SetNativeSize();
