@@ -870,7 +870,7 @@ public class ScreenBase : MonoBehaviour {
         decimalProgress = Mathf.Clamp(decimalProgress, 0f, 1f);
 
         // multiply the progress to find the colour segment (if we have 3 colours, then each segment is 50% of the progress)
-        float segmentNormal = 1f / (float)(colours.Length - 1);
+        float segmentNormal = 1f / (colours.Length - 1);
 
         // find where our progress value falls in the set of colours
         float segmentTotal = decimalProgress / segmentNormal;
@@ -887,7 +887,7 @@ public class ScreenBase : MonoBehaviour {
         }
 
         // combine the original decimal with the rounded value to get the missing percentage
-        float progressPercentage = (segmentTotal - (float)roundedSegment);
+        float progressPercentage = (segmentTotal - roundedSegment);
 
         // find the difference between colours we need to change across to reach our destination
         Color colourDelta = colours[roundedSegment + 1] - colours[roundedSegment];
