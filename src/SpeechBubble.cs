@@ -33,8 +33,8 @@ public class SpeechBubble : MonoBehaviour
 
     private void Awake()
     {
-        Color srcColor = _srcText.color = new Color(0.2f, 0.2f, 0.2f);
-        Color destColor = _destText.color = new Color(0.2f, 0.2f, 0.2f);
+        _srcText.color = new Color(0.2f, 0.2f, 0.2f);
+        _destText.color = new Color(0.2f, 0.2f, 0.2f);
         Hide();
     }
 
