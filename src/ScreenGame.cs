@@ -94,8 +94,7 @@ public class ScreenGame : ScreenBase<ScreenGame>
 
     public bool HasResourceSlot(GlobalDefines.EResourceType resourceType)
     {
-        var has = _slotRefs.TryGetValue(resourceType, out var slot);
-        return has;
+        return _slotRefs.TryGetValue(resourceType, out var slot);
     }
 
     public Vector3 GetSlotPosition(GlobalDefines.EResourceType resourceType)
