@@ -580,8 +580,7 @@ public class ScreenBase : MonoBehaviour {
 
     public void ShowPopupOverlay(ScreenBase popupOverlay, Action onShowComplete = null, Action onPopupOverlayEnd = null)
     {
-        ScreenManager pScreenManager = ScreenManager._pInstance;
-        pScreenManager.ShowPopupOverlay(this, popupOverlay, onShowComplete, onPopupOverlayEnd);
+        ScreenManager._pInstance.ShowPopupOverlay(this, popupOverlay, onShowComplete, onPopupOverlayEnd);
     }
 
     public void ShowScreen(ScreenFlow screenFlow, bool isScreenTransition, Action onComplete = null)
