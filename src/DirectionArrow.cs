@@ -14,8 +14,7 @@ public class DirectionArrow : MonoBehaviour
         Vector3 look = Quaternion.LookRotation(dir).eulerAngles;
         Vector3 arrowZRot = look - transform.rotation.eulerAngles;
 
-        Quaternion newRot = Quaternion.Euler(transform.rotation.x, transform.rotation.y, -arrowZRot.y);
-        transform.rotation = newRot;        
+        transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, -arrowZRot.y);
     }
 
     public void SetTarget(Transform newTarget)
