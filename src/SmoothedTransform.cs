@@ -12,7 +12,7 @@ public class SmoothedTransform : MonoBehaviour
         IGNORE,
         NO_SMOOTH,      // do not smooth, apply target transform immediately
         EXP,            // exponential smoothing: A = A + k * (B - A) * dt
-        LAMBDA          // FrameID independent lambda smoothing: A = A + (B - A) * (1 - exp(-k * dt))
+        LAMBDA          // Framerate independent lambda smoothing: A = A + (B - A) * (1 - exp(-k * dt))
     }
 
     [System.Serializable]
