@@ -580,8 +580,7 @@ public class ScreenBase : MonoBehaviour {
 
     public void ShowPopupOverlay(ScreenBase popupOverlay, Action onShowComplete = null, Action onPopupOverlayEnd = null)
     {
-        ScreenManager pScreenManager = ScreenManager._pInstance;
-        pScreenManager.ShowPopupOverlay(this, popupOverlay, onShowComplete, onPopupOverlayEnd);
+        ScreenManager._pInstance.ShowPopupOverlay(this, popupOverlay, onShowComplete, onPopupOverlayEnd);
     }
 
     public void ShowScreen(ScreenFlow screenFlow, bool isScreenTransition, Action onComplete = null)
@@ -870,7 +869,7 @@ public class ScreenBase : MonoBehaviour {
         decimalProgress = Mathf.Clamp(decimalProgress, 0f, 1f);
 
         // multiply the progress to find the colour segment (if we have 3 colours, then each segment is 50% of the progress)
-        float segmentNormal = 1f / (float)(colours.Length - 1);
+        float segmentNormal = 1f / (colours.Length - 1);
 
         // find where our progress value falls in the set of colours
         float segmentTotal = decimalProgress / segmentNormal;
@@ -887,7 +886,7 @@ public class ScreenBase : MonoBehaviour {
         }
 
         // combine the original decimal with the rounded value to get the missing percentage
-        float progressPercentage = (segmentTotal - (float)roundedSegment);
+        float progressPercentage = (segmentTotal - roundedSegment);
 
         // find the difference between colours we need to change across to reach our destination
         Color colourDelta = colours[roundedSegment + 1] - colours[roundedSegment];
