@@ -37,7 +37,7 @@ public class JetEngine : MonoBehaviour
 			return;
 
 		// Update restart timer
-		_restartAfterSafeHavenCooldownTimer = Mathf.Min(2f, _restartAfterSafeHavenCooldownTimer + Time.deltaTime);
+		_restartAfterSafeHavenCooldownTimer = Mathf.Min(RESTART_AFTER_SAFE_HAVEN_COOLDOWN, _restartAfterSafeHavenCooldownTimer + Time.deltaTime);
 
 		// Is game started and we are currently on safe haven?
 		if (!GameManager._pIsInitialised || GameManager._pGameState != GameManager.EGameState.SAFE_HAVEN)

@@ -805,11 +805,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         // The angle falls at 1 per second while hidden and rises at 1.5 per second while shown,
         // clamped to [0, _tiltMaxAngle]. For example, a max of 6 is reached from zero in 4 s.
         if (lockedVisible == false && _currentAngle > 0.0f) {
-            _currentAngle -= Time.deltaTime * 1.0f;
+            _currentAngle -= Time.deltaTime * TILT_REBOUND_SPEED;
             _currentAngle = Mathf.Clamp(_currentAngle, 0.0f, _tiltMaxAngle);
         }
         else if (lockedVisible == true && _currentAngle < _tiltMaxAngle) {
-            _currentAngle += Time.deltaTime * 1.5f;
+            _currentAngle += Time.deltaTime * TILT_SPEED;
             _currentAngle = Mathf.Clamp(_currentAngle, 0.0f, _tiltMaxAngle);
         }
         // Each component of the tilt axis scales the angle, and the result is applied on top of the
