@@ -24,7 +24,7 @@ public class ShopReveal : MonoBehaviour
 
                 // The exchange is the shop, under ShopCoinExchange_DAY, that buys this resource.
                 var shopExchange = GameObject.Find("ShopCoinExchange_DAY");
-                ((UnityEngine.Behaviour) GetShopCoinExchange(shopExchange))
+                GetShopCoinExchange(shopExchange)
                 .enabled = true;
             }
         }
@@ -36,7 +36,7 @@ public class ShopReveal : MonoBehaviour
         {
             // This runs on every exit, even before the unlock.
             var shopExchange = GameObject.Find("ShopCoinExchange_DAY");
-            ((UnityEngine.Behaviour) GetShopCoinExchange(shopExchange))
+            GetShopCoinExchange(shopExchange)
             .enabled = false;
         }
     }

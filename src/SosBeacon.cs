@@ -401,7 +401,7 @@ public class SosBeacon : MonoBehaviour
 			RepairRequirement repairRequirement = _repairRequirements[j];
 			// Coin entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so entry j=2
 			// waits 0.4s.
-			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? 1f : (((float)j + 1f) * 0.1f));
+			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
 			_requirementsReact[j].enabled = false;
 			float delay = 0.1f + num;
 			UnityEngine.Debug.LogFormat("[SosBeacon] {0} _bounceReact[{1}] useCoinDelay {2}", GetInstanceID(), j, true);
