@@ -10,8 +10,6 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using Debug = UnityEngine.Debug;
-using PathfindingNavMesh = UnityEngine.AI.NavMesh;
-using PathCalculateStatus = UnityEngine.AI.NavMeshPathStatus;
 
 /// <summary>
 /// A map tile that is either unlocked, and so on the pathfinding layer, or locked and paid for in
