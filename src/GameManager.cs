@@ -378,10 +378,10 @@ public partial class GameManager : InitialisationObject
   private static bool _extraHelpersCountdownLockedUntilNextArrival;
 
   private static bool _hasShownOpeningCutScene;
-  private static bool _hasShownArriveAtSaveAreaCutScene;
+  private static bool _hasShownArriveAtSafeAreaCutScene;
 
   public static bool _pHasShownOpeningCutScene{ get { return _hasShownOpeningCutScene; } }
-  public static bool _phasShownArriveAtSaveAreaCutScene{ get { return _hasShownArriveAtSaveAreaCutScene; } }
+  public static bool _pHasShownArriveAtSafeAreaCutScene{ get { return _hasShownArriveAtSafeAreaCutScene; } }
   
   public Helicopter _pHelicopter { get { return _helicopter; } }
 
@@ -1547,7 +1547,7 @@ public partial class GameManager : InitialisationObject
     // A level, or the FTUE once its havens come, resumes; home (level 0 at haven 0) is reached by
     // the helicopter, whose arrival is shown once.
     SwitchGameState(!_hasShownOpeningCutScene ? EGameState.OPENING_CUTSCENE : !_pIsFtue || _currentSafeHavenIndex > 0 ? EGameState.RESUME_LEVEL
-      : _hasShownArriveAtSaveAreaCutScene ? EGameState.RESUME_SAFE_AREA : EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
+      : _hasShownArriveAtSafeAreaCutScene ? EGameState.RESUME_SAFE_AREA : EGameState.HELICOPTER_ARRIVE_HOME_SAFE_AREA);
   }
 
   /// <summary>
@@ -2210,7 +2210,7 @@ public partial class GameManager : InitialisationObject
     _currentRaftInListIndex = _shuffledIndexesRafts.IndexOf(_currentRaftIndex);
 
     _hasShownOpeningCutScene = PlayerPrefs.GetInt(SK_SHOWN_OPENING_CUT_SCENE, 0) == 1;
-    _hasShownArriveAtSaveAreaCutScene = PlayerPrefs.GetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, 0) == 1;
+    _hasShownArriveAtSafeAreaCutScene = PlayerPrefs.GetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, 0) == 1;
     _hasSeenLeftForDeadCutscene = PlayerPrefs.GetInt(GlobalDefines.SK_SEEN_LEFT_FOR_DEAD_CUTSCENE, 0) == 1;
 
     Debug.LogWarning("LOAD SAVE: ");
@@ -2239,7 +2239,7 @@ public partial class GameManager : InitialisationObject
     _saveData._raftIndex = _currentRaftIndex;
     _saveData._safeHavenIndex = _currentSafeHavenIndex;
     PlayerPrefs.SetInt(SK_SHOWN_OPENING_CUT_SCENE, _hasShownOpeningCutScene ? 1 : 0);
-    PlayerPrefs.SetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, _hasShownArriveAtSaveAreaCutScene ? 1 : 0);
+    PlayerPrefs.SetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, _hasShownArriveAtSafeAreaCutScene ? 1 : 0);
     PlayerPrefs.SetInt(GlobalDefines.SK_SEEN_LEFT_FOR_DEAD_CUTSCENE, _hasSeenLeftForDeadCutscene ? 1 : 0);
     _saveData.Save();
   }
@@ -2337,7 +2337,7 @@ public partial class GameManager : InitialisationObject
     _helicopter.AnimateIn();
     yield return new WaitForSeconds(CUT_SCENE_SHOT_TIME);
     SetCameraPriority(ECamera.RESCUE_CUT_SCENE_4, 0);
-    _hasShownArriveAtSaveAreaCutScene = true;
+    _hasShownArriveAtSafeAreaCutScene = true;
     PlayerPrefs.SetInt(SK_SHOWN_SAFE_AREA_ARRIVING_CUT_SCENE, 1);
     FadeJoystick(1f, CUT_SCENE_FADE_TIME);
     SwitchGameState(EGameState.HOME_SAFE_AREA);
