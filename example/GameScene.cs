@@ -429,7 +429,7 @@ public static class GameScene
         (hum.clip, hum.loop) = (AudioClip.Create("BeaconHum", 44100, 1, 44100, false), true);
         Fill(beacon.AddComponent<SosBeacon>(), ("_repairRequirements", new[]
         {
-            new SosBeacon.RepairRequirement { _repairType = SosBeacon.RepairRequirement.ERepeairRequirementType.RESOURCE, _resourceRepairType = GlobalDefines.EResourceType.WOOD },
+            new SosBeacon.RepairRequirement { _repairType = SosBeacon.RepairRequirement.ERepairRequirementType.RESOURCE, _resourceRepairType = GlobalDefines.EResourceType.WOOD },
         }), ("_requirementPrefab", RequirementPrefab()), ("_brokenAS", hum));
         MakeTile(raft, "L_-2_0", new Vector3(-14f, 0f, 0f), TileSpawner.TileType.Blank, 5);
         MakeTile(raft, "L_2_0", new Vector3(14f, 0f, 0f), TileSpawner.TileType.Blank, 5);

@@ -25,14 +25,14 @@ public class SosBeacon : MonoBehaviour
 	[Serializable]
 	public class RepairRequirement
 	{
-		public enum ERepeairRequirementType
+		public enum ERepairRequirementType
 		{
 			RESOURCE,
 			COINS,
 			HELPERS
 		}
 
-		public ERepeairRequirementType _repairType;
+		public ERepairRequirementType _repairType;
 
 		public GlobalDefines.EResourceType _resourceRepairType;
 
@@ -152,13 +152,13 @@ public class SosBeacon : MonoBehaviour
 		List<RepairRequirement> list = new List<RepairRequirement>(_repairRequirements);
 		list.Add(new RepairRequirement
 		{
-			_repairType = RepairRequirement.ERepeairRequirementType.COINS,
+			_repairType = RepairRequirement.ERepairRequirementType.COINS,
 			_currentValue = 0,
 			_targetValue = GameManager.NTestMapping.coin_repair_requirement_for_raft[GameManager._p_CurrentRaftIndex]
 		});
 		list.Add(new RepairRequirement
 		{
-			_repairType = RepairRequirement.ERepeairRequirementType.HELPERS,
+			_repairType = RepairRequirement.ERepairRequirementType.HELPERS,
 			_currentValue = 0,
 			_targetValue = _pCurrentHelperCost
 		});
@@ -166,11 +166,11 @@ public class SosBeacon : MonoBehaviour
 		// Breaking at the helper entry is enough because it is appended after the coin entry.
 		for (int i = 0; i < _repairRequirements.Length; i++)
 		{
-			if (_repairRequirements[i]._repairType == RepairRequirement.ERepeairRequirementType.COINS)
+			if (_repairRequirements[i]._repairType == RepairRequirement.ERepairRequirementType.COINS)
 			{
 				_coinRequirement = _repairRequirements[i];
 			}
-			else if (_repairRequirements[i]._repairType == RepairRequirement.ERepeairRequirementType.HELPERS)
+			else if (_repairRequirements[i]._repairType == RepairRequirement.ERepairRequirementType.HELPERS)
 			{
 				_helperRequirement = _repairRequirements[i];
 				break;
@@ -234,7 +234,7 @@ public class SosBeacon : MonoBehaviour
 	{
 		foreach (RepairRequirement requirement in _repairRequirements)
 		{
-			if (requirement._repairType == RepairRequirement.ERepeairRequirementType.RESOURCE && requirement._currentValue < requirement._targetValue && ResourceManager.CanAfford(requirement._resourceRepairType))
+			if (requirement._repairType == RepairRequirement.ERepairRequirementType.RESOURCE && requirement._currentValue < requirement._targetValue && ResourceManager.CanAfford(requirement._resourceRepairType))
 			{
 				RepairWithResource(requirement._resourceRepairType);
 				return;
@@ -376,16 +376,16 @@ public class SosBeacon : MonoBehaviour
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
 			string textDescription;
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE))
 			{
 				textDescription = repairRequirement._resourceRepairType + " x" + repairRequirement._targetValue;
 			}
 			else
 			{
-				textDescription = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? string.Format("x{0}", repairRequirement._targetValue) : string.Format("x{0}", repairRequirement._targetValue));
+				textDescription = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? string.Format("x{0}", repairRequirement._targetValue) : string.Format("x{0}", repairRequirement._targetValue));
 			}
 			GlobalDefines.EResourceType resourceRepairType = repairRequirement._resourceRepairType;
-			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
+			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
 			GameObject gameObject = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
 			_requirementObjs.Add(gameObject);
 			ReactBounce component = gameObject.GetComponent<ReactBounce>();
@@ -401,7 +401,7 @@ public class SosBeacon : MonoBehaviour
 			RepairRequirement repairRequirement = _repairRequirements[j];
 			// Coin entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so entry j=2
 			// waits 0.4s.
-			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
+			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
 			_requirementsReact[j].enabled = false;
 			float delay = 0.1f + num;
 			UnityEngine.Debug.LogFormat("[SosBeacon] {0} _bounceReact[{1}] useCoinDelay {2}", GetInstanceID(), j, true);
@@ -439,7 +439,7 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _repairRequirements.Length; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE) || repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE) || repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				num++;
 			}
@@ -468,7 +468,7 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _numRequirements; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
+			if (!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE))
 			{
 				continue;
 			}
@@ -531,7 +531,7 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _numRequirements; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				_requirementTexts[i].text = "x" + _coinRequirement._targetValue;
 				CurrencyManager.DeductCoins(_coinRequirement._targetValue - _coinRequirement._currentValue);
@@ -608,7 +608,7 @@ public class SosBeacon : MonoBehaviour
 			{
 				continue;
 			}
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
@@ -617,7 +617,7 @@ public class SosBeacon : MonoBehaviour
 				}
 				continue;
 			}
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.HELPERS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.HELPERS))
 			{
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
