@@ -1509,7 +1509,7 @@ public partial class GameManager : InitialisationObject
   {
     InitialiseBiomes();
     Load();
-    InitaliseBlueprints();
+    InitialiseBlueprints();
 
     _currentBiomeParams = _biomeParams[Mathf.Clamp(_currentBiomeIndex, 0, _biomeParams.Length - 1)];
     _currentRaftParams = _currentLevelIndex == 0 ? _raftParamsFtue : _raftParams[Mathf.Clamp(_currentRaftIndex, 0, _raftParams.Length - 1)];
@@ -1573,7 +1573,7 @@ public partial class GameManager : InitialisationObject
   }
 
 
-  private void InitaliseBlueprints()
+  private void InitialiseBlueprints()
   {
     for(int i = 0; i < _defenseTiles.Count; ++i)
     {

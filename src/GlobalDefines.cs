@@ -128,7 +128,7 @@ public static class GlobalDefines
 	public const string AUDIO_SFX_WHOOSH = "WHOOSH";
 	public const string AUDIO_SFX_RAFT_MOVE = "RAFT_MOVE";
 
-	public const string AUDIO_MUSC = "MUSIC";
+	public const string AUDIO_MUSIC = "MUSIC";
 
 	// helpers related
 	public const float HELPER_ROAM_HOME_RAFT_COUNT = 3f;

@@ -80,7 +80,7 @@ public class JetEngine : MonoBehaviour
 				Debug.Log("[JetEngine] Active Gameplay state");
 
 				// Assigned, not multiplied, so entering this state again keeps the same speed.
-				GameManager._pRaft.ApplyJetSpeedMutliplier(_raftSpeedMultiplier);
+				GameManager._pRaft.ApplyJetSpeedMultiplier(_raftSpeedMultiplier);
 				break;
 		}
 	}

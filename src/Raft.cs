@@ -607,7 +607,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   //---------------------------------------------------------------------------
 
-  public void ApplyJetSpeedMutliplier(float speedMultiplier) {
+  public void ApplyJetSpeedMultiplier(float speedMultiplier) {
     _jetSpeedMultiplier = speedMultiplier;
   }
 
@@ -666,7 +666,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
     // The resource a goal asks for is hidden in the inspector and chosen here.
     for (int i = 0; i < _raftGoals.Length; ++i) {
       _raftGoals[i]._pID = i;
-      _raftGoals[i]._targetResourceCollectionType = ChoseRandomResource();
+      _raftGoals[i]._targetResourceCollectionType = ChooseRandomResource();
     }
 
     _currentGoalIndex = Mathf.Clamp(PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_GOAL_INDEX, 0), 0, _raftGoals.Length - 1);
@@ -676,7 +676,7 @@ public class Raft : MonoBehaviour, IWorldResetMember {
 
   //---------------------------------------------------------------------------
 
-  GlobalDefines.EResourceType ChoseRandomResource() {
+  GlobalDefines.EResourceType ChooseRandomResource() {
     int index = Random.Range(0, (int)GlobalDefines.EResourceType.NUM_RESOURCES);
 
     switch (index) {

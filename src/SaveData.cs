@@ -109,7 +109,7 @@ public class SaveData
 	/// <summary>
 	/// True only in a build made with FAMILY_DEMO defined.
 	/// </summary>
-	public static bool IsFfamilyDemo()
+	public static bool IsFamilyDemo()
 	{
 #if FAMILY_DEMO
 		return true;

@@ -458,7 +458,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         }
     }
 
-    public void SetupInherrited(Tile srcTile, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType) {
+    public void SetupInherited(Tile srcTile, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType) {
         // Copies presentation and workbench references only. Id, master, requirements and grid
         // position stay this tile's own.
         _workbenchAttributes = srcTile._workbenchAttributes;
@@ -627,7 +627,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         return result;
     }
 
-    public Tile GetRandomUnlockedNeighbourTile(Tile[] excluedTiles = null) {
+    public Tile GetRandomUnlockedNeighbourTile(Tile[] excludedTiles = null) {
         // With no neighbour list, or no neighbour qualifying, the tile returns itself.
         if (_neighbours == null) {
             return this;
@@ -640,11 +640,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                 continue;
             }
             var isExcluded = false;
-            if (excluedTiles != null) {
-                for (int j = 0; j < excluedTiles.Length; ++j) {
+            if (excludedTiles != null) {
+                for (int j = 0; j < excludedTiles.Length; ++j) {
                     // Exclusion compares local positions, not identity, so any tile at an excluded
                     // local position is skipped.
-                    if (neighbour.transform.localPosition == excluedTiles[j].transform.localPosition) {
+                    if (neighbour.transform.localPosition == excludedTiles[j].transform.localPosition) {
                         isExcluded = true;
                         break;
                     }
@@ -698,7 +698,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         var wasShowing = IsTileLockShowing();
         _tileLocked.ToggleVisual(true);
         _tileLocked.Setup(_runtimeResourceRequirements, _tileSpawner, _isAd);
-        bool anyRequirmentsMet = false;
+        bool anyRequirementsMet = false;
         for (int i = 0; i < _runtimeResourceRequirements.Length; ++i) {
             var requirement = _runtimeResourceRequirements[i];
             if (requirement == null) {
@@ -709,11 +709,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             }
             bool result = ResourceManager.CanAfford(requirement._resourceType);
             if (result) {
-                anyRequirmentsMet = true;
+                anyRequirementsMet = true;
             }
         }
         // A lock coming into view with something the player can pay pops.
-        if (wasShowing == false && rendererVisible && anyRequirmentsMet) {
+        if (wasShowing == false && rendererVisible && anyRequirementsMet) {
             _tileLocked.DoScalePopAnimation();
         }
     }
@@ -731,7 +731,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         }
     }
 
-    public void Lock(bool dispayCanvas = true) {
+    public void Lock(bool displayCanvas = true) {
         // The flag is ignored; this is a plain refresh.
         TryUnlockOrRefreshUI();
     }
