@@ -197,9 +197,9 @@ public class SosBeacon : MonoBehaviour
 				return;
 			}
 			// Only the value 3, written by CompleteRepairRoutine, counts as fixed.
-			int num = PlayerPrefs.GetInt(_pSaveKey, 0);
+			int savedState = PlayerPrefs.GetInt(_pSaveKey, 0);
 			_isInitialised = true;
-			if (num < 3)
+			if (savedState < 3)
 			{
 				SwitchState(EState.BROKEN);
 			}
@@ -386,24 +386,24 @@ public class SosBeacon : MonoBehaviour
 			}
 			GlobalDefines.EResourceType resourceRepairType = repairRequirement._resourceRepairType;
 			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
-			GameObject gameObject = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
-			_requirementObjs.Add(gameObject);
-			ReactBounce component = gameObject.GetComponent<ReactBounce>();
-			component.enabled = true;
-			_requirementsReact.Add(component);
-			gameObject.GetComponentInChildren<Image>().sprite = sprite;
-			TMP_Text componentInChildren = gameObject.GetComponentInChildren<TMP_Text>();
-			componentInChildren.text = textDescription;
-			_requirementTexts.Add(gameObject.GetComponentInChildren<TMP_Text>());
+			GameObject requirementObj = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
+			_requirementObjs.Add(requirementObj);
+			ReactBounce react = requirementObj.GetComponent<ReactBounce>();
+			react.enabled = true;
+			_requirementsReact.Add(react);
+			requirementObj.GetComponentInChildren<Image>().sprite = sprite;
+			TMP_Text label = requirementObj.GetComponentInChildren<TMP_Text>();
+			label.text = textDescription;
+			_requirementTexts.Add(requirementObj.GetComponentInChildren<TMP_Text>());
 		}
 		for (int j = 0; j < _requirementsReact.Count; j++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[j];
 			// Coin entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so entry j=2
 			// waits 0.4s.
-			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
+			float stagger = ((repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
 			_requirementsReact[j].enabled = false;
-			float delay = 0.1f + num;
+			float delay = 0.1f + stagger;
 			UnityEngine.Debug.LogFormat("[SosBeacon] {0} _bounceReact[{1}] useCoinDelay {2}", GetInstanceID(), j, true);
 			_requirementsReact[j].Bounce(delay, 0.8f, 1);
 		}
@@ -464,7 +464,7 @@ public class SosBeacon : MonoBehaviour
 	{
 		bool result = false;
 		string resourceText = resType.ToString();
-		TMP_Text tMP_Text = null;
+		TMP_Text requirementText = null;
 		for (int i = 0; i < _numRequirements; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
@@ -477,7 +477,7 @@ public class SosBeacon : MonoBehaviour
 			{
 				if (_requirementTexts[i] != null)
 				{
-					tMP_Text = _requirementTexts[i];
+					requirementText = _requirementTexts[i];
 				}
 				// A requirement that is already full is clamped to its target and nothing is
 				// spent.
@@ -486,16 +486,16 @@ public class SosBeacon : MonoBehaviour
 					_repairRequirements[i]._currentValue = repairRequirement._targetValue;
 					break;
 				}
-				int num = 0;
+				int held = 0;
 				int requestedAmount = 1;
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
-					num = ResourceManager.GetResourceAmount(resourceRepairType);
-					if (num >= requestedAmount)
+					held = ResourceManager.GetResourceAmount(resourceRepairType);
+					if (held >= requestedAmount)
 					{
 						_repairRequirements[i]._currentValue++;
 						// The label shows the target amount, not the progress.
-						tMP_Text.text = resourceText + " x" + _repairRequirements[i]._targetValue;
+						requirementText.text = resourceText + " x" + _repairRequirements[i]._targetValue;
 						ResourceManager.SpendResource(resType, requestedAmount);
 						_requirementsReact[i].Bounce();
 						Save();
@@ -598,7 +598,7 @@ public class SosBeacon : MonoBehaviour
 		{
 			PlayerPrefs.SetInt(_pSaveKey + i, _repairRequirements[i]._currentValue);
 		}
-		bool flag = false;
+		bool isResourceShort = false;
 		// A short resource entry ends the check without writing the save key. A short coin or
 		// helper entry writes 2 and returns before completion.
 		for (int i = 0; i < _numRequirements; i++)
@@ -626,11 +626,11 @@ public class SosBeacon : MonoBehaviour
 				}
 				continue;
 			}
-			flag = true;
+			isResourceShort = true;
 			break;
 		}
 		// Every requirement met: fixing is over and the repair completes, once.
-		if (!flag && _state == EState.BROKEN && _isFixing)
+		if (!isResourceShort && _state == EState.BROKEN && _isFixing)
 		{
 			StopFixing();
 			StartCoroutine(CompleteRepairRoutine());
