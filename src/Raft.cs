@@ -360,9 +360,9 @@ public class Raft : MonoBehaviour, IWorldResetMember {
       return false;
     }
 
-    int raftDistance = GameManager.NumTilesUnlocked();
+    int numTilesUnlocked = GameManager.NumTilesUnlocked();
     for (int i = 0; i < _boardingCap.Length; ++i) {
-      if (raftDistance < _boardingCap[i]._numTiles) {
+      if (numTilesUnlocked < _boardingCap[i]._numTiles) {
         if (_zombiesOnRaft.Count >= _boardingCap[i]._cap) {
           return false;
         }
