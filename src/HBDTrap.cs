@@ -66,12 +66,12 @@ public class HBDTrap : MonoBehaviour
 			{
 				// Clones copy the template's position, rotation and parent, so moving the template
 				// in the scene moves where the effect appears.
-				GameObject fx = Instantiate(_trapResetFX, _trapResetFX.transform.position, _trapResetFX.transform.rotation, _trapResetFX.transform.parent);
+				Instantiate(_trapResetFX, _trapResetFX.transform.position, _trapResetFX.transform.rotation, _trapResetFX.transform.parent);
 			}
 
 			if (_leavesFX != null)
 			{
-				GameObject fx = Instantiate(_leavesFX, _leavesFX.transform.position, _leavesFX.transform.rotation, _leavesFX.transform.parent);
+				Instantiate(_leavesFX, _leavesFX.transform.position, _leavesFX.transform.rotation, _leavesFX.transform.parent);
 			}
 
 			if (_dustCloudFX != null)
@@ -79,7 +79,7 @@ public class HBDTrap : MonoBehaviour
 				// The template is moved onto the spikes so the clone spawns there, then moved to
 				// the trap's own position rather than back to where it started.
 				_dustCloudFX.transform.position = _spikes.transform.position;
-				GameObject fx = Instantiate(_dustCloudFX, _dustCloudFX.transform.position, _dustCloudFX.transform.rotation, _dustCloudFX.transform.parent);
+				Instantiate(_dustCloudFX, _dustCloudFX.transform.position, _dustCloudFX.transform.rotation, _dustCloudFX.transform.parent);
 				_dustCloudFX.transform.position = transform.position;
 			}
 		}
