@@ -2382,7 +2382,7 @@ public partial class GameManager : InitialisationObject
       GameObject debugObj = new GameObject("debug_fps");
       debugObj.transform.SetParent(GameManager._pInstance.transform);
 
-      TMPro.TextMeshProUGUI fpsUI = debugObj.AddComponent<TMPro.TextMeshProUGUI>();
+      debugObj.AddComponent<TMPro.TextMeshProUGUI>();
       _debugFPSObj = debugObj;
     }
     else

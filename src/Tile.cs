@@ -623,8 +623,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public bool HasValidPathToTarget(Vector3 target, LayerMask layer) {
         // Both ends are raised 0.1 above their points. Any hit on the layer counts as blocked.
         bool wall = Physics.Linecast(_transform.position + new Vector3(0.0f, 0.1f, 0.0f), target + new Vector3(0.0f, 0.1f, 0.0f), layer);
-        bool result = wall == false;
-        return result;
+        return wall == false;
     }
 
     public Tile GetRandomUnlockedNeighbourTile(Tile[] excludedTiles = null) {
@@ -783,8 +782,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         // A tile gated by the home raft's level opens with that level.
         var levelUpTile = GetLevelUpTile();
         var isLevelReached = levelUpTile == null || levelUpTile.GetIsUnlocked();
-        var result = isLevelReached;
-        return result;
+        return isLevelReached;
     }
 
     private void UpdateTilt() {
