@@ -25,14 +25,14 @@ public class SosBeacon : MonoBehaviour
 	[Serializable]
 	public class RepairRequirement
 	{
-		public enum ERepeairRequirementType
+		public enum ERepairRequirementType
 		{
 			RESOURCE,
 			COINS,
 			HELPERS
 		}
 
-		public ERepeairRequirementType _repairType;
+		public ERepairRequirementType _repairType;
 
 		public GlobalDefines.EResourceType _resourceRepairType;
 
@@ -152,13 +152,13 @@ public class SosBeacon : MonoBehaviour
 		List<RepairRequirement> list = new List<RepairRequirement>(_repairRequirements);
 		list.Add(new RepairRequirement
 		{
-			_repairType = RepairRequirement.ERepeairRequirementType.COINS,
+			_repairType = RepairRequirement.ERepairRequirementType.COINS,
 			_currentValue = 0,
 			_targetValue = GameManager.NTestMapping.coin_repair_requirement_for_raft[GameManager._p_CurrentRaftIndex]
 		});
 		list.Add(new RepairRequirement
 		{
-			_repairType = RepairRequirement.ERepeairRequirementType.HELPERS,
+			_repairType = RepairRequirement.ERepairRequirementType.HELPERS,
 			_currentValue = 0,
 			_targetValue = _pCurrentHelperCost
 		});
@@ -166,11 +166,11 @@ public class SosBeacon : MonoBehaviour
 		// Breaking at the helper entry is enough because it is appended after the coin entry.
 		for (int i = 0; i < _repairRequirements.Length; i++)
 		{
-			if (_repairRequirements[i]._repairType == RepairRequirement.ERepeairRequirementType.COINS)
+			if (_repairRequirements[i]._repairType == RepairRequirement.ERepairRequirementType.COINS)
 			{
 				_coinRequirement = _repairRequirements[i];
 			}
-			else if (_repairRequirements[i]._repairType == RepairRequirement.ERepeairRequirementType.HELPERS)
+			else if (_repairRequirements[i]._repairType == RepairRequirement.ERepairRequirementType.HELPERS)
 			{
 				_helperRequirement = _repairRequirements[i];
 				break;
@@ -197,9 +197,9 @@ public class SosBeacon : MonoBehaviour
 				return;
 			}
 			// Only the value 3, written by CompleteRepairRoutine, counts as fixed.
-			int num = PlayerPrefs.GetInt(_pSaveKey, 0);
+			int savedState = PlayerPrefs.GetInt(_pSaveKey, 0);
 			_isInitialised = true;
-			if (num < 3)
+			if (savedState < 3)
 			{
 				SwitchState(EState.BROKEN);
 			}
@@ -234,7 +234,7 @@ public class SosBeacon : MonoBehaviour
 	{
 		foreach (RepairRequirement requirement in _repairRequirements)
 		{
-			if (requirement._repairType == RepairRequirement.ERepeairRequirementType.RESOURCE && requirement._currentValue < requirement._targetValue && ResourceManager.CanAfford(requirement._resourceRepairType))
+			if (requirement._repairType == RepairRequirement.ERepairRequirementType.RESOURCE && requirement._currentValue < requirement._targetValue && ResourceManager.CanAfford(requirement._resourceRepairType))
 			{
 				RepairWithResource(requirement._resourceRepairType);
 				return;
@@ -376,34 +376,34 @@ public class SosBeacon : MonoBehaviour
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
 			string textDescription;
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE))
 			{
 				textDescription = repairRequirement._resourceRepairType + " x" + repairRequirement._targetValue;
 			}
 			else
 			{
-				textDescription = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? string.Format("x{0}", repairRequirement._targetValue) : string.Format("x{0}", repairRequirement._targetValue));
+				textDescription = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? string.Format("x{0}", repairRequirement._targetValue) : string.Format("x{0}", repairRequirement._targetValue));
 			}
 			GlobalDefines.EResourceType resourceRepairType = repairRequirement._resourceRepairType;
-			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
-			GameObject gameObject = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
-			_requirementObjs.Add(gameObject);
-			ReactBounce component = gameObject.GetComponent<ReactBounce>();
-			component.enabled = true;
-			_requirementsReact.Add(component);
-			gameObject.GetComponentInChildren<Image>().sprite = sprite;
-			TMP_Text componentInChildren = gameObject.GetComponentInChildren<TMP_Text>();
-			componentInChildren.text = textDescription;
-			_requirementTexts.Add(gameObject.GetComponentInChildren<TMP_Text>());
+			Sprite sprite = ((!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? GameManager._pInstance.GetResourceIcon(resourceRepairType) : GameManager._pInstance.GetCurrencyIcon(GlobalDefines.ECurrencyType.COIN));
+			GameObject requirementObj = UnityEngine.Object.Instantiate(_requirementPrefab, _requrementParentTransform);
+			_requirementObjs.Add(requirementObj);
+			ReactBounce react = requirementObj.GetComponent<ReactBounce>();
+			react.enabled = true;
+			_requirementsReact.Add(react);
+			requirementObj.GetComponentInChildren<Image>().sprite = sprite;
+			TMP_Text label = requirementObj.GetComponentInChildren<TMP_Text>();
+			label.text = textDescription;
+			_requirementTexts.Add(requirementObj.GetComponentInChildren<TMP_Text>());
 		}
 		for (int j = 0; j < _requirementsReact.Count; j++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[j];
 			// Coin entries get a delay of 1.1s. Others stagger as 0.1 + (j+1)*0.1, so entry j=2
 			// waits 0.4s.
-			float num = ((repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS)) ? 1f : (((float)j + 1f) * 0.1f));
+			float stagger = ((repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS)) ? 1f : ((j + 1f) * 0.1f));
 			_requirementsReact[j].enabled = false;
-			float delay = 0.1f + num;
+			float delay = 0.1f + stagger;
 			UnityEngine.Debug.LogFormat("[SosBeacon] {0} _bounceReact[{1}] useCoinDelay {2}", GetInstanceID(), j, true);
 			_requirementsReact[j].Bounce(delay, 0.8f, 1);
 		}
@@ -439,7 +439,7 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _repairRequirements.Length; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE) || repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE) || repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				num++;
 			}
@@ -464,11 +464,11 @@ public class SosBeacon : MonoBehaviour
 	{
 		bool result = false;
 		string resourceText = resType.ToString();
-		TMP_Text tMP_Text = null;
+		TMP_Text requirementText = null;
 		for (int i = 0; i < _numRequirements; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (!repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.RESOURCE))
+			if (!repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.RESOURCE))
 			{
 				continue;
 			}
@@ -477,7 +477,7 @@ public class SosBeacon : MonoBehaviour
 			{
 				if (_requirementTexts[i] != null)
 				{
-					tMP_Text = _requirementTexts[i];
+					requirementText = _requirementTexts[i];
 				}
 				// A requirement that is already full is clamped to its target and nothing is
 				// spent.
@@ -486,16 +486,16 @@ public class SosBeacon : MonoBehaviour
 					_repairRequirements[i]._currentValue = repairRequirement._targetValue;
 					break;
 				}
-				int num = 0;
+				int held = 0;
 				int requestedAmount = 1;
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
-					num = ResourceManager.GetResourceAmount(resourceRepairType);
-					if (num >= requestedAmount)
+					held = ResourceManager.GetResourceAmount(resourceRepairType);
+					if (held >= requestedAmount)
 					{
 						_repairRequirements[i]._currentValue++;
 						// The label shows the target amount, not the progress.
-						tMP_Text.text = resourceText + " x" + _repairRequirements[i]._targetValue;
+						requirementText.text = resourceText + " x" + _repairRequirements[i]._targetValue;
 						ResourceManager.SpendResource(resType, requestedAmount);
 						_requirementsReact[i].Bounce();
 						Save();
@@ -531,7 +531,7 @@ public class SosBeacon : MonoBehaviour
 		for (int i = 0; i < _numRequirements; i++)
 		{
 			RepairRequirement repairRequirement = _repairRequirements[i];
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				_requirementTexts[i].text = "x" + _coinRequirement._targetValue;
 				CurrencyManager.DeductCoins(_coinRequirement._targetValue - _coinRequirement._currentValue);
@@ -598,7 +598,7 @@ public class SosBeacon : MonoBehaviour
 		{
 			PlayerPrefs.SetInt(_pSaveKey + i, _repairRequirements[i]._currentValue);
 		}
-		bool flag = false;
+		bool isResourceShort = false;
 		// A short resource entry ends the check without writing the save key. A short coin or
 		// helper entry writes 2 and returns before completion.
 		for (int i = 0; i < _numRequirements; i++)
@@ -608,7 +608,7 @@ public class SosBeacon : MonoBehaviour
 			{
 				continue;
 			}
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.COINS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.COINS))
 			{
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
@@ -617,7 +617,7 @@ public class SosBeacon : MonoBehaviour
 				}
 				continue;
 			}
-			if (repairRequirement._repairType.Equals(RepairRequirement.ERepeairRequirementType.HELPERS))
+			if (repairRequirement._repairType.Equals(RepairRequirement.ERepairRequirementType.HELPERS))
 			{
 				if (repairRequirement._currentValue < repairRequirement._targetValue)
 				{
@@ -626,11 +626,11 @@ public class SosBeacon : MonoBehaviour
 				}
 				continue;
 			}
-			flag = true;
+			isResourceShort = true;
 			break;
 		}
 		// Every requirement met: fixing is over and the repair completes, once.
-		if (!flag && _state == EState.BROKEN && _isFixing)
+		if (!isResourceShort && _state == EState.BROKEN && _isFixing)
 		{
 			StopFixing();
 			StartCoroutine(CompleteRepairRoutine());

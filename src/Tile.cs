@@ -10,8 +10,6 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using Debug = UnityEngine.Debug;
-using PathfindingNavMesh = UnityEngine.AI.NavMesh;
-using PathCalculateStatus = UnityEngine.AI.NavMeshPathStatus;
 
 /// <summary>
 /// A map tile that is either unlocked, and so on the pathfinding layer, or locked and paid for in
@@ -460,7 +458,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         }
     }
 
-    public void SetupInherrited(Tile srcTile, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType) {
+    public void SetupInherited(Tile srcTile, TileSpawner.SpawnType spawnType, TileSpawner.TileType tileType) {
         // Copies presentation and workbench references only. Id, master, requirements and grid
         // position stay this tile's own.
         _workbenchAttributes = srcTile._workbenchAttributes;
@@ -625,11 +623,10 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
     public bool HasValidPathToTarget(Vector3 target, LayerMask layer) {
         // Both ends are raised 0.1 above their points. Any hit on the layer counts as blocked.
         bool wall = Physics.Linecast(_transform.position + new Vector3(0.0f, 0.1f, 0.0f), target + new Vector3(0.0f, 0.1f, 0.0f), layer);
-        bool result = wall == false;
-        return result;
+        return wall == false;
     }
 
-    public Tile GetRandomUnlockedNeighbourTile(Tile[] excluedTiles = null) {
+    public Tile GetRandomUnlockedNeighbourTile(Tile[] excludedTiles = null) {
         // With no neighbour list, or no neighbour qualifying, the tile returns itself.
         if (_neighbours == null) {
             return this;
@@ -642,11 +639,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
                 continue;
             }
             var isExcluded = false;
-            if (excluedTiles != null) {
-                for (int j = 0; j < excluedTiles.Length; ++j) {
+            if (excludedTiles != null) {
+                for (int j = 0; j < excludedTiles.Length; ++j) {
                     // Exclusion compares local positions, not identity, so any tile at an excluded
                     // local position is skipped.
-                    if (neighbour.transform.localPosition == excluedTiles[j].transform.localPosition) {
+                    if (neighbour.transform.localPosition == excludedTiles[j].transform.localPosition) {
                         isExcluded = true;
                         break;
                     }
@@ -700,7 +697,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         var wasShowing = IsTileLockShowing();
         _tileLocked.ToggleVisual(true);
         _tileLocked.Setup(_runtimeResourceRequirements, _tileSpawner, _isAd);
-        bool anyRequirmentsMet = false;
+        bool anyRequirementsMet = false;
         for (int i = 0; i < _runtimeResourceRequirements.Length; ++i) {
             var requirement = _runtimeResourceRequirements[i];
             if (requirement == null) {
@@ -711,11 +708,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
             }
             bool result = ResourceManager.CanAfford(requirement._resourceType);
             if (result) {
-                anyRequirmentsMet = true;
+                anyRequirementsMet = true;
             }
         }
         // A lock coming into view with something the player can pay pops.
-        if (wasShowing == false && rendererVisible && anyRequirmentsMet) {
+        if (wasShowing == false && rendererVisible && anyRequirementsMet) {
             _tileLocked.DoScalePopAnimation();
         }
     }
@@ -733,7 +730,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         }
     }
 
-    public void Lock(bool dispayCanvas = true) {
+    public void Lock(bool displayCanvas = true) {
         // The flag is ignored; this is a plain refresh.
         TryUnlockOrRefreshUI();
     }
@@ -785,8 +782,7 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         // A tile gated by the home raft's level opens with that level.
         var levelUpTile = GetLevelUpTile();
         var isLevelReached = levelUpTile == null || levelUpTile.GetIsUnlocked();
-        var result = isLevelReached;
-        return result;
+        return isLevelReached;
     }
 
     private void UpdateTilt() {
@@ -805,11 +801,11 @@ public class Tile : MonoBehaviour, CullingGroupManager.IDynamicMember {
         // The angle falls at 1 per second while hidden and rises at 1.5 per second while shown,
         // clamped to [0, _tiltMaxAngle]. For example, a max of 6 is reached from zero in 4 s.
         if (lockedVisible == false && _currentAngle > 0.0f) {
-            _currentAngle -= Time.deltaTime * 1.0f;
+            _currentAngle -= Time.deltaTime * TILT_REBOUND_SPEED;
             _currentAngle = Mathf.Clamp(_currentAngle, 0.0f, _tiltMaxAngle);
         }
         else if (lockedVisible == true && _currentAngle < _tiltMaxAngle) {
-            _currentAngle += Time.deltaTime * 1.5f;
+            _currentAngle += Time.deltaTime * TILT_SPEED;
             _currentAngle = Mathf.Clamp(_currentAngle, 0.0f, _tiltMaxAngle);
         }
         // Each component of the tilt axis scales the angle, and the result is applied on top of the
