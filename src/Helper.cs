@@ -1,10 +1,7 @@
 using UnityEngine;
 
-// Token: 0x020000E3 RID: 227
 public class Helper : CharacterBase
 {
-	// Token: 0x1700011B RID: 283
-	// (get) Token: 0x0600065D RID: 1629 RVA: 0x0126C4FC File Offset: 0x0126C4FC
 	public bool _pIsPoweringWheel
 	{
 		get
@@ -13,8 +10,6 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x1700011C RID: 284
-	// (get) Token: 0x0600065E RID: 1630 RVA: 0x0126C504 File Offset: 0x0126C504
 	public bool _pIsAtTownHall
 	{
 		get
@@ -23,8 +18,6 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x1700011D RID: 285
-	// (get) Token: 0x0600065F RID: 1631 RVA: 0x0126C50C File Offset: 0x0126C50C
 	public bool _pVisitedTownHall
 	{
 		get
@@ -33,8 +26,6 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x1700011E RID: 286
-	// (get) Token: 0x06000660 RID: 1632 RVA: 0x0126C514 File Offset: 0x0126C514
 	public int _pLeaveTownHallTime
 	{
 		get
@@ -43,7 +34,6 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x06000661 RID: 1633 RVA: 0x0126C51C File Offset: 0x0126C51C
 	protected override void Awake()
 	{
 		base.Awake();
@@ -80,7 +70,6 @@ public class Helper : CharacterBase
 		ToggleHelpActive(false);
 	}
 
-	// Token: 0x06000662 RID: 1634 RVA: 0x0126CB54 File Offset: 0x0126CB54
 	private void OnDestroy()
 	{
 		if (_animationEvents != null)
@@ -89,7 +78,6 @@ public class Helper : CharacterBase
 			GameManager._pHelpersOnRaft.Remove(this);
 	}
 
-	// Token: 0x06000663 RID: 1635 RVA: 0x0126CC40 File Offset: 0x0126CC40
 	public override void OnBehaviourStart(BehaviourBase.EBehaviour behaviour)
 	{
 		// Each job shows its tool.
@@ -99,7 +87,6 @@ public class Helper : CharacterBase
 		_isPoweringWheel = behaviour == BehaviourBase.EBehaviour.POWERING_WHEEL || behaviour == BehaviourBase.EBehaviour.HELPER_WORK_WHEEL;
 	}
 
-	// Token: 0x06000664 RID: 1636 RVA: 0x0126CD30 File Offset: 0x0126CD30
 	public override void OnBehaviourFinish(BehaviourBase.EBehaviour behaviour)
 	{
 		_isPoweringWheel = false;
@@ -137,19 +124,16 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x06000665 RID: 1637 RVA: 0x0126CD88 File Offset: 0x0126CD88
 	public void WalkFastSpeed()
 	{
 		SetNavAgentSpeed(_baseMoveSpeed * FAST_SPEED_MULTIPLIER);
 	}
 
-	// Token: 0x06000666 RID: 1638 RVA: 0x0126CD9C File Offset: 0x0126CD9C
 	public void WalkNormalSpeed()
 	{
 		SetNavAgentSpeed(_baseMoveSpeed);
 	}
 
-	// Token: 0x06000667 RID: 1639 RVA: 0x0126CDA8 File Offset: 0x0126CDA8
 	public void Initialise(BehaviourBase.EBehaviour initialBehaviour)
 	{
 		AbortCurrentBehaviour();
@@ -157,7 +141,6 @@ public class Helper : CharacterBase
 		TryStartBehaviour(initialBehaviour);
 	}
 
-	// Token: 0x06000668 RID: 1640 RVA: 0x0126CDB8 File Offset: 0x0126CDB8
 	public void ExitTownHall()
 	{
 		TownHall townHall = FindObjectOfType<TownHall>();
@@ -169,7 +152,6 @@ public class Helper : CharacterBase
 		TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
 	}
 
-	// Token: 0x06000669 RID: 1641 RVA: 0x0126CED4 File Offset: 0x0126CED4
 	public void EnterTownHall()
 	{
 		AbortCurrentBehaviour();
@@ -180,7 +162,6 @@ public class Helper : CharacterBase
 		VisitTownHall();
 	}
 
-	// Token: 0x0600066A RID: 1642 RVA: 0x0126CF84 File Offset: 0x0126CF84
 	public void VisitTownHall()
 	{
 		_hasVisitedTownHall = true;
@@ -189,14 +170,12 @@ public class Helper : CharacterBase
 			homeRaft.OnHelperVisitTownHall();
 	}
 
-	// Token: 0x0600066B RID: 1643 RVA: 0x0126CF90 File Offset: 0x0126CF90
 	public void DropTrapLeaves(bool drop = true)
 	{
 		if (_leavesDropPfx != null)
 			_leavesDropPfx.SetActive(drop);
 	}
 
-	// Token: 0x0600066C RID: 1644 RVA: 0x0126CFB0 File Offset: 0x0126CFB0
 	public override void Kill()
 	{
 		if (_isDead)
@@ -213,62 +192,53 @@ public class Helper : CharacterBase
 		gameObject.SetActive(false);
 	}
 
-	// Token: 0x0600066D RID: 1645 RVA: 0x0126C9A4 File Offset: 0x0126C9A4
 	public void ToggleBatActive(bool isActive)
 	{
 		if (_bat != null)
 			_bat.SetActive(isActive);
 	}
 
-	// Token: 0x0600066E RID: 1646 RVA: 0x0126D064 File Offset: 0x0126D064
 	public void ToggleAxeActive(bool isActive)
 	{
 		if (_axe != null)
 			_axe.SetActive(isActive);
 	}
 
-	// Token: 0x0600066F RID: 1647 RVA: 0x0126D148 File Offset: 0x0126D148
 	public void ToggleHammerActive(bool isActive)
 	{
 		if (_hammer != null)
 			_hammer.SetActive(isActive);
 	}
 
-	// Token: 0x06000670 RID: 1648 RVA: 0x0126D22C File Offset: 0x0126D22C
 	public void ToggleJacketActive(bool isActive)
 	{
 		if (_jacket != null)
 			_jacket.SetActive(isActive);
 	}
 
-	// Token: 0x06000671 RID: 1649 RVA: 0x0126CA84 File Offset: 0x0126CA84
 	public void ToggleHelpActive(bool isActive)
 	{
 		if (_help != null)
 			_help.SetActive(isActive);
 	}
 
-	// Token: 0x06000672 RID: 1650 RVA: 0x0126D24C File Offset: 0x0126D24C
 	public bool IsShowingHelp()
 	{
 		return _help != null && _help.activeSelf;
 	}
 
-	// Token: 0x06000673 RID: 1651 RVA: 0x0126D2E0 File Offset: 0x0126D2E0
 	private void OnWorldResetBegin()
 	{
 		_wasAgentEnabledBeforeReset = _navMeshAgent != null && _navMeshAgent.enabled;
 		ToggleNavAgent(false);
 	}
 
-	// Token: 0x06000674 RID: 1652 RVA: 0x0126D394 File Offset: 0x0126D394
 	private void OnWorldResetEnd()
 	{
 		if (_wasAgentEnabledBeforeReset)
 			ToggleNavAgent(true);
 	}
 
-	// Token: 0x06000675 RID: 1653 RVA: 0x0126D458 File Offset: 0x0126D458
 	private void OnAttack()
 	{
 		if (_enemy == null || _enemy._pIsDead)
@@ -277,7 +247,6 @@ public class Helper : CharacterBase
 		_enemy.TakeDamage(BAT_DAMAGE, this);
 	}
 
-	// Token: 0x06000676 RID: 1654 RVA: 0x0126D510 File Offset: 0x0126D510
 	public override void TakeDamage(int damage, CharacterBase attacker)
 	{
 		base.TakeDamage(damage, attacker);
@@ -294,56 +263,41 @@ public class Helper : CharacterBase
 		}
 	}
 
-	// Token: 0x0400051B RID: 1307
 	private const string DEBUG_LOG_PREFIX = "[Helper] ";
 
-	// Token: 0x0400051C RID: 1308
 	[SerializeField]
 	private GameObject _deathPfx;
 
-	// Token: 0x0400051D RID: 1309
 	[SerializeField]
 	private GameObject _bat;
 
-	// Token: 0x0400051E RID: 1310
 	[SerializeField]
 	private GameObject _axe;
 
-	// Token: 0x0400051F RID: 1311
 	[SerializeField]
 	private GameObject _hammer;
 
-	// Token: 0x04000520 RID: 1312
 	[SerializeField]
 	private GameObject _jacket;
 
-	// Token: 0x04000521 RID: 1313
 	[SerializeField]
 	private GameObject _help;
 
-	// Token: 0x04000522 RID: 1314
 	[SerializeField]
 	private GameObject _leavesDropPfx;
 
-	// Token: 0x04000523 RID: 1315
 	private AnimationEvents _animationEvents;
 
-	// Token: 0x04000524 RID: 1316
 	private bool _isPoweringWheel;
 
-	// Token: 0x04000525 RID: 1317
 	private bool _wasAgentEnabledBeforeReset;
 
-	// Token: 0x04000526 RID: 1318
 	private bool _isAtTownhall;
 
-	// Token: 0x04000527 RID: 1319
 	private bool _hasVisitedTownHall;
 
-	// Token: 0x04000528 RID: 1320
 	private int _timeToLeaveTownHall;
 
-	// Token: 0x04000529 RID: 1321
 	private float _baseMoveSpeed;
 
 	private bool _isDead;

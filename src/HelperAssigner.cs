@@ -1,10 +1,7 @@
 using UnityEngine;
 
-// Token: 0x020000E4 RID: 228
 public class HelperAssigner : MonoBehaviour
 {
-	// Token: 0x1700011F RID: 287
-	// (get) Token: 0x06000678 RID: 1656 RVA: 0x0126D5B4 File Offset: 0x0126D5B4
 	public BehaviourBase.EBehaviour _pHelperBehaviour
 	{
 		get
@@ -13,14 +10,12 @@ public class HelperAssigner : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000679 RID: 1657 RVA: 0x0126D5BC File Offset: 0x0126D5BC
 	private void Awake()
 	{
 		_tile = GetComponentInParent<Tile>();
 		GameManager._OnGameStateChanged += OnGameStateChanged;
 	}
 
-	// Token: 0x0600067A RID: 1658 RVA: 0x0126D8B4 File Offset: 0x0126D8B4
 	private void LateUpdate()
 	{
 		_triggerCooldown -= Time.deltaTime;
@@ -37,13 +32,11 @@ public class HelperAssigner : MonoBehaviour
 			AssignHelper();
 	}
 
-	// Token: 0x0600067B RID: 1659 RVA: 0x0126DB5C File Offset: 0x0126DB5C
 	private void OnDestroy()
 	{
 		GameManager._OnGameStateChanged -= OnGameStateChanged;
 	}
 
-	// Token: 0x0600067C RID: 1660 RVA: 0x0126DC18 File Offset: 0x0126DC18
 	private void OnTriggerStay(Collider other)
 	{
 		// The player standing on an unlocked work tile with no helper is offered a free one.
@@ -61,7 +54,6 @@ public class HelperAssigner : MonoBehaviour
 		overlay.ShowScreen();
 	}
 
-	// Token: 0x0600067D RID: 1661 RVA: 0x0126DF88 File Offset: 0x0126DF88
 	private void OnTriggerExit(Collider other)
 	{
 		if (!other.CompareTag(GlobalDefines.TAG_PLAYER))
@@ -72,7 +64,6 @@ public class HelperAssigner : MonoBehaviour
 			overlay.HideScreen();
 	}
 
-	// Token: 0x0600067E RID: 1662 RVA: 0x0126D954 File Offset: 0x0126D954
 	public void AssignHelper()
 	{
 		CharacterBase helper;
@@ -97,7 +88,6 @@ public class HelperAssigner : MonoBehaviour
 		Save();
 	}
 
-	// Token: 0x0600067F RID: 1663 RVA: 0x0126E1E0 File Offset: 0x0126E1E0
 	private void OnScreenOverlayAssignHelperExit()
 	{
 		ScreenOverlayAssignHelper.Instance._pOnExitScreen -= OnScreenOverlayAssignHelperExit;
@@ -105,13 +95,11 @@ public class HelperAssigner : MonoBehaviour
 			AssignHelper();
 	}
 
-	// Token: 0x06000680 RID: 1664 RVA: 0x0126E130 File Offset: 0x0126E130
 	private void Save()
 	{
 		PlayerPrefs.SetInt(SaveKey(), _hasHelperAssigned ? 1 : 0);
 	}
 
-	// Token: 0x06000681 RID: 1665 RVA: 0x0126E310 File Offset: 0x0126E310
 	private void OnGameStateChanged(GameManager.EGameState state)
 	{
 		// A loaded level gets back the helpers its tiles had; leaving it frees them.
@@ -127,30 +115,22 @@ public class HelperAssigner : MonoBehaviour
 		}
 	}
 
-	// Token: 0x0400052A RID: 1322
 	private const string DEBUG_LOG_PREFIX = "[HelperAssigner] ";
 
-	// Token: 0x0400052B RID: 1323
 	[SerializeField]
 	private BehaviourBase.EBehaviour _helperBehaviour;
 
-	// Token: 0x0400052C RID: 1324
 	[SerializeField]
 	private ParticleSystem _assignPfx;
 
-	// Token: 0x0400052D RID: 1325
 	private Tile _tile;
 
-	// Token: 0x0400052E RID: 1326
 	private CharacterBase _asignedHelper;
 
-	// Token: 0x0400052F RID: 1327
 	private bool _hasHelperAssigned;
 
-	// Token: 0x04000530 RID: 1328
 	private float _triggerCooldown;
 
-	// Token: 0x04000531 RID: 1329
 	public bool _AutoAssign;
 
 	private const float TRIGGER_COOLDOWN = 3f;
