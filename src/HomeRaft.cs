@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
-// Token: 0x020000E5 RID: 229
 public class HomeRaft : Raft, IWorldResetMember
 {
-	// Token: 0x17000120 RID: 288
-	// (get) Token: 0x06000684 RID: 1668 RVA: 0x01276430 File Offset: 0x01276430
 	public TownHall _pTownHall
 	{
 		get
@@ -16,8 +13,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		}
 	}
 
-	// Token: 0x17000121 RID: 289
-	// (get) Token: 0x06000685 RID: 1669 RVA: 0x01276438 File Offset: 0x01276438
 	public int _pTownhallVisitCoinAmount
 	{
 		get
@@ -26,7 +21,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		}
 	}
 
-	// Token: 0x06000686 RID: 1670 RVA: 0x01276440 File Offset: 0x01276440
 	private void Awake()
 	{
 		base.Awake();
@@ -40,26 +34,22 @@ public class HomeRaft : Raft, IWorldResetMember
 		Load();
 	}
 
-	// Token: 0x06000687 RID: 1671 RVA: 0x012765C4 File Offset: 0x012765C4
 	private void Start()
 	{
 		RegisterWorldResetMember();
 	}
 
-	// Token: 0x06000688 RID: 1672 RVA: 0x012765C8 File Offset: 0x012765C8
 	private void OnDestroy()
 	{
 		CancelInvoke();
 		base.OnDestroy();
 	}
 
-	// Token: 0x06000689 RID: 1673 RVA: 0x01276630 File Offset: 0x01276630
 	private void Update()
 	{
 		UpdateAgents();
 	}
 
-	// Token: 0x0600068A RID: 1674 RVA: 0x01276638 File Offset: 0x01276638
 	public override void Initialise()
 	{
 		ConfigureRaftUnlocksByLevel(false);
@@ -70,19 +60,16 @@ public class HomeRaft : Raft, IWorldResetMember
 		Save();
 	}
 
-	// Token: 0x0600068B RID: 1675 RVA: 0x01276D9C File Offset: 0x01276D9C
 	public override int HelpersRequiredForPrevLevel()
 	{
 		return _level == 0 ? 0 : GameManager.NTestMapping.survivors_for_homebase_level[_level - 1];
 	}
 
-	// Token: 0x0600068C RID: 1676 RVA: 0x01276EC8 File Offset: 0x01276EC8
 	public override int HelpersRequiredForNextLevel()
 	{
 		return Mathf.Max(0, GameManager.NTestMapping.survivors_for_homebase_level[_level] - _helpersAtHomeRaftCount);
 	}
 
-	// Token: 0x0600068D RID: 1677 RVA: 0x01276FEC File Offset: 0x01276FEC
 	public void OnHelperVisitTownHall()
 	{
 		++_helpersVisitedTownHallCount;
@@ -90,7 +77,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		Save();
 	}
 
-	// Token: 0x0600068E RID: 1678 RVA: 0x012770D0 File Offset: 0x012770D0
 	protected override void OnAddHelperToHomeRaft()
 	{
 		// Enough survivors level the home raft up: the town hall grows and more tiles open.
@@ -106,12 +92,10 @@ public class HomeRaft : Raft, IWorldResetMember
 		Save();
 	}
 
-	// Token: 0x0600068F RID: 1679 RVA: 0x01276634 File Offset: 0x01276634
 	private void UpdateAgents()
 	{
 	}
 
-	// Token: 0x06000690 RID: 1680 RVA: 0x0127681C File Offset: 0x0127681C
 	private void ConfigureRaftUnlocksByLevel(bool updateVisuals = false)
 	{
 		for (int i = 0; i < _tileLevels.Length; ++i)
@@ -140,7 +124,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		}
 	}
 
-	// Token: 0x06000691 RID: 1681 RVA: 0x012773EC File Offset: 0x012773EC
 	private void CamTargetTownHall()
 	{
 		_pIsMovementBlocked = true;
@@ -149,7 +132,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		Invoke(nameof(CamTargetUnlockTile), CAM_HOLD_TIME);
 	}
 
-	// Token: 0x06000692 RID: 1682 RVA: 0x01277918 File Offset: 0x01277918
 	private void AllowPlayerMovement()
 	{
 		_pIsMovementBlocked = false;
@@ -157,7 +139,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		GameManager.FadeJoystick(1f, CAM_FADE_TIME);
 	}
 
-	// Token: 0x06000693 RID: 1683 RVA: 0x0127797C File Offset: 0x0127797C
 	private void CamTargetUnlockTile()
 	{
 		if (_unlockLevelGroup == null)
@@ -171,7 +152,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		Invoke(nameof(AllowPlayerMovement), CAM_HOLD_TIME);
 	}
 
-	// Token: 0x06000694 RID: 1684 RVA: 0x012774C0 File Offset: 0x012774C0
 	private void UnlockLevelGroupTiles()
 	{
 		if (_unlockPfx != null)
@@ -188,7 +168,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		_unlockLevelGroup = null;
 	}
 
-	// Token: 0x06000695 RID: 1685 RVA: 0x01277A08 File Offset: 0x01277A08
 	public void AddWeaponsLabResources(Tile targetTile)
 	{
 		// Once only: wood left by the weapons lab.
@@ -199,7 +178,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		Instantiate(_woodPickupsWeaponsLabSafeAreaPrefab, targetTile.transform.position, targetTile.transform.rotation);
 	}
 
-	// Token: 0x06000696 RID: 1686 RVA: 0x0127653C File Offset: 0x0127653C
 	private void Load()
 	{
 		_level = PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, 0);
@@ -207,7 +185,6 @@ public class HomeRaft : Raft, IWorldResetMember
 		_helpersVisitedTownHallCount = PlayerPrefs.GetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_HELPER_VISITED_TOWNHALL_COUNT, 0);
 	}
 
-	// Token: 0x06000697 RID: 1687 RVA: 0x01276FFC File Offset: 0x01276FFC
 	private void Save()
 	{
 		PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_LEVEL, _level);
@@ -215,25 +192,21 @@ public class HomeRaft : Raft, IWorldResetMember
 		PlayerPrefs.SetInt(GlobalDefines.SK_CURRENT_HOME_RAFT_HELPER_VISITED_TOWNHALL_COUNT, _helpersVisitedTownHallCount);
 	}
 
-	// Token: 0x06000698 RID: 1688 RVA: 0x012764D8 File Offset: 0x012764D8
 	public void RegisterWorldResetMember()
 	{
 		base.RegisterWorldResetMember();
 	}
 
-	// Token: 0x06000699 RID: 1689 RVA: 0x012765CC File Offset: 0x012765CC
 	public void UnRegisterWorldResetMember()
 	{
 		base.UnRegisterWorldResetMember();
 	}
 
-	// Token: 0x0600069A RID: 1690 RVA: 0x01277B08 File Offset: 0x01277B08
 	public void ResetWorldPosition(float offsetPosition)
 	{
 		base.ResetWorldPosition(offsetPosition);
 	}
 
-	// Token: 0x04000532 RID: 1330
 	private const string DEBUG_LOG_PREFIX = "[HomeRaft] ";
 
 	/// <summary> How long the camera holds on the town hall, then on the tiles it opened. </summary>
@@ -241,54 +214,40 @@ public class HomeRaft : Raft, IWorldResetMember
 
 	private const float CAM_FADE_TIME = 0.25f;
 
-	// Token: 0x04000533 RID: 1331
 	[SerializeField]
 	private TownHall _townHall;
 
-	// Token: 0x04000534 RID: 1332
 	[SerializeField]
 	private HomeRaft.unlockLevelGroup[] _tileLevels;
 
-	// Token: 0x04000535 RID: 1333
 	[SerializeField]
 	private ParticleSystem _unlockPfx;
 
-	// Token: 0x04000536 RID: 1334
 	[SerializeField]
 	private GameObject _woodPickupsWorkbenchSafeAreaPrefab;
 
-	// Token: 0x04000537 RID: 1335
 	[SerializeField]
 	private GameObject _woodPickupsWeaponsLabSafeAreaPrefab;
 
-	// Token: 0x04000538 RID: 1336
 	[Header("World reset")]
 	[SerializeField]
 	private int _coinsGainedAtTownHall;
 
-	// Token: 0x04000539 RID: 1337
 	private HomeRaft.unlockLevelGroup _unlockLevelGroup;
 
-	// Token: 0x0400053A RID: 1338
 	private List<TileLevelLocked> _unlockTileAnimGroup;
 
-	// Token: 0x0400053B RID: 1339
 	private bool _animateLevelUp;
 
-	// Token: 0x0400053C RID: 1340
 	private bool _addedWeaponsLabResources;
 
-	// Token: 0x020000E6 RID: 230
 	[Serializable]
 	private class unlockLevelGroup
 	{
-		// Token: 0x0400053D RID: 1341
 		public GameObject _group;
 
-		// Token: 0x0400053E RID: 1342
 		public TileLevelLocked _unlockTile;
 
-		// Token: 0x0400053F RID: 1343
 		[HideInInspector]
 		public int _levelRequired;
 	}
