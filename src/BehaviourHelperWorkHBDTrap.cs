@@ -41,7 +41,7 @@ public class BehaviourHelperWorkHBDTrap : BehaviourBase
 	public override void Start(params object[] parameters)
 	{
 		_helper = (Helper)parameters[0];
-		Vector3 _HBDTraqPos = (Vector3)parameters[1];
+		Vector3 _HBDTrapPos = (Vector3)parameters[1];
 		_leafTrapPile = _helper._pWorkTile.GetComponentInChildren<HBDTrap>();
 		var _tiles = new[] { _helper._pWorkTile };
 		// The helper works the tile it was assigned; with none, _workTile stays null.

@@ -59,9 +59,9 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 	public override void Abort()
 	{
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "Abort - " + base.name);
-		if (this._worldresetCorountine != null)
+		if (this._worldResetCoroutine != null)
 		{
-			base.StopCoroutine(this._worldresetCorountine);
+			base.StopCoroutine(this._worldResetCoroutine);
 		}
 		WorldResetManager._OnWorldResetEnd -= this.OnWorldResetEnd;
 		base.Abort();
@@ -70,9 +70,9 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 	public override void Finish()
 	{
 		MonoBehaviour.print(DEBUG_LOG_PREFIX + "Finish - " + base.name);
-		if (this._worldresetCorountine != null)
+		if (this._worldResetCoroutine != null)
 		{
-			base.StopCoroutine(this._worldresetCorountine);
+			base.StopCoroutine(this._worldResetCoroutine);
 		}
 		WorldResetManager._OnWorldResetEnd -= this.OnWorldResetEnd;
 		base.Finish();
@@ -122,14 +122,14 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 		{
 			component._pAnimator.SetFloat(GlobalDefines.ANIM_MOVE_SPEED, 1f);
 		}
-		if (this._worldresetCorountine != null)
+		if (this._worldResetCoroutine != null)
 		{
-			base.StopCoroutine(this._worldresetCorountine);
+			base.StopCoroutine(this._worldResetCoroutine);
 		}
 		// Retargets a frame after the shift, once the world has settled.
 		if (base.GetTargetCharacter() != null)
 		{
-			this._worldresetCorountine = base.StartCoroutine(this.WaitForTileGeneration());
+			this._worldResetCoroutine = base.StartCoroutine(this.WaitForTileGeneration());
 		}
 	}
 
@@ -160,5 +160,5 @@ public class BehaviourZombieMoveOnGround : BehaviourBase
 
 	private float _moveSpeed;
 
-	private Coroutine _worldresetCorountine;
+	private Coroutine _worldResetCoroutine;
 }

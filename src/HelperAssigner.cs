@@ -21,9 +21,9 @@ public class HelperAssigner : MonoBehaviour
 		_triggerCooldown -= Time.deltaTime;
 
 		// A helper that died or left the job frees the tile.
-		if (_hasHelperAssigned && (_asignedHelper == null || _asignedHelper._pIsDead || _asignedHelper._pWorkTile != _tile))
+		if (_hasHelperAssigned && (_assignedHelper == null || _assignedHelper._pIsDead || _assignedHelper._pWorkTile != _tile))
 		{
-			_asignedHelper = null;
+			_assignedHelper = null;
 			_hasHelperAssigned = false;
 			Save();
 		}
@@ -79,7 +79,7 @@ public class HelperAssigner : MonoBehaviour
 			return;
 		}
 
-		_asignedHelper = helper;
+		_assignedHelper = helper;
 		_hasHelperAssigned = true;
 		if (_assignPfx != null)
 			_assignPfx.Play();
@@ -110,7 +110,7 @@ public class HelperAssigner : MonoBehaviour
 		}
 		else if (state == GameManager.EGameState.LOAD_NEXT_LEVEL || state == GameManager.EGameState.LOAD_RANDOM_LEVEL || state == GameManager.EGameState.LOAD_CURRENT_LEVEL)
 		{
-			_asignedHelper = null;
+			_assignedHelper = null;
 			_hasHelperAssigned = false;
 		}
 	}
@@ -125,7 +125,7 @@ public class HelperAssigner : MonoBehaviour
 
 	private Tile _tile;
 
-	private CharacterBase _asignedHelper;
+	private CharacterBase _assignedHelper;
 
 	private bool _hasHelperAssigned;
 

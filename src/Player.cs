@@ -260,12 +260,12 @@ public class Player : CharacterBase {
         }
     }
 
-    public void EquipBat(bool isEquppied) {
+    public void EquipBat(bool isEquipped) {
         // The armory upgrades the bat: plain, spiked, then wired.
         int batLevel = GameManager._pSaveData != null ? GameManager._pSaveData._data._armoryBatLevel : 0;
-        _batInHand.SetActive(isEquppied && batLevel <= 0);
-        _batInHandSpiked.SetActive(isEquppied && batLevel == 1);
-        _batInHandWire.SetActive(isEquppied && batLevel >= 2);
+        _batInHand.SetActive(isEquipped && batLevel <= 0);
+        _batInHandSpiked.SetActive(isEquipped && batLevel == 1);
+        _batInHandWire.SetActive(isEquipped && batLevel >= 2);
     }
 
     private void OnAttack() {
