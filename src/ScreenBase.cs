@@ -607,7 +607,7 @@ public class ScreenBase : MonoBehaviour {
         {
             // Anchors are rewritten only when Screen.safeArea differs from the last applied or
             // cached rect.
-            RefeshScreenSafe();
+            RefreshScreenSafe();
         }
 
         this._isVisible = true;
@@ -980,7 +980,7 @@ public class ScreenBase : MonoBehaviour {
         }
     }
 
-    private void RefeshScreenSafe()
+    private void RefreshScreenSafe()
     {
         if (this._lastSafeArea != this.GetSafeArea())
         {
@@ -999,11 +999,11 @@ public class ScreenBase : MonoBehaviour {
         // Anchors are fractions of the screen: the safe area's pixel edges divided by the screen's
         // size. For example, a 2400 wide screen with a safe area from 100 to 2300 gives 0.04 to
         // 0.96.
-        float scalFactorX = 1 / (float)Screen.width;
-        float scalFactorY = 1 / (float)Screen.height;
+        float scaleFactorX = 1 / (float)Screen.width;
+        float scaleFactorY = 1 / (float)Screen.height;
 
-        this._screenSafeRect.anchorMin = new Vector2(rect.x * scalFactorX, rect.y * scalFactorY);
-        this._screenSafeRect.anchorMax = new Vector2((rect.x + rect.width) * scalFactorX, (rect.y + rect.height) * scalFactorY);
+        this._screenSafeRect.anchorMin = new Vector2(rect.x * scaleFactorX, rect.y * scaleFactorY);
+        this._screenSafeRect.anchorMax = new Vector2((rect.x + rect.width) * scaleFactorX, (rect.y + rect.height) * scaleFactorY);
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ public class ScreenTransition : IScreenTransitionManager
 		_screenOut = screenOut;
 		_screenIn = screenIn;
 		_onComplete = onComplete;
-		FindPersistantLayers();
+		FindPersistentLayers();
 		BeginStageOut();
 	}
 
@@ -181,7 +181,7 @@ public class ScreenTransition : IScreenTransitionManager
 		else
 		{
 			_screenIn = screenIn;
-			FindPersistantLayers();
+			FindPersistentLayers();
 		}
 	}
 
@@ -193,7 +193,7 @@ public class ScreenTransition : IScreenTransitionManager
 	/// <summary>
 	/// The layers that both screens have stay shown through the transition.
 	/// </summary>
-	private void FindPersistantLayers ()
+	private void FindPersistentLayers ()
 	{
 		_keepLayers = new List<ScreenBase>();
 
