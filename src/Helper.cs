@@ -14,7 +14,7 @@ public class Helper : CharacterBase
 	{
 		get
 		{
-			return _isAtTownhall;
+			return _isAtTownHall;
 		}
 	}
 
@@ -147,7 +147,7 @@ public class Helper : CharacterBase
 		if (townHall != null)
 			_transform.position = townHall.GetEntranceObj().transform.position;
 		_visual.gameObject.SetActive(true);
-		_isAtTownhall = false;
+		_isAtTownHall = false;
 		ToggleNavAgent(true);
 		TryStartBehaviour(BehaviourBase.EBehaviour.HELPER_MOVE_ON_RAFT);
 	}
@@ -157,7 +157,7 @@ public class Helper : CharacterBase
 		AbortCurrentBehaviour();
 		ToggleNavAgent(false);
 		_visual.gameObject.SetActive(false);
-		_isAtTownhall = true;
+		_isAtTownHall = true;
 		_timeToLeaveTownHall = (int)Time.time + TOWN_HALL_STAY_TIME;
 		VisitTownHall();
 	}
@@ -292,7 +292,7 @@ public class Helper : CharacterBase
 
 	private bool _wasAgentEnabledBeforeReset;
 
-	private bool _isAtTownhall;
+	private bool _isAtTownHall;
 
 	private bool _hasVisitedTownHall;
 

@@ -15,7 +15,7 @@ public class Player : CharacterBase {
 
     public Tile _pTile {
         get {
-            return _tileUnderFoot != null ? _tileUnderFoot : _lastwalkedTileUnderFoot;
+            return _tileUnderFoot != null ? _tileUnderFoot : _lastWalkedTileUnderFoot;
         }
     }
 
@@ -162,7 +162,7 @@ public class Player : CharacterBase {
         _prevTileUnderFoot = _tileUnderFoot;
         _tileUnderFoot = tile;
         if (tile != null) {
-            _lastwalkedTileUnderFoot = tile;
+            _lastWalkedTileUnderFoot = tile;
         }
         OnTileUnderFootChanged();
     }
@@ -431,7 +431,7 @@ public class Player : CharacterBase {
 
     private Tile _prevTileUnderFoot;
 
-    private Tile _lastwalkedTileUnderFoot;
+    private Tile _lastWalkedTileUnderFoot;
 
     private LineRenderer _hookArcLineRend;
 
